@@ -1,5 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
+using Spine.Unity;
 
 /// <summary>
 /// Flies one marked symbol from its reel spot to the bar target after the Spine animation fires an

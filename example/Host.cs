@@ -1,0 +1,62 @@
+// The host's part: starts the server stand-in, registers what the game's scenes and prefabs hold
+// (built in code by Scenes.cs, art blank) and shows the screen as text.
+using System;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+namespace Example
+{
+    public static class Host
+    {
+        /// <summary>The server stand-in over the example's data, on a free loopback port; the game's setting points at it.</summary>
+        public static GameServer.Server StartServer(string dataDir = null)
+        {
+            dataDir = dataDir ?? Path.Combine(AppContext.BaseDirectory, "data");
+            string store = Path.Combine(Path.GetTempPath(), "game-server-store-" + Guid.NewGuid().ToString("N"));
+            GameServer.Server server = new GameServer.Server(dataDir, store).Start();
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+            return server;
+        }
+
+        /// <summary>Registers the scenes and prefabs and loads the first scene, as Unity does at start.</summary>
+        public static void Boot()
+        {
+            Scenes.Register();
+            Player.LoadScene(0);
+        }
+
+        /// <summary>The active objects under a path, with their texts and values.</summary>
+        public static string Show(string path)
+        {
+            StringBuilder sb = new StringBuilder();
+            if (path.Length == 0)
+                foreach (GameObject root in Player.RootObjects) { if (root.activeInHierarchy) Show(root.transform, 0, sb); }
+            else
+            {
+                GameObject go = Player.Find(path);
+                if (go == null) sb.AppendLine("show: no active object at " + path);
+                else Show(go.transform, 0, sb);
+            }
+            return sb.ToString();
+        }
+
+        static void Show(Transform t, int depth, StringBuilder sb)
+        {
+            if (!t.gameObject.activeInHierarchy) return;
+            sb.Append(new string(' ', depth * 2)).Append(t.name);
+            foreach (Component c in t.GetComponents<Component>())
+                foreach (string member in new[] { "text", "value", "isOn" })
+                {
+                    PropertyInfo p = c.GetType().GetProperty(member, BindingFlags.Public | BindingFlags.Instance);
+                    if (p == null || c is Transform) continue;
+                    object v = p.GetValue(c);
+                    if (v is string || v is float || v is bool) sb.Append("  [").Append(member).Append(": ").Append(v).Append(']');
+                }
+            sb.AppendLine();
+            foreach (Transform child in t) Show(child, depth + 1, sb);
+        }
+    }
+}

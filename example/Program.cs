@@ -1,0 +1,56 @@
+// The host's part: what Unity does for the game (load scenes and prefabs, run frames, deliver taps and
+// keys), as a console program. Reads commands from a script file or standard input.
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+namespace Example
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            using (GameServer.Server server = Host.StartServer())
+            {
+                Host.Boot();
+                TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
+                string line;
+                while ((line = input.ReadLine()) != null)
+                {
+                    line = line.Trim();
+                    if (line.Length == 0 || line.StartsWith("#")) continue;
+                    Console.WriteLine("> " + line);
+                    if (!Run(line)) break;
+                }
+                Player.Quit();
+            }
+            return 0;
+        }
+
+        /// <summary>Runs one command; false at quit.</summary>
+        public static bool Run(string line)
+        {
+            string[] parts = line.Split(new[] { ' ' }, 2);
+            string arg = parts.Length > 1 ? parts[1].Trim() : "";
+            switch (parts[0])
+            {
+                case "wait": Player.Run(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+                case "frames": Player.Step(int.Parse(arg)); break;
+                case "tap":
+                    if (!Player.Tap(arg)) Console.WriteLine("tap: no active object at " + arg);
+                    Player.Step(1);
+                    break;
+                case "key": Player.Key((KeyCode)Enum.Parse(typeof(KeyCode), arg)); Player.Step(2); break;
+                case "pause": Player.Pause(); break;
+                case "resume": Player.Resume(); break;
+                case "quit": Player.Quit(); return false;
+                case "restart": Player.Quit(); Player.Reset(); Host.Boot(); break;
+                case "show": Console.Write(Host.Show(arg)); break;
+                default: Console.WriteLine("unknown command: " + parts[0]); break;
+            }
+            return true;
+        }
+    }
+}
