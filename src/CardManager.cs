@@ -210,7 +210,7 @@ public static class CardManagerModel
     {
         var quest = QuestManager.instance.GetCurrentQuest();
 
-        if (quest != null && quest._type != QuestManager.QuestTypes.BASIC && quest.IsComplete())
+        if (quest != null && quest._type != Quest.Type.None && quest.IsComplete())
         {
             return;
         }

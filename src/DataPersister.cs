@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using ZENLANIX;
 using JsonFx.Json;
-using Utility;
 using DG.Tweening;
 using CodeStage.AntiCheat.ObscuredTypes;
 

@@ -41,7 +41,7 @@ public class DebugGameplayTracker : MonoBehaviour
         // tracker stops being reachable through it.
         if (instance != null)
         {
-            Debug.LogError("Multiple DebugGameplayTracker instances");
+            FC.Debug.LogError("Multiple DebugGameplayTracker instances");
         }
 
         instance = this;

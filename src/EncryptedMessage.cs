@@ -1,5 +1,4 @@
 using System;
-using FC = SlotsLobby.FC;
 
 /// <summary>
 /// Messages that set their own hash and then serialize and encrypt themselves.

@@ -1,5 +1,4 @@
 using System.Collections;
-using SlotsLobby;
 using UnityEngine;
 
 /// <summary>

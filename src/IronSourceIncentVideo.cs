@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using FC;
-using SimpleJSON;
 using CodeStage.AntiCheat.ObscuredTypes;
-using ArcadeIAP;
 using Debug = FC.Debug;
 
 public static class IronSourceIncentVideo

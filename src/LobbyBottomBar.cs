@@ -1,7 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
 using FC;
-using FC.Data;
 
 
 public class LobbyBottomBar : MonoBehaviour

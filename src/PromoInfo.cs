@@ -146,7 +146,7 @@ public class PromoInfo
                 _coinAmount, _expAmount, _keyAmount, _vipPoints, _sku, _strikeThrough, _bonusPercent, _actions, _stamps, _cardDropTable, _numCards);
         }
 
-        public IAPPackageData GetIAPPackageData(bool coinStore)
+        public IAPPackageData GetIAPPackageData(bool coinStore = false)
         {
             return new IAPPackageData(this, coinStore);
         }

@@ -241,6 +241,13 @@ public class Quest {
     }
 
     /// <summary>
+    /// Progress with no bet to check, as daily challenges count it.
+    /// </summary>
+    public void AddProgress(double progress) {
+        SetProgress(_progress + progress);
+    }
+
+    /// <summary>
     /// The amount past the tier quantity, never negative; e.g. 105 of 100 gives 5.
     /// </summary>
     public double GetProgressOverflow() {

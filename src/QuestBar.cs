@@ -2,10 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using ZENLANIX;
-using UI;
-using Metrics;
 using DG.Tweening;
-using DarkTonic.MasterAudio;
 using Random = UnityEngine.Random;
 
 /// <summary>
@@ -95,7 +92,7 @@ public class QuestBar : MonoBehaviour
 
     public void PlayBetUpFx()
 	{
-        if (!_sliderShowing || _currentQuest == null || _currentQuest._type == QuestType.None)
+        if (!_sliderShowing || _currentQuest == null || _currentQuest._type == Quest.Type.None)
         {
             return;
         }
@@ -127,7 +124,7 @@ public class QuestBar : MonoBehaviour
 
 	public void PlayBetDownFx()
 	{
-        if (!_sliderShowing || _currentQuest == null || _currentQuest._type == QuestType.None)
+        if (!_sliderShowing || _currentQuest == null || _currentQuest._type == Quest.Type.None)
         {
             return;
         }
@@ -202,7 +199,7 @@ public class QuestBar : MonoBehaviour
 
 	void OnQuestStart(Quest quest)
 	{
-		if(quest._type == QuestType.None)
+		if(quest._type == Quest.Type.None)
 		{
 			_root.SetActive(false);
 			return;
@@ -260,7 +257,7 @@ public class QuestBar : MonoBehaviour
             }
 
             var quest = QuestManager.instance.GetCurrentQuest();
-            if (quest._type != QuestType.None && !quest.IsComplete())
+            if (quest._type != Quest.Type.None && !quest.IsComplete())
             {
                 QuestManager.instance.ShowQuestOverview();
             }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FC = SlotsLobby.FC;
 
 //NOTE: it's odd to have an enum & version strings in the Data package since they're really for Tooltips but this is a real Data class and no good way to put it in the Tooltips folder since it's a code package
 

@@ -1,5 +1,4 @@
 using System.Text;
-using FC = SlotsLobby.FC;
 
 /// <summary>
 /// Base for messages carrying a checksum of their content; subclasses choose the hashed text by

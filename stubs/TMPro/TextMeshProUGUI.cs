@@ -15,5 +15,7 @@ namespace TMPro
             get { return m_text; }
             set { m_text = value; }
         }
+
+        public float fontSize { get; set; } = 36f;
     }
 }

@@ -38,6 +38,8 @@ namespace UnityEngine
             set { m_FieldOfView = value; }
         }
 
+        public float orthographicSize { get; set; } = 5f;
+
         public CameraClearFlags clearFlags
         {
             get { return m_ClearFlags; }

@@ -26,6 +26,8 @@ namespace UnityEngine.StandIn
         static int s_defer, s_buildingAsset, s_pendingScene = -1;
         static AsyncOperation s_pendingLoad;
 
+        static Player() { NetworkPacing.Watch(); }
+
         /// <summary>Game time of one frame.</summary>
         public static float FrameTime = 1f / 30f;
         public static bool HasQuit { get; private set; }
@@ -230,6 +232,7 @@ namespace UnityEngine.StandIn
 
         static void Frame()
         {
+            NetworkPacing.Pace(FrameTime);
             if (s_pendingLoad != null)
             {
                 AsyncOperation op = s_pendingLoad;

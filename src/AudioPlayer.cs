@@ -1,0 +1,72 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Plays the game's sound effects. Its prefab ("AudioPlayer") is loaded in the loading scene, so
+/// Awake keeps it across the level load; the global sound set is handed over once the game has
+/// loaded.
+/// </summary>
+public class AudioPlayer : MonoBehaviour
+{
+	public static AudioPlayer instance;
+
+	/// <summary>
+	/// Length in seconds of one play of the classic coin sound.
+	/// </summary>
+	public const float CLASSIC_COIN_SOUND_LENGTH = 0.1f;
+
+	public enum SoundGroup
+	{
+		Important,
+		Music
+	}
+
+	public GlobalAudio _globalAudio;
+
+	void Awake()
+	{
+		instance = this;
+		DontDestroyOnLoad(gameObject);
+	}
+
+	public void SetGlobalAudio(GlobalAudio globalAudio)
+	{
+		_globalAudio = globalAudio;
+	}
+
+	public void SetGroupEnabled(SoundGroup group, bool status)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void PlaySoundEffect(FCSoundClip clip, float delay = 0f, float volume = 1f, Action<AudioSource> onStart = null, Action<AudioSource> onEnd = null,
+		float startTime = 0f, float pitch = 1f, float fadeInTime = 0f, Transform follow = null, SoundGroup group = SoundGroup.Important, float duration = 0f)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void PlayRandomSoundEffect(FCSoundClip[] clips, float delay = 0f, float volume = 1f, Action<AudioSource> onStart = null, Action<AudioSource> onEnd = null)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void FadeAudioSource(AudioSource source, float time, float volume, float delay, bool fadeIn, bool stopAtEnd, bool unscaledTime)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void FadeMusicWithLowPassFiler()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void RemoveMusicLowPassFilter()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void PlayLobbyCoinLoop(float duration, float delay)
+	{
+		throw new NotImplementedException();
+	}
+}

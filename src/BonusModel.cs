@@ -1,0 +1,6 @@
+/// <summary>
+/// The timed bonus's state.
+/// </summary>
+public class BonusModel
+{
+}

@@ -1,0 +1,34 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The in-game log console. One lives in the scene from start; Brain waits for it before the game
+/// counts as fully loaded.
+/// </summary>
+public class ConsoleLog : MonoBehaviour
+{
+	public static ConsoleLog instance;
+
+	void Awake()
+	{
+		instance = this;
+	}
+
+	void OnDestroy()
+	{
+		if (instance == this)
+		{
+			instance = null;
+		}
+	}
+
+	public void Clear()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void SendLogDump(bool showConfirmation, RemoteSaves.LogDumpType type = RemoteSaves.LogDumpType.GenericError)
+	{
+		throw new NotImplementedException();
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// A button of the admin debug pages.
+/// </summary>
+public class DebugButton : MonoBehaviour
+{
+}

@@ -1,0 +1,9 @@
+/// <summary>Which part of the game asked for a download.</summary>
+public enum DownloadRequestSource
+{
+    ThemeSelector,
+    PromoShow,
+    CollectibleCards,
+    NextRewardSlider,
+    BackgroundThemeDownloader,
+}

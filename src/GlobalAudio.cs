@@ -1,0 +1,32 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The game-wide sounds and music, one set per game; GameSettings holds it and AudioPlayer plays
+/// from it. The clip holders start empty, as the serializer would give them, so a missing clip
+/// reads as a null _audioClip.
+/// </summary>
+public class GlobalAudio : MonoBehaviour
+{
+	[Header("Music")]
+	public FCMusicClip _lobbyMusic = new FCMusicClip();
+	public FCMusicClip _inGameAmbience = new FCMusicClip();
+
+	[Header("UI")]
+	public FCSoundClip _uiButtonClick = new FCSoundClip();
+	public FCSoundClip _windowOpen = new FCSoundClip();
+	public FCSoundClip _windowClose = new FCSoundClip();
+	public FCSoundClip _themeLockedSound = new FCSoundClip();
+	public FCSoundClip _unlockUnlock = new FCSoundClip();
+
+	[Header("Wins")]
+	public FCSoundClip _bigWinSound = new FCSoundClip();
+	public GenericBigWinSounds.RangedSound[] _rangedWinSounds;
+	public GenericBigWinSounds.RangedSound[] _rangedBigWinSounds;
+	public GenericBigWinSounds.RangedSound[] _ranged5OAKSounds;
+
+	public FCSoundClip GetSoundForPrize(TreasurePrizeType prizeType)
+	{
+		throw new NotImplementedException();
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// A component that works on the UI manager.
+/// </summary>
+public interface IRequireUiManager
+{
+    UiManager _uiManager { get; set; }
+}

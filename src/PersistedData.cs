@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using CodeStage.AntiCheat.ObscuredTypes;
+
+/// <summary>
+/// The player's save: balance, level, progress and settings. DataPersister writes it as JSON
+/// (public fields, by JsonFx) with its checksum in front, and reads it back at start.
+/// </summary>
+public class PersistedData : PersistedDataSaveFile
+{
+	// identity
+	public string guid;
+	public string fbUserId;
+	public int clientGameVersion;
+	public int numActions;
+	public int numSessions;
+	public int age;
+
+	// balance and progress
+	public ObscuredDouble numCoins;
+	public ObscuredDouble numGems;
+	public ObscuredInt xpLevel;
+	public ObscuredDouble xpAmount;
+	public ObscuredDouble vipPoints;
+	public ObscuredInt loyaltyStars;
+	public int numSpins;
+	public double totalCoinsBet;
+	public double maxCoinsToday;
+	public double maxCoinsYesterday;
+	public double maxCoinsEver;
+	public bool vipWindowShown;
+	public DateTime goldPassEndTime;
+
+	// settings
+	public bool sounds;
+	public bool music;
+
+	// machines
+	public HashSet<string> unlockedMachines;
+	public List<string> startThemes;
+	public string uaTheme;
+	public Dictionary<string, int[]> themeSpins;
+
+	// quests
+	public Dictionary<string, ObscuredDouble> questProgress;
+	public ObscuredDouble currentQuestPercent;
+	public string lastPlayedQuestTheme;
+	public int lastPlayedQuestStarIndex;
+
+	// daily challenges
+	public DateTime _dailyChallengeDate;
+	public Dictionary<string, double> _dailyChallengeProgress;
+	public List<string> _dailyChallengeCollected;
+
+	// trophy cards
+	public List<int[]> cardData;
+	public Dictionary<string, int> _collectedCards;
+	public HashSet<int> _collectedTrophies;
+	public HashSet<int> _completedSeasons;
+
+	// watch to earn
+	public DateTime _w2eLast;
+	public int _w2eDayCnt;
+
+	// purchases
+	public HashSet<string> purchasedSkus;
+	public HashSet<string> owedSkus;
+	public List<string> iapReceipts;
+
+	// promotions
+	public ConsecPromoInfo[] consecPromoInfo;
+	public PromoAction[] passivePromoActions;
+	public Dictionary<string, int> timedActivityCounts;
+
+	public GenericKeyValueCollection genericKeyValueCollection;
+
+	/// <summary>
+	/// A new player's save: level 1 with the starting coins of the game settings, sound and music
+	/// on, the first theme unlocked, and empty progress. The guid stays empty: the server gives
+	/// it with the answer to the first save (saves are not written to disk until then).
+	/// </summary>
+	public static PersistedData SetupNewData()
+	{
+		PersistedData data = new PersistedData();
+		data.guid = string.Empty;
+		data.numSessions = 1;
+		data.numCoins = GameSettings.instance.startCoins;
+		data.xpLevel = 1;
+		data.xpAmount = 0d;
+		data.sounds = true;
+		data.music = true;
+		data.unlockedMachines = new HashSet<string>();
+
+		string firstTheme = UiManager.GetFirstTheme();
+		if (firstTheme.IsNotEmpty())
+		{
+			data.unlockedMachines.Add(firstTheme);
+		}
+
+		data.questProgress = new Dictionary<string, ObscuredDouble>();
+		data.cardData = new List<int[]>();
+		data._dailyChallengeCollected = new List<string>();
+		data._dailyChallengeProgress = new Dictionary<string, double>();
+		data.purchasedSkus = new HashSet<string>();
+		data.owedSkus = new HashSet<string>();
+		data.iapReceipts = new List<string>();
+		data.genericKeyValueCollection = new GenericKeyValueCollection();
+
+		FC.Debug.Log("PersistedData.SetupNewData: " + data.GetSaveInfo());
+		return data;
+	}
+
+	public override string GetGuid()
+	{
+		return guid;
+	}
+
+	/// <summary>
+	/// One-line summary of the save for the log.
+	/// </summary>
+	public override string GetSaveInfo()
+	{
+		return string.Format("guid({0}) level({1}) xp({2}) coins({3}) numActions({4}) numSessions({5}) version({6})",
+			guid, xpLevel, xpAmount, numCoins, numActions, numSessions, clientGameVersion);
+	}
+
+	/// <summary>
+	/// An age was entered and it is under 18.
+	/// </summary>
+	public bool IsUnderAge()
+	{
+		return age > 0 && age < 18;
+	}
+
+	/// <summary>
+	/// The gold pass was bought and has not run out yet.
+	/// </summary>
+	public bool HasGoldPass()
+	{
+		return goldPassEndTime > DateTime.UtcNow;
+	}
+
+	/// <summary>
+	/// The player has unlocked the theme, or the game settings unlock every theme.
+	/// </summary>
+	public bool IsMachineUnlocked(string themeId)
+	{
+		if (GameSettings.instance != null && GameSettings.instance._allThemesUnlocked)
+		{
+			return true;
+		}
+
+		return unlockedMachines != null && themeId != null && unlockedMachines.Contains(themeId);
+	}
+
+	public void ResetWatchToEarnDayCounterIfNewDay()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void AddPassivePromoAction(PromoAction action)
+	{
+		throw new NotImplementedException();
+	}
+}

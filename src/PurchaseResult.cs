@@ -1,0 +1,9 @@
+/// <summary>
+/// What one purchase gave: the coins credited, the VIP points added and the package bought.
+/// </summary>
+public class PurchaseResult
+{
+	public VipManagerModel.AddPointsResult _vipPoints;
+	public double _coinsAmount;
+	public IAPPackageData _package;
+}

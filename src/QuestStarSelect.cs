@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The quest difficulty buttons in the lobby.
+/// </summary>
+public class QuestStarSelect : MonoBehaviour
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// How one reel spins and stops.
+/// </summary>
+public class SingleReelSequence : ScriptableObject
+{
+}

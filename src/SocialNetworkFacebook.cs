@@ -1,0 +1,34 @@
+using System;
+using Facebook.Unity;
+
+/// <summary>
+/// The player's Facebook connection.
+/// </summary>
+public static class SocialNetworkFacebook
+{
+	public static bool _loggedIn = false;
+
+	public static void FacebookLogin(Action<string, string> onConnected, Action<string> onError, bool silent = false)
+	{
+		throw new NotImplementedException();
+	}
+
+	public static void GiveConnectReward()
+	{
+		throw new NotImplementedException();
+	}
+
+	public static void SetPortraitEnabled()
+	{
+		throw new NotImplementedException();
+	}
+
+	/// <summary>
+	/// Back from the background: the login state is taken again from the Facebook SDK, since the
+	/// session may have ended meanwhile.
+	/// </summary>
+	public static void OnResumeFromPause()
+	{
+		_loggedIn = FB.IsLoggedIn;
+	}
+}

@@ -1,0 +1,21 @@
+using System;
+
+/// <summary>
+/// The totals of one spin: payout, free spins, special spins and bonus games won.
+/// </summary>
+public class SpinResultSummary
+{
+    public double _totalPayout;
+    public bool _containsAnyWin;
+    public int _freeSpins;
+    public int _specialSpins;
+    public int _minigamePlays;
+
+    /// <summary>
+    /// Data a theme's mechanics attached to the spin under a key.
+    /// </summary>
+    public bool TryGetMechanicData<T>(string key, out T data)
+    {
+        throw new NotImplementedException();
+    }
+}

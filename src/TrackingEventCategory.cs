@@ -1,0 +1,12 @@
+public enum TrackingEventCategory
+{
+	ads,
+	channel,
+	collect,
+	debug,
+	dialog,
+	ftue,
+	purchase,
+	session,
+	settings,
+}

@@ -1,0 +1,9 @@
+public enum TrackingEventSub2
+{
+	button,
+	level_up,
+	music,
+	options,
+	purchase,
+	sound,
+}

@@ -1,0 +1,8 @@
+public enum TrackingEventSub5
+{
+	close,
+	email,
+	facebook,
+	rate,
+	sms,
+}

@@ -1,0 +1,8 @@
+public enum TrackingEventSub6
+{
+	click,
+	fail,
+	off,
+	on,
+	success,
+}

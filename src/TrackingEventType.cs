@@ -1,0 +1,12 @@
+public enum TrackingEventType
+{
+	ad,
+	client_perf,
+	coin_store,
+	daily_challenge,
+	error,
+	level_up,
+	load_theme,
+	promo,
+	trophy_cards,
+}

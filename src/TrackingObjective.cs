@@ -1,0 +1,6 @@
+public enum TrackingObjective
+{
+	FacebookConnected,
+	GotIncentivizedPushReward,
+	SawScreenCoins,
+}

@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using CodeStage.AntiCheat.ObscuredTypes;
+
+/// <summary>
+/// The server's tuning data, read from tuning.json by TuningDataManager. Tables are kept as the
+/// server sends them (tab-separated rows, one per line); the classes that own them parse them.
+/// </summary>
+[Serializable]
+public class TuningData
+{
+    /// <summary>Seed of Brain's secure random generator.</summary>
+    public int rng;
+
+    /// <summary>Quest chests, one QuestChestInfo row per line.</summary>
+    public string ci;
+
+    /// <summary>Quest lines: one Quest row per level and theme; a "*" line lists the boss levels.</summary>
+    public string ql;
+
+    /// <summary>Daily challenges, one Quest row per line.</summary>
+    public string _dc;
+
+    /// <summary>Trophy card drop tables: a "DropRarity" header naming the tables, then a weight row per rarity.</summary>
+    public string _dcd;
+
+    /// <summary>Trophies: number, file, art x, art y, reward, required cards, name.</summary>
+    public string _ct;
+
+    /// <summary>Collectable cards: number, file, stars, display rarity, drop rarity, name.</summary>
+    public string _cc;
+
+    /// <summary>The trophy season: number, trophies, reward, show date, end time.</summary>
+    public string _tsd;
+
+    /// <summary>Cards granted on level up: tutorial level, tutorial cards, tutorial table, level step, cards, table.</summary>
+    public string _cgc;
+
+    /// <summary>Cards granted on losing spins, one row per bet amount.</summary>
+    public string _scgc;
+
+    /// <summary>Loyalty stars that make one store reward.</summary>
+    public int _ls;
+
+    /// <summary>Texts of the local play notifications.</summary>
+    public string[] localNotifs;
+
+    /// <summary>Texts of the local bonus chest notifications.</summary>
+    public string[] localBonusChestNotifs;
+
+    /// <summary>Watch to earn: [0] coins per video, [1] cooldown minutes, [2] videos per day.</summary>
+    public List<ObscuredFloat> _w2e;
+
+    /// <summary>VIP level names, one per level.</summary>
+    public List<string> vipNames;
+
+    /// <summary>VIP points from each level to the next.</summary>
+    public List<int> vipPointsToNextLevel;
+
+    /// <summary>Per VIP level: coin package, VIP point and XP multipliers.</summary>
+    public List<float> vipCoinPackageMult;
+    public List<float> vipPointMultiplier;
+    public List<float> vipXpMultiplier;
+
+    public double GetLoyaltyStarsAmount()
+    {
+        throw new NotImplementedException();
+    }
+}

@@ -1,0 +1,316 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Owns the game's screens: which one is up (lobby or slot machine), the windows over them and
+/// the music that goes with them. GameLoadingManager instantiates it after the lobby has loaded;
+/// it shows the lobby and then counts as loaded.
+/// </summary>
+public class UiManager : MonoBehaviour
+{
+	public static UiManager instance;
+
+	/// <summary>
+	/// The layer that darkens the screen behind a window.
+	/// </summary>
+	public class BlackLayer
+	{
+		public enum Style
+		{
+			Textured,
+			Black
+		}
+	}
+
+	public GameObject _spinnerPrefab;
+
+	[HideInInspector]
+	public UiState _state;
+	[HideInInspector]
+	public UiState _parentState;
+
+	[HideInInspector]
+	public bool _loaded;
+	[HideInInspector]
+	public bool _fullyLoaded;
+	[HideInInspector]
+	public bool _inStateTransition;
+	[HideInInspector]
+	public bool _enteringLobbyAnimationsPlaying;
+	[HideInInspector]
+	public bool _getNewestSave;
+
+	[HideInInspector]
+	public FullScreenWindow _currentFullScreenWindow;
+
+	public event Action _onLobbyShow;
+
+	public bool InSlotMachine
+	{
+		get { return _state == UiState.SlotMachine; }
+	}
+
+	void Awake()
+	{
+		instance = this;
+	}
+
+	void Start()
+	{
+		// The lobby is the first screen: its tiles are built now, behind the loading screen, so
+		// the loading flow can slide the visible ones in when it fades out.
+		_state = UiState.Lobby;
+		_parentState = UiState.Lobby;
+
+		if (UILobby.instance != null)
+		{
+			UILobby.instance.Show();
+		}
+		else
+		{
+			FC.Debug.LogError("UiManager.Start: no lobby");
+		}
+
+		if (_onLobbyShow != null)
+		{
+			_onLobbyShow();
+		}
+
+		_loaded = true;
+	}
+
+	public static string GetFirstTheme()
+	{
+		throw new NotImplementedException();
+	}
+
+	/// <summary>
+	/// Starts the lobby music.
+	/// </summary>
+	public void PlayFirstMusic()
+	{
+		var globalAudio = AudioPlayer.instance._globalAudio;
+		if (globalAudio == null || MusicController.instance == null)
+		{
+			FC.Debug.LogWarning("UiManager.PlayFirstMusic: no global audio or music controller");
+			return;
+		}
+
+		MusicController.instance.Play(globalAudio._lobbyMusic);
+	}
+
+	/// <summary>
+	/// Runs when the loading screen has faded: the bars come in and the visible lobby tiles slide
+	/// in. The last tile to land clears _enteringLobbyAnimationsPlaying.
+	/// </summary>
+	public void PlayGameLoadedAnimations()
+	{
+		_fullyLoaded = true;
+
+		if (LobbyTopBar.instance != null)
+		{
+			LobbyTopBar.instance.Show();
+		}
+
+		if (LobbyBottomBar.instance != null)
+		{
+			LobbyBottomBar.instance.Show();
+		}
+
+		var lobby = UILobby.instance;
+		if (lobby == null || !lobby.gameObject.activeInHierarchy)
+		{
+			_enteringLobbyAnimationsPlaying = false;
+			return;
+		}
+
+		if (GameSettings.instance._useInfiniteLobby)
+		{
+			lobby.InfiniteLobbyIntroAnimation();
+		}
+		else if (!GameSettings.instance._lobby._noSlideInOnLoad)
+		{
+			lobby._tileSlideCor = lobby.StartCoroutine(lobby.SlideInVisibleTiles());
+		}
+		else
+		{
+			_enteringLobbyAnimationsPlaying = false;
+		}
+	}
+
+	public void ShowLobby(bool unloadSlotMachine = true, bool instant = false)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void HideLobbyAndLoadSlotMachine(SlotMachineLobbyConfig theme, bool fromPromo, bool enterTournament)
+	{
+		throw new NotImplementedException();
+	}
+
+	public bool CanLeaveLobby()
+	{
+		throw new NotImplementedException();
+	}
+
+	public bool ShouldLoadSlotMachine()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void SetInStateTransition(bool status)
+	{
+		throw new NotImplementedException();
+	}
+
+	public bool IsThemeValidForGame(string themeId)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void GoBack(bool force, bool fromBackButton)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void SpinReels()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void SetSlotMachineButtonStatus(bool status, bool immediate)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void UnloadAssets(float delay = 0f, bool close = false)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void QuitButtonPressed()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void AddCreditsButton(Transform button)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void AddBlackLayer(BlackLayer.Style style, float time = 0f, float delay = 0f)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void RemoveBlackLayer(float time)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void RestoreBlackLayerOrder()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void ShowBackToLobbyLoading()
+	{
+		throw new NotImplementedException();
+	}
+
+	public string GetCloudSyncSaveInfoString(string reason)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void ShowGenericDialog(string title, string message, Action onButton, string buttonText, string secondButtonText, bool closeFromBlack)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void ShowWIPDialog()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void ShowPaytable(PaytablePage.Layout page, int index)
+	{
+		throw new NotImplementedException();
+	}
+
+	public Coroutine ShowRewardDialog(string title, double amount, bool fromVideo = false)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void ShowIAPPostPurchase(PurchaseResult result, bool fromStore = false, Action<WindowV2> onShow = null)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void ShowPiggyBankWindow()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void ShowGiftBoxWindow()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void ShowGoldPass()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void ShowCollectableCardWindow()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void ShowTrophyCardGrantWindow(bool fromPurchase, bool fromLevelUp)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void ShowVIPMainWindow(Action onHide, FullScreenWindow.TransitionType transition)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void ShowVipPromoReward()
+	{
+		throw new NotImplementedException();
+	}
+
+	public void ShowQuestRewardScreen(Quest quest)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void ShowNewGameUnlocked(SlotMachineLobbyConfig theme, bool scatterFlow)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void ShowNewPinataUnlocked(int rank, bool showWindow)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void ShowTournamentsUnlocked(bool scatterFlow)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void ShowChestUnlocked(QuestChestInfo info)
+	{
+		throw new NotImplementedException();
+	}
+
+	public void ShowFreeMaxBetEarned()
+	{
+		throw new NotImplementedException();
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// The screen the UiManager is on.
+/// </summary>
+public enum UiState
+{
+	FrontScreen,
+	Lobby,
+	SlotMachine
+}

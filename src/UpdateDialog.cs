@@ -1,0 +1,12 @@
+using System;
+
+/// <summary>
+/// The "new version available" dialog; sends the player to the game's store page.
+/// </summary>
+public class UpdateDialog : WindowV2
+{
+	public static void GoToAppStore()
+	{
+		throw new NotImplementedException();
+	}
+}
