@@ -11,9 +11,13 @@ namespace Example
 {
     public static class Host
     {
-        /// <summary>The server stand-in over the example's data, on a free loopback port; the game's setting points at it.</summary>
+        /// <summary>
+        /// The server stand-in over the example's data, on a free loopback port; the game's setting
+        /// points at it. Where GAME_SERVER_URL is already set, the game talks to that server instead.
+        /// </summary>
         public static GameServer.Server StartServer(string dataDir = null)
         {
+            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_URL"))) return null;
             dataDir = dataDir ?? Path.Combine(AppContext.BaseDirectory, "data");
             string store = Path.Combine(Path.GetTempPath(), "game-server-store-" + Guid.NewGuid().ToString("N"));
             GameServer.Server server = new GameServer.Server(dataDir, store).Start();
@@ -47,14 +51,17 @@ namespace Example
         {
             if (!t.gameObject.activeInHierarchy) return;
             sb.Append(new string(' ', depth * 2)).Append(t.name);
+            string shown = "";
             foreach (Component c in t.GetComponents<Component>())
-                foreach (string member in new[] { "text", "value", "isOn" })
+                foreach (string member in new[] { "text", "value", "isOn", "alpha" })
                 {
                     PropertyInfo p = c.GetType().GetProperty(member, BindingFlags.Public | BindingFlags.Instance);
                     if (p == null || c is Transform) continue;
                     object v = p.GetValue(c);
-                    if (v is string || v is float || v is bool) sb.Append("  [").Append(member).Append(": ").Append(v).Append(']');
+                    string item = "  [" + member + ": " + v + "]";
+                    if ((v is string || v is float || v is bool) && !shown.Contains(item)) shown += item;
                 }
+            sb.Append(shown);
             sb.AppendLine();
             foreach (Transform child in t) Show(child, depth + 1, sb);
         }

@@ -1,6 +1,7 @@
 // The host's part: what Unity does for the game (load scenes and prefabs, run frames, deliver taps and
 // keys), as a console program. Reads commands from a script file or standard input.
 using System;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using UnityEngine;
@@ -12,7 +13,7 @@ namespace Example
     {
         public static int Main(string[] args)
         {
-            using (GameServer.Server server = Host.StartServer())
+            using (Host.StartServer())
             {
                 Host.Boot();
                 TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
@@ -22,15 +23,35 @@ namespace Example
                     line = line.Trim();
                     if (line.Length == 0 || line.StartsWith("#")) continue;
                     Console.WriteLine("> " + line);
-                    if (!Run(line)) break;
+                    if (line == "restart") return Restart(input);
+                    Run(line);
                 }
                 Player.Quit();
             }
             return 0;
         }
 
-        /// <summary>Runs one command; false at quit.</summary>
-        public static bool Run(string line)
+        /// <summary>
+        /// Quits, then boots the game again in a new process on the same persistent folder and server,
+        /// which runs the rest of the script.
+        /// </summary>
+        static int Restart(TextReader rest)
+        {
+            Player.Quit();
+            Console.Out.Flush();
+            ProcessStartInfo start = new ProcessStartInfo(Environment.ProcessPath) { RedirectStandardInput = true, UseShellExecute = false };
+            start.ArgumentList.Add(typeof(Program).Assembly.Location);
+            using (Process child = Process.Start(start))
+            {
+                child.StandardInput.Write(rest.ReadToEnd());
+                child.StandardInput.Close();
+                child.WaitForExit();
+                return child.ExitCode;
+            }
+        }
+
+        /// <summary>Runs one command.</summary>
+        public static void Run(string line)
         {
             string[] parts = line.Split(new[] { ' ' }, 2);
             string arg = parts.Length > 1 ? parts[1].Trim() : "";
@@ -45,12 +66,10 @@ namespace Example
                 case "key": Player.Key((KeyCode)Enum.Parse(typeof(KeyCode), arg)); Player.Step(2); break;
                 case "pause": Player.Pause(); break;
                 case "resume": Player.Resume(); break;
-                case "quit": Player.Quit(); return false;
-                case "restart": Player.Quit(); Player.Reset(); Host.Boot(); break;
+                case "quit": Player.Quit(); break;
                 case "show": Console.Write(Host.Show(arg)); break;
                 default: Console.WriteLine("unknown command: " + parts[0]); break;
             }
-            return true;
         }
     }
 }

@@ -113,9 +113,30 @@ public class TournamentDataManager : MonoBehaviour
         return null;
     }
 
+    /// <summary>
+    /// A tournament is running now; with inTournamentTheme, only while its theme is the machine
+    /// being played.
+    /// </summary>
     public bool TournamentActive(bool inTournamentTheme)
     {
-        throw new NotImplementedException();
+        if (_tournaments == null)
+        {
+            return false;
+        }
+
+        DateTime now = ServerTimeManager.instance.GetServerTimeUtcNow();
+        foreach (Tournament tournament in _tournaments)
+        {
+            if (now < tournament.startTime || now >= tournament.endTime)
+            {
+                continue;
+            }
+            if (!inTournamentTheme || (UiManager.instance.InSlotMachine && SlotMachine.instance._themeId == tournament.theme))
+            {
+                return true;
+            }
+        }
+        return false;
     }
 
     public void PostTournamentScore(bool final, bool showResults)

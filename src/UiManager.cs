@@ -80,9 +80,13 @@ public class UiManager : MonoBehaviour
 		_loaded = true;
 	}
 
+	/// <summary>
+	/// The id of the lobby's first theme; empty when the lobby has none.
+	/// </summary>
 	public static string GetFirstTheme()
 	{
-		throw new NotImplementedException();
+		SlotMachineLobbyConfig[] themes = GameSettings.instance.LobbyThemes;
+		return themes.Length > 0 ? themes[0]._id : string.Empty;
 	}
 
 	/// <summary>

@@ -24,7 +24,7 @@ namespace UnityEngine.StandIn
                 clone = CloneTree(source, map);
                 clone.name = source.name + "(Clone)";
                 foreach (KeyValuePair<Object, Object> pair in map)
-                    if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, map, 0);
+                    if (pair.Key is Component c && !(c is Transform)) { CopyFields(c, pair.Value, map, 0); FillDefaults(pair.Value, 0); }
                 Transform t = clone.transform;
                 if (parent != null) t.SetParent(parent, worldPositionStays && !position.HasValue);
                 if (position.HasValue) { t.position = position.Value; t.rotation = rotation.Value; }
@@ -71,6 +71,39 @@ namespace UnityEngine.StandIn
             CopyFields(original, copy, new Dictionary<Object, Object>(), 0);
             copy.name = original.name + "(Clone)";
             return copy;
+        }
+
+        /// <summary>
+        /// As Unity's deserialization leaves them: a serialized string is "", a list or array is
+        /// empty and a serializable class is an instance, never null (the game's scripts and the
+        /// assets they reference).
+        /// </summary>
+        public static void FillDefaults(object o, int depth)
+        {
+            if (o == null || depth > 7) return;
+            for (Type t = o.GetType(); t != null && !IsEngineType(t) && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
+                    Type ft = f.FieldType;
+                    object v = f.GetValue(o);
+                    if (v != null)
+                    {
+                        if (v is ScriptableObject || (!ft.IsValueType && !(v is Object) && !(v is string) && ft.IsSerializable && !IsEngineType(ft) && !(v is IEnumerable))) FillDefaults(v, depth + 1);
+                        else if (v is IList list && !(v is Array a && a.Rank != 1)) foreach (object e in list) if (e is ScriptableObject) FillDefaults(e, depth + 1);
+                        continue;
+                    }
+                    if (ft == typeof(string)) f.SetValue(o, "");
+                    else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
+                    else if (ft.IsClass && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
+                             && !IsEngineType(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        object created = Activator.CreateInstance(ft);
+                        FillDefaults(created, depth + 1);
+                        f.SetValue(o, created);
+                    }
+                }
         }
 
         static bool IsEngineType(Type t) { return t.Assembly == typeof(Object).Assembly; }

@@ -46,6 +46,7 @@ namespace UnityEngine.StandIn
             {
                 GameObject go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
                 build(go);
+                foreach (Component c in go.GetComponentsInChildren<Component>(true)) Cloner.FillDefaults(c, 0);
                 s_assets[path] = go;
                 return go;
             }
@@ -53,7 +54,7 @@ namespace UnityEngine.StandIn
         }
 
         /// <summary>Registers any asset (a ScriptableObject, a TextAsset, a sprite) under a Resources path.</summary>
-        public static T Asset<T>(string path, T asset) where T : Object { s_assets[path] = asset; return asset; }
+        public static T Asset<T>(string path, T asset) where T : Object { Cloner.FillDefaults(asset, 0); s_assets[path] = asset; return asset; }
 
         /// <summary>Registers an asset bundle: its assets by name; a bundle file with this name loads it.</summary>
         public static AssetBundle Bundle(string name, IDictionary<string, Object> assets)
@@ -75,7 +76,12 @@ namespace UnityEngine.StandIn
             }
             Action build;
             if (!s_scenes.TryGetValue(index, out build)) { Debug.LogError("Scene " + index + " couldn't be loaded because it has not been added to the build settings."); return; }
-            using (DeferActivation(true)) build();
+            using (DeferActivation(true))
+            {
+                build();
+                foreach (GameObject g in LiveGameObjects())
+                    foreach (Component c in g._components) if (!(c is MonoBehaviour mb) || !mb._awoken) Cloner.FillDefaults(c, 0);
+            }
         }
 
         public static void Step(int frames = 1) { for (int i = 0; i < frames && !HasQuit; i++) Frame(); }

@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Loader;
+using Example;
+using UnityEngine.StandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Runs a test body as a new player process would: the game, the stand-ins and the example are
+    /// loaded afresh (their static state new), over a new persistent folder and server stand-in.
+    /// </summary>
+    public static class NewPlayer
+    {
+        static readonly string[] Own = { "Game", "Stubs", "Example", "Game.Tests" };
+
+        sealed class Context : AssemblyLoadContext
+        {
+            public Context() : base(isCollectible: true) { }
+            protected override Assembly Load(AssemblyName name)
+            {
+                return Own.Contains(name.Name) ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+            }
+        }
+
+        public static void Run(Type test, string body)
+        {
+            string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+            Context context = new Context();
+            try
+            {
+                Type inside = context.LoadFromAssemblyPath(test.Assembly.Location).GetType(test.FullName);
+                inside.GetMethod(body, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, null);
+            }
+            catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+            finally
+            {
+                context.Unload();
+                Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+            }
+        }
+
+        /// <summary>Starts the server stand-in and boots the game through the example's scenes.</summary>
+        public static GameServer.Server Boot()
+        {
+            GameServer.Server server = Host.StartServer();
+            Host.Boot();
+            return server;
+        }
+
+        /// <summary>Runs frames until the condition holds, at most the given game seconds.</summary>
+        public static bool RunUntil(Func<bool> condition, float seconds)
+        {
+            for (float t = 0f; t < seconds && !condition(); t += Player.FrameTime) Player.Step();
+            return condition();
+        }
+    }
+}
