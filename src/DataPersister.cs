@@ -374,7 +374,7 @@ public class DataPersister
 		}
 		else
 		{
-			workingJson = string.Copy(_json);
+			workingJson = _json.GetValidatingMessageHash() + _json;
 		}
 		
 		bool success = false;
@@ -980,10 +980,10 @@ public class DataPersister
 		}
 	}
 
-	// seconds since the next server save became due (negative while still throttled)
+	// seconds until the next server save is due (negative once it is due)
 	public float SecondsUntilNextServerSave()
 	{
-		return Time.realtimeSinceStartup - _nextServerSaveTime;
+		return _nextServerSaveTime - Time.realtimeSinceStartup;
 	}
 
 	private float _nextServerSaveTime = 0;

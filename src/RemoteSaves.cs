@@ -7,6 +7,7 @@ using System.Text;
 using System.Threading.Tasks;
 using JsonFx.Json;
 using UnityEngine;
+using UnityEngine.Networking;
 
 /// <summary>
 /// The game's client of its server. Saves are uploaded to saves/&lt;guid&gt;; each save also asks
@@ -39,8 +40,6 @@ public class RemoteSaves : MonoBehaviour
     const string DEFAULT_SERVER_URL = "http://127.0.0.1:5080";
     const string PROMOS_FILE = "promos.json";
     const string ALL_THEMES = "all";
-
-    static readonly HttpClient _http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
     static RemoteSaves _instance;
 
@@ -117,23 +116,41 @@ public class RemoteSaves : MonoBehaviour
     /// <summary>GET of a path on the server; fails on a missing file or no server.</summary>
     public static Task<byte[]> GetBytes(string path)
     {
-        return _http.GetByteArrayAsync(Url(path));
+        return Send(UnityWebRequest.Get(Url(path)), request => request.downloadHandler.data);
     }
 
     public static Task<string> GetText(string path)
     {
-        return _http.GetStringAsync(Url(path));
+        return Send(UnityWebRequest.Get(Url(path)), request => request.downloadHandler.text);
     }
 
     /// <summary>POST of a text body to a path on the server; the answer's text.</summary>
-    public static async Task<string> Post(string path, string body)
+    public static Task<string> Post(string path, string body)
     {
-        using (StringContent content = new StringContent(body ?? string.Empty, Encoding.UTF8, "application/json"))
-        using (HttpResponseMessage response = await _http.PostAsync(Url(path), content))
+        return Send(UnityWebRequest.Post(Url(path), body, "application/json"), request => request.downloadHandler.text);
+    }
+
+    /// <summary>
+    /// Sends the request; the task ends on the game loop when the request has ended, with the
+    /// answer, or failing with the HTTP status.
+    /// </summary>
+    static Task<T> Send<T>(UnityWebRequest request, Func<UnityWebRequest, T> answer)
+    {
+        TaskCompletionSource<T> done = new TaskCompletionSource<T>();
+        request.SendWebRequest().completed += operation =>
         {
-            response.EnsureSuccessStatusCode();
-            return await response.Content.ReadAsStringAsync();
-        }
+            if (request.result == UnityWebRequest.Result.Success)
+            {
+                done.SetResult(answer(request));
+            }
+            else
+            {
+                HttpStatusCode? status = request.responseCode > 0 ? (HttpStatusCode)request.responseCode : (HttpStatusCode?)null;
+                done.SetException(new HttpRequestException(request.error, null, status));
+            }
+            request.Dispose();
+        };
+        return done.Task;
     }
 
     /// <summary>Why a request failed, for the log.</summary>

@@ -29,18 +29,31 @@ namespace Game.Tests
             }
         }
 
-        public static void Run(Type test, string body)
+        public static string NewDataDir() { return Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")); }
+
+        /// <summary>Runs the body in a new player on the given persistent folder (a new one by default).</summary>
+        public static void Run(Type test, string body, string dataDir = null)
         {
-            string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir ?? NewDataDir());
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
             Context context = new Context();
             try
             {
-                Type inside = context.LoadFromAssemblyPath(test.Assembly.Location).GetType(test.FullName);
-                inside.GetMethod(body, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, null);
+                // The player's loop runs on a thread of its own, as a player's main thread.
+                Exception failure = null;
+                System.Threading.Thread main = new System.Threading.Thread(() =>
+                {
+                    try
+                    {
+                        Type inside = context.LoadFromAssemblyPath(test.Assembly.Location).GetType(test.FullName);
+                        inside.GetMethod(body, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, null);
+                    }
+                    catch (TargetInvocationException e) { failure = e.InnerException; }
+                });
+                main.Start();
+                main.Join();
+                if (failure != null) ExceptionDispatchInfo.Capture(failure).Throw();
             }
-            catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
             finally
             {
                 context.Unload();
@@ -53,6 +66,14 @@ namespace Game.Tests
         {
             GameServer.Server server = Host.StartServer();
             Host.Boot();
+            return server;
+        }
+
+        /// <summary>Boots and runs until the lobby is on screen.</summary>
+        public static GameServer.Server BootToLobby()
+        {
+            GameServer.Server server = Boot();
+            Assert.True(RunUntil(() => GameLoadingManager._allLoadingDone, 30f));
             return server;
         }
 

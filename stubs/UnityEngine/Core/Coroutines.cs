@@ -27,6 +27,13 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
+        public event System.Action<AsyncOperation> completed;
+        internal void Complete()
+        {
+            progress = 1f;
+            isDone = true;
+            completed?.Invoke(this);
+        }
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;

@@ -26,8 +26,6 @@ namespace UnityEngine.StandIn
         static int s_defer, s_buildingAsset, s_pendingScene = -1;
         static AsyncOperation s_pendingLoad;
 
-        static Player() { NetworkPacing.Watch(); }
-
         /// <summary>Game time of one frame.</summary>
         public static float FrameTime = 1f / 30f;
         public static bool HasQuit { get; private set; }
@@ -128,7 +126,7 @@ namespace UnityEngine.StandIn
             foreach (Transform r in Roots.ToArray()) if (!r._destroyed) DestroyNow(r.gameObject);
             s_all.Clear(); Roots.Clear(); s_behaviours.Clear(); s_startQueue.Clear(); s_coroutines.Clear();
             s_destroyQueue.Clear(); s_scenes.Clear(); s_assets.Clear(); s_bundles.Clear();
-            s_pendingLoad = null; s_pendingScene = -1; s_defer = 0; s_buildingAsset = 0;
+            s_pendingLoad = null; s_pendingScene = -1; s_defer = 0; s_buildingAsset = 0; s_webRequests.Clear();
             Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = Time.fixedTime = 0f;
             Time.frameCount = 0; Time.timeScale = 1f;
             Input._keyDown = Input._keyUp = KeyCode.None; Input._mouseHeld = false;
@@ -238,7 +236,7 @@ namespace UnityEngine.StandIn
 
         static void Frame()
         {
-            NetworkPacing.Pace(FrameTime);
+            FinishWebRequests();
             if (s_pendingLoad != null)
             {
                 AsyncOperation op = s_pendingLoad;
@@ -282,6 +280,21 @@ namespace UnityEngine.StandIn
             Input._keyDown = KeyCode.None;
             Input._keyUp = wasDown;
             Input._mouseHeld = false;
+        }
+
+        static readonly List<Networking.UnityWebRequest> s_webRequests = new List<Networking.UnityWebRequest>();
+        internal static void AddWebRequest(Networking.UnityWebRequest request) { s_webRequests.Add(request); }
+
+        /// <summary>
+        /// Hands ended web requests to the game. While one is on its way, the frame waits for it up
+        /// to the frame's length in real time, as a device's frame would pass.
+        /// </summary>
+        static void FinishWebRequests()
+        {
+            if (s_webRequests.Count == 0) return;
+            System.Threading.Tasks.Task.WaitAny(s_webRequests.Select(r => (System.Threading.Tasks.Task)r._send).ToArray(), (int)(FrameTime * 1000f));
+            foreach (Networking.UnityWebRequest r in s_webRequests.ToArray())
+                if (r._send.IsCompleted) { s_webRequests.Remove(r); Guard(r.Finish); }
         }
 
         static void Broadcast(string message, object arg, bool startedOnly)
