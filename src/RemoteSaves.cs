@@ -447,9 +447,54 @@ public class RemoteSaves : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Registers this save's guid for a social network id. The server keeps the guid that first
+    /// registered the id; when that is another guid, its save is downloaded and replaces this one.
+    /// </summary>
     public void RegisterSocialNetworkId(string socialNetworkId, SocialNetworkType socialNetworkType, Action<RegisterSocialNetworkResponse> cb)
     {
-        throw new NotImplementedException();
+        StartCoroutine(RegisterSocialNetworkIdCor(socialNetworkId, socialNetworkType, cb));
+    }
+
+    IEnumerator RegisterSocialNetworkIdCor(string socialNetworkId, SocialNetworkType socialNetworkType, Action<RegisterSocialNetworkResponse> cb)
+    {
+        string guid = CurrentGuid();
+        Task<string> register = Post("social/" + socialNetworkType + "/" + socialNetworkId, guid);
+        while (!register.IsCompleted)
+        {
+            yield return null;
+        }
+
+        if (register.Status != TaskStatus.RanToCompletion)
+        {
+            FC.Debug.LogWarning("RemoteSaves.RegisterSocialNetworkId: " + ErrorOf(register));
+            cb(RegisterSocialNetworkResponse.ErrorOccurred);
+            yield break;
+        }
+
+        string registeredGuid = register.Result.Trim();
+        if (registeredGuid == guid)
+        {
+            cb(RegisterSocialNetworkResponse.RegisteredGuid);
+            yield break;
+        }
+
+        FC.Debug.Log("RemoteSaves.RegisterSocialNetworkId: " + socialNetworkId + " belongs to guid " + registeredGuid + ", getting its save");
+        Task<string> download = GetText("saves/" + registeredGuid);
+        while (!download.IsCompleted)
+        {
+            yield return null;
+        }
+
+        if (download.Status != TaskStatus.RanToCompletion)
+        {
+            FC.Debug.LogWarning("RemoteSaves.RegisterSocialNetworkId: getting the save failed: " + ErrorOf(download));
+            cb(RegisterSocialNetworkResponse.ErrorOccurred);
+            yield break;
+        }
+
+        yield return StartCoroutine(DataPersister.instance.ReplaceDataWithDownloadedSave(download.Result, registeredGuid, 0));
+        cb(RegisterSocialNetworkResponse.FoundExistingGuid);
     }
 
     public void UploadUserTrackingData()

@@ -218,14 +218,24 @@ public class UiManager : MonoBehaviour
 		throw new NotImplementedException();
 	}
 
+	/// <summary>
+	/// Takes the player back to the lobby while a replaced save loads, since the machine being
+	/// played may not be open in the new data.
+	/// </summary>
 	public void ShowBackToLobbyLoading()
 	{
-		throw new NotImplementedException();
+		if (InSlotMachine)
+		{
+			GoBack(true, false);
+		}
 	}
 
+	/// <summary>
+	/// The reason and the current save's summary, for the cloud sync's tracking event.
+	/// </summary>
 	public string GetCloudSyncSaveInfoString(string reason)
 	{
-		throw new NotImplementedException();
+		return reason + ": " + DataPersister.instance._data.GetSaveInfo();
 	}
 
 	public void ShowGenericDialog(string title, string message, Action onButton, string buttonText, string secondButtonText, bool closeFromBlack)

@@ -31,11 +31,14 @@ namespace Game.Tests
 
         public static string NewDataDir() { return Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")); }
 
-        /// <summary>Runs the body in a new player on the given persistent folder (a new one by default).</summary>
-        public static void Run(Type test, string body, string dataDir = null)
+        /// <summary>
+        /// Runs the body in a new player on the given persistent folder (a new one by default),
+        /// talking to the given server (by default one the body starts).
+        /// </summary>
+        public static void Run(Type test, string body, string dataDir = null, string serverUrl = null)
         {
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir ?? NewDataDir());
-            Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl);
             Context context = new Context();
             try
             {

@@ -71,5 +71,66 @@ namespace Game.Tests
                 Assert.Equal(GameSettings.instance.startCoins + 200, (double)DataPersister.instance._data.numCoins);
             }
         }
-    }
+    
+        [Fact]
+        public void AnUploadWaitsThirtySecondsAfterTheLastUnlessForced()
+        {
+            string store = NewPlayer.NewDataDir();
+            Environment.SetEnvironmentVariable("TEST_SERVER_STORE", store);
+            using (GameServer.Server server = new GameServer.Server(Path.Combine(AppContext.BaseDirectory, "data"), store).Start())
+                NewPlayer.Run(typeof(SaveTests), nameof(ThrottledUploads), null, server.Url);
+        }
+
+        static void ThrottledUploads()
+        {
+            NewPlayer.BootToLobby();
+            {
+                DataPersister persister = DataPersister.instance;
+                persister.SaveData(true);
+                float wait = persister.SecondsUntilNextServerSave();
+                Assert.InRange(wait, 29f, 30f);
+                int rid = persister._data.rid;
+                Player.Run(1f);
+                string uploaded = File.ReadAllText(Directory.GetFiles(UploadedSaves()).Single());
+                persister.SaveData();
+                Assert.Contains("\"rid\":" + rid, uploaded);
+                Assert.Equal(uploaded, File.ReadAllText(Directory.GetFiles(UploadedSaves()).Single()));
+                Player.Run(wait);
+                persister.SaveData();
+                Assert.True(NewPlayer.RunUntil(() => !File.ReadAllText(Directory.GetFiles(UploadedSaves()).Single()).Contains("\"rid\":" + rid), 2f));
+            }
+        }
+
+        static string UploadedSaves() { return Path.Combine(Environment.GetEnvironmentVariable("TEST_SERVER_STORE"), "saves"); }
+
+        [Fact]
+        public void ConnectingAnAccountThatHasACloudSaveReplacesTheLocalData()
+        {
+            using (GameServer.Server server = Example.Host.StartServer())
+            {
+                NewPlayer.Run(typeof(SaveTests), nameof(FirstDeviceConnects), null, server.Url);
+                NewPlayer.Run(typeof(SaveTests), nameof(SecondDeviceConnects), null, server.Url);
+            }
+        }
+
+        static void FirstDeviceConnects()
+        {
+            NewPlayer.BootToLobby();
+            Brain.instance._credits.AddCredits(5000);
+            DataPersister.instance._FacebookUserId = "fb-1";
+            Player.Run(1f);
+            DataPersister.instance.SaveData(true);
+            Player.Run(1f);
+        }
+
+        static void SecondDeviceConnects()
+        {
+            NewPlayer.BootToLobby();
+            string ownGuid = DataPersister.instance._data.guid;
+            DataPersister.instance._FacebookUserId = "fb-1";
+            Player.Run(2f);
+            Assert.NotEqual(ownGuid, DataPersister.instance._data.guid);
+            Assert.Equal(GameSettings.instance.startCoins + 5000, (double)DataPersister.instance._data.numCoins);
+        }
+}
 }

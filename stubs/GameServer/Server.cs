@@ -1,6 +1,7 @@
 // Stand-in for the game's server (not part of this project): a small HTTP server on 127.0.0.1 that
 // answers from a data folder (tuning, promos, tournaments, spin blobs, downloadable files) and keeps
-// what the game uploads (saves, logs, tracking events) as files in a store folder. Receipt
+// what the game uploads (saves, logs, tracking events, the guid of each social network id) as files in
+// a store folder. Receipt
 // verification always refuses.
 using System;
 using System.IO;
@@ -52,7 +53,11 @@ namespace GameServer
                 try { ctx = _listener.GetContext(); }
                 catch (Exception) { return; }
                 try { Answer(ctx); }
-                catch (Exception e) { Send(ctx.Response, 500, e.Message); }
+                catch (Exception e)
+                {
+                    // The answer failed part way, or the client went away: nothing more to send then.
+                    try { Send(ctx.Response, 500, e.Message); } catch (Exception) { }
+                }
             }
         }
 
@@ -66,6 +71,18 @@ namespace GameServer
 
             if (path == "time") { Send(ctx.Response, 200, "{\"now\":" + DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + "}"); return; }
             if (path == "verify") { Send(ctx.Response, 200, "{\"valid\":false}"); return; }
+            if (ctx.Request.HttpMethod == "POST" && path.StartsWith("social/"))
+            {
+                // A social network id keeps the guid that registered it first.
+                string registry = Path.Combine(_storeDir, path);
+                lock (this)
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(registry));
+                    if (!File.Exists(registry)) File.WriteAllText(registry, body);
+                    Send(ctx.Response, 200, File.ReadAllText(registry));
+                }
+                return;
+            }
             if (ctx.Request.HttpMethod == "POST")
             {
                 string file = Path.Combine(_storeDir, path);
