@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -43,6 +44,36 @@ public class AudioPlayer : MonoBehaviour
 		float startTime = 0f, float pitch = 1f, float fadeInTime = 0f, Transform follow = null, SoundGroup group = SoundGroup.Important, float duration = 0f)
 	{
 		throw new NotImplementedException();
+	}
+
+	/// <summary>
+	/// Plays the clip on a source of its own for the time given (a looping clip loops until then),
+	/// or once through when the time is 0; onStart and onEnd get the source as it starts and stops.
+	/// </summary>
+	public void PlaySoundEffectForTime(FCSoundClip clip, float time, Action<AudioSource> onStart, Action<AudioSource> onEnd)
+	{
+		AudioSource source = new GameObject(clip._audioClip.name).AddComponent<AudioSource>();
+		source.transform.SetParent(transform, false);
+		source.clip = clip._audioClip;
+		source.outputAudioMixerGroup = clip._mixer;
+		source.loop = clip._looping && time > 0f;
+		source.Play();
+		if (onStart != null)
+		{
+			onStart(source);
+		}
+		StartCoroutine(StopSoundAfter(source, time > 0f ? time : clip._audioClip.length, onEnd));
+	}
+
+	IEnumerator StopSoundAfter(AudioSource source, float time, Action<AudioSource> onEnd)
+	{
+		yield return new WaitForSeconds(time);
+		source.Stop();
+		if (onEnd != null)
+		{
+			onEnd(source);
+		}
+		Destroy(source.gameObject);
 	}
 
 	public void PlayRandomSoundEffect(FCSoundClip[] clips, float delay = 0f, float volume = 1f, Action<AudioSource> onStart = null, Action<AudioSource> onEnd = null)

@@ -4,4 +4,5 @@
 public enum BoardGenerationPhase
 {
     MidOutcome,
+    Final,
 }

@@ -16,11 +16,13 @@ public class CreditBalance : MonoBehaviour
         TotalCredits,
         Gems,
         FreeSpin,
+        LastWin,
     }
 
     public static CreditBalance instanceTotalCredits;
     public static CreditBalance instanceGems;
     public static CreditBalance instanceFreeSpin;
+    public static CreditBalance instanceLastWin;
 
     /// <summary>
     /// Seconds a count-up takes when the caller gives neither a time nor a step.
@@ -57,6 +59,9 @@ public class CreditBalance : MonoBehaviour
             case BalanceType.FreeSpin:
                 instanceFreeSpin = this;
                 break;
+            case BalanceType.LastWin:
+                instanceLastWin = this;
+                break;
         }
 
         // A top bar balance made after loading shows the player's balance at once.
@@ -75,6 +80,8 @@ public class CreditBalance : MonoBehaviour
             instanceGems = null;
         if (instanceFreeSpin == this)
             instanceFreeSpin = null;
+        if (instanceLastWin == this)
+            instanceLastWin = null;
     }
 
     /// <summary>
@@ -169,6 +176,14 @@ public class CreditBalance : MonoBehaviour
         }
 
         _countUpCor = null;
+    }
+
+    /// <summary>
+    /// Back to 0 at once.
+    /// </summary>
+    public void Reset()
+    {
+        SetCredits(0d);
     }
 
     void SetCredits(double credits)

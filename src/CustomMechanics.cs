@@ -9,6 +9,15 @@ public class CustomMechanics : MonoBehaviour
 {
     protected SlotMachineModel _model;
 
+    /// <summary>
+    /// Called by the model when the theme loads.
+    /// </summary>
+    public void Init(SlotMachineModel model)
+    {
+        _model = model;
+        Init();
+    }
+
     protected virtual void Init()
     {
         throw new NotImplementedException();

@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using UnityEngine;
 
@@ -10,28 +9,38 @@ public abstract class FlowMechanics : MonoBehaviour
 {
     public int executionOrder;
 
+    protected SlotMachineFlow _flow;
+
     /// <summary>
     /// Whether the step also runs, without being waited on, during bankroll simulation.
     /// </summary>
     public virtual bool _runDuringBankroll
     {
-        get { throw new NotImplementedException(); }
+        get { return false; }
+    }
+
+    /// <summary>
+    /// Whether the step holds the spin's end while it runs.
+    /// </summary>
+    public virtual bool _blocksFlow
+    {
+        get { return true; }
     }
 
     public virtual void Init(SlotMachineFlow flow)
     {
-        throw new NotImplementedException();
+        _flow = flow;
     }
 
     public virtual bool ShouldRun()
     {
-        throw new NotImplementedException();
+        return true;
     }
 
     public abstract IEnumerator ReelsHaveStopped();
 
     public virtual void Unload()
     {
-        throw new NotImplementedException();
+        _flow = null;
     }
 }

@@ -77,6 +77,8 @@ public class GameSettings : MonoBehaviour
 		instance = this;
 		// Loaded in the loading scene, and read by everything in the next one.
 		DontDestroyOnLoad(gameObject);
+		// The flows find the settings through Core.
+		Core.Register(this);
 	}
 
 	/// <summary>

@@ -169,6 +169,30 @@ public static class HelperMethods
 	/// <summary>
 	/// Shuffles the list in place (Fisher-Yates) with UnityEngine.Random.
 	/// </summary>
+	/// <summary>
+	/// Puts the object on the named layer; an unknown or empty name leaves it where it is.
+	/// </summary>
+	public static void ChangeLayer(GameObject go, string layerName)
+	{
+		int layer = LayerMask.NameToLayer(layerName);
+		if (layer >= 0)
+		{
+			go.layer = layer;
+		}
+	}
+
+	/// <summary>
+	/// Puts the transform's object and everything under it on the named layer.
+	/// </summary>
+	public static void ChangeLayersRecursively(Transform t, string layerName)
+	{
+		ChangeLayer(t.gameObject, layerName);
+		foreach (Transform child in t)
+		{
+			ChangeLayersRecursively(child, layerName);
+		}
+	}
+
 	public static void Shuffle<T>(IList<T> list)
 	{
 		for (int i = list.Count - 1; i > 0; --i)

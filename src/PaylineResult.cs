@@ -1,5 +1,6 @@
 /// <summary>
-/// One winning payline: the symbol, how many in a row and where they are.
+/// One win: the symbol, how many in a row, where they are and what they pay. A scatter win
+/// (symbols anywhere on the board) has payline index -1.
 /// </summary>
 public class PaylineResult
 {
@@ -13,7 +14,9 @@ public class PaylineResult
 
     public SymbolValue _symbol;
     public int _count;
+    public int _paylineIndex;
     public int[] _reelPositions;
     public int[] _symbolPositions;
+    public double _payOut;
     public ProcessPaylineData _processPaylineData;
 }

@@ -1,3 +1,4 @@
+using ServerCore.Enum;
 using UnityEngine;
 
 /// <summary>
@@ -5,4 +6,23 @@ using UnityEngine;
 /// </summary>
 public class ReelSpinVFXConfiguration : ScriptableObject
 {
+    public ReelSpinType _type;
+
+    /// <summary>
+    /// The effect is shown on the reel itself.
+    /// </summary>
+    public bool _reelEffect;
+
+    public bool _anticipationOn;
+    public bool _anticipationSecondaryOn;
+
+    /// <summary>
+    /// Effects of its own on the reel's symbols.
+    /// </summary>
+    public GameObject _reelVfx;
+
+    public bool HasReelVFX
+    {
+        get { return _reelVfx != null; }
+    }
 }

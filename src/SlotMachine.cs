@@ -12,8 +12,15 @@ public class SlotMachine : MonoBehaviour
     public enum State
     {
         Idle,
+        Spinning,
         HandlingResults,
+        MinigGame,
     }
+
+    /// <summary>
+    /// A theme's machine is the prefab at this Resources path followed by its id in lower case.
+    /// </summary>
+    public const string THEME_RESOURCE_PREFIX = "theme-";
 
     public static SlotMachine instance;
 
@@ -30,6 +37,14 @@ public class SlotMachine : MonoBehaviour
     public event Action<double> OnEndFreeSpins;
     public event Action<MiniGameBase, TreasurePrize, bool> OnEndMinigame;
     public event Action<double> OnBetAmountChange;
+    public event Action OnBeforeShowPaylineResults;
+    public event Action OnShowPaylineResults;
+
+    /// <summary>
+    /// Steps that hold the spin's end before and after the payline results show.
+    /// </summary>
+    public event Func<IEnumerator> OnBeforeShowPaylineResultsBlocking;
+    public event Func<IEnumerator> OnAfterShowPaylineResultsBlocking;
 
     // machine events
     public event Action<SlotMachineThemeConfig> OnLoad;
@@ -51,6 +66,12 @@ public class SlotMachine : MonoBehaviour
     public BigWinText _bigWin;
     public SpinTracking _spinTracking;
 
+    /// <summary>
+    /// The loaded theme goes under this; the reels under the reels holder.
+    /// </summary>
+    public Transform _themeRoot;
+    public Transform _reelsHolder;
+
     public bool _triedToSpin;
     public bool _isHandlingEndOfSpin;
     public bool _doneFreeSpinning;
@@ -59,8 +80,22 @@ public class SlotMachine : MonoBehaviour
     public bool _inBonusGame;
     public bool _inFreeSpinModeVfx;
     public bool _inFreeSpinModeOrWonFreeSpins;
+    public bool _isAutoSpinning;
+    public bool _editReelMode;
     public float _freeSpinsBannerShowDelay;
     public double _bonusGameWinnings;
+
+    /// <summary>
+    /// Above 0 while something (a drag on the reels) keeps spins from starting.
+    /// </summary>
+    public int _spinLockout;
+
+    public SpinResultSummary _lastSpinResultSummary;
+
+    /// <summary>
+    /// The running spin's payout, credited when its reels have landed.
+    /// </summary>
+    double _pendingPayout;
 
     State _state = State.Idle;
 
@@ -77,24 +112,69 @@ public class SlotMachine : MonoBehaviour
         get { return _state != State.Idle || _isHandlingEndOfSpin; }
     }
 
+    public bool _isSpinning
+    {
+        get { return _state == State.Spinning; }
+    }
+
     void Awake()
     {
         instance = this;
         _t = transform;
 
         _model = new SlotMachineModel();
+        // The big win banner is loaded before the machine.
+        _bigWin = Core.Get<BigWinText>();
 
         Brain brain = Brain.instance;
         brain._slotMachine = this;
         brain._slotMachineModel = _model;
+        brain._slotMachineSpinResolverModel = new SlotMachineSpinResolverModel();
         brain.CreatedSlotMachineModel(_model);
 
         FC.Debug.Log("SlotMachine: created");
     }
 
+    /// <summary>
+    /// Loads the theme's machine: its model (strips, paytable, bets), its flow and reels, and the
+    /// machine's buttons; the intro completes a frame later, once the flow has started.
+    /// </summary>
+    public void LoadTheme(SlotMachineLobbyConfig theme)
+    {
+        FC.Debug.Log("SlotMachine.LoadTheme: " + theme._id);
+        GameObject prefab = Resources.Load(THEME_RESOURCE_PREFIX + theme._id.ToLowerInvariant()) as GameObject;
+
+        // The theme's scripts wake once the machine knows the theme.
+        _themeRoot.gameObject.SetActive(false);
+        _themeConfig = Instantiate(prefab, _themeRoot).GetComponent<SlotMachineThemeConfig>();
+        _themeId = _themeConfig._id;
+        _model.Load(_themeConfig);
+        ReelSpinManager.instance._reelSpinList = _themeConfig._reelSpinList;
+        _themeRoot.gameObject.SetActive(true);
+        ReelManagerView.instance.OnMachineLoad(_themeConfig, _reelsHolder);
+
+        _state = State.Idle;
+        _uiManagerSlotMachine.gameObject.SetActive(true);
+        _uiManagerSlotMachine.ShowBet(_model._currentBetAmount);
+        if (OnLoad != null)
+        {
+            OnLoad(_themeConfig);
+        }
+        StartCoroutine(Intro());
+    }
+
+    IEnumerator Intro()
+    {
+        yield return null;
+        if (OnIntroComplete != null)
+        {
+            OnIntroComplete();
+        }
+    }
+
     public void ChangeState(State state)
     {
-        throw new NotImplementedException();
+        _state = state;
     }
 
     public void EmitOnBeforeReelsStopped()
@@ -115,14 +195,55 @@ public class SlotMachine : MonoBehaviour
             OnAfterSpinResultCalculation();
     }
 
-    public void SetLastSummaryAndLastWinSummary()
+    public void EmitOnBeforeShowPaylineResults()
     {
-        throw new NotImplementedException();
+        if (OnBeforeShowPaylineResults != null)
+            OnBeforeShowPaylineResults();
     }
 
+    public void EmitOnShowPaylineResults()
+    {
+        if (OnShowPaylineResults != null)
+            OnShowPaylineResults();
+    }
+
+    public IEnumerator EmitOnBeforeShowPaylineResultsBlocking()
+    {
+        return RunBlocking(OnBeforeShowPaylineResultsBlocking);
+    }
+
+    public IEnumerator EmitOnAfterShowPaylineResultsBlocking()
+    {
+        return RunBlocking(OnAfterShowPaylineResultsBlocking);
+    }
+
+    IEnumerator RunBlocking(Func<IEnumerator> steps)
+    {
+        if (steps == null)
+            yield break;
+        foreach (Func<IEnumerator> step in steps.GetInvocationList())
+        {
+            yield return StartCoroutine(step());
+        }
+    }
+
+    public void EmitOnEndOfSpinSequenceDone()
+    {
+        if (OnEndOfSpinSequenceDone != null)
+            OnEndOfSpinSequenceDone();
+    }
+
+    public void SetLastSummaryAndLastWinSummary()
+    {
+        _lastSpinResultSummary = _model._currentSpinResultSummary;
+    }
+
+    /// <summary>
+    /// A view of the theme's mechanics: the first component of the type on the loaded theme.
+    /// </summary>
     public T GetMechanicsView<T>() where T : Component
     {
-        throw new NotImplementedException();
+        return _themeConfig != null ? _themeConfig.GetComponentInChildren<T>(true) : null;
     }
 
     public bool IsSpecialSpinningOrWonSpecialSpins()
@@ -130,9 +251,153 @@ public class SlotMachine : MonoBehaviour
         throw new NotImplementedException();
     }
 
+    /// <summary>
+    /// The spin won free spins, outside free spins.
+    /// </summary>
+    public bool WonFreeSpins(SpinResultSummary summary = null)
+    {
+        summary = summary ?? _model._currentSpinResultSummary;
+        return summary._freeSpins > 0 && _model._spinType != SlotMachineModel.SpinType.FreeSpin;
+    }
+
+    /// <summary>
+    /// The spin won more free spins during free spins.
+    /// </summary>
+    public bool WonMoreFreeSpins(SpinResultSummary summary = null)
+    {
+        summary = summary ?? _model._currentSpinResultSummary;
+        return summary._freeSpins > 0 && _model._spinType == SlotMachineModel.SpinType.FreeSpin;
+    }
+
+    /// <summary>
+    /// Clears what the last spin shows: its paylines, its win and the symbols hidden for it.
+    /// </summary>
+    public void ResetSymbolsAndPaylineForSpin()
+    {
+        PaylineController.instance.HidePaylines();
+        if (CreditBalance.instanceLastWin != null)
+        {
+            CreditBalance.instanceLastWin.Reset();
+        }
+        if (OnResetForSpin != null)
+        {
+            OnResetForSpin();
+        }
+    }
+
+    /// <summary>
+    /// Starts a spin, unless one is running, something holds spins or the bet cannot be paid
+    /// (then the out-of-coins path runs). The model takes the bet and resolves the board drawn from
+    /// the strips; the reels then spin to it, by the quick stop sequence when quickStop.
+    /// </summary>
     public void SpinReels(bool quickStop)
     {
-        throw new NotImplementedException();
+        if (IsSpinningOrEndOfSpin || _spinLockout > 0 || _themeConfig == null)
+        {
+            return;
+        }
+        if (!_model.CanPayForSpin())
+        {
+            DoOutOfCoins(0f);
+            return;
+        }
+
+        _triedToSpin = true;
+        ResetSymbolsAndPaylineForSpin();
+        ChangeState(State.Spinning);
+
+        _model.Spin();
+        _pendingPayout = _model._currentSpinResultSummary._totalPayout;
+        FC.Debug.Log("SlotMachine.SpinReels: bet " + _model._lastBetAmount + ", board " + BoardToString(_model._symbolCollectionManagerModel._finalBoard) + ", payout " + _pendingPayout);
+
+        if (OnSpinStart != null)
+        {
+            OnSpinStart();
+        }
+
+        ReelSpinManager rsm = ReelSpinManager.instance;
+        rsm.StartSpin(rsm.PickSequence(_model, quickStop), () => StartCoroutine(ReelsHaveStopped()));
+
+        if (OnSpinStarted != null)
+        {
+            OnSpinStarted();
+        }
+    }
+
+    /// <summary>
+    /// The board row by row, the reels of a row split by spaces.
+    /// </summary>
+    static string BoardToString(SymbolSpriteData[][] board)
+    {
+        string text = string.Empty;
+        for (int row = 0; row < board[0].Length; row++)
+        {
+            text += row > 0 ? " / " : string.Empty;
+            for (int reel = 0; reel < board.Length; reel++)
+            {
+                text += (reel > 0 ? " " : string.Empty) + board[reel][row]._symbolValue;
+            }
+        }
+        return text;
+    }
+
+    /// <summary>
+    /// The reels have landed: the payout is credited, the balance counting up to it, then the
+    /// theme's flow handles the results. A flow whose steps do not end the spin themselves leaves
+    /// it to the machine.
+    /// </summary>
+    IEnumerator ReelsHaveStopped()
+    {
+        if (_pendingPayout > 0d)
+        {
+            if (OnBeforeCreditsAssign != null)
+            {
+                OnBeforeCreditsAssign();
+            }
+            Brain.instance._credits.AddCredits(_pendingPayout, true, CreditBalanceModel.Giver.SlotMachineWin);
+            _pendingPayout = 0d;
+            if (OnPayout != null)
+            {
+                OnPayout();
+            }
+        }
+
+        SlotMachineFlow flow = Core.Get<SlotMachineFlow>();
+        yield return StartCoroutine(flow.ReelsHaveStopped());
+
+        if (_isHandlingEndOfSpin)
+        {
+            EmitOnEndOfSpinSequenceDone();
+            _isHandlingEndOfSpin = false;
+            ChangeState(State.Idle);
+        }
+    }
+
+    /// <summary>
+    /// Shows the spin's win in the machine's win area, counting up.
+    /// </summary>
+    public void ShowCoinPile()
+    {
+        double payout = _model._currentSpinResultSummary._totalPayout;
+        if (payout > 0d && CreditBalance.instanceLastWin != null)
+        {
+            CreditBalance.instanceLastWin.AddCredits(payout, false, false, CreditBalanceModel.Giver.SlotMachineWin);
+        }
+    }
+
+    /// <summary>
+    /// The bet cannot be paid: after the delay a message says so.
+    /// </summary>
+    public void DoOutOfCoins(float delay)
+    {
+        StartCoroutine(OutOfCoins(delay));
+    }
+
+    IEnumerator OutOfCoins(float delay)
+    {
+        yield return new WaitForSeconds(delay);
+        FC.Debug.Log("SlotMachine.DoOutOfCoins: " + Brain.instance._credits.GetCredits() + " coins, bet " + _model._currentBetAmount);
+        Brain.instance.ShowGenericInfoMessage("You don't have enough coins for this bet.", null, "OK", "Out of coins");
     }
 
     public void SetAutoSpin(bool autoSpin)
@@ -142,22 +407,34 @@ public class SlotMachine : MonoBehaviour
 
     public void SetBetIndex(int index)
     {
-        throw new NotImplementedException();
+        _model.SetBetIndex(index);
+        _uiManagerSlotMachine.ShowBet(_model._currentBetAmount);
+        if (OnBetAmountChange != null)
+        {
+            OnBetAmountChange(_model._currentBetAmount);
+        }
     }
 
     public void SetBetIndexByAmount(double amount)
     {
-        throw new NotImplementedException();
+        SetBetIndex(_model.GetBetIndexForAmount(amount));
     }
 
+    /// <summary>
+    /// Moves the bet up or down the open amounts by the change, staying within them; no bet
+    /// changes while a spin runs.
+    /// </summary>
     public void ChangeBetIndex(int index, bool animate)
     {
-        throw new NotImplementedException();
+        if (!IsSpinningOrEndOfSpin)
+        {
+            SetBetIndex(_model._currentBetAmountIndex + index);
+        }
     }
 
     public void BetMax()
     {
-        throw new NotImplementedException();
+        SetBetIndex(_model._betAmounts.Length - 1);
     }
 
     public void SetBetButtonsNormal()
@@ -170,8 +447,16 @@ public class SlotMachine : MonoBehaviour
         throw new NotImplementedException();
     }
 
+    /// <summary>
+    /// Puts the machine's state in the save before the game writes it (on quit): the payout of a
+    /// spin whose reels have not landed yet is credited.
+    /// </summary>
     public void SaveData()
     {
-        throw new NotImplementedException();
+        if (_pendingPayout > 0d)
+        {
+            Brain.instance._credits.AddCredits(_pendingPayout, false, CreditBalanceModel.Giver.SlotMachineWin);
+            _pendingPayout = 0d;
+        }
     }
 }

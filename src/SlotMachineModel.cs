@@ -20,16 +20,30 @@ public class SlotMachineModel
     public event Action<SlotMachineThemeConfig> BeforeLoadingCustomMechanics;
     public event Action OnBeforeFinalBoardGeneration;
 
-    public SymbolCollectionManagerModel _symbolCollectionManagerModel;
+    /// <summary>
+    /// Raised with every payline's candidate results before the best of each is kept.
+    /// </summary>
+    public event Action<SymbolSpriteData[][], SlotMachineSpinResolverModel.RawSpinResults> OnBeforeDetermineBestResultOnPayline;
 
-    public double[] _betAmounts;
+    /// <summary>
+    /// Raised once a spin's results and their summary are made.
+    /// </summary>
+    public event Action<List<PaylineResult>, SpinResultSummary, SymbolSpriteData[][]> OnPostProcessSpinResults;
+
+    public SymbolCollectionManagerModel _symbolCollectionManagerModel = new SymbolCollectionManagerModel();
+
+    public double[] _betAmounts = new double[0];
     public int _currentBetAmountIndex;
     public double _currentBetAmount;
+
+    /// <summary>
+    /// The bet of the last spin.
+    /// </summary>
     public double _lastBetAmount;
 
     public SpinType _spinType;
-    public SpinResultSummary _currentSpinResultSummary;
-    public List<PaylineResult> _currentPaylineResults;
+    public SpinResultSummary _currentSpinResultSummary = new SpinResultSummary();
+    public List<PaylineResult> _currentPaylineResults = new List<PaylineResult>();
     public bool _gotBigWin;
     public bool _got5OAK;
     public bool _isFreeSpinningOrWonFreeSpins;
@@ -37,41 +51,185 @@ public class SlotMachineModel
     public int _numSpecialSpins;
     public bool _inReelEditMode;
 
-    public double GetBetAmount()
+    SlotMachineThemeConfig _theme;
+    CustomMechanics[] _customMechanics = new CustomMechanics[0];
+
+    SlotMachineSpinResolverModel _resolver
     {
-        throw new NotImplementedException();
+        get { return Brain.instance._slotMachineSpinResolverModel; }
     }
 
+    /// <summary>
+    /// Reads the theme: its symbols and strips, paytable, the game's paylines, the bets open to
+    /// the player and the theme's custom mechanics.
+    /// </summary>
+    public void Load(SlotMachineThemeConfig theme)
+    {
+        _theme = theme;
+        _symbolCollectionManagerModel.Load(theme);
+        _resolver.LoadPaylines(GameLoadingManager.instance._defaultPaylineFile);
+        _resolver.LoadPaytable(theme._paytable);
+        _betAmounts = new double[0];
+        UpdateBetAmounts();
+
+        if (BeforeLoadingCustomMechanics != null)
+        {
+            BeforeLoadingCustomMechanics(theme);
+        }
+        _customMechanics = theme.GetComponentsInChildren<CustomMechanics>();
+        foreach (CustomMechanics mechanics in _customMechanics)
+        {
+            mechanics.Init(this);
+        }
+    }
+
+    public double GetBetAmount()
+    {
+        return _currentBetAmount;
+    }
+
+    /// <summary>
+    /// The index of the smallest bet of at least the amount; the top bet when none is.
+    /// </summary>
     public int GetBetIndexForAmount(double amount)
     {
-        throw new NotImplementedException();
+        for (int i = 0; i < _betAmounts.Length; i++)
+        {
+            if (_betAmounts[i] >= amount)
+            {
+                return i;
+            }
+        }
+        return _betAmounts.Length - 1;
     }
 
     public bool IsMaxBetIndex()
     {
-        throw new NotImplementedException();
+        return _currentBetAmountIndex == _betAmounts.Length - 1;
+    }
+
+    /// <summary>
+    /// Sets the bet to the amount at the index, kept within the bets open.
+    /// </summary>
+    public void SetBetIndex(int index)
+    {
+        _currentBetAmountIndex = Math.Max(0, Math.Min(index, _betAmounts.Length - 1));
+        _currentBetAmount = _betAmounts[_currentBetAmountIndex];
     }
 
     /// <summary>
     /// Reads the bet amounts for the player's level and the theme again; true when they changed.
+    /// The bet stays the same amount when it is still open.
     /// </summary>
     public bool UpdateBetAmounts(bool maxBetUnlocked = false)
     {
-        throw new NotImplementedException();
+        double[] amounts = BetAmountManager.GetBetAmountsForLevelAndTheme(Brain.instance._xp._expLevel, _theme != null ? _theme._id : string.Empty, maxBetUnlocked);
+        bool changed = amounts.Length != _betAmounts.Length;
+        for (int i = 0; !changed && i < amounts.Length; i++)
+        {
+            changed = amounts[i] != _betAmounts[i];
+        }
+
+        double bet = _currentBetAmount;
+        _betAmounts = amounts;
+        SetBetIndex(GetBetIndexForAmount(bet));
+        return changed;
+    }
+
+    /// <summary>
+    /// A paid spin needs the bet in coins; free and special spins cost nothing.
+    /// </summary>
+    public bool CanPayForSpin()
+    {
+        return _numSpecialSpins > 0 || _numFreeSpins > 0 || Brain.instance._credits.GetCredits() >= _currentBetAmount;
     }
 
     public T GetCustomMechanics<T>() where T : CustomMechanics
     {
-        throw new NotImplementedException();
+        foreach (CustomMechanics mechanics in _customMechanics)
+        {
+            T found = mechanics as T;
+            if (found != null)
+            {
+                return found;
+            }
+        }
+        return null;
     }
 
+    /// <summary>
+    /// Starts a spin: a special or free spin when there are any left, else a paid one that takes
+    /// the bet; then the final board is drawn from the reel strips and resolved.
+    /// </summary>
+    public void Spin()
+    {
+        if (_numSpecialSpins > 0)
+        {
+            _spinType = SpinType.Special;
+            _numSpecialSpins--;
+        }
+        else if (_numFreeSpins > 0)
+        {
+            _spinType = SpinType.FreeSpin;
+            _numFreeSpins--;
+        }
+        else
+        {
+            _spinType = SpinType.Paid;
+            Brain.instance._credits.AddCredits(-_currentBetAmount, true, CreditBalanceModel.Giver.Other, 0, true);
+            PersistedData data = DataPersister.instance._data;
+            data.numSpins++;
+            data.totalCoinsBet += _currentBetAmount;
+        }
+        _lastBetAmount = _currentBetAmount;
+
+        if (OnBeforeFinalBoardGeneration != null)
+        {
+            OnBeforeFinalBoardGeneration();
+        }
+        SymbolSpriteData[][] board = _symbolCollectionManagerModel.GenerateFinalBoard(_spinType);
+
+        _currentPaylineResults = GetSpinResults(board);
+        _currentSpinResultSummary = GenerateSpinResultsSummary(_spinType, _currentPaylineResults, board);
+        _got5OAK = _currentPaylineResults.Exists(r => r._paylineIndex >= 0 && r._count == board.Length);
+        float bigWin = _theme._reelSpinList != null ? _theme._reelSpinList._bigWinAmount : 0f;
+        _gotBigWin = bigWin > 0f && _currentSpinResultSummary._totalPayout >= _lastBetAmount * bigWin;
+
+        if (OnPostProcessSpinResults != null)
+        {
+            OnPostProcessSpinResults(_currentPaylineResults, _currentSpinResultSummary, board);
+        }
+    }
+
+    /// <summary>
+    /// The board's wins at the current bet: the best of each payline, then the scatter win.
+    /// </summary>
     public List<PaylineResult> GetSpinResults(SymbolSpriteData[][] board)
     {
-        throw new NotImplementedException();
+        SlotMachineSpinResolverModel.RawSpinResults raw = _resolver.GetRawSpinResults(board, _currentBetAmount);
+        if (OnBeforeDetermineBestResultOnPayline != null)
+        {
+            OnBeforeDetermineBestResultOnPayline(board, raw);
+        }
+        return _resolver.GetBestResults(raw);
     }
 
     public SpinResultSummary GenerateSpinResultsSummary(SpinType spinType, List<PaylineResult> paylineResults, SymbolSpriteData[][] board)
     {
-        throw new NotImplementedException();
+        SpinResultSummary summary = new SpinResultSummary();
+        foreach (PaylineResult result in paylineResults)
+        {
+            summary._totalPayout += result._payOut;
+        }
+        summary._containsAnyWin = summary._totalPayout > 0d;
+        return summary;
+    }
+
+    /// <summary>
+    /// The symbol lands on the reel in the final board.
+    /// </summary>
+    public bool HasImportantLandingSymbol(int reel, SymbolValue value)
+    {
+        return Array.Exists(_symbolCollectionManagerModel._finalBoard[reel], data => data._symbolValue == value);
     }
 }

@@ -2,14 +2,54 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// A theme's setup on its prefab: id, symbols, reels, music and where its spins come from.
+/// A theme's setup on its prefab: id, symbols, reels, music and where its spins come from. Its
+/// reel strips and paytable are text assets, one row a line, fields split by tabs: a strip row
+/// names a reel's symbols from the top (reels of different lengths leave their ends empty), a
+/// paytable row a symbol and what 1, 2, 3... of it pay.
 /// </summary>
 public class SlotMachineThemeConfig : MonoBehaviour
 {
+    /// <summary>
+    /// The theme's art beside its symbols.
+    /// </summary>
+    [Serializable]
+    public class Config
+    {
+        public Sprite _reelBg;
+        public Sprite _reelBgFS;
+    }
+
     public string _id;
     public ServerSpinsManager.ServerSpinsType _SpinsType;
     public ReelsConfig _reelsConfig;
+    public ReelSpinList _reelSpinList;
     public FCSoundClip _music;
+    public Config _config = new Config();
+
+    public TextAsset _reelStrips;
+    public TextAsset _paytable;
+
+    /// <summary>
+    /// Scatters on the board that make a scatter win.
+    /// </summary>
+    public int _scatterWinCount = 3;
+
+    public Vector2 _SymbolSize = new Vector2(100f, 100f);
+    public float _ReelPadding;
+    public Vector2 _extraReelMask;
+    public bool _overlappingMasks;
+
+    /// <summary>
+    /// The strip position each reel shows when the theme loads.
+    /// </summary>
+    public int _reelStripStart;
+    public bool _usePerReelStripStart;
+    public int[] _perReelStripStart = new int[0];
+
+    /// <summary>
+    /// Played on each symbol of a payline when it is shown.
+    /// </summary>
+    public GameObject _fxPaylinePrefab;
 
     /// <summary>
     /// Set by SlotMachineFlow when the theme carries one.
@@ -17,8 +57,11 @@ public class SlotMachineThemeConfig : MonoBehaviour
     [HideInInspector]
     public bool _useNewFlow;
 
+    /// <summary>
+    /// The theme's symbols, the prefabs under it; hidden ones (inactive) only with includeHidden.
+    /// </summary>
     public Symbol[] GetSymbols(bool includeHidden = true)
     {
-        throw new NotImplementedException();
+        return GetComponentsInChildren<Symbol>(includeHidden);
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -10,8 +9,16 @@ public class Symbol : MonoBehaviour
     public SymbolAnimation _symbolAnimation;
     public SymbolStatic _symbolStatic;
 
+    /// <summary>
+    /// The group a value's name puts it in: "Hi_" symbols are high, "Mid" symbols mid.
+    /// </summary>
     public static SymbolType GetSymbolType(SymbolValue value)
     {
-        throw new NotImplementedException();
+        string name = value.ToString();
+        if (name.StartsWith("Hi_"))
+        {
+            return SymbolType.High;
+        }
+        return name.StartsWith("Mid") ? SymbolType.Mid : SymbolType.None;
     }
 }

@@ -148,24 +148,47 @@ public class UiManager : MonoBehaviour
 		throw new NotImplementedException();
 	}
 
+	/// <summary>
+	/// Leaves the lobby for the theme's machine: the lobby and its bottom bar go, the machine loads
+	/// the theme, and the window block the lobby tile set while loading is lifted.
+	/// </summary>
 	public void HideLobbyAndLoadSlotMachine(SlotMachineLobbyConfig theme, bool fromPromo, bool enterTournament)
 	{
-		throw new NotImplementedException();
+		FC.Debug.Log("UiManager.HideLobbyAndLoadSlotMachine: " + theme._id + (fromPromo ? " (promo)" : string.Empty));
+		_state = UiState.SlotMachine;
+		_parentState = UiState.SlotMachine;
+
+		UILobby.instance.Hide();
+		if (LobbyBottomBar.instance != null)
+		{
+			LobbyBottomBar.instance.Hide();
+		}
+
+		SlotMachine.instance.LoadTheme(theme);
+
+		WindowManager.instance.RemoveWindowBlock("Loading SlotMachine");
+		SetInStateTransition(false);
 	}
 
+	/// <summary>
+	/// The lobby can be left once the game has loaded and the lobby's entering animations are over.
+	/// </summary>
 	public bool CanLeaveLobby()
 	{
-		throw new NotImplementedException();
+		return _fullyLoaded && !_enteringLobbyAnimationsPlaying;
 	}
 
+	/// <summary>
+	/// A machine may load from the lobby while no full screen window is over it.
+	/// </summary>
 	public bool ShouldLoadSlotMachine()
 	{
-		throw new NotImplementedException();
+		return _state == UiState.Lobby && _currentFullScreenWindow == null;
 	}
 
 	public void SetInStateTransition(bool status)
 	{
-		throw new NotImplementedException();
+		_inStateTransition = status;
 	}
 
 	public bool IsThemeValidForGame(string themeId)
@@ -178,19 +201,32 @@ public class UiManager : MonoBehaviour
 		throw new NotImplementedException();
 	}
 
+	/// <summary>
+	/// The spin key does what the machine's spin button does.
+	/// </summary>
 	public void SpinReels()
 	{
-		throw new NotImplementedException();
+		SlotMachine.instance._uiManagerSlotMachine.Handle_spinButtonButtonDownEventInternal(false);
 	}
 
 	public void SetSlotMachineButtonStatus(bool status, bool immediate)
 	{
-		throw new NotImplementedException();
+		SlotMachine.instance._uiManagerSlotMachine.SetButtonStatus(status);
 	}
 
+	/// <summary>
+	/// Frees the assets no longer used, after the delay (a closed screen's, when close).
+	/// </summary>
 	public void UnloadAssets(float delay = 0f, bool close = false)
 	{
-		throw new NotImplementedException();
+		StartCoroutine(UnloadAssetsCor(delay, close));
+	}
+
+	IEnumerator UnloadAssetsCor(float delay, bool close)
+	{
+		yield return new WaitForSeconds(delay);
+		FC.Debug.Log("UiManager.UnloadAssets" + (close ? ": screen closed" : string.Empty));
+		yield return Resources.UnloadUnusedAssets();
 	}
 
 	public void QuitButtonPressed()

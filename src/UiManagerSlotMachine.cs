@@ -1,12 +1,57 @@
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// The slot machine's UI: bet buttons, win display and the next reward slider.
+/// The slot machine's UI: spin and bet buttons, the bet shown, win display and the next reward
+/// slider.
 /// </summary>
 public class UiManagerSlotMachine : MonoBehaviour
 {
     public NextRewardSlider _nextRewardSlider;
+    public Button _spinButton;
+    public Button _betDownButton;
+    public Button _betUpButton;
+    public Button _maxBetButton;
+    public TextBoxProxy _betText;
+
+    void Awake()
+    {
+        _spinButton.onClick.AddListener(() => Handle_spinButtonButtonDownEventInternal(false));
+        _betDownButton.onClick.AddListener(() => SlotMachine.instance.ChangeBetIndex(-1, true));
+        _betUpButton.onClick.AddListener(() => SlotMachine.instance.ChangeBetIndex(1, true));
+        _maxBetButton.onClick.AddListener(() => SlotMachine.instance.BetMax());
+    }
+
+    /// <summary>
+    /// The spin button: starts a spin (a quick stop one when asked), or stops the reels at once
+    /// while they spin.
+    /// </summary>
+    public void Handle_spinButtonButtonDownEventInternal(bool quickStop)
+    {
+        SlotMachine machine = SlotMachine.instance;
+        if (machine._isSpinning)
+        {
+            ReelSpinManager.instance.QuickStop();
+        }
+        else
+        {
+            machine.SpinReels(quickStop);
+        }
+    }
+
+    public void ShowBet(double amount)
+    {
+        _betText.text = amount.ToString("N0");
+    }
+
+    public void SetButtonStatus(bool status)
+    {
+        _spinButton.interactable = status;
+        _betDownButton.interactable = status;
+        _betUpButton.interactable = status;
+        _maxBetButton.interactable = status;
+    }
 
     public void SetUIAlpha(float alpha, float time = 0f)
     {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -12,6 +13,11 @@ public class WindowManager : MonoBehaviour
 	/// Raised when a window closes and no other is waiting.
 	/// </summary>
 	public event Action _onWindowCloseAndQueueEmpty;
+
+	/// <summary>
+	/// Why windows are held back now (a machine loading, ...).
+	/// </summary>
+	private readonly List<string> _blocks = new List<string>();
 
 	void Awake()
 	{
@@ -28,14 +34,22 @@ public class WindowManager : MonoBehaviour
 		throw new NotImplementedException();
 	}
 
+	/// <summary>
+	/// Holds windows back until the block is removed for the same reason.
+	/// </summary>
 	public void AddWindowBlock(string reason)
 	{
-		throw new NotImplementedException();
+		_blocks.Add(reason);
+	}
+
+	public void RemoveWindowBlock(string reason)
+	{
+		_blocks.Remove(reason);
 	}
 
 	public bool IsBlocked()
 	{
-		throw new NotImplementedException();
+		return _blocks.Count > 0;
 	}
 
 	public bool IsLoadingState()

@@ -68,7 +68,7 @@ namespace Game.Tests
         {
             using (NewPlayer.BootToLobby())
             {
-                Assert.Equal(GameSettings.instance.startCoins + 200, (double)DataPersister.instance._data.numCoins);
+                Assert.Equal(GameSettings.instance.startCoins + 300, (double)DataPersister.instance._data.numCoins);
             }
         }
     

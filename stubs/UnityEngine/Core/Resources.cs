@@ -70,6 +70,15 @@ namespace UnityEngine
 
         public static void UnloadAsset(Object assetToUnload) { }
 
+        /// <summary>Drops the text assets read from files; a later Load reads them again.</summary>
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            s_files.Clear();
+            AsyncOperation op = new AsyncOperation();
+            op.Complete();
+            return op;
+        }
+
         static Object LoadFile(string path)
         {
             if (s_files.TryGetValue(path, out Object cached)) return cached;

@@ -1,0 +1,7 @@
+/// <summary>
+/// The names of the game's own layers.
+/// </summary>
+public static class Layers
+{
+    public const string symbols = "Symbols";
+}

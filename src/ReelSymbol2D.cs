@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// A symbol on a 2D reel: shows the art of its symbol under its root, links the pieces of a tall
+/// symbol to their owner (the top piece) and trails a comet behind high symbols.
+/// </summary>
+public class ReelSymbol2D : ReelSymbol
+{
+    [SerializeField] private GameObject _comet;
+
+    public List<ReelSymbol2D> _TallSymbolRefs = new List<ReelSymbol2D>();
+
+    /// <summary>
+    /// The animation of the symbol shown in place of a missing one, when it has one.
+    /// </summary>
+    public SymbolAnimation _substituteAnimation;
+
+    private GameObject _art;
+    private SymbolAnimation _expandAnimation;
+
+    public override void SetSpriteData(SymbolSpriteData data, bool fromCycleSymbol = false, ReelSpinVFXConfiguration vfxConfig = null, string customSizedSymbolId = "")
+    {
+        base.SetSpriteData(data, fromCycleSymbol, vfxConfig, customSizedSymbolId);
+        _TallPos = data != null ? data._tallSymbolPosition : -1;
+        _TallSymbolHeight = data != null ? data._tallSymbolHeight : 0;
+        ShowArt(data != null ? data._symbol : null);
+    }
+
+    public override void ClearData()
+    {
+        base.ClearData();
+        ShowArt(null);
+        _substituteAnimation = null;
+        _AttachedTallSymbolOwner = null;
+        _TallSymbolRefs.Clear();
+        if (_expandAnimation != null)
+        {
+            Destroy(_expandAnimation.gameObject);
+            _expandAnimation = null;
+        }
+    }
+
+    private void ShowArt(Symbol symbol)
+    {
+        SymbolPoolManager.Return(_art);
+        _art = symbol != null ? SymbolPoolManager.Get(symbol, _symbolRoot) : null;
+    }
+
+    public bool IsMissingSprite()
+    {
+        return _art == null;
+    }
+
+    public void SetSubstituteSymbol(SymbolSpriteData data)
+    {
+        ShowArt(data._symbol);
+        _substituteAnimation = _art != null ? _art.GetComponent<SymbolAnimation>() : null;
+    }
+
+    public void SetTallSymbolOwner(ReelSymbol2D owner)
+    {
+        _AttachedTallSymbolOwner = owner;
+    }
+
+    public void CreateComet(SymbolSpriteData data)
+    {
+        FCUtils.SafeSetStatus(_comet, data != null && Symbol.GetSymbolType(data._symbolValue) == SymbolType.High);
+    }
+
+    public void UpdatePosition(float y, float z)
+    {
+        transform.localPosition = new Vector3(0f, y, z);
+    }
+
+    /// <summary>
+    /// The expanding symbol's animation flying to this symbol is kept here until the symbol is
+    /// cleared.
+    /// </summary>
+    public void SetExpandAnimation(SymbolAnimation animation, SymbolValue value)
+    {
+        if (_expandAnimation != null)
+        {
+            Destroy(_expandAnimation.gameObject);
+        }
+        _expandAnimation = animation;
+        _SymbolValue = value;
+    }
+
+    /// <summary>
+    /// Once the expanding animation covers it, the symbol's own art is hidden.
+    /// </summary>
+    public void HideAnimationAfterExpandAnimationSet()
+    {
+        FCUtils.SafeSetStatus(_art, false);
+    }
+}

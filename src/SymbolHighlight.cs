@@ -1,0 +1,7 @@
+/// <summary>
+/// How a reel symbol is highlighted when its win is shown.
+/// </summary>
+public enum SymbolHighlight
+{
+    Payline,
+}
