@@ -40,7 +40,7 @@ namespace Example
             Player.Quit();
             Console.Out.Flush();
             ProcessStartInfo start = new ProcessStartInfo(Environment.ProcessPath) { RedirectStandardInput = true, UseShellExecute = false };
-            start.ArgumentList.Add(typeof(Program).Assembly.Location);
+            if (Path.GetFileNameWithoutExtension(Environment.ProcessPath) == "dotnet") start.ArgumentList.Add(typeof(Program).Assembly.Location);
             using (Process child = Process.Start(start))
             {
                 child.StandardInput.Write(rest.ReadToEnd());
