@@ -33,12 +33,5 @@ namespace UnityEngine
         {
             Bools[name] = value;
         }
-
-        /// <summary>The value of a bool parameter or trigger (false when never set).</summary>
-        public bool GetBool(string name)
-        {
-            bool value;
-            return Bools.TryGetValue(name, out value) && value;
-        }
     }
 }
