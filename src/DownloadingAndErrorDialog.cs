@@ -19,7 +19,6 @@ public class DownloadingAndErrorDialog : MonoBehaviour
         Info,
     }
 
-    const string PREFAB_PATH = "DownloadingAndErrorDialog";
     const string DEFAULT_BUTTON_TEXT = "OK";
 
     public TextBoxProxy _title;
@@ -71,10 +70,11 @@ public class DownloadingAndErrorDialog : MonoBehaviour
         DownloadingAndErrorDialog dialog = GetInstance(dialogState);
         if (dialog == null)
         {
-            GameObject prefab = Resources.Load<GameObject>(PREFAB_PATH);
+            string path = GameSettings.instance._footprint.downloadingAndError;
+            GameObject prefab = Resources.Load<GameObject>(path);
             if (prefab == null)
             {
-                FC.Debug.LogError("DownloadingAndErrorDialog: no prefab at Resources/" + PREFAB_PATH);
+                FC.Debug.LogError("DownloadingAndErrorDialog: no prefab at Resources/" + path);
                 return;
             }
 
