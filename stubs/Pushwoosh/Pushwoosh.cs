@@ -51,15 +51,6 @@ public class Pushwoosh
     /// <summary>The device id for push, made once per run.</summary>
     public string HWID { get; private set; }
 
-    /// <summary>
-    /// Stand-in control: sets the payload of the push notification the app was "launched from"; it is
-    /// returned by GetLaunchNotification until ClearLaunchNotification.
-    /// </summary>
-    public static void StandInSetLaunchNotification(string payload)
-    {
-        Instance._launchNotification = payload;
-    }
-
     static void Record(string call)
     {
         StandInCalls.Add(call);

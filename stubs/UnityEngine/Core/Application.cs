@@ -44,7 +44,6 @@ namespace UnityEngine
         internal static bool _mouseHeld;
         public static Vector3 mousePosition { get; internal set; }
         public static int touchCount { get { return 0; } }
-        public static bool GetKeyDown(KeyCode key) { return key != KeyCode.None && _keyDown == key; }
         public static bool GetKeyUp(KeyCode key) { return key != KeyCode.None && _keyUp == key; }
         public static bool GetMouseButton(int button) { return button == 0 && _mouseHeld; }
     }

@@ -1,8 +1,6 @@
-// Stand-in for UnityEngine.AssetBundle (the Unity engine is not part of this project): a bundle holds the
-// assets the host registered under the bundle's name; a downloaded bundle file holds that name.
+// Stand-in for UnityEngine.AssetBundle (the Unity engine is not part of this project): a bundle holds its
+// assets by name.
 using System.Collections.Generic;
-using System.Text;
-using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
@@ -10,11 +8,11 @@ namespace UnityEngine
     {
         internal readonly Dictionary<string, Object> _assets = new Dictionary<string, Object>();
 
-        public static AssetBundle LoadFromMemory(byte[] binary) { return Player.FindBundle(Encoding.UTF8.GetString(binary).Trim()); }
-
-        public Object LoadAsset(string name) { Object o; return _assets.TryGetValue(name, out o) ? o : null; }
-        public AssetBundleRequest LoadAssetAsync(string name) { return new AssetBundleRequest { asset = LoadAsset(name), isDone = true, progress = 1f }; }
-        public void Unload(bool unloadAllLoadedObjects) { }
+        public AssetBundleRequest LoadAssetAsync(string name)
+        {
+            Object o;
+            return new AssetBundleRequest { asset = _assets.TryGetValue(name, out o) ? o : null, isDone = true, progress = 1f };
+        }
     }
 
     public sealed class AssetBundleRequest : AsyncOperation

@@ -142,16 +142,5 @@ namespace UnityEngine
 
         /// <summary>Finds an active GameObject by name, or by path ("A/B/C") from a root object.</summary>
         public static GameObject Find(string name) { return Player.Find(name); }
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (GameObject go in Player.LiveGameObjects()) if (go.activeInHierarchy && go.tag == tag) return go;
-            return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> l = new List<GameObject>();
-            foreach (GameObject go in Player.LiveGameObjects()) if (go.activeInHierarchy && go.tag == tag) l.Add(go);
-            return l.ToArray();
-        }
     }
 }

@@ -21,7 +21,6 @@ namespace UnityEngine.StandIn
         static readonly List<KeyValuePair<Object, float>> s_destroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<int, Action> s_scenes = new Dictionary<int, Action>();
         static readonly Dictionary<string, Object> s_assets = new Dictionary<string, Object>();
-        static readonly Dictionary<string, AssetBundle> s_bundles = new Dictionary<string, AssetBundle>();
         static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
         static int s_defer, s_buildingAsset, s_pendingScene = -1;
         static AsyncOperation s_pendingLoad;
@@ -53,16 +52,6 @@ namespace UnityEngine.StandIn
 
         /// <summary>Registers any asset (a ScriptableObject, a TextAsset, a sprite) under a Resources path.</summary>
         public static T Asset<T>(string path, T asset) where T : Object { Cloner.FillDefaults(asset, 0); s_assets[path] = asset; return asset; }
-
-        /// <summary>Registers an asset bundle: its assets by name; a bundle file with this name loads it.</summary>
-        public static AssetBundle Bundle(string name, IDictionary<string, Object> assets)
-        {
-            AssetBundle b = new AssetBundle { name = name };
-            foreach (KeyValuePair<string, Object> a in assets) b._assets[a.Key] = a.Value;
-            s_bundles[name] = b;
-            return b;
-        }
-        internal static AssetBundle FindBundle(string name) { AssetBundle b; return s_bundles.TryGetValue(name, out b) ? b : null; }
 
         /// <summary>Loads a registered scene now: every object not kept by DontDestroyOnLoad goes.</summary>
         public static void LoadScene(int index)
@@ -125,15 +114,13 @@ namespace UnityEngine.StandIn
         {
             foreach (Transform r in Roots.ToArray()) if (!r._destroyed) DestroyNow(r.gameObject);
             s_all.Clear(); Roots.Clear(); s_behaviours.Clear(); s_startQueue.Clear(); s_coroutines.Clear();
-            s_destroyQueue.Clear(); s_scenes.Clear(); s_assets.Clear(); s_bundles.Clear();
+            s_destroyQueue.Clear(); s_scenes.Clear(); s_assets.Clear();
             s_pendingLoad = null; s_pendingScene = -1; s_defer = 0; s_buildingAsset = 0; s_webRequests.Clear();
             Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = Time.fixedTime = 0f;
             Time.frameCount = 0; Time.timeScale = 1f;
             Input._keyDown = Input._keyUp = KeyCode.None; Input._mouseHeld = false;
             HasQuit = false; IsPaused = false;
         }
-
-        public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
 
         /// <summary>An active object by path from a root ("Canvas/Lobby/Tile"), or by name anywhere.</summary>
         public static GameObject Find(string path)

@@ -50,10 +50,6 @@ namespace UnityEngine.Events
             return Calls.ToArray();
         }
 
-        public void RemoveAllListeners()
-        {
-            Calls.Clear();
-        }
     }
 
     [Serializable]
