@@ -1,24 +1,17 @@
 using System;
-using System.Net.Http;
-using System.Text;
 using System.Threading.Tasks;
 
 /// <summary>
-/// Sends analytics events to the game's server: POST {GAME_SERVER_URL}/track with the event as
-/// JSON. Sending never blocks the frame loop: the request runs in the background and a failure is
-/// only logged.
+/// Sends analytics events to the game's server: POST track with the event as JSON, through
+/// RemoteSaves. Sending never blocks the frame loop, and a failure is only logged.
 /// </summary>
 public static class TrackingEngine
 {
-	private const string TRACK_ROUTE = "/track";
-
 	/// <summary>
 	/// While false, events are dropped (the debug bankroll tracker turns tracking off during its
 	/// autospins).
 	/// </summary>
 	public static bool isEnabled = true;
-
-	private static readonly HttpClient _http = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
 
 	/// <summary>
 	/// Sends the event: at once when sendNow is set (crashes, sessions, errors: events that must
@@ -42,7 +35,7 @@ public static class TrackingEngine
 	}
 
 	/// <summary>
-	/// Posts the event now, in the background.
+	/// Posts the event now.
 	/// </summary>
 	public static void Send(TrackingEvent trackingEvent)
 	{
@@ -58,35 +51,7 @@ public static class TrackingEngine
 			return;
 		}
 
-		string url = TrackUrl;
-		Task.Run(() => Post(url, json));
-	}
-
-	private static async Task Post(string url, string json)
-	{
-		try
-		{
-			using (StringContent content = new StringContent(json, Encoding.UTF8, "application/json"))
-			using (HttpResponseMessage response = await _http.PostAsync(url, content).ConfigureAwait(false))
-			{
-				if (!response.IsSuccessStatusCode)
-				{
-					FC.Debug.Log("TrackingEngine: upload refused: " + (int)response.StatusCode + " " + url);
-				}
-			}
-		}
-		catch (Exception e)
-		{
-			FC.Debug.Log("TrackingEngine: upload failed: " + e.GetType().Name + ", " + e.Message + " " + url);
-		}
-	}
-
-	/// <summary>
-	/// The server's base URL (RemoteSaves.ServerUrl: the setting GAME_SERVER_URL, default
-	/// http://127.0.0.1:5080) and the track route.
-	/// </summary>
-	private static string TrackUrl
-	{
-		get { return RemoteSaves.ServerUrl + TRACK_ROUTE; }
+		RemoteSaves.Post("track", json).ContinueWith(upload =>
+			FC.Debug.Log("TrackingEngine: upload failed: " + RemoteSaves.ErrorOf(upload)), TaskContinuationOptions.NotOnRanToCompletion);
 	}
 }
