@@ -81,14 +81,14 @@ public class GenericDialog : WindowV2
 	{
 		_canClose = true;
 		TryCloseCb(true);
-		TryHide(animate:false);
+		TryHide(false);
 	}
 
 	public void NoButtonClicked()
 	{
 		_canClose = true;
 		TryCloseCb(false);
-		TryHide(animate:false);
+		TryHide(false);
 	}
 
 	private void TryCloseCb(bool yes)

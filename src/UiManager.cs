@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
+using DG.Tweening;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// Owns the game's screens: which one is up (lobby or slot machine), the windows over them and
@@ -46,6 +48,18 @@ public class UiManager : MonoBehaviour
 
 	public event Action _onLobbyShow;
 
+	/// <summary>
+	/// Told true when the screen darkens behind a window, false when it clears.
+	/// </summary>
+	public event Action<bool> _onBlackScreenChanged;
+
+	/// <summary>
+	/// The full-screen layer behind the top window, with the art of the textured style.
+	/// </summary>
+	public Image _blackLayer;
+	public Sprite _blackLayerTexture;
+	private int _blackLayerCount;
+
 	public bool InSlotMachine
 	{
 		get { return _state == UiState.SlotMachine; }
@@ -54,6 +68,12 @@ public class UiManager : MonoBehaviour
 	void Awake()
 	{
 		instance = this;
+
+		if (_blackLayer != null)
+		{
+			_blackLayer.gameObject.SetActive(false);
+			_blackLayer.GetOrAddComponent<Button>().onClick.AddListener(BlackLayerClicked);
+		}
 	}
 
 	void Start()
@@ -239,19 +259,124 @@ public class UiManager : MonoBehaviour
 		throw new NotImplementedException();
 	}
 
-	public void AddBlackLayer(BlackLayer.Style style, float time = 0f, float delay = 0f)
+	/// <summary>
+	/// Darkens the screen behind the top window: the layer fades to alpha over time after the delay.
+	/// Layers are counted; the screen clears when each added one is removed.
+	/// </summary>
+	public void AddBlackLayer(BlackLayer.Style style, float time = 0f, float delay = 0f, float alpha = 1f)
 	{
-		throw new NotImplementedException();
+		_blackLayerCount++;
+		if (_blackLayer == null)
+		{
+			return;
+		}
+
+		_blackLayer.sprite = style == BlackLayer.Style.Textured ? _blackLayerTexture : null;
+		CanvasGroup cg = _blackLayer.GetOrAddComponent<CanvasGroup>();
+		DOTween.Kill(cg);
+		if (!_blackLayer.gameObject.activeSelf)
+		{
+			cg.alpha = 0f;
+			_blackLayer.gameObject.SetActive(true);
+		}
+		RestoreBlackLayerOrder();
+		cg.DOFade(alpha, time).SetDelay(delay);
+
+		if (_blackLayerCount == 1 && _onBlackScreenChanged != null)
+		{
+			_onBlackScreenChanged(true);
+		}
 	}
 
+	/// <summary>
+	/// Takes one layer away; the last one fades out over time and the screen clears.
+	/// </summary>
 	public void RemoveBlackLayer(float time)
 	{
-		throw new NotImplementedException();
+		if (_blackLayerCount == 0)
+		{
+			FC.Debug.LogWarning("UiManager.RemoveBlackLayer: no black layer");
+			return;
+		}
+
+		_blackLayerCount--;
+		if (_blackLayer == null)
+		{
+			return;
+		}
+
+		if (_blackLayerCount > 0)
+		{
+			RestoreBlackLayerOrder();
+			return;
+		}
+
+		CanvasGroup cg = _blackLayer.GetOrAddComponent<CanvasGroup>();
+		DOTween.Kill(cg);
+		cg.DOFade(0f, time).OnComplete(() => _blackLayer.gameObject.SetActive(false));
+
+		if (_onBlackScreenChanged != null)
+		{
+			_onBlackScreenChanged(false);
+		}
 	}
 
+	public bool HasBlackLayer()
+	{
+		return _blackLayerCount > 0;
+	}
+
+	/// <summary>
+	/// Sorts the black layer on its own (over or under an effect that is not a window).
+	/// </summary>
+	public void SetBlackLayerOrder(string sortingLayerName, int order)
+	{
+		if (_blackLayer == null)
+		{
+			return;
+		}
+
+		Canvas canvas = _blackLayer.GetOrAddComponent<Canvas>();
+		canvas.overrideSorting = true;
+		canvas.sortingLayerName = sortingLayerName;
+		canvas.sortingOrder = order;
+	}
+
+	/// <summary>
+	/// Back in the windows' order, just behind the top window (over everything when none is up).
+	/// </summary>
 	public void RestoreBlackLayerOrder()
 	{
-		throw new NotImplementedException();
+		if (_blackLayer == null)
+		{
+			return;
+		}
+
+		Canvas canvas = _blackLayer.GetComponent<Canvas>();
+		if (canvas != null)
+		{
+			canvas.overrideSorting = false;
+		}
+
+		Transform layer = _blackLayer.transform;
+		WindowV2 window = WindowManager.instance != null ? WindowManager.instance.GetCurrentWindow() : null;
+		layer.SetAsLastSibling();
+		if (window != null && window.transform.parent == layer.parent)
+		{
+			layer.SetSiblingIndex(window.transform.GetSiblingIndex());
+		}
+	}
+
+	/// <summary>
+	/// A tap on the black layer closes the top window when the window allows it.
+	/// </summary>
+	void BlackLayerClicked()
+	{
+		WindowV2 window = WindowManager.instance.GetCurrentWindow();
+		if (window != null && window._tryCloseFromBackClick)
+		{
+			window.TryHide(false);
+		}
 	}
 
 	/// <summary>
@@ -274,14 +399,29 @@ public class UiManager : MonoBehaviour
 		return reason + ": " + DataPersister.instance._data.GetSaveInfo();
 	}
 
+	/// <summary>
+	/// A message with one button (two when secondButtonText is given); onButton runs when the first
+	/// is pressed. closeFromBlack: a tap on the black layer or the close button may dismiss it,
+	/// otherwise a button must be pressed.
+	/// </summary>
 	public void ShowGenericDialog(string title, string message, Action onButton, string buttonText, string secondButtonText, bool closeFromBlack)
 	{
-		throw new NotImplementedException();
+		WindowManager.instance.TryShowWindow(GameSettings.instance._footprint.generic, (window) =>
+		{
+			window._tryCloseFromBackClick = closeFromBlack;
+			((GenericDialog)window).SetData(title, message, (yes) =>
+			{
+				if (yes && onButton != null)
+				{
+					onButton();
+				}
+			}, buttonText, secondButtonText, !closeFromBlack);
+		});
 	}
 
 	public void ShowWIPDialog()
 	{
-		throw new NotImplementedException();
+		WindowManager.instance.TryShowWindow(GameSettings.instance._footprint.workInProgress);
 	}
 
 	public void ShowPaytable(PaytablePage.Layout page, int index)

@@ -1,13 +1,45 @@
 using System;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 /// <summary>
-/// A button inside a window, tied to its window by WindowV2.Init.
+/// A button inside a window, tied to its window by WindowV2.Init: a click calls the method named
+/// _method on _target (as the button's persistent click event would), unless the window is blocked
+/// (opening, closing, ...).
 /// </summary>
-public class WindowButton : MonoBehaviour
+public class WindowButton : MonoBehaviour, IPointerClickHandler
 {
+	public MonoBehaviour _target;
+	public string _method;
+
+	private WindowV2 _window;
+
 	public void Init(WindowV2 window)
 	{
-		throw new NotImplementedException();
+		_window = window;
+	}
+
+	public void OnPointerClick(PointerEventData eventData)
+	{
+		if (_window != null && _window.IsBlocked())
+		{
+			FC.Debug.Log("WindowButton " + name + ": window blocked, click ignored");
+			return;
+		}
+
+		if (_target == null || string.IsNullOrEmpty(_method))
+		{
+			return;
+		}
+
+		MethodInfo method = _target.GetType().GetMethod(_method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+		if (method == null)
+		{
+			FC.Debug.LogError("WindowButton " + name + ": " + _target.GetType().Name + " has no " + _method);
+			return;
+		}
+
+		method.Invoke(_target, null);
 	}
 }

@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class WindowsTests
+    {
+        const string Windows = "Cameras/Root/ui-manager(Clone)/Windows/";
+
+        static string Title(WindowV2 window) { return window.transform.Find("Title").GetComponent<TextBoxProxy>().text; }
+
+        [Fact]
+        public void TwoDialogsAskedAtOnceShowOneAfterTheOtherAndAnswerTheirCallbacks() { NewPlayer.Run(typeof(WindowsTests), nameof(TwoDialogs)); }
+
+        static void TwoDialogs()
+        {
+            using GameServer.Server server = NewPlayer.BootToLobby();
+            int answers = 0, emptied = 0;
+            WindowManager.instance._onWindowCloseAndQueueEmpty += () => emptied++;
+            UiManager.instance.ShowGenericDialog("First", "one", () => answers++, "Yes", "No", false);
+            UiManager.instance.ShowGenericDialog("Second", "two", () => answers += 10, "OK", "", true);
+            Player.Run(0.5f);
+
+            WindowV2 first = WindowManager.instance.GetCurrentWindow();
+            Assert.Equal("First", Title(first));
+            Assert.Null(Player.Find(Windows + "generic-dialog(Clone)/Close"));
+            Assert.Equal(first._blackAlpha, Player.Find(Windows + "BlackLayer").GetComponent<CanvasGroup>().alpha, 2);
+            // An answer is required: a tap on the black layer does not close it.
+            Player.Tap(Windows + "BlackLayer");
+            Player.Run(0.5f);
+            Assert.Same(first, WindowManager.instance.GetCurrentWindow());
+
+            Player.Tap(Windows + "generic-dialog(Clone)/Yes");
+            Player.Run(0.5f);
+            Assert.Equal(1, answers);
+            WindowV2 second = WindowManager.instance.GetCurrentWindow();
+            Assert.Equal("Second", Title(second));
+            Assert.Null(Player.Find(Windows + "generic-dialog(Clone)/No"));
+            Assert.Equal(0, emptied);
+
+            // Dismissed from the black layer: no answer.
+            Player.Tap(Windows + "BlackLayer");
+            Player.Run(0.5f);
+            Assert.Equal(1, answers);
+            Assert.Equal(1, emptied);
+            Assert.False(WindowManager.instance.IsShowingWindow());
+            Assert.Null(Player.Find(Windows + "BlackLayer"));
+        }
+
+        [Fact]
+        public void BlockedWindowsWaitAndShowByPriorityAndButtonsWaitForTheWindowToOpen() { NewPlayer.Run(typeof(WindowsTests), nameof(BlocksAndPriority)); }
+
+        static void BlocksAndPriority()
+        {
+            using GameServer.Server server = NewPlayer.BootToLobby();
+            WindowManager wm = WindowManager.instance;
+            List<string> shown = new List<string>();
+            wm.AddWindowBlock("test");
+            wm.AddWindowBlock("test 2");
+            wm.TryShowWindow("wip-dialog", w => shown.Add("low"));
+            wm.TryShowWindow("wip-dialog", w => shown.Add("high"), BusyBehaviour.Queue, 5);
+            wm.TryShowWindow("generic-dialog", w => shown.Add("dropped"), BusyBehaviour.Queue, 9);
+            wm.RemoveFromQueue("generic-dialog");
+            wm.RemoveWindowBlock("test");
+            Player.Run(0.5f);
+            Assert.Empty(shown);
+            Assert.False(wm.IsShowingWindow());
+
+            wm.RemoveWindowBlock("test 2");
+            Assert.Equal(new[] { "high" }, shown);
+            Assert.True(wm.IsLoadingState());
+            // Still opening: the close button waits.
+            Player.Tap(Windows + "wip-dialog(Clone)/Close");
+            Player.Run(0.5f);
+            Assert.False(wm.IsLoadingState());
+            Assert.Equal(new[] { "high" }, shown);
+
+            Player.Tap(Windows + "wip-dialog(Clone)/Close");
+            Player.Run(0.5f);
+            Assert.Equal(new[] { "high", "low" }, shown);
+        }
+    }
+}
