@@ -126,6 +126,7 @@ namespace Example
                 s._value = value;
                 s._symbolStatic = Child(s.gameObject, new GameObject("Art").transform).gameObject.AddComponent<SymbolStatic>();
             }
+            MechanicsScenes.Theme(go, id);
         }
 
         /// <summary>

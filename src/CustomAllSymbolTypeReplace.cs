@@ -134,6 +134,7 @@ public class CustomAllSymbolTypeReplace : CustomMechanics
 
         if (_currentReplacement != null)
         {
+            FC.Debug.Log("CustomAllSymbolTypeReplace: every " + _typeToReplace + " symbol becomes " + _currentReplacement._value);
             for (int x = 0, xMax = board.Length; x < xMax; x++)
             {
                 for (int y = 0, yMax = board[x].Length; y < yMax; y++)

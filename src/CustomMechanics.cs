@@ -1,13 +1,13 @@
-using System;
 using UnityEngine;
 
 /// <summary>
 /// A theme's own rule on top of the plain spin (symbol replacement, respins, bonus points, ...),
-/// set up by the slot machine model when the theme loads.
+/// set up by the slot machine model when the theme loads and unloaded when another one does.
 /// </summary>
 public class CustomMechanics : MonoBehaviour
 {
     protected SlotMachineModel _model;
+    protected Brain _brain;
 
     /// <summary>
     /// Called by the model when the theme loads.
@@ -15,16 +15,21 @@ public class CustomMechanics : MonoBehaviour
     public void Init(SlotMachineModel model)
     {
         _model = model;
+        _brain = Brain.instance;
         Init();
     }
 
+    /// <summary>
+    /// The mechanics hook into the model's spin events here.
+    /// </summary>
     protected virtual void Init()
     {
-        throw new NotImplementedException();
     }
 
+    /// <summary>
+    /// Undoes what Init hooked, when the model loads another theme.
+    /// </summary>
     public virtual void Unload()
     {
-        throw new NotImplementedException();
     }
 }

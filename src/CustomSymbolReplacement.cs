@@ -198,6 +198,10 @@ public sealed class CustomSymbolReplacement : CustomMechanics
                 }
             }
         }
+        foreach (KeyValuePair<SymbolValue, SymbolValue> entry in _overrideSymbols)
+        {
+            FC.Debug.Log("CustomSymbolReplacement: " + entry.Key + " -> " + entry.Value);
+        }
     }
 
     private SymbolValue GetReplacement(SymbolValue old, int reel)

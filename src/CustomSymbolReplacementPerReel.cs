@@ -225,5 +225,6 @@ public class CustomSymbolReplacementPerReel : CustomMechanics
                 }
             }
         }
+        FC.Debug.Log("CustomSymbolReplacementPerReel: path " + path + ", " + string.Join(" ", _perReelOverrideSymbols));
     }
 }

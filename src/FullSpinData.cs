@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 /// <summary>
@@ -6,8 +5,14 @@ using System.Collections.Generic;
 /// </summary>
 public class FullSpinData
 {
+    public SpinResultSummary _summary;
+    public List<PaylineResult> _paylineResults;
+    public SymbolSpriteData[][] _board;
+
     public FullSpinData(SpinResultSummary summary, List<PaylineResult> paylineResults, SymbolSpriteData[][] board)
     {
-        throw new NotImplementedException();
+        _summary = summary;
+        _paylineResults = paylineResults;
+        _board = board;
     }
 }

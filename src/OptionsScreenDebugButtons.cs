@@ -19,6 +19,7 @@ public class OptionsScreenDebugButtons : MonoBehaviour
     }
 
     public static event Action<OptionsScreenDebugButtons, DebugButtonsHandler, List<DebugButton>> _debugButtonsFirstPageOverride;
+    public static event Action<OptionsScreenDebugButtons, DebugButtonsHandler, List<DebugButton>> _debugButtonsSecondPageOverride;
 
     /// <summary>
     /// Whether the admin UI is on.
@@ -40,7 +41,7 @@ public class OptionsScreenDebugButtons : MonoBehaviour
         _onAdminUiStatus -= cb;
     }
 
-    public DebugButton AddButton(string label, UnityAction onClick, bool closeOnClick, Visiblity visibility)
+    public DebugButton AddButton(string label, UnityAction onClick, bool closeOnClick = true, Visiblity visibility = Visiblity.SlotMachine)
     {
         throw new NotImplementedException();
     }

@@ -22,6 +22,11 @@ public class ReelSpinManager : MonoBehaviour
 
     public static ReelSpinManager instance;
 
+    /// <summary>
+    /// A reel starts a block that shows a symbol of its own in place of the reel's special ones.
+    /// </summary>
+    public event Action<int, SymbolValue> OnPerReelReplacement;
+
     public ReelSpinList _reelSpinList;
 
     /// <summary>
@@ -58,7 +63,29 @@ public class ReelSpinManager : MonoBehaviour
     /// </summary>
     public bool CheckSingleConditionBlock(ReelSpinConditionBlock block, FullSpinData spinData, int[] scatterCount, int reel)
     {
-        throw new NotImplementedException();
+        if (block._symbol != SymbolValue.None)
+        {
+            int count = 0;
+            int lastReel = reel >= 0 ? reel : spinData._board.Length - 1;
+            for (int r = 0; r <= lastReel; r++)
+            {
+                foreach (SymbolSpriteData cell in spinData._board[r])
+                {
+                    if (cell._symbolValue == block._symbol)
+                    {
+                        count++;
+                    }
+                }
+            }
+            if (count < block._minCount || (block._maxCount > 0 && count > block._maxCount))
+            {
+                return false;
+            }
+        }
+
+        double bet = SlotMachine.instance._model._currentBetAmount;
+        double ratio = bet > 0d ? spinData._summary._totalPayout / bet : 0d;
+        return ratio >= block._minWinRatio && (block._maxWinRatio <= 0f || ratio <= block._maxWinRatio);
     }
 
     /// <summary>
@@ -201,6 +228,10 @@ public class ReelSpinManager : MonoBehaviour
             info._started = true;
             _infos._moved[reelIndex] = 0f;
             reel.SetReelVFX(info._vfx);
+            if (info._perReelReplacement != SymbolValue.None && OnPerReelReplacement != null)
+            {
+                OnPerReelReplacement(reelIndex, info._perReelReplacement);
+            }
             info.PlaySFX(reelIndex, _reelSpinList, _currentSequence, ref _scatterCount, ref _lastLandingSoundTime);
         }
 

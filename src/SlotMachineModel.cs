@@ -21,6 +21,12 @@ public class SlotMachineModel
     public event Action OnBeforeFinalBoardGeneration;
 
     /// <summary>
+    /// A special (mystery) symbol comes off a reel strip: the theme's mechanics may replace it.
+    /// </summary>
+    public delegate void ReelSpecialSymbolHandler(ref SymbolValue value, int reelId, int reelStripPos);
+    public event ReelSpecialSymbolHandler OnReelSpecialSymbol;
+
+    /// <summary>
     /// Raised with every payline's candidate results before the best of each is kept.
     /// </summary>
     public event Action<SymbolSpriteData[][], SlotMachineSpinResolverModel.RawSpinResults> OnBeforeDetermineBestResultOnPayline;
@@ -31,6 +37,7 @@ public class SlotMachineModel
     public event Action<List<PaylineResult>, SpinResultSummary, SymbolSpriteData[][]> OnPostProcessSpinResults;
 
     public SymbolCollectionManagerModel _symbolCollectionManagerModel = new SymbolCollectionManagerModel();
+    public ReelsConfig _reelsConfig;
 
     public double[] _betAmounts = new double[0];
     public int _currentBetAmountIndex;
@@ -65,7 +72,12 @@ public class SlotMachineModel
     /// </summary>
     public void Load(SlotMachineThemeConfig theme)
     {
+        foreach (CustomMechanics mechanics in _customMechanics)
+        {
+            mechanics.Unload();
+        }
         _theme = theme;
+        _reelsConfig = theme._reelsConfig;
         _symbolCollectionManagerModel.Load(theme);
         _resolver.LoadPaylines(GameLoadingManager.instance._defaultPaylineFile);
         _resolver.LoadPaytable(theme._paytable);
@@ -76,11 +88,23 @@ public class SlotMachineModel
         {
             BeforeLoadingCustomMechanics(theme);
         }
-        _customMechanics = theme.GetComponentsInChildren<CustomMechanics>();
+        _customMechanics = theme.GetComponentsInChildren<CustomMechanics>(true);
         foreach (CustomMechanics mechanics in _customMechanics)
         {
             mechanics.Init(this);
         }
+    }
+
+    /// <summary>
+    /// What a special symbol on a reel strip shows, after the mechanics had their say.
+    /// </summary>
+    public SymbolValue GetReelSpecialSymbol(SymbolValue value, int reelId, int reelStripPos)
+    {
+        if (OnReelSpecialSymbol != null)
+        {
+            OnReelSpecialSymbol(ref value, reelId, reelStripPos);
+        }
+        return value;
     }
 
     public double GetBetAmount()

@@ -29,8 +29,15 @@ public class SlotMachineSpinResolverModel
     /// </summary>
     public Dictionary<SymbolValue, double[]> _paytable = new Dictionary<SymbolValue, double[]>();
 
+    /// <summary>
+    /// A symbol by its name; special symbols also by their short names (SP1 for Hi_Special1).
+    /// </summary>
     public static SymbolValue StringToSymbolValue(string name)
     {
+        if (System.Text.RegularExpressions.Regex.IsMatch(name, @"^SP\d+$"))
+        {
+            name = "Hi_Special" + name.Substring(2);
+        }
         SymbolValue value;
         return Enum.TryParse(name, out value) ? value : SymbolValue.None;
     }

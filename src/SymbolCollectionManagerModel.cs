@@ -29,6 +29,11 @@ public class SymbolCollectionManagerModel
     /// </summary>
     public bool _usingBlankSymbols;
 
+    /// <summary>
+    /// The spin replays a board it had before (a respin holds it), so picks made for it stay.
+    /// </summary>
+    public bool _IsOrWillReplay;
+
     SymbolValue[][] _strips;
     Dictionary<SymbolValue, Symbol> _symbols = new Dictionary<SymbolValue, Symbol>();
     List<Symbol> _substitutes = new List<Symbol>();
@@ -83,6 +88,23 @@ public class SymbolCollectionManagerModel
         _finalBoard = BoardAt(_lastFinalBoardPositions);
     }
 
+    /// <summary>
+    /// The name the theme gives the symbol: its prefab's, else the value's.
+    /// </summary>
+    public string GetNameForSymbolId(SymbolValue value)
+    {
+        Symbol symbol = GetSymbol(value);
+        return symbol != null ? symbol.name : value.ToString();
+    }
+
+    /// <summary>
+    /// The reel strip position is one of the reel's rows on the final board.
+    /// </summary>
+    public bool IsPositionOnFinalBoard(int reelId, int reelStripPosition)
+    {
+        return Wrap(reelId, reelStripPosition - _lastFinalBoardPositions[reelId]) < _finalBoard[reelId].Length;
+    }
+
     public Symbol GetSymbol(SymbolValue value)
     {
         Symbol symbol;
@@ -125,8 +147,13 @@ public class SymbolCollectionManagerModel
     SymbolSpriteData GetSpriteData(int reel, int stripPosition)
     {
         int pos = Wrap(reel, stripPosition);
-        SymbolSpriteData data = new SymbolSpriteData(GetSymbol(_strips[reel][pos]), false);
-        data._symbolValue = _strips[reel][pos];
+        SymbolValue value = _strips[reel][pos];
+        if (value.ToString().StartsWith("Hi_Special"))
+        {
+            value = Brain.instance._slotMachineModel.GetReelSpecialSymbol(value, reel, pos);
+        }
+        SymbolSpriteData data = new SymbolSpriteData(GetSymbol(value), false);
+        data._symbolValue = value;
         data._reelStripPosition = pos;
         return data;
     }

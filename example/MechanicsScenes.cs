@@ -1,0 +1,56 @@
+// The host's part for the theme reel mechanics (J6): the mechanics that the Taxi and UE themes' machine
+// prefabs carry, added in code to the themes MachineScenes builds. Both spin strips with mystery symbols
+// (example/data/mech-reels.txt): Taxi replaces them by the weights of example/data/taxi-mystery.txt and
+// may turn every mid symbol of a losing board into one; UE replaces them per reel.
+using UnityEngine;
+
+namespace Example
+{
+    using static Scenes;
+
+    public static class MechanicsScenes
+    {
+        public static void Theme(GameObject go, string id)
+        {
+            if (id != "Taxi" && id != "UE") return;
+            SlotMachineThemeConfig config = go.GetComponent<SlotMachineThemeConfig>();
+            config._reelStrips = DataText("mech-reels.txt");
+            Symbol mystery = Child(go.transform.Find("Symbols").gameObject, "Hi_Special1").AddComponent<Symbol>();
+            mystery._value = SymbolValue.Hi_Special1;
+            mystery._symbolStatic = Child(mystery.gameObject, "Art").AddComponent<SymbolStatic>();
+
+            GameObject mechanics = Child(go, "Mechanics");
+            if (id == "Taxi")
+            {
+                mechanics.AddComponent<CustomSymbolReplacement>()._SymbolReplacementData = DataText("taxi-mystery.txt");
+                mechanics.AddComponent<CustomRespins>();
+                CustomAllSymbolTypeReplace fall = mechanics.AddComponent<CustomAllSymbolTypeReplace>();
+                fall._typeToReplace = SymbolType.Mid;
+                fall._triggerChance = 0.2f;
+                // Only a board without scatters falls.
+                fall._preCheckReelSpinConditionBlock = new ReelSpinConditionBlock { _symbol = SymbolValue.Hi_Scatter, _minCount = 0, _maxCount = 0 };
+            }
+            else
+            {
+                CustomSymbolReplacementPerReel perReel = mechanics.AddComponent<CustomSymbolReplacementPerReel>();
+                perReel._globalWeights = new[] { Weight(SymbolValue.Mid4, 2), Weight(SymbolValue.Mid5, 1) };
+                perReel._weightsPerReel = new CustomSymbolReplacementPerReel.WeightsPerReel[5];
+                for (int i = 0; i < 5; i++)
+                    perReel._weightsPerReel[i] = new CustomSymbolReplacementPerReel.WeightsPerReel { _chanceToOverride = 0.25f, _weights = new[] { Weight(SymbolValue.Mid7, 2), Weight(SymbolValue.Hi_Wild, 1) } };
+                perReel._multiReelOverrides = new[] { new CustomSymbolReplacementPerReel.MultiReelOverride { _chanceToOverride = 0.2f, _reelIndexes = new[] { 1, 2, 3 }, _symbolValue = SymbolValue.Mid6 } };
+            }
+        }
+
+        static SymbolValueWeightPair Weight(SymbolValue value, int weight)
+        {
+            return new SymbolValueWeightPair { _symbolValue = value, _weight = weight };
+        }
+
+        static GameObject Child(GameObject parent, string name)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+    }
+}
