@@ -118,6 +118,7 @@ namespace Example
 
             go.AddComponent<SlotMachineFlow>();
             Child(go, new GameObject("PaylinesFlow").transform).gameObject.AddComponent<PaylinesFlow>();
+            Child(go, new GameObject("TournamentPointsFlow").transform).gameObject.AddComponent<TournamentPointsFlow>();
 
             Transform symbols = Child(go, new GameObject("Symbols").transform);
             foreach (SymbolValue value in Symbols)

@@ -179,6 +179,14 @@ public class CreditBalance : MonoBehaviour
     }
 
     /// <summary>
+    /// Adds to what the text shows, not to the balance: the start a count-up runs from.
+    /// </summary>
+    public void AddStartCredits(double credits)
+    {
+        ShowCredits(_shownCredits + credits);
+    }
+
+    /// <summary>
     /// Back to 0 at once.
     /// </summary>
     public void Reset()

@@ -112,6 +112,14 @@ public class GameLoadingManager : MonoBehaviour
             winNotifLoad = null;
         }
 
+        if (footprint.tournamentLobbyBadge.IsNotEmpty())
+        {
+            var badgeLoad = alm.RequestGameObjectLoad(footprint.tournamentLobbyBadge);
+            while (badgeLoad._loading)
+                yield return 1;
+            badgeLoad = null;
+        }
+
         // The lobby is stretched to fill the UI canvas: it is anchored at zero with no size
         // difference from its parent.
         var lobby = alm.RequestGameObjectLoad(

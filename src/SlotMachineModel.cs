@@ -246,6 +246,10 @@ public class SlotMachineModel
             summary._totalPayout += result._payOut;
         }
         summary._containsAnyWin = summary._totalPayout > 0d;
+        if (TournamentDataManager.instance != null && TournamentDataManager.instance.IsBettingInTournament())
+        {
+            summary._tournamentPoints = summary._totalPayout;
+        }
         return summary;
     }
 

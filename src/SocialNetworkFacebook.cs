@@ -13,6 +13,12 @@ public static class SocialNetworkFacebook
 		throw new NotImplementedException();
 	}
 
+	/// <summary>The address of a Facebook user's profile picture, square or large.</summary>
+	public static string GetFacebookPicFilename(string facebookId, bool large)
+	{
+		return "https://graph.facebook.com/" + facebookId + "/picture?type=" + (large ? "large" : "square");
+	}
+
 	public static void GiveConnectReward()
 	{
 		throw new NotImplementedException();

@@ -11,6 +11,9 @@ public class SpinResultSummary
     public int _specialSpins;
     public int _minigamePlays;
 
+    /// <summary>The points the spin scores in the tournament being played (its payout), else 0.</summary>
+    public double _tournamentPoints;
+
     /// <summary>
     /// Data a theme's mechanics attached to the spin under a key.
     /// </summary>

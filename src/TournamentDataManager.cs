@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Threading.Tasks;
 using JsonFx.Json;
 using UnityEngine;
@@ -13,6 +14,8 @@ public class TournamentDataManager : MonoBehaviour
 {
     const string TOURNAMENTS_FILE = "tournaments.json";
     const float RETRY_SECONDS = 30f;
+    const string LEADERBOARD_FOLDER = "leaderboards/";
+    const string SCORE_KEY_PREFIX = "tournament_";
 
     public static TournamentDataManager instance;
 
@@ -25,9 +28,14 @@ public class TournamentDataManager : MonoBehaviour
     public Tournament[] _tournaments;
     public bool _tournamentsOnTuning;
 
+    /// <summary>The leaderboard of the tournament the player plays, as the server last sent it.</summary>
+    public LeaderboardRank[] _leaderboard;
+    public Sprite[] _guestSprites;
+
     public event Action<Tournament> TournamentStarted;
     public event Action TournamentEnded;
     public event Action<Tournament[]> TournamentListUpdated;
+    public event Action<LeaderboardRank[]> LeaderboardUpdated;
 
     Coroutine _downloading;
 
@@ -139,28 +147,151 @@ public class TournamentDataManager : MonoBehaviour
         return false;
     }
 
+    /// <summary>
+    /// The tournament running now on the theme (any theme when null), else null.
+    /// </summary>
+    public Tournament GetRunningTournament(string themeId)
+    {
+        if (_tournaments == null)
+        {
+            return null;
+        }
+
+        DateTime now = ServerTimeManager.instance.GetServerTimeUtcNow();
+        foreach (Tournament tournament in _tournaments)
+        {
+            if (now >= tournament.startTime && now < tournament.endTime && (themeId == null || tournament.theme == themeId))
+            {
+                return tournament;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// The spins played now count for a tournament: the machine's theme has one running and the
+    /// player's level opens it.
+    /// </summary>
+    public bool IsBettingInTournament()
+    {
+        return TournamentActive(true) && CanPlayInTournament();
+    }
+
+    /// <summary>
+    /// Adds a spin's points to the player's score in the tournament of the machine being played,
+    /// kept in the save under the tournament's key.
+    /// </summary>
+    public void AddPointsToView(double points)
+    {
+        Tournament tournament = GetRunningTournament(SlotMachine.instance._themeId);
+        if (tournament == null)
+        {
+            return;
+        }
+
+        _data = tournament;
+        double score = GetScore(tournament) + points;
+        Brain.instance.GetGenericKeyValueCollection().Set(SCORE_KEY_PREFIX + tournament.key, score.ToString("R", CultureInfo.InvariantCulture));
+        FC.Debug.Log("TournamentDataManager.AddPointsToView: " + points.ToString("N0") + " points, score " + score.ToString("N0") + " in " + tournament.key);
+    }
+
+    /// <summary>The player's score in the tournament, from the save.</summary>
+    public double GetScore(Tournament tournament)
+    {
+        GenericKeyValueCollection values = Brain.instance.GetGenericKeyValueCollection();
+        string saved;
+        double score;
+        if (values != null && values._values != null && values._values.TryGetValue(SCORE_KEY_PREFIX + tournament.key, out saved)
+            && double.TryParse(saved, NumberStyles.Float, CultureInfo.InvariantCulture, out score))
+        {
+            return score;
+        }
+        return 0d;
+    }
+
+    /// <summary>
+    /// Sends the player's score in the tournament they play to the server, which answers with the
+    /// tournament's leaderboard (kept in _leaderboard, and LeaderboardUpdated raised).
+    /// </summary>
     public void PostTournamentScore(bool final, bool showResults)
     {
-        throw new NotImplementedException();
+        Tournament tournament = _data ?? GetRunningTournament(UiManager.instance.InSlotMachine ? SlotMachine.instance._themeId : null);
+        if (tournament == null)
+        {
+            return;
+        }
+
+        PersistedData pd = DataPersister.instance._data;
+        LeaderboardRank mine = new LeaderboardRank
+        {
+            s = GetScore(tournament),
+            n = DataPersister.instance._FirstName,
+            g = pd.guid,
+            f = pd.fbUserId,
+        };
+        FC.Debug.Log("TournamentDataManager.PostTournamentScore: " + tournament.key + " score(" + mine.s.ToString("N0") + ") final(" + final + ") showResults(" + showResults + ")");
+        StartCoroutine(PostScore(tournament, JsonWriter.Serialize(mine)));
     }
 
+    IEnumerator PostScore(Tournament tournament, string json)
+    {
+        Task<string> request = RemoteSaves.Post(LEADERBOARD_FOLDER + tournament.key, json);
+        while (!request.IsCompleted)
+        {
+            yield return null;
+        }
+
+        if (request.Status != TaskStatus.RanToCompletion)
+        {
+            FC.Debug.LogWarning("TournamentDataManager: posting the score failed: " + RemoteSaves.ErrorOf(request));
+            yield break;
+        }
+
+        _leaderboard = JsonReader.Deserialize<LeaderboardRank[]>(request.Result);
+        if (LeaderboardUpdated != null)
+        {
+            LeaderboardUpdated(_leaderboard);
+        }
+    }
+
+    /// <summary>The player's winnings in the tournament they play: their score while it runs.</summary>
     public double GetCurrentWinnings()
     {
-        throw new NotImplementedException();
+        return _data == null ? 0d : GetScore(_data);
     }
 
+    /// <summary>A spin's payout as a multiple of its bet, the scale of the ranged win sounds.</summary>
     public double CheckPointsToCoinsGuam(double payout)
     {
-        throw new NotImplementedException();
+        double bet = SlotMachine.instance._model._lastBetAmount;
+        return bet > 0d ? payout / bet : 0d;
     }
 
+    /// <summary>The player's level opens the tournament running on the machine's theme.</summary>
     public bool CanPlayInTournament()
     {
-        throw new NotImplementedException();
+        Tournament tournament = GetRunningTournament(SlotMachine.instance._themeId);
+        return tournament != null && (int)DataPersister.instance._data.xpLevel >= tournament.GetLockLevel();
     }
 
+    /// <summary>A progressive tournament runs on the machine's theme.</summary>
     public bool ProgressiveTournamentActive()
     {
-        throw new NotImplementedException();
+        return TryGetProgressiveTournament(SlotMachine.instance._themeId) != null;
+    }
+
+    /// <summary>A guest's picture, picked by the guid from _guestSprites; null when there are none.</summary>
+    public Sprite GetGuestSprite(string guid)
+    {
+        if (_guestSprites == null || _guestSprites.Length == 0 || string.IsNullOrEmpty(guid))
+        {
+            return null;
+        }
+        int hash = 0;
+        foreach (char c in guid)
+        {
+            hash = hash * 31 + c;
+        }
+        return _guestSprites[(hash & int.MaxValue) % _guestSprites.Length];
     }
 }

@@ -404,6 +404,11 @@ public class UiManager : MonoBehaviour
 	/// is pressed. closeFromBlack: a tap on the black layer or the close button may dismiss it,
 	/// otherwise a button must be pressed.
 	/// </summary>
+	public void ShowTournamentLobbyWindow()
+	{
+		WindowManager.instance.TryShowWindow(GameSettings.instance._footprint.tournamentLobbyWindow);
+	}
+
 	public void ShowGenericDialog(string title, string message, Action onButton, string buttonText, string secondButtonText, bool closeFromBlack)
 	{
 		WindowManager.instance.TryShowWindow(GameSettings.instance._footprint.generic, (window) =>

@@ -1,14 +1,16 @@
 // Stand-in for the game's server (not part of this project): a small HTTP server on 127.0.0.1 that
 // answers from a data folder (tuning, promos, tournaments, spin blobs, downloadable files) and keeps
-// what the game uploads (saves, logs, tracking events, the guid of each social network id) as files in
+// what the game uploads (saves, logs, tracking events, tournament scores, the guid of each social network id) as files in
 // a store folder. Receipt
 // verification always refuses.
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
@@ -80,6 +82,24 @@ namespace GameServer
                     Directory.CreateDirectory(Path.GetDirectoryName(registry));
                     if (!File.Exists(registry)) File.WriteAllText(registry, body);
                     Send(ctx.Response, 200, File.ReadAllText(registry));
+                }
+                return;
+            }
+            if (ctx.Request.HttpMethod == "POST" && path.StartsWith("leaderboards/"))
+            {
+                // A player's score replaces their earlier one; the answer is the board, best first.
+                string board = Path.Combine(_storeDir, path + ".json");
+                lock (this)
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(board));
+                    JArray rows = File.Exists(board) ? JArray.Parse(File.ReadAllText(board)) : new JArray();
+                    JObject mine = JObject.Parse(body);
+                    foreach (JToken row in rows.Where(r => (string)r["g"] == (string)mine["g"]).ToList()) row.Remove();
+                    rows.Add(mine);
+                    JArray ranked = new JArray(rows.OrderByDescending(r => (double)r["s"]));
+                    for (int i = 0; i < ranked.Count; i++) ranked[i]["r"] = i;
+                    File.WriteAllText(board, ranked.ToString());
+                    Send(ctx.Response, 200, ranked.ToString());
                 }
                 return;
             }

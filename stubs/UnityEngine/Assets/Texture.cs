@@ -30,6 +30,17 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
         }
+
+        /// <summary>Takes a PNG's size from its header (no pixels are kept); false for other data.</summary>
+        public bool LoadImage(byte[] data)
+        {
+            byte[] png = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A };
+            if (data == null || data.Length < 24 || !System.Linq.Enumerable.SequenceEqual(System.Linq.Enumerable.Take(data, 8), png))
+                return false;
+            width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
+            height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+            return true;
+        }
     }
 
     public class GUI
