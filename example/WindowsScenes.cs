@@ -1,6 +1,7 @@
 // The host's part for the window framework: the window root and black layer of the UI manager's prefab,
-// and the window prefabs the game loads (the generic and work-in-progress dialogs), built in code with the game's own
-// components (art is blank).
+// the top bar's options button, and the window prefabs the game loads (the generic and work-in-progress
+// dialogs, the options screen), built in code with the game's own components (art is blank).
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -15,6 +16,8 @@ namespace Example
         {
             footprint.generic = "generic-dialog";
             footprint.workInProgress = "wip-dialog";
+            footprint.options = "options-screen";
+            Player.Prefab(footprint.options, Options);
             Player.Prefab(footprint.generic, go => GenericDialog(go, "No"));
             Player.Prefab(footprint.workInProgress, go =>
             {
@@ -33,6 +36,91 @@ namespace Example
             UiManager ui = go.GetComponent<UiManager>();
             ui._blackLayer = Ui("BlackLayer", windows.transform, typeof(Image), typeof(CanvasGroup)).GetComponent<Image>();
             ui._blackLayerTexture = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+        }
+
+        /// <summary>The top bar's options button, which glows after a while without a touch, its support badge, and the bar's fade.</summary>
+        public static void TopBar(GameObject go)
+        {
+            LobbyTopBar bar = go.GetComponent<LobbyTopBar>();
+            WindowButton options = Button("Options", go.transform, bar, "OptionsButtonPressed", "OPTIONS");
+            UserInactivityAnimation idle = options.gameObject.AddComponent<UserInactivityAnimation>();
+            GameObject glow = Ui("Glow", options.transform, typeof(Image));
+            glow.SetActive(false);
+            SetField(idle, "_fx", glow);
+            SetField(idle, "_startDelay", 20f);
+            bar._supportBadge = Badge(options.transform);
+
+            // The bar is not under the windows' canvas: it darkens with the black layer through its own fade.
+            uGUIFadeController fade = Ui("Fade", go.transform, typeof(Image)).AddComponent<uGUIFadeController>();
+            fade._fadeView = fade.GetComponent<Image>();
+            fade._fadeView.enabled = false;
+        }
+
+        static void SetField(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+        }
+
+        static NotificationBadge Badge(Transform parent)
+        {
+            NotificationBadge badge = Ui("Badge", parent).AddComponent<NotificationBadge>();
+            badge._text = Text("Text", badge.transform);
+            badge.gameObject.SetActive(false);
+            return badge;
+        }
+
+        static SlideToggleControl Slide(string name, Transform parent)
+        {
+            SlideToggleControl toggle = Ui(name, parent, typeof(Image)).AddComponent<SlideToggleControl>();
+            Text("Label", toggle.transform, name);
+            toggle._knob = Ui("Knob", toggle.transform, typeof(Image)).transform;
+            toggle._onArt = Text("On", toggle.transform, "ON").gameObject;
+            toggle._offArt = Text("Off", toggle.transform, "OFF").gameObject;
+            return toggle;
+        }
+
+        /// <summary>The options screen: a settings tab (music, sounds, notifications) and a help tab.</summary>
+        static void Options(GameObject go)
+        {
+            go.AddComponent<RectTransform>();
+            OptionsScreen options = go.AddComponent<OptionsScreen>();
+            Button("Close", go.transform, options, "CloseButton", "X");
+            options._closeGameButton = Button("Quit", go.transform, options, "QuitButtonPressed", "QUIT GAME").gameObject;
+            options._version = Text("Version", go.transform);
+
+            GenericTabManager tabs = Ui("Tabs", go.transform).AddComponent<GenericTabManager>();
+            string[] names = { "Settings", "Help" };
+            tabs._tabs = new GenericTabManager.Tab[names.Length];
+            for (int i = 0; i < names.Length; i++)
+            {
+                WindowButton tabButton = Button(names[i] + "Tab", go.transform, tabs, "SelectTab", names[i].ToUpperInvariant());
+                tabButton._intArgument = i;
+                tabs._tabs[i] = new GenericTabManager.Tab
+                {
+                    _buttonImage = tabButton.GetComponent<Image>(),
+                    _tabRoot = Ui(names[i], tabs.transform),
+                    _active = Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero),
+                    _inactive = Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero),
+                };
+            }
+
+            Transform settings = tabs._tabs[0]._tabRoot.transform;
+            options._musicToggle = Slide("Music", settings);
+            options._soundEffectToggle = Slide("Sounds", settings);
+            options._notificationsToggle = Ui("Notifications", settings, typeof(Image)).AddComponent<ToggleButton>();
+            options._notificationsToggle._onArt = Text("On", options._notificationsToggle.transform, "NOTIFICATIONS ON").gameObject;
+            options._notificationsToggle._offArt = Text("Off", options._notificationsToggle.transform, "NOTIFICATIONS OFF").gameObject;
+            options._paytableButton = Button("Paytable", settings, options, "ShowPaytable", "PAYTABLE").gameObject;
+
+            Transform help = tabs._tabs[1]._tabRoot.transform;
+            options._feedbackButton = Button("Feedback", help, options, "FeedbackButtonPressed", "FEEDBACK").transform;
+            options._contactUsButton = Button("ContactUs", help, options, "FeedbackButtonPressed", "CONTACT US").gameObject;
+            options._supportBadge = Badge(options._contactUsButton.transform);
+            options._reviewGameButton = Button("Review", help, options, "ReviewButtonPressed", "RATE US").gameObject;
+            options._fbConnectButtonText = Text("Text", Button("Facebook", help, options, "FacebookButtonPressed").transform);
+            Button("EmailFriend", help, options, "EmailFriendButtonPressed", "EMAIL A FRIEND");
+            Button("TextFriend", help, options, "TextFriendButtonPressed", "TEXT A FRIEND");
+            options._restorePurchasesButton = Button("RestorePurchases", help, options, "RestorePurchasesButtonPressed", "RESTORE PURCHASES").gameObject;
         }
 
         internal static WindowButton Button(string name, Transform parent, MonoBehaviour target, string method, string label = null)

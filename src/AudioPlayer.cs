@@ -35,15 +35,73 @@ public class AudioPlayer : MonoBehaviour
 		_globalAudio = globalAudio;
 	}
 
-	public void SetGroupEnabled(SoundGroup group, bool status)
+	bool[] _groupDisabled = new bool[Enum.GetValues(typeof(SoundGroup)).Length];
+
+	/// <summary>
+	/// The groups follow the player's sound and music settings once the save is loaded, and again
+	/// whenever another save replaces it.
+	/// </summary>
+	IEnumerator Start()
 	{
-		throw new NotImplementedException();
+		while (DataPersister.instance == null)
+		{
+			yield return null;
+		}
+		DataPersister.instance.AddOnDataLoadedCallback(FollowSettings);
 	}
 
+	void FollowSettings(PersistedData data)
+	{
+		SetGroupEnabled(SoundGroup.Important, data.sounds);
+		SetGroupEnabled(SoundGroup.Music, data.music);
+	}
+
+	public void SetGroupEnabled(SoundGroup group, bool status)
+	{
+		_groupDisabled[(int)group] = !status;
+		FC.Debug.Log("AudioPlayer.SetGroupEnabled: " + group + (status ? " on" : " off"));
+	}
+
+	public bool GetGroupEnabled(SoundGroup group)
+	{
+		return !_groupDisabled[(int)group];
+	}
+
+	/// <summary>
+	/// Plays the clip after the delay on a source of its own, for duration (once through when 0);
+	/// nothing plays for a missing clip or a disabled group.
+	/// </summary>
 	public void PlaySoundEffect(FCSoundClip clip, float delay = 0f, float volume = 1f, Action<AudioSource> onStart = null, Action<AudioSource> onEnd = null,
 		float startTime = 0f, float pitch = 1f, float fadeInTime = 0f, Transform follow = null, SoundGroup group = SoundGroup.Important, float duration = 0f)
 	{
-		throw new NotImplementedException();
+		if (!FCSoundClip.IsValid(clip) || !GetGroupEnabled(group))
+		{
+			return;
+		}
+		StartCoroutine(PlaySoundEffectCor(clip, delay, volume, onStart, onEnd, startTime, pitch, follow, duration));
+	}
+
+	IEnumerator PlaySoundEffectCor(FCSoundClip clip, float delay, float volume, Action<AudioSource> onStart, Action<AudioSource> onEnd,
+		float startTime, float pitch, Transform follow, float duration)
+	{
+		if (delay > 0f)
+		{
+			yield return new WaitForSeconds(delay);
+		}
+		PlaySoundEffectForTime(clip, duration, source =>
+		{
+			source.volume = volume;
+			source.pitch = pitch;
+			source.time = startTime;
+			if (follow != null)
+			{
+				source.transform.position = follow.position;
+			}
+			if (onStart != null)
+			{
+				onStart(source);
+			}
+		}, onEnd);
 	}
 
 	/// <summary>

@@ -76,8 +76,35 @@ public class LobbyTopBar : MonoBehaviour
 		throw new NotImplementedException();
 	}
 
+	/// <summary>
+	/// The options button: the options screen opens through the window queue.
+	/// </summary>
+	public void OptionsButtonPressed()
+	{
+		WindowManager.instance.TryShowWindow(GameSettings.instance._footprint.options);
+	}
+
+	/// <summary>
+	/// Support replies the player has not read; set by the support service when one is set up
+	/// (OptionsScreen.ShowFaq: none is in this build).
+	/// </summary>
+	public static int _unreadSupportReplies;
+
+	public NotificationBadge _supportBadge;
+
+	/// <summary>
+	/// The bar's support badge and the open options screen's show the unread support replies.
+	/// </summary>
 	public void UpdateCustomerSupportBadgeCount()
 	{
-		throw new NotImplementedException();
+		if (_supportBadge != null)
+		{
+			_supportBadge.SetBadgeNumber(_unreadSupportReplies);
+		}
+
+		if (OptionsScreen.instance != null && OptionsScreen.instance._supportBadge != null)
+		{
+			OptionsScreen.instance._supportBadge.SetBadgeNumber(_unreadSupportReplies);
+		}
 	}
 }

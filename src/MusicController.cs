@@ -88,18 +88,83 @@ public class MusicController : MonoBehaviour
 		return persister == null || persister._data == null || persister._data.music;
 	}
 
+	/// <summary>
+	/// Plays the open machine's music (its theme has one track: index 0).
+	/// </summary>
 	public void PlayMusic(int index, bool restart)
 	{
-		throw new NotImplementedException();
+		SlotMachineThemeConfig theme = SlotMachine.instance != null ? SlotMachine.instance._themeConfig : null;
+		if (theme == null || !FCSoundClip.IsValid(theme._music) || index != 0)
+		{
+			FC.Debug.LogWarning("MusicController.PlayMusic: no music " + index + " in this machine");
+			return;
+		}
+
+		Play(new FCMusicClip { _audioClip = theme._music._audioClip, _mixer = theme._music._mixer }, restart);
 	}
 
+	/// <summary>
+	/// Told the fade's time, target volume and delay, so other sounds can follow the music.
+	/// </summary>
+	public event Action<float, float, float> OnFadeMusic;
+
+	/// <summary>
+	/// Fades the music out to silence, or back in to full volume (muted still while the music
+	/// setting is off), over time after the delay; the one track here is index 0.
+	/// </summary>
 	public void FadeMusic(float time, bool fadeIn, float delay, int index)
 	{
-		throw new NotImplementedException();
+		float volume = fadeIn ? 1f : 0f;
+		StopFade();
+		_source.mute = !MusicOn();
+		if (time <= 0f && delay <= 0f)
+		{
+			_source.volume = volume;
+		}
+		else
+		{
+			_fadeCor = StartCoroutine(FadeCor(time, volume, delay));
+		}
+
+		if (OnFadeMusic != null)
+		{
+			OnFadeMusic(time, volume, delay);
+		}
 	}
 
+	private Coroutine _fadeCor;
+
+	void StopFade()
+	{
+		if (_fadeCor != null)
+		{
+			StopCoroutine(_fadeCor);
+			_fadeCor = null;
+		}
+	}
+
+	IEnumerator FadeCor(float time, float volume, float delay)
+	{
+		yield return new WaitForSeconds(delay);
+		float from = _source.volume;
+		for (float t = 0f; t < time; t += Time.deltaTime)
+		{
+			_source.volume = Mathf.Lerp(from, volume, t / time);
+			yield return null;
+		}
+		_source.volume = volume;
+		_fadeCor = null;
+	}
+
+	/// <summary>
+	/// After a pause: the track goes on where it was, muted or not by the music setting.
+	/// </summary>
 	public void ResumeMusic()
 	{
-		throw new NotImplementedException();
+		_source.mute = !MusicOn();
+		if (FCMusicClip.IsValid(_current) && !_source.isPlaying && _startCor == null)
+		{
+			_source.Play();
+		}
 	}
 }

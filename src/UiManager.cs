@@ -249,9 +249,16 @@ public class UiManager : MonoBehaviour
 		yield return Resources.UnloadUnusedAssets();
 	}
 
+	/// <summary>
+	/// Asks first; the game quits (and saves on the way out) on yes.
+	/// </summary>
 	public void QuitButtonPressed()
 	{
-		throw new NotImplementedException();
+		ShowGenericDialog("Quit", "Are you sure you want to leave the game?", () =>
+		{
+			FC.Debug.Log("UiManager.QuitButtonPressed: quitting");
+			Application.Quit();
+		}, "Yes", "No", true);
 	}
 
 	public void AddCreditsButton(Transform button)

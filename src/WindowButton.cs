@@ -5,13 +5,14 @@ using UnityEngine.EventSystems;
 
 /// <summary>
 /// A button inside a window, tied to its window by WindowV2.Init: a click calls the method named
-/// _method on _target (as the button's persistent click event would), unless the window is blocked
-/// (opening, closing, ...).
+/// _method on _target (as the button's persistent click event would, with _intArgument when the
+/// method takes an int), unless the window is blocked (opening, closing, ...).
 /// </summary>
 public class WindowButton : MonoBehaviour, IPointerClickHandler
 {
 	public MonoBehaviour _target;
 	public string _method;
+	public int _intArgument;
 
 	private WindowV2 _window;
 
@@ -33,13 +34,20 @@ public class WindowButton : MonoBehaviour, IPointerClickHandler
 			return;
 		}
 
-		MethodInfo method = _target.GetType().GetMethod(_method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+		const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+		MethodInfo method = _target.GetType().GetMethod(_method, flags, null, Type.EmptyTypes, null);
+		if (method != null)
+		{
+			method.Invoke(_target, null);
+			return;
+		}
+
+		method = _target.GetType().GetMethod(_method, flags, null, new[] { typeof(int) }, null);
 		if (method == null)
 		{
 			FC.Debug.LogError("WindowButton " + name + ": " + _target.GetType().Name + " has no " + _method);
 			return;
 		}
-
-		method.Invoke(_target, null);
+		method.Invoke(_target, new object[] { _intArgument });
 	}
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -8,6 +9,53 @@ namespace Game.Tests
     public class WindowsTests
     {
         const string Windows = "Cameras/Root/ui-manager(Clone)/Windows/";
+
+        const string Settings = Windows + "options-screen(Clone)/Tabs/Settings/";
+
+        [Fact]
+        public void TheOptionsTurnMusicAndSoundOffAndTheSettingSurvivesARestart()
+        {
+            string dir = NewPlayer.NewDataDir();
+            NewPlayer.Run(typeof(WindowsTests), nameof(TurnOffAndQuit), dir);
+            NewPlayer.Run(typeof(WindowsTests), nameof(StillOffAfterRestart), dir);
+        }
+
+        static void TurnOffAndQuit()
+        {
+            using GameServer.Server server = NewPlayer.BootToLobby();
+            Assert.True(AudioPlayer.instance.GetGroupEnabled(AudioPlayer.SoundGroup.Music));
+            Player.Tap("Cameras/Root/top-bar(Clone)/Options");
+            Player.Run(0.5f);
+            Assert.True(Player.Tap(Settings + "Music"));
+            Assert.True(Player.Tap(Settings + "Sounds"));
+            Assert.False(AudioPlayer.instance.GetGroupEnabled(AudioPlayer.SoundGroup.Music));
+            Assert.False(AudioPlayer.instance.GetGroupEnabled(AudioPlayer.SoundGroup.Important));
+            Assert.True(MusicController.instance._source.mute);
+            Assert.Equal("OFF", Player.Find(Settings + "Music/Off").GetComponent<TextBoxProxy>().text);
+            Assert.Equal(1f, Player.Find("Cameras/Root/top-bar(Clone)/Fade").GetComponent<Image>().color.a);
+
+            // Quit asks first.
+            Player.Tap(Windows + "options-screen(Clone)/Quit");
+            Player.Run(0.5f);
+            Assert.Equal("Quit", Title(WindowManager.instance.GetCurrentWindow()));
+            Player.Tap(Windows + "generic-dialog(Clone)/Yes");
+            Player.Step(1);
+            Assert.True(Player.HasQuit);
+        }
+
+        static void StillOffAfterRestart()
+        {
+            using GameServer.Server server = NewPlayer.BootToLobby();
+            Assert.False(AudioPlayer.instance.GetGroupEnabled(AudioPlayer.SoundGroup.Music));
+            Assert.False(AudioPlayer.instance.GetGroupEnabled(AudioPlayer.SoundGroup.Important));
+            Assert.True(MusicController.instance._source.mute);
+            Player.Tap("Cameras/Root/top-bar(Clone)/Options");
+            Player.Run(0.5f);
+            Assert.NotNull(Player.Find(Settings + "Sounds/Off"));
+            Player.Tap(Settings + "Music");
+            Assert.True(AudioPlayer.instance.GetGroupEnabled(AudioPlayer.SoundGroup.Music));
+            Assert.False(MusicController.instance._source.mute);
+        }
 
         static string Title(WindowV2 window) { return window.transform.Find("Title").GetComponent<TextBoxProxy>().text; }
 

@@ -18,4 +18,9 @@ public static class EtceteraAndroid
     {
         Debug.Log("EtceteraAndroid (stand-in): showEmailComposer to=" + toAddress + " subject=\"" + subject + "\" html=" + isHTML + " body=\"" + text + "\"");
     }
+
+    public static void showSMSComposer(string body)
+    {
+        Debug.Log("EtceteraAndroid (stand-in): showSMSComposer body=\"" + body + "\"");
+    }
 }

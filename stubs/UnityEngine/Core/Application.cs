@@ -23,6 +23,8 @@ namespace UnityEngine
         public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
         public static AsyncOperation LoadLevelAsync(int index) { return Player.LoadSceneAsync(index); }
+        /// <summary>The player quits at the end of this frame.</summary>
+        public static void Quit() { Player.QuitRequested = true; }
     }
 
     public static class Screen

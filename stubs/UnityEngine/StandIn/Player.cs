@@ -29,6 +29,7 @@ namespace UnityEngine.StandIn
         public static float FrameTime = 1f / 30f;
         public static bool HasQuit { get; private set; }
         public static bool IsPaused { get; private set; }
+        internal static bool QuitRequested;
         internal static bool BuildingAsset { get { return s_buildingAsset > 0; } }
 
         #region Host driver
@@ -119,7 +120,7 @@ namespace UnityEngine.StandIn
             Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = Time.fixedTime = 0f;
             Time.frameCount = 0; Time.timeScale = 1f;
             Input._keyDown = Input._keyUp = KeyCode.None; Input._mouseHeld = false;
-            HasQuit = false; IsPaused = false;
+            HasQuit = false; IsPaused = false; QuitRequested = false;
         }
 
         /// <summary>An active object by path from a root ("Canvas/Lobby/Tile"), or by name anywhere.</summary>
@@ -267,6 +268,7 @@ namespace UnityEngine.StandIn
             Input._keyDown = KeyCode.None;
             Input._keyUp = wasDown;
             Input._mouseHeld = false;
+            if (QuitRequested) Quit();
         }
 
         static readonly List<Networking.UnityWebRequest> s_webRequests = new List<Networking.UnityWebRequest>();
