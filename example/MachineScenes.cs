@@ -78,6 +78,7 @@ namespace Example
             uism._betText = Text("Bet", ui.transform);
             uism._betUpButton = Button("BetUp", ui.transform, "+");
             uism._maxBetButton = Button("MaxBet", ui.transform, "MAX BET");
+            AutoScenes.Machine(uism);
 
             CreditBalance win = Ui("Win", ui.transform).AddComponent<CreditBalance>();
             win._balanceType = CreditBalance.BalanceType.LastWin;
@@ -119,6 +120,7 @@ namespace Example
             go.AddComponent<SlotMachineFlow>();
             Child(go, new GameObject("PaylinesFlow").transform).gameObject.AddComponent<PaylinesFlow>();
             Child(go, new GameObject("TournamentPointsFlow").transform).gameObject.AddComponent<TournamentPointsFlow>();
+            AutoScenes.Theme(go, config);
 
             Transform symbols = Child(go, new GameObject("Symbols").transform);
             foreach (SymbolValue value in Symbols)

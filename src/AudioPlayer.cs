@@ -24,6 +24,11 @@ public class AudioPlayer : MonoBehaviour
 
 	public GlobalAudio _globalAudio;
 
+	/// <summary>
+	/// The game's voice-overs, set on the AudioPlayer prefab.
+	/// </summary>
+	public AudioVoPack _globalVo;
+
 	void Awake()
 	{
 		instance = this;

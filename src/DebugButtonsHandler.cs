@@ -1,16 +1,59 @@
 using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The admin debug HUD and the outcomes it can force on the next spins.
 /// </summary>
 public class DebugButtonsHandler : MonoBehaviour
 {
+    public static DebugButtonsHandler instance;
     public static bool _visibleHud;
+
+    /// <summary>
+    /// Draws a forced spin may take before it gives up on its condition.
+    /// </summary>
+    const int MAX_FORCED_DRAWS = 10000;
+
+    /// <summary>
+    /// The HUD shown and hidden, and its buttons.
+    /// </summary>
+    public GameObject _hud;
+    public Button _freeSpinsButton;
+
+    Func<bool> _forceCondition;
+    bool _forceOnce;
+
+    void Awake()
+    {
+        instance = this;
+        _hud.SetActive(_visibleHud);
+        _freeSpinsButton.onClick.AddListener(ForceScatters);
+    }
+
+    void OnDestroy()
+    {
+        if (instance == this)
+        {
+            instance = null;
+        }
+    }
 
     public static void SetHudVisible(bool visible)
     {
-        throw new NotImplementedException();
+        _visibleHud = visible;
+        if (instance != null)
+        {
+            instance._hud.SetActive(visible);
+        }
+    }
+
+    /// <summary>
+    /// The next spin lands scatters that win free spins.
+    /// </summary>
+    public void ForceScatters()
+    {
+        ForceCustom(() => SlotMachine.instance._model._currentSpinResultSummary._freeSpins > 0, true);
     }
 
     /// <summary>
@@ -18,6 +61,32 @@ public class DebugButtonsHandler : MonoBehaviour
     /// </summary>
     public void ForceCustom(Func<bool> condition, bool once)
     {
-        throw new NotImplementedException();
+        FC.Debug.Log("DebugButtonsHandler.ForceCustom: " + (once ? "next spin" : "every spin"));
+        _forceCondition = condition;
+        _forceOnce = once;
+    }
+
+    /// <summary>
+    /// Asked by the machine once a spin's board is resolved: true when a forced condition does not
+    /// hold yet, so the board is drawn again; a force that holds once is then dropped. After
+    /// MAX_FORCED_DRAWS draws the board stays as it is.
+    /// </summary>
+    public static bool RedrawBoard(int draws)
+    {
+        DebugButtonsHandler h = instance;
+        if (h == null || h._forceCondition == null)
+        {
+            return false;
+        }
+        if (!h._forceCondition() && draws < MAX_FORCED_DRAWS)
+        {
+            return true;
+        }
+        FC.Debug.Log("DebugButtonsHandler: forced board after " + draws + " draws");
+        if (h._forceOnce)
+        {
+            h._forceCondition = null;
+        }
+        return false;
     }
 }

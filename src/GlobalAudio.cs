@@ -11,6 +11,7 @@ public class GlobalAudio : MonoBehaviour
 	[Header("Music")]
 	public FCMusicClip _lobbyMusic = new FCMusicClip();
 	public FCMusicClip _inGameAmbience = new FCMusicClip();
+	public FCMusicClip _bonusMusicClip = new FCMusicClip();
 
 	[Header("UI")]
 	public FCSoundClip _uiButtonClick = new FCSoundClip();

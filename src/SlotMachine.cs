@@ -34,6 +34,7 @@ public class SlotMachine : MonoBehaviour
     public event Action OnResetForSpin;
     public event Action OnBeforeCreditsAssign;
     public event Action OnPayout;
+    public event Action<int> OnStartFreeSpins;
     public event Action<double> OnEndFreeSpins;
     public event Action<MiniGameBase, TreasurePrize, bool> OnEndMinigame;
     public event Action<double> OnBetAmountChange;
@@ -132,6 +133,9 @@ public class SlotMachine : MonoBehaviour
         brain._slotMachineSpinResolverModel = new SlotMachineSpinResolverModel();
         brain.CreatedSlotMachineModel(_model);
 
+        // The free spins' intro holds the spin's end once its payline results show.
+        OnAfterShowPaylineResultsBlocking += ShowFreeSpinsStartScreen;
+
         FC.Debug.Log("SlotMachine: created");
     }
 
@@ -229,6 +233,10 @@ public class SlotMachine : MonoBehaviour
 
     public void EmitOnEndOfSpinSequenceDone()
     {
+        if (_doneFreeSpinning && _model._isFreeSpinningOrWonFreeSpins)
+        {
+            EndFreeSpins();
+        }
         if (OnEndOfSpinSequenceDone != null)
             OnEndOfSpinSequenceDone();
     }
@@ -303,10 +311,16 @@ public class SlotMachine : MonoBehaviour
         }
 
         _triedToSpin = true;
+        _doneFreeSpinning = false;
         ResetSymbolsAndPaylineForSpin();
         ChangeState(State.Spinning);
 
         _model.Spin();
+        _inFreeSpinModeOrWonFreeSpins = _model._isFreeSpinningOrWonFreeSpins;
+        if (_model._spinType == SlotMachineModel.SpinType.FreeSpin)
+        {
+            _uiManagerSlotMachine.SetSpinButtonText(_model._numFreeSpins);
+        }
         _pendingPayout = _model._currentSpinResultSummary._totalPayout;
         FC.Debug.Log("SlotMachine.SpinReels: bet " + _model._lastBetAmount + ", board " + BoardToString(_model._symbolCollectionManagerModel._finalBoard) + ", payout " + _pendingPayout);
 
@@ -342,9 +356,9 @@ public class SlotMachine : MonoBehaviour
     }
 
     /// <summary>
-    /// The reels have landed: the payout is credited, the balance counting up to it, then the
-    /// theme's flow handles the results. A flow whose steps do not end the spin themselves leaves
-    /// it to the machine.
+    /// The reels have landed: the payout is credited, the balance counting up to it (a free spin's
+    /// goes to the free spins' winnings, credited when they end), then the theme's flow handles the
+    /// results. A flow whose steps do not end the spin themselves leaves it to the machine.
     /// </summary>
     IEnumerator ReelsHaveStopped()
     {
@@ -354,12 +368,28 @@ public class SlotMachine : MonoBehaviour
             {
                 OnBeforeCreditsAssign();
             }
-            Brain.instance._credits.AddCredits(_pendingPayout, true, CreditBalanceModel.Giver.SlotMachineWin);
+            if (_model._spinType == SlotMachineModel.SpinType.FreeSpin)
+            {
+                _model._freeSpinPayout += _pendingPayout;
+                if (CreditBalance.instanceFreeSpin != null)
+                {
+                    CreditBalance.instanceFreeSpin.AddCredits(_pendingPayout, false, false, CreditBalanceModel.Giver.SlotMachineWin);
+                }
+            }
+            else
+            {
+                Brain.instance._credits.AddCredits(_pendingPayout, true, CreditBalanceModel.Giver.SlotMachineWin);
+            }
             _pendingPayout = 0d;
             if (OnPayout != null)
             {
                 OnPayout();
             }
+        }
+
+        if (WonFreeSpins() && OnStartFreeSpins != null)
+        {
+            OnStartFreeSpins(_model._numFreeSpins);
         }
 
         SlotMachineFlow flow = Core.Get<SlotMachineFlow>();
@@ -386,10 +416,11 @@ public class SlotMachine : MonoBehaviour
     }
 
     /// <summary>
-    /// The bet cannot be paid: after the delay a message says so.
+    /// The bet cannot be paid: auto spin stops, and after the delay a message says so.
     /// </summary>
     public void DoOutOfCoins(float delay)
     {
+        SetAutoSpin(false);
         StartCoroutine(OutOfCoins(delay));
     }
 
@@ -400,9 +431,86 @@ public class SlotMachine : MonoBehaviour
         Brain.instance.ShowGenericInfoMessage("You don't have enough coins for this bet.", null, "OK", "Out of coins");
     }
 
+    /// <summary>
+    /// After the payline results of a spin that won free spins: the theme's intro shows (after the
+    /// banner delay) and the spin's end waits until it is hidden; then the spin button shows the
+    /// free spins left.
+    /// </summary>
+    IEnumerator ShowFreeSpinsStartScreen()
+    {
+        int won = _model._currentSpinResultSummary._freeSpins;
+        if (won <= 0)
+        {
+            yield break;
+        }
+        FC.Debug.Log("SlotMachine: " + (WonMoreFreeSpins() ? won + " more free spins, " : won + " free spins won, ") + _model._numFreeSpins + " to play");
+
+        StaticFeatureStartScreen prefab = _themeConfig._freeSpinsStartScreenPrefab;
+        if (prefab != null)
+        {
+            yield return new WaitForSeconds(_freeSpinsBannerShowDelay);
+            StaticFeatureStartScreen screen = Instantiate(prefab, _uiManagerSlotMachine.transform);
+            screen.Show(true);
+            while (screen != null && screen._shown)
+            {
+                yield return null;
+            }
+            if (screen != null)
+            {
+                Destroy(screen.gameObject);
+            }
+        }
+
+        _inFreeSpinModeVfx = true;
+        _uiManagerSlotMachine.SetSpinButtonText(_model._numFreeSpins);
+    }
+
+    /// <summary>
+    /// The last free spin has been played: what the free spins won is credited at once and the
+    /// machine leaves free spin mode.
+    /// </summary>
+    void EndFreeSpins()
+    {
+        double payout = _model._freeSpinPayout;
+        FC.Debug.Log("SlotMachine: free spins done, won " + payout);
+        _model._isFreeSpinningOrWonFreeSpins = false;
+        _inFreeSpinModeOrWonFreeSpins = false;
+        _inFreeSpinModeVfx = false;
+
+        if (payout > 0d)
+        {
+            Brain.instance._credits.AddCredits(payout, true, CreditBalanceModel.Giver.SlotMachineWin);
+        }
+        if (CreditBalance.instanceFreeSpin != null)
+        {
+            CreditBalance.instanceFreeSpin.Reset();
+        }
+        _uiManagerSlotMachine.SetSpinButtonText(0);
+
+        if (OnEndFreeSpins != null)
+        {
+            OnEndFreeSpins(payout);
+        }
+    }
+
+    /// <summary>
+    /// Turns auto spin on or off. Turned on while the machine is idle, it spins at once; the
+    /// theme's flow starts each next spin until it is turned off or the coins run out.
+    /// </summary>
     public void SetAutoSpin(bool autoSpin)
     {
-        throw new NotImplementedException();
+        if (_isAutoSpinning == autoSpin)
+        {
+            return;
+        }
+        _isAutoSpinning = autoSpin;
+        FC.Debug.Log("SlotMachine.SetAutoSpin: " + (autoSpin ? "on" : "off"));
+        _uiManagerSlotMachine.ShowAutoSpin(autoSpin);
+
+        if (autoSpin)
+        {
+            SpinReels(false);
+        }
     }
 
     public void SetBetIndex(int index)

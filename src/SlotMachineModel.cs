@@ -55,6 +55,16 @@ public class SlotMachineModel
     public bool _got5OAK;
     public bool _isFreeSpinningOrWonFreeSpins;
     public int _numFreeSpins;
+
+    /// <summary>
+    /// The last free spin won more free spins.
+    /// </summary>
+    public bool _retriggerOnFinalFreeSpin;
+
+    /// <summary>
+    /// What the free spins won so far, credited when they end.
+    /// </summary>
+    public double _freeSpinPayout;
     public int _numSpecialSpins;
     public bool _inReelEditMode;
 
@@ -211,10 +221,16 @@ public class SlotMachineModel
         {
             OnBeforeFinalBoardGeneration();
         }
-        SymbolSpriteData[][] board = _symbolCollectionManagerModel.GenerateFinalBoard(_spinType);
-
-        _currentPaylineResults = GetSpinResults(board);
-        _currentSpinResultSummary = GenerateSpinResultsSummary(_spinType, _currentPaylineResults, board);
+        // The debug HUD may force an outcome: the board is drawn again until it has it.
+        SymbolSpriteData[][] board;
+        int draws = 0;
+        do
+        {
+            board = _symbolCollectionManagerModel.GenerateFinalBoard(_spinType);
+            _currentPaylineResults = GetSpinResults(board);
+            _currentSpinResultSummary = GenerateSpinResultsSummary(_spinType, _currentPaylineResults, board);
+        }
+        while (DebugButtonsHandler.RedrawBoard(++draws));
         _got5OAK = _currentPaylineResults.Exists(r => r._paylineIndex >= 0 && r._count == board.Length);
         float bigWin = _theme._reelSpinList != null ? _theme._reelSpinList._bigWinAmount : 0f;
         _gotBigWin = bigWin > 0f && _currentSpinResultSummary._totalPayout >= _lastBetAmount * bigWin;
@@ -222,6 +238,18 @@ public class SlotMachineModel
         if (OnPostProcessSpinResults != null)
         {
             OnPostProcessSpinResults(_currentPaylineResults, _currentSpinResultSummary, board);
+        }
+
+        // Free spins won join those left; new free spins start their winnings from nothing.
+        if (_currentSpinResultSummary._freeSpins > 0)
+        {
+            _retriggerOnFinalFreeSpin = _spinType == SpinType.FreeSpin && _numFreeSpins == 0;
+            if (!_isFreeSpinningOrWonFreeSpins)
+            {
+                _freeSpinPayout = 0d;
+            }
+            _isFreeSpinningOrWonFreeSpins = true;
+            _numFreeSpins += _currentSpinResultSummary._freeSpins;
         }
     }
 
@@ -250,7 +278,24 @@ public class SlotMachineModel
         {
             summary._tournamentPoints = summary._totalPayout;
         }
+        summary._freeSpins = GetFreeSpinsAwarded(board);
         return summary;
+    }
+
+    /// <summary>
+    /// The free spins the board's scatters award by the theme: none below its scatter win count.
+    /// </summary>
+    int GetFreeSpinsAwarded(SymbolSpriteData[][] board)
+    {
+        int scatters = 0;
+        foreach (SymbolSpriteData[] reel in board)
+        {
+            scatters += Array.FindAll(reel, data => data._symbolValue == SymbolValue.Hi_Scatter).Length;
+        }
+
+        int[] awarded = _theme._freeSpinsAwarded;
+        int index = scatters - _theme._scatterWinCount;
+        return index < 0 || awarded.Length == 0 ? 0 : awarded[Math.Min(index, awarded.Length - 1)];
     }
 
     /// <summary>

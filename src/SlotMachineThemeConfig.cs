@@ -20,6 +20,11 @@ public class SlotMachineThemeConfig : MonoBehaviour
     }
 
     public string _id;
+
+    /// <summary>
+    /// The theme's name as the player sees it.
+    /// </summary>
+    public string _name;
     public ServerSpinsManager.ServerSpinsType _SpinsType;
     public ReelsConfig _reelsConfig;
     public ReelSpinList _reelSpinList;
@@ -33,6 +38,17 @@ public class SlotMachineThemeConfig : MonoBehaviour
     /// Scatters on the board that make a scatter win.
     /// </summary>
     public int _scatterWinCount = 3;
+
+    /// <summary>
+    /// Free spins that _scatterWinCount scatters award, then one more, two more...; more scatters
+    /// than the list holds award its last entry. Empty: scatters award no free spins.
+    /// </summary>
+    public int[] _freeSpinsAwarded = new int[0];
+
+    /// <summary>
+    /// The intro shown when scatters award free spins; none goes straight to the free spins.
+    /// </summary>
+    public StaticFeatureStartScreen _freeSpinsStartScreenPrefab;
 
     public Vector2 _SymbolSize = new Vector2(100f, 100f);
     public float _ReelPadding;

@@ -1,3 +1,4 @@
+using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
@@ -18,5 +19,27 @@ public static class UITools
         {
             renderer.sortingLayerName = sortingLayer;
         }
+    }
+
+    /// <summary>
+    /// How far and how fast a text slides across the screen.
+    /// </summary>
+    const float TEXT_SLIDE_DISTANCE = 1500f;
+    const float TEXT_SLIDE_TIME = 0.5f;
+
+    /// <summary>
+    /// Slides the text off the screen to the left of where it is.
+    /// </summary>
+    public static void TweenTextOutLeft(Transform text)
+    {
+        text.DOLocalMoveX(text.localPosition.x - TEXT_SLIDE_DISTANCE, TEXT_SLIDE_TIME).SetEase(Ease.InBack);
+    }
+
+    /// <summary>
+    /// Slides the text in from the right of the screen to where it is.
+    /// </summary>
+    public static void TweenTextInFromRight(Transform text)
+    {
+        text.DOLocalMoveX(text.localPosition.x + TEXT_SLIDE_DISTANCE, TEXT_SLIDE_TIME).From().SetEase(Ease.OutBack);
     }
 }

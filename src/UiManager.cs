@@ -234,6 +234,39 @@ public class UiManager : MonoBehaviour
 		SlotMachine.instance._uiManagerSlotMachine.SetButtonStatus(status);
 	}
 
+	public void SetSlotMachineButtonStatusForSpin(bool status)
+	{
+		SlotMachine.instance._uiManagerSlotMachine.SetSpinButtonStatus(status);
+	}
+
+	/// <summary>
+	/// The buttons of the top and bottom bars, off while something on the machine must not be
+	/// left.
+	/// </summary>
+	public void SetUiButtonStatus(bool status)
+	{
+		foreach (MonoBehaviour bar in new MonoBehaviour[] { LobbyTopBar.instance, LobbyBottomBar.instance })
+		{
+			if (bar != null)
+			{
+				foreach (UnityEngine.UI.Button button in bar.GetComponentsInChildren<UnityEngine.UI.Button>(true))
+				{
+					button.interactable = status;
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// The machine is idle and no spin follows: auto spin, if on, ends, and the machine's buttons
+	/// are the player's again.
+	/// </summary>
+	public void CheckForOptions()
+	{
+		SlotMachine.instance.SetAutoSpin(false);
+		SetSlotMachineButtonStatus(true, false);
+	}
+
 	/// <summary>
 	/// Frees the assets no longer used, after the delay (a closed screen's, when close).
 	/// </summary>

@@ -15,12 +15,19 @@ public class UiManagerSlotMachine : MonoBehaviour
     public Button _maxBetButton;
     public TextBoxProxy _betText;
 
+    /// <summary>
+    /// Turns auto spin on and off; its effect plays as auto spin starts.
+    /// </summary>
+    public Button _autoSpinButton;
+    public AutospinFX _autospinFX;
+
     void Awake()
     {
         _spinButton.onClick.AddListener(() => Handle_spinButtonButtonDownEventInternal(false));
         _betDownButton.onClick.AddListener(() => SlotMachine.instance.ChangeBetIndex(-1, true));
         _betUpButton.onClick.AddListener(() => SlotMachine.instance.ChangeBetIndex(1, true));
         _maxBetButton.onClick.AddListener(() => SlotMachine.instance.BetMax());
+        _autoSpinButton.onClick.AddListener(() => SlotMachine.instance.SetAutoSpin(!SlotMachine.instance._isAutoSpinning));
     }
 
     /// <summary>
@@ -43,6 +50,35 @@ public class UiManagerSlotMachine : MonoBehaviour
     public void ShowBet(double amount)
     {
         _betText.text = amount.ToString("N0");
+    }
+
+    /// <summary>
+    /// The spin button reads the free spins left, or SPIN when there are none.
+    /// </summary>
+    public void SetSpinButtonText(int freeSpins)
+    {
+        _spinButton.GetComponentInChildren<TextBoxProxy>().text = freeSpins > 0 ? freeSpins + " FREE SPINS" : "SPIN";
+    }
+
+    /// <summary>
+    /// The auto spin button reads what a tap does next; the effect plays when auto spin starts.
+    /// </summary>
+    public void ShowAutoSpin(bool autoSpin)
+    {
+        _autoSpinButton.GetComponentInChildren<TextBoxProxy>().text = autoSpin ? "STOP" : "AUTO";
+        if (autoSpin && _autospinFX != null)
+        {
+            _autospinFX.Play();
+        }
+    }
+
+    /// <summary>
+    /// The spin and auto spin buttons, which stop or start spins.
+    /// </summary>
+    public void SetSpinButtonStatus(bool status)
+    {
+        _spinButton.interactable = status;
+        _autoSpinButton.interactable = status;
     }
 
     public void SetButtonStatus(bool status)

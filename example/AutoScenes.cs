@@ -1,0 +1,114 @@
+// The host's part for auto spin and free spins (J4): the machine's auto spin button with its effect,
+// the free spin winnings, the debug HUD that can force a free spins board, each theme's auto spin flow
+// and free spins intro (the Lights start screen), and the voice-overs the intro plays. Art is blank.
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+namespace Example
+{
+    using static Scenes;
+
+    public static class AutoScenes
+    {
+        static StaticFeatureStartScreen s_intro;
+
+        /// <summary>The machine's UI: the auto spin button and effect, the free spin winnings, the debug HUD.</summary>
+        public static void Machine(UiManagerSlotMachine uism)
+        {
+            Transform ui = uism.transform;
+            uism._autoSpinButton = Button("AutoSpin", ui, "AUTO");
+
+            GameObject fx = new GameObject("AutospinFX");
+            fx.transform.SetParent(ui, false);
+            fx.AddComponent<ParticleSystem>();
+            AutospinFX autospinFX = fx.AddComponent<AutospinFX>();
+            autospinFX.ObjectToFade = new GameObject("Glow");
+            autospinFX.ObjectToFade.transform.SetParent(fx.transform, false);
+            autospinFX.ObjectToFade.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Autospin/Glow"));
+            uism._autospinFX = autospinFX;
+
+            CreditBalance freeSpinWin = Ui("FreeSpinWin", ui).AddComponent<CreditBalance>();
+            freeSpinWin._balanceType = CreditBalance.BalanceType.FreeSpin;
+            freeSpinWin._textBox = Text("Text", freeSpinWin.transform, "0");
+            freeSpinWin._coinTarget = freeSpinWin.transform;
+
+            DebugButtonsHandler debug = Ui("DebugHud", ui).AddComponent<DebugButtonsHandler>();
+            debug._hud = Ui("Buttons", debug.transform);
+            debug._freeSpinsButton = Button("FreeSpins", debug._hud.transform, "Free Spins");
+        }
+
+        /// <summary>
+        /// A theme: its name, the free spins its scatters award (four or more: three only pay), its intro and
+        /// the auto spin step, last in the flow.
+        /// </summary>
+        public static void Theme(GameObject go, SlotMachineThemeConfig config)
+        {
+            config._name = config._id;
+            config._scatterWinCount = 4;
+            config._freeSpinsAwarded = new[] { 7, 12, 50 };
+            s_intro = s_intro ?? Player.Prefab("free-spins-intro", LightsIntro).GetComponent<StaticFeatureStartScreen>();
+            config._freeSpinsStartScreenPrefab = s_intro;
+            GameObject flow = new GameObject("AutoSpinFlow");
+            flow.transform.SetParent(go.transform, false);
+            flow.AddComponent<AutoSpinFlow>().executionOrder = 100;
+        }
+
+        /// <summary>The voice-overs of the AudioPlayer prefab.</summary>
+        public static void Audio(AudioPlayer player)
+        {
+            AudioVoPack vo = player._globalVo = new GameObject("GlobalVo").AddComponent<AudioVoPack>();
+            vo.transform.SetParent(player.transform, false);
+            vo._lights_VO_bonus = Clip("vo-bonus", 1.5f);
+            vo._startVO = Clip("vo-start", 1f);
+            vo._youWon7FreeGames = Clip("vo-you-won-7-free-games", 2f);
+            vo._youWon12FreeGames = Clip("vo-you-won-12-free-games", 2f);
+            vo._youWon50FreeGames = Clip("vo-you-won-50-free-games", 2f);
+        }
+
+        public static void BonusMusic(GlobalAudio globalAudio)
+        {
+            globalAudio._bonusMusicClip._audioClip = AudioClip.Create("bonus-music", 44100 * 30, 2, 44100, false);
+        }
+
+        static void LightsIntro(GameObject go)
+        {
+            go.AddComponent<RectTransform>();
+            StaticFeatureStartScreenLights screen = go.AddComponent<StaticFeatureStartScreenLights>();
+            screen._blackHaze = Ui("BlackHaze", go.transform, typeof(Image)).GetComponent<Image>();
+            screen._bonusText = Tmp("Bonus", go.transform, "BONUS!");
+            screen._startEffectParticlesParent = Ui("Particles", go.transform);
+            screen._startEffectParticles = new[] { screen._startEffectParticlesParent.AddComponent<ParticleSystem>() };
+            screen._bodyTexts = Ui("Body", go.transform, typeof(CanvasGroup)).GetComponent<CanvasGroup>();
+            screen._themeNameText = Tmp("Theme", screen._bodyTexts.transform, "");
+            screen._freeSpinsTotalText = Tmp("FreeSpins", screen._bodyTexts.transform, "");
+            Tmp("Label", screen._bodyTexts.transform, "FREE GAMES");
+            screen._startText = Tmp("Start", go.transform, "START!");
+            screen._useFreeGamesVoiceOvers = true;
+            screen._descriptionDelayTime = 2f;
+            screen._customSounds = new StaticFeatureStartScreenLights.FreeSpinSounds[0];
+            foreach (Transform t in new[] { screen._blackHaze.transform, screen._bonusText.transform, screen._startEffectParticlesParent.transform, screen._bodyTexts.transform, screen._startText.transform })
+                t.gameObject.SetActive(false);
+        }
+
+        static TextMeshProUGUI Tmp(string name, Transform parent, string text)
+        {
+            TextMeshProUGUI tmp = Ui(name, parent).AddComponent<TextMeshProUGUI>();
+            tmp.text = text;
+            return tmp;
+        }
+
+        static FCSoundClip Clip(string name, float seconds)
+        {
+            return new FCSoundClip { _audioClip = AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false) };
+        }
+
+        static Button Button(string name, Transform parent, string label)
+        {
+            Button button = Ui(name, parent, typeof(Image)).AddComponent<Button>();
+            Text("Text", button.transform, label);
+            return button;
+        }
+    }
+}
