@@ -121,6 +121,7 @@ namespace Example
             Child(go, new GameObject("PaylinesFlow").transform).gameObject.AddComponent<PaylinesFlow>();
             Child(go, new GameObject("TournamentPointsFlow").transform).gameObject.AddComponent<TournamentPointsFlow>();
             AutoScenes.Theme(go, config);
+            CardScenes.Flow(go);
 
             Transform symbols = Child(go, new GameObject("Symbols").transform);
             foreach (SymbolValue value in Symbols)

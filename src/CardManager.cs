@@ -25,14 +25,15 @@ public class Trophy
     }
 
     /// <summary>
-    /// Returns true for an empty required list. Only the presence of a key is checked, so a key
-    /// left at count zero after consuming cards still counts as owned.
+    /// Returns true for an empty required list. A card counts as owned while its count is above
+    /// zero, so a key left at zero after consuming cards does not.
     /// </summary>
     public bool IsComplete(Dictionary<string, int> ownedCards)
     {
         for (int i = 0, count = _requiredCards.Count; i < count; i++)
         {
-            if (!ownedCards.ContainsKey(_requiredCards[i].ToString()))
+            int owned;
+            if (!ownedCards.TryGetValue(_requiredCards[i].ToString(), out owned) || owned <= 0)
             {
                 return false;
             }
@@ -42,7 +43,7 @@ public class Trophy
     }
 
     /// <summary>
-    /// Counts the distinct required cards whose key is present, on the same key-presence rule as
+    /// Counts the distinct required cards owned, on the same count-above-zero rule as
     /// IsComplete.
     /// </summary>
     public int GetTrophyProgress(Dictionary<string, int> ownedCards)
@@ -51,7 +52,8 @@ public class Trophy
 
         for (int i = 0, count = _requiredCards.Count; i < count; i++)
         {
-            if (ownedCards.ContainsKey(_requiredCards[i].ToString()))
+            int owned;
+            if (ownedCards.TryGetValue(_requiredCards[i].ToString(), out owned) && owned > 0)
             {
                 progress++;
             }
@@ -606,12 +608,14 @@ public static class CardManagerModel
 
         var items = new HashSet<int>();
 
+        // A grant holds distinct cards, so it is at most as large as the bag.
+        count = Mathf.Min(count, shuffleBag.Count);
+
         for (int i = 0; i < count; i++)
         {
             int cardNum;
 
-            // Redraws until the card is one not yet picked in this grant. If count is larger than
-            // the number of cards in the bag, this loop never ends.
+            // Redraws until the card is one not yet picked in this grant.
             do
             {
                 cardNum = shuffleBag.GetRandomItem();
@@ -714,12 +718,12 @@ public static class CardManagerModel
     }
 
     /// <summary>
-    /// Computed as now minus end time, so the result is negative while the season is still running;
-    /// for example, 3 days before the end gives -3.
+    /// Whole days from now to the season's end; for example, 3 days and 5 hours before the end
+    /// gives 3.
     /// </summary>
     public static int GetDaysRemainingInSeason()
     {
-        var endTime = ServerTimeManager.instance.GetServerTimeUtcNow() - _currentSeason._endTime;
+        var endTime = _currentSeason._endTime - ServerTimeManager.instance.GetServerTimeUtcNow();
         return endTime.Days;
     }
 

@@ -131,7 +131,7 @@ public class CollectableCardTrophyWindow : WindowV2
 
     public void DebugGetCards()
     {
-        var cards = CardManagerModel.GetRandomCards(5);
+        CardManagerModel.GetRandomCards(5);
         UiManager.instance.ShowTrophyCardGrantWindow(true, false);
     }
 

@@ -56,7 +56,7 @@ public class DownloadManager : MonoBehaviour
         _unloadingAssetBundles = null;
     }
 
-    static string GetLocalPath(string filename)
+    public static string GetLocalPath(string filename)
     {
         return Path.Combine(Application.persistentDataPath, DOWNLOAD_FOLDER, filename);
     }

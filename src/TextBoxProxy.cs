@@ -90,7 +90,7 @@ public class TextBoxProxy : MonoBehaviour
 	/// set; a duration of zero (or an inactive object) sets it at once. A new fade replaces a
 	/// running one.
 	/// </summary>
-	public void FadeColor(float alpha, float duration, bool ignoreTimeScale)
+	public void FadeColor(float alpha, float duration, bool ignoreTimeScale = false)
 	{
 		if (_fadeCor != null)
 		{

@@ -42,4 +42,15 @@ public static class UITools
     {
         text.DOLocalMoveX(text.localPosition.x + TEXT_SLIDE_DISTANCE, TEXT_SLIDE_TIME).From().SetEase(Ease.OutBack);
     }
+
+    /// <summary>
+    /// Puts every renderer under the object at the order within its sorting layer.
+    /// </summary>
+    public static void SetOrderInLayer(int order, GameObject go)
+    {
+        foreach (Renderer renderer in go.GetComponentsInChildren<Renderer>(true))
+        {
+            renderer.sortingOrder = order;
+        }
+    }
 }

@@ -499,14 +499,38 @@ public class UiManager : MonoBehaviour
 		throw new NotImplementedException();
 	}
 
+	/// <summary>
+	/// The trophy window: each trophy's progress, the season's prize and the time left.
+	/// </summary>
 	public void ShowCollectableCardWindow()
 	{
-		throw new NotImplementedException();
+		WindowManager.instance.TryShowWindow(GameSettings.instance._footprint.collectableCardWindow);
 	}
 
-	public void ShowTrophyCardGrantWindow(bool fromPurchase, bool fromLevelUp)
+	/// <summary>
+	/// The window revealing the cards last granted. A purchase's cards go ahead of the windows
+	/// waiting; as a card pack, the cards show after a tap on the pack.
+	/// </summary>
+	public void ShowTrophyCardGrantWindow(bool fromPurchase = false, bool useCardPackButton = false)
 	{
-		throw new NotImplementedException();
+		WindowManager.instance.TryShowWindow(GameSettings.instance._footprint.trophyCardGrantWindow,
+			window => ((TrophyCardGrantWindow)window)._useCardPackButton = useCardPackButton,
+			BusyBehaviour.Queue, fromPurchase ? 1 : 0);
+	}
+
+	/// <summary>
+	/// The trophy cards tutorial; with giveCards, the cards granted follow it as a card pack. On top
+	/// of a full screen window, the black layer goes to the sorting layer and order given until the
+	/// tutorial closes.
+	/// </summary>
+	public void ShowTrophyCardTutorialWindow(bool onTop = false, bool giveCards = true, string sortingLayer = null, int order = 0)
+	{
+		WindowManager.instance.TryShowWindow(GameSettings.instance._footprint.trophyCardTutorial, window =>
+		{
+			var tutorial = (TrophyCardTutorialWindow)window;
+			tutorial._onTop = onTop;
+			tutorial._giveCards = giveCards;
+		});
 	}
 
 	public void ShowVIPMainWindow(Action onHide, FullScreenWindow.TransitionType transition)

@@ -10,6 +10,11 @@ public class WeightedItems<T>
     readonly List<int> _weights = new List<int>();
     int _totalWeight;
 
+    public int Count
+    {
+        get { return _items.Count; }
+    }
+
     public void Add(T item, int weight)
     {
         _items.Add(item);

@@ -33,5 +33,16 @@ namespace UnityEngine
         {
             Bools[name] = value;
         }
+
+        public bool GetBool(string name)
+        {
+            bool value;
+            return Bools.TryGetValue(name, out value) && value;
+        }
+
+        public void ResetTrigger(string name)
+        {
+            Bools[name] = false;
+        }
     }
 }

@@ -90,5 +90,17 @@ namespace UnityEngine.UI
             get { return m_Texture; }
             set { m_Texture = value; }
         }
+
+        /// <summary>Sizes the rect to the texture's pixel size.</summary>
+        public void SetNativeSize()
+        {
+            RectTransform rt = rectTransform;
+            if (m_Texture == null || rt == null)
+            {
+                return;
+            }
+            rt.anchorMax = rt.anchorMin;
+            rt.sizeDelta = new Vector2(m_Texture.width, m_Texture.height);
+        }
     }
 }
