@@ -2,7 +2,6 @@
 // tutorial windows (game components, art blank) under the footprint's paths, the trophies button of the
 // lobby's bottom bar and the cards' step in a theme's end-of-spin flow.
 using System.Collections;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -41,7 +40,7 @@ namespace Example
         /// <summary>The bottom bar's trophies button.</summary>
         public static void TrophiesButton(LobbyBottomBar bar)
         {
-            Click(Button("Trophies", bar.transform, "TROPHIES"), bar, nameof(LobbyBottomBar.ShowCollectableCardWindow));
+            WindowsScenes.Button("Trophies", bar.transform, bar, nameof(LobbyBottomBar.ShowCollectableCardWindow), "TROPHIES");
         }
 
         /// <summary>The step that shows the cards a spin granted, in a theme's flow.</summary>
@@ -79,9 +78,8 @@ namespace Example
         {
             go.AddComponent<RectTransform>();
             TrophyPrefab t = go.AddComponent<TrophyPrefab>();
-            t._buttonRoot = Ui("Open", go.transform, typeof(Image));
+            t._buttonRoot = WindowsScenes.Button("Open", go.transform, t, nameof(TrophyPrefab.TrophyClicked)).gameObject;
             t._button = t._buttonRoot.AddComponent<Button>();
-            Click(t._button, t, nameof(TrophyPrefab.TrophyClicked));
             t._trophyImage = Ui("Art", go.transform, typeof(RawImage)).GetComponent<RawImage>();
             t._trophyImage.gameObject.SetActive(false);
             t._loadingSpinner = Ui("Loading", go.transform);
@@ -124,13 +122,11 @@ namespace Example
             w._cardHoldTime = 0.2f;
             w._cardShiftTime = 0.2f;
             w._cardGetText = Text("Message", w._cardPanel.transform);
-            w._cardPack = Hidden(Ui("CardPack", w._cardPanel.transform, typeof(Image))).GetComponent<Image>();
-            Click(w._cardPack.gameObject.AddComponent<Button>(), w, nameof(TrophyCardGrantWindow.CardPackClicked));
+            w._cardPack = Hidden(WindowsScenes.Button("CardPack", w._cardPanel.transform, w, nameof(TrophyCardGrantWindow.CardPackClicked)).gameObject).GetComponent<Image>();
             w._tapText = Hidden(Text("TapToOpen", w._cardPanel.transform, "TAP TO OPEN").gameObject);
             w._buttonsCanvasGroup = Ui("Buttons", w._cardPanel.transform, typeof(CanvasGroup)).GetComponent<CanvasGroup>();
-            Click(Button("Continue", w._buttonsCanvasGroup.transform, "CONTINUE"), w, nameof(TrophyCardGrantWindow.ContinueButton));
-            w._cardShowCaseButton = Button("Trophies", w._buttonsCanvasGroup.transform, "SEE TROPHIES").gameObject;
-            Click(w._cardShowCaseButton.GetComponent<Button>(), w, nameof(TrophyCardGrantWindow.ShowCardWindow));
+            WindowsScenes.Button("Continue", w._buttonsCanvasGroup.transform, w, nameof(TrophyCardGrantWindow.ContinueButton), "CONTINUE");
+            w._cardShowCaseButton = WindowsScenes.Button("Trophies", w._buttonsCanvasGroup.transform, w, nameof(TrophyCardGrantWindow.ShowCardWindow), "SEE TROPHIES").gameObject;
 
             w._trophyPanel = Hidden(Ui("Trophy", go.transform, typeof(Animator)));
             w._trophyAnimator = w._trophyPanel.GetComponent<Animator>();
@@ -142,9 +138,8 @@ namespace Example
             w._prizeAmount = Amount("Prize", w._trophyPanel.transform);
             w._creditsAnimTime = 0.5f;
             w._follower = Ui("Cards", w._trophyPanel.transform).AddComponent<FollowPosition>();
-            Click(Button("Continue", w._trophyPanel.transform, "CONTINUE"), w, nameof(TrophyCardGrantWindow.ContinueButton));
-            w._trophyShowCaseButton = Button("Trophies", w._trophyPanel.transform, "SEE TROPHIES").gameObject;
-            Click(w._trophyShowCaseButton.GetComponent<Button>(), w, nameof(TrophyCardGrantWindow.ShowCardWindow));
+            WindowsScenes.Button("Continue", w._trophyPanel.transform, w, nameof(TrophyCardGrantWindow.ContinueButton), "CONTINUE");
+            w._trophyShowCaseButton = WindowsScenes.Button("Trophies", w._trophyPanel.transform, w, nameof(TrophyCardGrantWindow.ShowCardWindow), "SEE TROPHIES").gameObject;
 
             w._seasonPanel = Hidden(Ui("Season", go.transform));
             w._lowerBackground = Ui("Background", w._seasonPanel.transform, typeof(Image)).GetComponent<Image>();
@@ -155,7 +150,7 @@ namespace Example
             w._megaPrizeAmount = Amount("Amount", w._prizeRoot.transform);
             w._confettiVfx = Hidden(Ui("Confetti", w._seasonPanel.transform, typeof(ParticleSystem)));
             w._buttons = Ui("Buttons", w._seasonPanel.transform, typeof(CanvasGroup)).GetComponent<CanvasGroup>();
-            Click(Button("Continue", w._buttons.transform, "CONTINUE"), w, nameof(TrophyCardGrantWindow.ContinueButton));
+            WindowsScenes.Button("Continue", w._buttons.transform, w, nameof(TrophyCardGrantWindow.ContinueButton), "CONTINUE");
             w._logoShowTime = w._checkMarkShowTime = w._prizeShowTime = 0.2f;
             w._logoHoldTime = w._checkMarkHoldTime = w._trophyHoldTime = 0.2f;
             w._firstTrophyShowTime = w._trophyShiftTime = w._lastTrophyHideTime = 0.2f;
@@ -181,8 +176,8 @@ namespace Example
             w._seasonPrizeText = Text("SeasonPrize", w._allTrophiesRoot.transform);
             w._timerRoot = Ui("SeasonEnds", w._allTrophiesRoot.transform);
             w._seasonTimerText = Text("Text", w._timerRoot.transform);
-            Click(Button("HowToPlay", w._allTrophiesRoot.transform, "?"), w, nameof(CollectableCardTrophyWindow.ShowTutorialWindow));
-            Click(Button("Close", w._allTrophiesRoot.transform, "X"), w, nameof(WindowV2.CloseButton));
+            WindowsScenes.Button("HowToPlay", w._allTrophiesRoot.transform, w, nameof(CollectableCardTrophyWindow.ShowTutorialWindow), "?");
+            WindowsScenes.Button("Close", w._allTrophiesRoot.transform, w, nameof(WindowV2.CloseButton), "X");
 
             w._trophiesPanel = Hidden(Ui("TrophyPage", go.transform));
             w._displayedTrophyRoot = Ui("Trophy", w._trophiesPanel.transform).transform;
@@ -191,7 +186,7 @@ namespace Example
             w._trophyRewardText = Text("Text", w._trophyIncompleteRoot.transform);
             w._trophyCompleteRoot = Text("Completed", w._trophiesPanel.transform, "TROPHY COMPLETE").gameObject;
             w._cardsNeededRoot = Ui("Cards", w._trophiesPanel.transform).transform;
-            Click(Button("Back", w._trophiesPanel.transform, "BACK"), w, nameof(CollectableCardTrophyWindow.ShowAllTrophiesPage));
+            WindowsScenes.Button("Back", w._trophiesPanel.transform, w, nameof(CollectableCardTrophyWindow.ShowAllTrophiesPage), "BACK");
         }
 
         static void TutorialWindow(GameObject go)
@@ -217,11 +212,9 @@ namespace Example
                 w._cards[i] = c.GetComponent<CollectableCardPrefab>();
             }
             w._cardNums = new[] { 0, 2 };
-            w._leftArrow = Button("Previous", go.transform, "<").gameObject;
-            Click(w._leftArrow.GetComponent<Button>(), w, nameof(TrophyCardTutorialWindow.ShowLastPage));
-            w._rightArrow = Button("Next", go.transform, ">").gameObject;
-            Click(w._rightArrow.GetComponent<Button>(), w, nameof(TrophyCardTutorialWindow.ShowNextPage));
-            Click(Button("Close", go.transform, "X"), w, nameof(WindowV2.CloseButton));
+            w._leftArrow = WindowsScenes.Button("Previous", go.transform, w, nameof(TrophyCardTutorialWindow.ShowLastPage), "<").gameObject;
+            w._rightArrow = WindowsScenes.Button("Next", go.transform, w, nameof(TrophyCardTutorialWindow.ShowNextPage), ">").gameObject;
+            WindowsScenes.Button("Close", go.transform, w, nameof(WindowV2.CloseButton), "X");
         }
 
         #region Helpers
@@ -229,22 +222,6 @@ namespace Example
         {
             go.SetActive(false);
             return go;
-        }
-
-        static Button Button(string name, Transform parent, string label)
-        {
-            Button button = Ui(name, parent, typeof(Image)).AddComponent<Button>();
-            Text("Text", button.transform, label);
-            return button;
-        }
-
-        /// <summary>A button's OnClick call as the prefab holds it.</summary>
-        static void Click(Button button, MonoBehaviour target, string method)
-        {
-            OnClickCall call = button.gameObject.AddComponent<OnClickCall>();
-            call._button = button;
-            call._target = target;
-            call._method = method;
         }
 
         static CreditBalance Amount(string name, Transform parent)
@@ -268,23 +245,6 @@ namespace Example
             return sprite;
         }
         #endregion
-    }
-
-    /// <summary>
-    /// A persistent OnClick call of a prefab's button (target and method, as the prefab file keeps them):
-    /// Unity adds it to the button when the object loads.
-    /// </summary>
-    public class OnClickCall : MonoBehaviour
-    {
-        public Button _button;
-        public MonoBehaviour _target;
-        public string _method;
-
-        void Awake()
-        {
-            MethodInfo method = _target.GetType().GetMethod(_method, BindingFlags.Instance | BindingFlags.Public);
-            _button.onClick.AddListener(() => method.Invoke(_target, null));
-        }
     }
 
     /// <summary>

@@ -530,6 +530,10 @@ public class UiManager : MonoBehaviour
 			var tutorial = (TrophyCardTutorialWindow)window;
 			tutorial._onTop = onTop;
 			tutorial._giveCards = giveCards;
+			if (onTop)
+			{
+				SetBlackLayerOrder(sortingLayer, order);
+			}
 		});
 	}
 
