@@ -670,8 +670,16 @@ public static class CardManagerModel
         return _data._collectedTrophies.Contains(trophyNumber);
     }
 
+    /// <summary>
+    /// A completed trophy's cards were consumed, so it counts all of them.
+    /// </summary>
     public static int GetTrophyProgress(Trophy trophy)
     {
+        if (IsTrophyCompleted(trophy._number))
+        {
+            return trophy._requiredCards.Count;
+        }
+
         return trophy.GetTrophyProgress(_data._collectedCards);
     }
 
