@@ -17,6 +17,8 @@ namespace Example
             footprint.generic = "generic-dialog";
             footprint.workInProgress = "wip-dialog";
             footprint.options = "options-screen";
+            footprint.ageGate = "age-gate";
+            Player.Prefab(footprint.ageGate, AgeGate);
             Player.Prefab(footprint.options, Options);
             Player.Prefab(footprint.generic, go => GenericDialog(go, "No"));
             Player.Prefab(footprint.workInProgress, go =>
@@ -120,7 +122,45 @@ namespace Example
             options._fbConnectButtonText = Text("Text", Button("Facebook", help, options, "FacebookButtonPressed").transform);
             Button("EmailFriend", help, options, "EmailFriendButtonPressed", "EMAIL A FRIEND");
             Button("TextFriend", help, options, "TextFriendButtonPressed", "TEXT A FRIEND");
+            Button("Age", help, options, "Clicked_Age", "SET AGE");
             options._restorePurchasesButton = Button("RestorePurchases", help, options, "RestorePurchasesButtonPressed", "RESTORE PURCHASES").gameObject;
+        }
+
+        static Button UiButton(string name, Transform parent, string label)
+        {
+            Button button = Ui(name, parent, typeof(Image)).AddComponent<Button>();
+            button.targetGraphic = button.GetComponent<Image>();
+            Text("Text", button.transform, label);
+            return button;
+        }
+
+        /// <summary>The age gate: digit pad, clear and OK, gender toggles, the error panel.</summary>
+        static void AgeGate(GameObject go)
+        {
+            go.AddComponent<RectTransform>();
+            AgeGateScreen gate = go.AddComponent<AgeGateScreen>();
+            Text("Title", go.transform, "How old are you?");
+            SetField(gate, "_ageText", Text("Age", go.transform));
+            SetField(gate, "_okButton", UiButton("OK", go.transform, "OK"));
+            Button close = UiButton("Close", go.transform, "X");
+            WindowButton closeCall = close.gameObject.AddComponent<WindowButton>();
+            closeCall._target = gate;
+            closeCall._method = "CloseButton";
+            SetField(gate, "_closeButton", close);
+            SetField(gate, "_clearButton", UiButton("Clear", go.transform, "CLEAR"));
+            SetField(gate, "_maleToggle", Ui("Male", go.transform, typeof(Image)).AddComponent<Toggle>());
+            SetField(gate, "_femaleToggle", Ui("Female", go.transform, typeof(Image)).AddComponent<Toggle>());
+            SetField(gate, "_errorMessage", "Please enter your age.");
+            SetField(gate, "_errorMessageUnderage", "Sorry, you must be 18 or older to play.");
+            GameObject error = Ui("Error", go.transform, typeof(Image));
+            SetField(gate, "_errorPanel", (RectTransform)error.transform);
+            SetField(gate, "_errorText", Text("Text", error.transform));
+            error.SetActive(false);
+            Transform pad = Ui("Digits", go.transform).transform;
+            var digits = new System.Collections.Generic.List<AgeGateScreen.DigitButton>();
+            for (int d = 0; d < 10; d++)
+                digits.Add(new AgeGateScreen.DigitButton { _digit = d.ToString(), _button = UiButton(d.ToString(), pad, d.ToString()) });
+            SetField(gate, "_digitButtons", digits);
         }
 
         internal static WindowButton Button(string name, Transform parent, MonoBehaviour target, string method, string label = null)

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System;
-using Service.GameBalance;
 using UnityEngine;
 using UnityEngine.UI;
 using Debug = FC.Debug;

@@ -288,6 +288,12 @@ public class GameLoadingManager : MonoBehaviour
         }
 
         _allLoadingDone = true;
+
+        // A first start asks the player's age when the tuning asks for it.
+        if (TuningDataManager._data.GetFlag(AgeGateScreen.AGE_GATE_KEY) && !DataPersister.instance._log.seenAgeGateScreen)
+        {
+            LobbyTopBar.instance.ShowAgeScreen(false);
+        }
     }
 
 	IEnumerator LoadSlotMachineAssets()

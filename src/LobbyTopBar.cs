@@ -71,9 +71,16 @@ public class LobbyTopBar : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The age gate through the window queue; show: with its close button (asked again from the
+	/// options, rather than on a first start).
+	/// </summary>
 	public void ShowAgeScreen(bool show)
 	{
-		throw new NotImplementedException();
+		WindowManager.instance.TryShowWindow(GameSettings.instance._footprint.ageGate, (window) =>
+		{
+			((AgeGateScreen)window).Fill(show);
+		});
 	}
 
 	/// <summary>

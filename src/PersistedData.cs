@@ -15,6 +15,7 @@ public class PersistedData : PersistedDataSaveFile
 	public int numActions;
 	public int numSessions;
 	public int age;
+	public string gender;
 
 	// balance and progress
 	public ObscuredDouble numCoins;

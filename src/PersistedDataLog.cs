@@ -30,6 +30,10 @@ public class PersistedDataLog
 	public string firstName;
 	public DateTime fbConxNextTime;
 	public bool seenAgeGateScreen;
+	/// <summary>
+	/// Until this server time the age gate takes no new age (after under-age answers).
+	/// </summary>
+	public DateTime canSelectAgeAgainTime;
 	public bool notifications = true;
 	public DateTime updateDate;
 

@@ -30,6 +30,18 @@ public static class SocialNetworkFacebook
 	}
 
 	/// <summary>
+	/// The player's age was set: an under-age player may not stay connected to Facebook.
+	/// </summary>
+	public static void OnSetAge()
+	{
+		if (_loggedIn && DataPersister.instance._data.IsUnderAge())
+		{
+			FC.Debug.Log("SocialNetworkFacebook.OnSetAge: under age, Facebook disconnected");
+			_loggedIn = false;
+		}
+	}
+
+	/// <summary>
 	/// Back from the background: the login state is taken again from the Facebook SDK, since the
 	/// session may have ended meanwhile.
 	/// </summary>

@@ -1,5 +1,6 @@
 public enum TrackingEventSub1
 {
+	age_gate,
 	app_crash,
 	cloud_sync,
 	download,

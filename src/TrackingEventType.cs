@@ -7,6 +7,7 @@ public enum TrackingEventType
 	error,
 	level_up,
 	load_theme,
+	lobby,
 	promo,
 	trophy_cards,
 }

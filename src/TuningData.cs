@@ -62,6 +62,16 @@ public class TuningData
     public List<float> vipPointMultiplier;
     public List<float> vipXpMultiplier;
 
+    /// <summary>Features the server turns on by key (AgeGateScreen.AGE_GATE_KEY, ...).</summary>
+    public Dictionary<string, bool> flags;
+
+    /// <summary>Whether the server turned the feature on; off when not named.</summary>
+    public bool GetFlag(string key)
+    {
+        bool on;
+        return flags != null && flags.TryGetValue(key, out on) && on;
+    }
+
     public double GetLoyaltyStarsAmount()
     {
         throw new NotImplementedException();
