@@ -19,6 +19,15 @@ namespace Example
             mystery._value = SymbolValue.Hi_Special1;
             mystery._symbolStatic = Child(mystery.gameObject, "Art").AddComponent<SymbolStatic>();
 
+            foreach (Symbol symbol in config.GetSymbols())
+            {
+                // The symbols' art is animated: a still frame, a special animation and a tint shown while dark.
+                SymbolAnimation animation = symbol._symbolStatic.gameObject.AddComponent<SymbolAnimation>();
+                animation._staticAnimationSR = symbol._symbolStatic.gameObject.AddComponent<SpriteRenderer>();
+                animation._reelTint = Child(animation.gameObject, "Tint");
+                animation._reelTint.SetActive(false);
+            }
+
             GameObject mechanics = Child(go, "Mechanics");
             if (id == "Taxi")
             {
@@ -26,9 +35,15 @@ namespace Example
                 mechanics.AddComponent<CustomRespins>();
                 CustomAllSymbolTypeReplace fall = mechanics.AddComponent<CustomAllSymbolTypeReplace>();
                 fall._typeToReplace = SymbolType.Mid;
-                fall._triggerChance = 0.2f;
+                fall._triggerChance = 0.5f;
                 // Only a board without scatters falls.
                 fall._preCheckReelSpinConditionBlock = new ReelSpinConditionBlock { _symbol = SymbolValue.Hi_Scatter, _minCount = 0, _maxCount = 0 };
+
+                // Wilds and scatters play their landing animation once the reels stop.
+                SymbolLandAnimation land = mechanics.AddComponent<SymbolLandAnimation>();
+                land._symbols.Add(SymbolValue.Hi_Wild);
+                land._symbols.Add(SymbolValue.Hi_Scatter);
+                Child(go, "SymbolLandAnimationFlow").AddComponent<SymbolLandAnimationFlow>().executionOrder = -1;
             }
             else
             {
@@ -38,12 +53,34 @@ namespace Example
                 for (int i = 0; i < 5; i++)
                     perReel._weightsPerReel[i] = new CustomSymbolReplacementPerReel.WeightsPerReel { _chanceToOverride = 0.25f, _weights = new[] { Weight(SymbolValue.Mid7, 2), Weight(SymbolValue.Hi_Wild, 1) } };
                 perReel._multiReelOverrides = new[] { new CustomSymbolReplacementPerReel.MultiReelOverride { _chanceToOverride = 0.2f, _reelIndexes = new[] { 1, 2, 3 }, _symbolValue = SymbolValue.Mid6 } };
+
+                // Wilds multiply the wins through them by x2 or x3 (x3 or x5 in free spins), x2 more in free spins.
+                WildsMultiplier wilds = mechanics.AddComponent<WildsMultiplier>();
+                wilds._weights = new[] { Multiplier(2, 2), Multiplier(3, 1) };
+                wilds._freeSpinWeights = new[] { Multiplier(3, 1), Multiplier(5, 1) };
+                mechanics.AddComponent<ConsistentWildMultipliers>()._extraFreeSpinsMultiplier = 2f;
+                mechanics.AddComponent<CustomAnimationsBoardState>();
+
+                // Symbols not in the wins are darkened while the paylines show.
+                DarkSymbolsWhenNotInPaylines dark = mechanics.AddComponent<DarkSymbolsWhenNotInPaylines>();
+                dark._darkMaterial = new Material((Shader)null) { name = "dark" };
+                dark._defaultMaterial = new Material((Shader)null) { name = "default" };
+
+                // Two wilds or more make the reel holder pulse after the reels stop.
+                ReelHolderSonicMachine holder = mechanics.AddComponent<ReelHolderSonicMachine>();
+                holder._reelHolder = Child(go, "ReelHolder").transform;
+                Child(go, "ReelHolderSonicMachineFlow").AddComponent<ReelHolderSonicMachineFlow>().executionOrder = -1;
             }
         }
 
         static SymbolValueWeightPair Weight(SymbolValue value, int weight)
         {
             return new SymbolValueWeightPair { _symbolValue = value, _weight = weight };
+        }
+
+        static WildsMultiplier.MultiplierWeight Multiplier(int multiplier, int weight)
+        {
+            return new WildsMultiplier.MultiplierWeight { _multiplier = multiplier, _weight = weight };
         }
 
         static GameObject Child(GameObject parent, string name)

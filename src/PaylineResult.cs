@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// One win: the symbol, how many in a row, where they are and what they pay. A scatter win
 /// (symbols anywhere on the board) has payline index -1.
@@ -18,5 +20,20 @@ public class PaylineResult
     public int[] _reelPositions;
     public int[] _symbolPositions;
     public double _payOut;
+
+    /// <summary>
+    /// What the payout was multiplied by (wild multipliers, free spin extras).
+    /// </summary>
+    public int _multiplier = 1;
+
+    /// <summary>
+    /// How the result's symbols lie.
+    /// </summary>
+    public PaylineResultMatchType _match;
+
+    /// <summary>
+    /// The cells that make the win when they are not the payline's path; empty for a payline win.
+    /// </summary>
+    public List<SymbolPosition> _realSymbolPositions = new List<SymbolPosition>();
     public ProcessPaylineData _processPaylineData;
 }

@@ -77,7 +77,7 @@ public class ReelSpinManager : MonoBehaviour
                     }
                 }
             }
-            if (count < block._minCount || (block._maxCount > 0 && count > block._maxCount))
+            if (count < block._minCount || (block._maxCount >= 0 && count > block._maxCount))
             {
                 return false;
             }

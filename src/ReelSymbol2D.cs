@@ -19,6 +19,27 @@ public class ReelSymbol2D : ReelSymbol
     private GameObject _art;
     private SymbolAnimation _expandAnimation;
 
+    /// <summary>
+    /// The symbol is shown dark (not part of the wins shown).
+    /// </summary>
+    public bool _darkened;
+
+    /// <summary>
+    /// The animation of the symbol's art, when its art is animated.
+    /// </summary>
+    public SymbolAnimation _symbolAnimation
+    {
+        get { return _art != null ? _art.GetComponent<SymbolAnimation>() : null; }
+    }
+
+    /// <summary>
+    /// The expanding symbol's animation over this symbol, if any.
+    /// </summary>
+    public SymbolAnimation _expandingSymbolAnimation
+    {
+        get { return _expandAnimation; }
+    }
+
     public override void SetSpriteData(SymbolSpriteData data, bool fromCycleSymbol = false, ReelSpinVFXConfiguration vfxConfig = null, string customSizedSymbolId = "")
     {
         base.SetSpriteData(data, fromCycleSymbol, vfxConfig, customSizedSymbolId);

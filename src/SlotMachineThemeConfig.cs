@@ -74,10 +74,11 @@ public class SlotMachineThemeConfig : MonoBehaviour
     public bool _useNewFlow;
 
     /// <summary>
-    /// The theme's symbols, the prefabs under it; hidden ones (inactive) only with includeHidden.
+    /// The theme's symbols, the prefabs under it; hidden ones (switched off themselves) only with
+    /// includeHidden, whether the theme itself is live yet or not.
     /// </summary>
     public Symbol[] GetSymbols(bool includeHidden = true)
     {
-        return GetComponentsInChildren<Symbol>(includeHidden);
+        return Array.FindAll(GetComponentsInChildren<Symbol>(true), s => includeHidden || s.gameObject.activeSelf);
     }
 }

@@ -6,6 +6,29 @@ using UnityEngine;
 public class SymbolAnimation : MonoBehaviour
 {
     /// <summary>
+    /// Spine animations under the symbol's animation that are tinted together.
+    /// </summary>
+    [System.Serializable]
+    public class AnimChildren
+    {
+        public System.Collections.Generic.List<Spine.Unity.SkeletonAnimation> _animations = new System.Collections.Generic.List<Spine.Unity.SkeletonAnimation>();
+    }
+
+    public AnimChildren _special1AnimatedChildren;
+    public AnimChildren _special2AnimatedChildren;
+
+    /// <summary>
+    /// Shown over the symbol while it is darkened.
+    /// </summary>
+    public GameObject _reelTint;
+
+    /// <summary>
+    /// The symbol is darkened (not part of the wins shown).
+    /// </summary>
+    [HideInInspector]
+    public bool _darkened;
+
+    /// <summary>
     /// The renderer holding the still frame of the animation.
     /// </summary>
     public SpriteRenderer _staticAnimationSR;
@@ -21,6 +44,17 @@ public class SymbolAnimation : MonoBehaviour
     public void PlaySpecialAnimation1()
     {
         FCUtils.SafeSetStatus(_staticAnimationSR, false);
+    }
+
+    /// <summary>
+    /// The still frame is drawn with the material.
+    /// </summary>
+    public void SetStaticMaterial(Material material)
+    {
+        if (_staticAnimationSR != null)
+        {
+            _staticAnimationSR.sharedMaterial = material;
+        }
     }
 
     /// <summary>

@@ -11,6 +11,11 @@ public static class SymbolPoolManager
     static Transform _root;
 
     /// <summary>
+    /// An animated art goes back to the pool.
+    /// </summary>
+    public static event System.Action<SymbolAnimation> OnReturnToPool;
+
+    /// <summary>
     /// The symbol's art (its still art, else its animation) under the parent, named after the
     /// symbol; null for a symbol without art.
     /// </summary>
@@ -58,6 +63,11 @@ public static class SymbolPoolManager
 
         art.transform.SetParent(_root, false);
         Pool(art.name).Push(art);
+        SymbolAnimation animation = art.GetComponent<SymbolAnimation>();
+        if (animation != null && OnReturnToPool != null)
+        {
+            OnReturnToPool(animation);
+        }
     }
 
     static Stack<GameObject> Pool(string name)

@@ -58,5 +58,131 @@ namespace Game.Tests
             }
             Assert.True(mysteries > 0);
         }
+    
+        static ReelSymbol2D[] ReelSymbols() { return Enumerable.Range(0, 5).SelectMany(r => ReelManagerView.instance.GetSymbols(r, true)).Cast<ReelSymbol2D>().ToArray(); }
+
+        [Fact]
+        public void UeSpinsReplacePerReelMultiplyWildWinsAndDarkenTheBoardWhileWinsShow() { NewPlayer.Run(typeof(MechanicsTests), nameof(Ue)); }
+
+        static void Ue()
+        {
+            using GameServer.Server server = Enter("UE");
+            SlotMachineModel model = SlotMachine.instance._model;
+            WildsMultiplier wilds = model.GetCustomMechanics<WildsMultiplier>();
+            double lineBet = model._currentBetAmount / 10;
+            bool multiplied = false, darkened = false;
+            for (int seed = 1; seed <= 40 && !(multiplied && darkened); seed++)
+            {
+                SpinToEnd(seed);
+                SymbolCollectionManagerModel scmm = model._symbolCollectionManagerModel;
+                SymbolValue[][] strips = Strips(scmm);
+                for (int reel = 0; reel < 5; reel++)
+                {
+                    SymbolValue[] picks = scmm._finalBoard[reel].Where((c, row) => strips[reel][row] == SymbolValue.Hi_Special1).Select(c => c._symbolValue).Distinct().ToArray();
+                    Assert.True(picks.Length <= 1);
+                    SymbolValue[] allowed = reel >= 1 && reel <= 3 ? new[] { SymbolValue.Mid4, SymbolValue.Mid5, SymbolValue.Mid7, SymbolValue.Hi_Wild, SymbolValue.Mid6 } : new[] { SymbolValue.Mid4, SymbolValue.Mid5, SymbolValue.Mid7, SymbolValue.Hi_Wild };
+                    Assert.All(picks, p => Assert.Contains(p, allowed));
+                }
+
+                foreach (PaylineResult result in model._currentPaylineResults.Where(r => r._paylineIndex >= 0))
+                {
+                    int product = wilds._wilds.Where(w => Enumerable.Range(0, result._count).Any(i => result._reelPositions[i] == w._position._reel && result._symbolPositions[i] == w._position._position)).Aggregate(1, (m, w) => m * w._multiplier);
+                    Assert.Equal(product, result._multiplier);
+                    Assert.Equal(Brain.instance._slotMachineSpinResolverModel._paytable[result._symbol][result._count - 1] * lineBet * product, result._payOut);
+                    multiplied |= product > 1;
+                }
+
+                int[][] state = model.GetCustomMechanics<CustomAnimationsBoardState>()._state;
+                int[][] expected = Enumerable.Range(0, 5).Select(r => new int[3]).ToArray();
+                foreach (PaylineResult result in model._currentPaylineResults)
+                {
+                    bool special = CustomAnimationsBoardState._specialWinSymbols.Contains(result._symbol) && result._count == 3;
+                    for (int i = 0; i < (special ? result._reelPositions.Length : result._count); i++)
+                        expected[result._reelPositions[i]][result._symbolPositions[i]] = special ? 2 : Math.Max(1, expected[result._reelPositions[i]][result._symbolPositions[i]]);
+                }
+                Assert.Equal(expected, state);
+
+                if (model._currentPaylineResults.Count > 0)
+                {
+                    darkened = true;
+                    Assert.All(ReelSymbols(), s => Assert.True(s._darkened && s._symbolAnimation._reelTint.activeSelf));
+                    Player.Tap(Machine + "Spin");
+                    Assert.All(ReelSymbols(), s => Assert.False(s._darkened));
+                    Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 10f));
+                }
+                else Assert.DoesNotContain(ReelSymbols(), s => s._darkened);
+            }
+            Assert.True(multiplied && darkened);
+        }
+    
+        static SymbolSpriteData[][] Board(params string[] rows)
+        {
+            return Enumerable.Range(0, 5).Select(reel => rows.Select(row => new SymbolSpriteData(null, false) { _symbolValue = SlotMachineSpinResolverModel.StringToSymbolValue(row.Split(' ')[reel]) }).ToArray()).ToArray();
+        }
+
+        [Fact]
+        public void WildMultipliersDrawFromTheFreeSpinWeightsInFreeSpinsWhereWinsPayTheExtraToo() { NewPlayer.Run(typeof(MechanicsTests), nameof(FreeSpinMultipliers)); }
+
+        static void FreeSpinMultipliers()
+        {
+            using GameServer.Server server = Enter("UE");
+            SlotMachineModel model = SlotMachine.instance._model;
+            double lineBet = model._currentBetAmount / 10;
+            foreach (bool free in new[] { false, true })
+            {
+                model._isFreeSpinningOrWonFreeSpins = free;
+                model._numFreeSpins = free ? 3 : 0;
+                SymbolSpriteData[][] board = model._symbolCollectionManagerModel._finalBoard = Board("Mid6 Mid4 Mid5 Mid6 Mid4", "Hi_Wild Mid7 Mid7 Mid4 Hi_Scatter", "Hi_Scatter Mid5 Mid4 Hi_Scatter Mid6");
+                var results = model.GetSpinResults(board);
+                int wild = model.GetCustomMechanics<WildsMultiplier>()._wilds.Single()._multiplier;
+                Assert.Contains(wild, free ? new[] { 3, 5 } : new[] { 2, 3 });
+                int extra = free ? 2 : 1;
+                PaylineResult line = results.Single(r => r._paylineIndex == 0);
+                Assert.Equal((SymbolValue.Mid7, 3, wild * extra, 25 * lineBet * wild * extra), (line._symbol, line._count, line._multiplier, line._payOut));
+                Assert.Equal(2 * model._currentBetAmount * extra, results.Single(r => r._paylineIndex < 0)._payOut);
+            }
+        }
+
+        [Fact]
+        public void AllMidSymbolsBecomeOneOnlyOnLosingBoardsThatPassTheConditionAndNeverInRespins() { NewPlayer.Run(typeof(MechanicsTests), nameof(AllOfATypeReplaced)); }
+
+        static void AllOfATypeReplaced()
+        {
+            using GameServer.Server server = Enter("Taxi");
+            SlotMachineModel model = SlotMachine.instance._model;
+            SymbolCollectionManagerModel scmm = model._symbolCollectionManagerModel;
+            CustomAllSymbolTypeReplace fall = model.GetCustomMechanics<CustomAllSymbolTypeReplace>();
+            fall._triggerChance = 1f;
+            model.GetCustomMechanics<CustomSymbolReplacement>().GenerateNewMysts();
+            int fell = 0, kept = 0;
+            for (int seed = 1; seed <= 100 && fell == 0; seed++)
+            {
+                Brain.instance._rnd = new UnityRandom(seed);
+                SymbolSpriteData[][] board = scmm.GenerateFinalBoard(SlotMachineModel.SpinType.Paid);
+                SymbolSpriteData[] cells = board.SelectMany(r => r).ToArray();
+                if (fall._currentReplacement != null)
+                {
+                    fell++;
+                    Assert.Equal(SymbolType.Mid, Symbol.GetSymbolType(fall._currentReplacement._value));
+                    Assert.All(cells.Where(c => Symbol.GetSymbolType(c._symbolValue) == SymbolType.Mid), c => Assert.Equal(fall._currentReplacement._value, c._symbolValue));
+                    Assert.All(fall._triggeredPositions, p => Assert.Equal(fall._currentReplacement._value, board[p._reel][p._position]._symbolValue));
+                    Assert.DoesNotContain(cells, c => c._symbolValue == SymbolValue.Hi_Scatter);
+                }
+                else
+                {
+                    kept++;
+                    Assert.True(model.GetSpinResults(board).Count > 0 || cells.Any(c => c._symbolValue == SymbolValue.Hi_Scatter));
+                }
+            }
+            Assert.True(fell > 0 && kept > 0);
+
+            model.GetCustomMechanics<CustomRespins>()._active = true;
+            for (int seed = 1; seed <= 20; seed++)
+            {
+                Brain.instance._rnd = new UnityRandom(seed);
+                scmm.GenerateFinalBoard(SlotMachineModel.SpinType.Paid);
+                Assert.Null(fall._currentReplacement);
+            }
+        }
     }
 }

@@ -13,6 +13,11 @@ namespace Spine.Unity
 
         public bool runOnRenderMaskedObjectCallback;
 
+        /// <summary>The skeleton is drawn in vertexColor instead of its own colours.</summary>
+        public bool overrideVertexColor;
+
+        public Color vertexColor = Color.white;
+
         /// <summary>Made when the component wakes; each copy of the component gets its own.</summary>
         [NonSerialized]
         public Skeleton skeleton;

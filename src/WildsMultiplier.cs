@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using URandom;
+
+/// <summary>
+/// Wilds that multiply the wins they are part of: each wild on a board gets a multiplier drawn by
+/// the weights (the free spin weights while free spins are left), once per board, and a payline
+/// win through wilds pays times all of their multipliers.
+/// </summary>
+public class WildsMultiplier : CustomMechanics
+{
+    [Serializable]
+    public class MultiplierWeight
+    {
+        public int _multiplier;
+        public int _weight;
+    }
+
+    /// <summary>
+    /// A wild on the board and the multiplier it got.
+    /// </summary>
+    public class Wild
+    {
+        public SymbolPosition _position;
+        public int _multiplier;
+    }
+
+    public MultiplierWeight[] _weights = new MultiplierWeight[0];
+    public MultiplierWeight[] _freeSpinWeights = new MultiplierWeight[0];
+
+    /// <summary>
+    /// A win of the last board was multiplied.
+    /// </summary>
+    public bool _triggered;
+    public List<Wild> _wilds = new List<Wild>();
+
+    SymbolSpriteData[][] _board;
+    ShuffleBagCollection<int> _bag;
+    ShuffleBagCollection<int> _freeSpinBag;
+
+    protected override void Init()
+    {
+        _bag = Bag(_weights);
+        _freeSpinBag = _freeSpinWeights.Length > 0 ? Bag(_freeSpinWeights) : _bag;
+    }
+
+    ShuffleBagCollection<int> Bag(MultiplierWeight[] weights)
+    {
+        ShuffleBagCollection<int> bag = new ShuffleBagCollection<int>(_brain._rnd._rand);
+        foreach (MultiplierWeight weight in weights)
+        {
+            bag.Add(weight._multiplier, weight._weight);
+        }
+        return bag;
+    }
+
+    /// <summary>
+    /// Multiplies the payline results of the final board through its wilds.
+    /// </summary>
+    public void ApplyMultiplier(SlotMachineSpinResolverModel.RawSpinResults rawSpinResults, int numFreeSpins)
+    {
+        SymbolSpriteData[][] board = _model._symbolCollectionManagerModel._finalBoard;
+        if (board != _board)
+        {
+            _board = board;
+            DrawWilds(board, numFreeSpins > 0 ? _freeSpinBag : _bag);
+        }
+
+        _triggered = false;
+        foreach (List<PaylineResult> results in rawSpinResults._paylines)
+        {
+            foreach (PaylineResult result in results)
+            {
+                int multiplier = 1;
+                for (int i = 0; i < result._count; i++)
+                {
+                    Wild wild = _wilds.Find(w => w._position._reel == result._reelPositions[i] && w._position._position == result._symbolPositions[i]);
+                    if (wild != null)
+                    {
+                        multiplier *= wild._multiplier;
+                    }
+                }
+                if (multiplier > 1)
+                {
+                    result._payOut *= multiplier;
+                    result._multiplier *= multiplier;
+                    _triggered = true;
+                }
+            }
+        }
+    }
+
+    void DrawWilds(SymbolSpriteData[][] board, ShuffleBagCollection<int> bag)
+    {
+        _wilds.Clear();
+        for (int reel = 0; reel < board.Length; reel++)
+        {
+            for (int row = 0; row < board[reel].Length; row++)
+            {
+                if (board[reel][row]._symbolValue == SymbolValue.Hi_Wild)
+                {
+                    _wilds.Add(new Wild { _position = new SymbolPosition(reel, row), _multiplier = bag.Size > 0 ? bag.Next() : 1 });
+                }
+            }
+        }
+        if (_wilds.Count > 0)
+        {
+            FC.Debug.Log("WildsMultiplier: " + string.Join(", ", _wilds.ConvertAll(w => "x" + w._multiplier + " at " + w._position._reel + "," + w._position._position)));
+        }
+    }
+}
