@@ -144,9 +144,39 @@ public class AudioPlayer : MonoBehaviour
 		throw new NotImplementedException();
 	}
 
+	/// <summary>
+	/// Brings the source's volume to volume over time after the delay (from silence when fadeIn),
+	/// on the unscaled clock when asked; stopAtEnd stops the source when the fade is done.
+	/// </summary>
 	public void FadeAudioSource(AudioSource source, float time, float volume, float delay, bool fadeIn, bool stopAtEnd, bool unscaledTime)
 	{
-		throw new NotImplementedException();
+		StartCoroutine(FadeAudioSourceCor(source, time, volume, delay, fadeIn, stopAtEnd, unscaledTime));
+	}
+
+	IEnumerator FadeAudioSourceCor(AudioSource source, float time, float volume, float delay, bool fadeIn, bool stopAtEnd, bool unscaledTime)
+	{
+		float from = fadeIn ? 0f : source.volume;
+		if (fadeIn)
+		{
+			source.volume = 0f;
+		}
+		for (float t = -delay; t < time && source != null; t += unscaledTime ? Time.unscaledDeltaTime : Time.deltaTime)
+		{
+			if (t > 0f)
+			{
+				source.volume = Mathf.Lerp(from, volume, t / time);
+			}
+			yield return null;
+		}
+		if (source == null)
+		{
+			yield break;
+		}
+		source.volume = volume;
+		if (stopAtEnd)
+		{
+			source.Stop();
+		}
 	}
 
 	public void FadeMusicWithLowPassFiler()

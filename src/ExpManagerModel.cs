@@ -14,8 +14,12 @@ public class ExpManagerModel
 		get { return DataPersister.instance._data.xpLevel; }
 	}
 
+	/// <summary>
+	/// Adds experience as given, with no multiplier.
+	/// </summary>
 	public void AddExperienceRaw(double amount)
 	{
-		throw new NotImplementedException();
+		DataPersister.instance._data.xpAmount += amount;
+		FC.Debug.Log("ExpManagerModel.AddExperienceRaw: " + amount + ", now " + DataPersister.instance._data.xpAmount);
 	}
 }

@@ -26,8 +26,36 @@ public class GlobalAudio : MonoBehaviour
 	public GenericBigWinSounds.RangedSound[] _rangedBigWinSounds;
 	public GenericBigWinSounds.RangedSound[] _ranged5OAKSounds;
 
+	[Header("Bonus games")]
+	public FCSoundClip _defaultToBonusSound = new FCSoundClip();
+	public FCSoundClip _bonusEntranceBgm = new FCSoundClip();
+	public FCSoundClip _dailyBonusCounter = new FCSoundClip();
+
+	/// <summary>
+	/// The sound a kind of prize plays when it is given.
+	/// </summary>
+	[Serializable]
+	public class PrizeSound
+	{
+		public TreasurePrizeType _type;
+		public FCSoundClip _sound = new FCSoundClip();
+	}
+
+	[Header("Prizes")]
+	public PrizeSound[] _prizeSounds = new PrizeSound[0];
+
+	/// <summary>
+	/// The first sound set for the prize's type; null when none is.
+	/// </summary>
 	public FCSoundClip GetSoundForPrize(TreasurePrizeType prizeType)
 	{
-		throw new NotImplementedException();
+		foreach (PrizeSound prizeSound in _prizeSounds)
+		{
+			if (prizeSound._type == prizeType)
+			{
+				return prizeSound._sound;
+			}
+		}
+		return null;
 	}
 }

@@ -24,6 +24,7 @@ public class PersistedData : PersistedDataSaveFile
 	public ObscuredDouble xpAmount;
 	public ObscuredDouble vipPoints;
 	public ObscuredInt loyaltyStars;
+	public ObscuredInt numKeys;
 	public int numSpins;
 	public double totalCoinsBet;
 	public double maxCoinsToday;

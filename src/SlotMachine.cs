@@ -54,6 +54,12 @@ public class SlotMachine : MonoBehaviour
     public event Action<UiManagerSlotMachine> OnUnloadUi;
 
     /// <summary>
+    /// Asked before a won bonus game starts and before its win accent plays; any false stops it.
+    /// </summary>
+    public event Func<bool> ShouldStartMinigame;
+    public event Func<bool> ShouldPlayBonusGameWinAccent;
+
+    /// <summary>
     /// Set by the quest manager while a quest runs; the end of a spin waits on it.
     /// </summary>
     public Func<IEnumerator> CheckQuestCompleteBlocking;
@@ -187,6 +193,46 @@ public class SlotMachine : MonoBehaviour
             OnBeforeReelsStopped();
     }
 
+    public bool EmitShouldStartMinigame()
+    {
+        return AllAgree(ShouldStartMinigame);
+    }
+
+    public bool EmitShouldPlayBonusGameWinAccent()
+    {
+        return AllAgree(ShouldPlayBonusGameWinAccent);
+    }
+
+    static bool AllAgree(Func<bool> asks)
+    {
+        if (asks != null)
+        {
+            foreach (Func<bool> ask in asks.GetInvocationList())
+            {
+                if (!ask())
+                {
+                    return false;
+                }
+            }
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// A bonus game has ended with its prize (credited by the game): the machine leaves the bonus
+    /// game, keeps the prize as the spin's bonus winnings and tells whoever listens.
+    /// </summary>
+    public void RunOnEndMinigame(MiniGameBase game, TreasurePrize prize, bool showCongrats = false)
+    {
+        _inBonusGame = false;
+        _bonusGameWinnings = prize != null ? prize._quantity : 0d;
+        FC.Debug.Log("SlotMachine.RunOnEndMinigame: won " + _bonusGameWinnings);
+        if (OnEndMinigame != null)
+        {
+            OnEndMinigame(game, prize, showCongrats);
+        }
+    }
+
     public void EmitOnReelsStopped()
     {
         if (OnReelsStopped != null)
@@ -312,6 +358,7 @@ public class SlotMachine : MonoBehaviour
 
         _triedToSpin = true;
         _doneFreeSpinning = false;
+        _bonusGameWinnings = 0d;
         ResetSymbolsAndPaylineForSpin();
         ChangeState(State.Spinning);
 

@@ -69,6 +69,11 @@ public class SlotMachineModel
     public bool _inReelEditMode;
 
     SlotMachineThemeConfig _theme;
+
+    public SlotMachineThemeConfig _themeConfig
+    {
+        get { return _theme; }
+    }
     CustomMechanics[] _customMechanics = new CustomMechanics[0];
 
     SlotMachineSpinResolverModel _resolver
@@ -279,6 +284,13 @@ public class SlotMachineModel
             summary._tournamentPoints = summary._totalPayout;
         }
         summary._freeSpins = GetFreeSpinsAwarded(board);
+
+        PaylineResult bonus = _resolver.GetBonusResult(board);
+        if (bonus != null)
+        {
+            summary._minigamePlays = _resolver.GetBonusPlays(bonus._count);
+            summary._minigamePaylines.Add(bonus);
+        }
         return summary;
     }
 

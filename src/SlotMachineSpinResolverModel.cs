@@ -149,6 +149,45 @@ public class SlotMachineSpinResolverModel
         return raw;
     }
 
+    /// <summary>
+    /// Bonus symbols anywhere on the board win the theme's bonus game, as many plays as the
+    /// paytable's Hi_Bonus row gives for their count: a result that pays no coins, or null when
+    /// they win no play.
+    /// </summary>
+    public PaylineResult GetBonusResult(SymbolSpriteData[][] board)
+    {
+        List<int> reels = new List<int>();
+        List<int> rows = new List<int>();
+        for (int reel = 0; reel < board.Length; reel++)
+        {
+            for (int row = 0; row < board[reel].Length; row++)
+            {
+                if (board[reel][row]._symbolValue == SymbolValue.Hi_Bonus)
+                {
+                    reels.Add(reel);
+                    rows.Add(row);
+                }
+            }
+        }
+        if (GetBonusPlays(reels.Count) <= 0)
+        {
+            return null;
+        }
+        return new PaylineResult
+        {
+            _symbol = SymbolValue.Hi_Bonus,
+            _count = reels.Count,
+            _paylineIndex = -1,
+            _reelPositions = reels.ToArray(),
+            _symbolPositions = rows.ToArray(),
+        };
+    }
+
+    public int GetBonusPlays(int bonusSymbols)
+    {
+        return (int)GetPay(SymbolValue.Hi_Bonus, bonusSymbols);
+    }
+
     void AddLineResult(List<PaylineResult> results, int payline, SymbolValue[] symbols, SymbolValue symbol, int count, double lineBet)
     {
         double pay = GetPay(symbol, count);

@@ -68,6 +68,20 @@ public class SlotMachineThemeConfig : MonoBehaviour
     public GameObject _fxPaylinePrefab;
 
     /// <summary>
+    /// The theme's bonus game, a prefab with a MiniGameBase that a spin winning bonus plays starts
+    /// (none: the theme has no bonus game), the name it goes by in the log, and the screen shown
+    /// before it when the theme has one.
+    /// </summary>
+    public GameObject _bonusGamePrefab;
+    public string _bonusGameType;
+    public StaticFeatureStartScreenLights _bonusStartScreenPrefab;
+
+    /// <summary>
+    /// The bonus game's jackpot slice may pay a progressive tournament's pool.
+    /// </summary>
+    public bool _canOverrideJackpot;
+
+    /// <summary>
     /// Set by SlotMachineFlow when the theme carries one.
     /// </summary>
     [HideInInspector]
@@ -80,5 +94,23 @@ public class SlotMachineThemeConfig : MonoBehaviour
     public Symbol[] GetSymbols(bool includeHidden = true)
     {
         return Array.FindAll(GetComponentsInChildren<Symbol>(true), s => includeHidden || s.gameObject.activeSelf);
+    }
+
+    public bool HasBonusGame()
+    {
+        return _bonusGamePrefab != null;
+    }
+
+    public GameObject GetBonusGamePrefab()
+    {
+        return _bonusGamePrefab;
+    }
+
+    /// <summary>
+    /// A new instance of the bonus game, which starts itself; null when the theme has none.
+    /// </summary>
+    public GameObject InstantiateBonusGame()
+    {
+        return _bonusGamePrefab != null ? Instantiate(_bonusGamePrefab) : null;
     }
 }

@@ -1,4 +1,5 @@
-using System;
+using System.Collections;
+using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
@@ -14,6 +15,16 @@ public class SpewManager : MonoBehaviour
     /// </summary>
     public float _coinHitVolume = 1f;
 
+    /// <summary>
+    /// A coin of the spew (blank art), how many leave per second and how long one flies.
+    /// </summary>
+    public GameObject _coinPrefab;
+    public float _coinsPerSecond = 10f;
+    public float _coinFlightTime = 0.5f;
+    public FCSoundClip _coinSound = new FCSoundClip();
+
+    int _spews;
+
     void Awake()
     {
         instance = this;
@@ -24,19 +35,46 @@ public class SpewManager : MonoBehaviour
     /// </summary>
     public bool Shown()
     {
-        throw new NotImplementedException();
-    }
-
-    public void LoopCoinAudio(float duration)
-    {
-        throw new NotImplementedException();
+        return _spews > 0;
     }
 
     /// <summary>
-    /// Spews coins from a transform to a balance for the given time.
+    /// The coin sound, looping for the duration.
+    /// </summary>
+    public void LoopCoinAudio(float duration)
+    {
+        FCSoundClip loop = new FCSoundClip { _audioClip = _coinSound._audioClip, _mixer = _coinSound._mixer, _looping = true };
+        AudioPlayer.instance.PlaySoundEffect(loop, 0f, _coinHitVolume, null, null, 0f, 1f, 0f, null, AudioPlayer.SoundGroup.Important, duration);
+    }
+
+    /// <summary>
+    /// Spews coins from a transform (moved by additionalFromPosition) to a balance for the given
+    /// time: to toPosition when one is given, else to the balance's coin target.
     /// </summary>
     public void SpewCoinsLoop(float time, Transform from, Vector3 additionalFromPosition, CreditBalance to, Vector3 toPosition)
     {
-        throw new NotImplementedException();
+        Vector3 start = from.position + additionalFromPosition;
+        Vector3 end = toPosition != Vector3.zero ? toPosition : to._coinTarget.position;
+        StartCoroutine(SpewCor(time, start, end));
+    }
+
+    IEnumerator SpewCor(float time, Vector3 start, Vector3 end)
+    {
+        _spews++;
+        LoopCoinAudio(time);
+        float sent = 0f;
+        for (float t = 0f; t < time; t += Time.deltaTime)
+        {
+            for (; sent < t * _coinsPerSecond; sent++)
+            {
+                if (_coinPrefab != null)
+                {
+                    GameObject coin = Instantiate(_coinPrefab, start, Quaternion.identity, transform);
+                    coin.transform.DOMove(end, _coinFlightTime).OnComplete(() => Destroy(coin));
+                }
+            }
+            yield return null;
+        }
+        _spews--;
     }
 }

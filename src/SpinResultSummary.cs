@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 /// <summary>
 /// The totals of one spin: payout, free spins, special spins and bonus games won.
@@ -13,6 +14,11 @@ public class SpinResultSummary
 
     /// <summary>The points the spin scores in the tournament being played (its payout), else 0.</summary>
     public double _tournamentPoints;
+
+    /// <summary>
+    /// The bonus symbols that won the bonus game, shown before it starts.
+    /// </summary>
+    public List<PaylineResult> _minigamePaylines = new List<PaylineResult>();
 
     /// <summary>
     /// Data a theme's mechanics attached to the spin under a key.

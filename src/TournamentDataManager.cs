@@ -210,6 +210,38 @@ public class TournamentDataManager : MonoBehaviour
     }
 
     /// <summary>
+    /// The player is in a progressive tournament running now and plays its theme: a bonus game
+    /// may win its jackpot.
+    /// </summary>
+    public bool CanWinProgressive()
+    {
+        if (_data == null || !_data.progressive || SlotMachine.instance == null || SlotMachine.instance._themeId != _data.theme)
+        {
+            return false;
+        }
+
+        DateTime now = ServerTimeManager.instance.GetServerTimeUtcNow();
+        return now >= _data.startTime && now < _data.endTime;
+    }
+
+    /// <summary>
+    /// Claims the progressive jackpot, the tournament's pool, for the player; the pool starts again
+    /// from 0. Nothing (0) when it cannot be won.
+    /// </summary>
+    public double TryClaimProgressiveGift()
+    {
+        if (!CanWinProgressive())
+        {
+            return 0d;
+        }
+
+        double amount = _data.prizePool;
+        _data.prizePool = 0d;
+        FC.Debug.Log("TournamentDataManager: progressive jackpot of " + _data.key + " claimed: " + amount);
+        return amount;
+    }
+
+    /// <summary>
     /// Sends the player's score in the tournament they play to the server, which answers with the
     /// tournament's leaderboard (kept in _leaderboard, and LeaderboardUpdated raised).
     /// </summary>

@@ -98,6 +98,7 @@ public class UiManager : MonoBehaviour
 		}
 
 		_loaded = true;
+		SetPhysicsSettings();
 	}
 
 	/// <summary>
@@ -229,7 +230,7 @@ public class UiManager : MonoBehaviour
 		SlotMachine.instance._uiManagerSlotMachine.Handle_spinButtonButtonDownEventInternal(false);
 	}
 
-	public void SetSlotMachineButtonStatus(bool status, bool immediate)
+	public void SetSlotMachineButtonStatus(bool status, bool immediate = false)
 	{
 		SlotMachine.instance._uiManagerSlotMachine.SetButtonStatus(status);
 	}
@@ -265,6 +266,40 @@ public class UiManager : MonoBehaviour
 	{
 		SlotMachine.instance.SetAutoSpin(false);
 		SetSlotMachineButtonStatus(true, false);
+	}
+
+	/// <summary>
+	/// The bars' buttons take taps or not (not while a bonus game plays).
+	/// </summary>
+	public void SetUiButtonStatus(bool status)
+	{
+		if (LobbyTopBar.instance != null)
+		{
+			foreach (UnityEngine.UI.Button button in LobbyTopBar.instance.GetComponentsInChildren<UnityEngine.UI.Button>(true))
+			{
+				button.interactable = status;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Set while something on screen (the bonus wheel) moves by physics; SetPhysicsSettings then
+	/// runs the physics step, which is otherwise held.
+	/// </summary>
+	public static bool _needsPhysics;
+
+	public void SetPhysicsSettings()
+	{
+		Physics2D.autoSimulation = _needsPhysics;
+	}
+
+	/// <summary>
+	/// A bonus game won the progressive jackpot: it is credited and the player told.
+	/// </summary>
+	public void ShowJackpotWinnerWindow(double amount)
+	{
+		Brain.instance._credits.AddCredits(amount, true, CreditBalanceModel.Giver.SlotMachineWin);
+		Brain.instance.ShowGenericInfoMessage("You won the jackpot: " + amount.ToString("N0") + " coins!", null, "COLLECT", "JACKPOT!");
 	}
 
 	/// <summary>

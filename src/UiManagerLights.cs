@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -8,18 +7,27 @@ public class UiManagerLights : MonoBehaviour
 {
     public static UiManagerLights instance;
 
+    /// <summary>
+    /// The lights that flash around the credits and the level.
+    /// </summary>
+    public GameObject _creditsLights;
+    public GameObject _levelLights;
+
     void Awake()
     {
         instance = this;
     }
 
+    /// <summary>
+    /// The credit lights flash while animate; stop puts them out whatever animate says.
+    /// </summary>
     public void AnimateCredits(bool animate, bool stop)
     {
-        throw new NotImplementedException();
+        _creditsLights.SetActive(animate && !stop);
     }
 
     public void AnimateLevel(bool animate)
     {
-        throw new NotImplementedException();
+        _levelLights.SetActive(animate);
     }
 }

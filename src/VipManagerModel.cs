@@ -192,9 +192,14 @@ public class VipManagerModel
 		return values[level];
 	}
 
+	/// <summary>
+	/// Adds the points as given, with no multiplier.
+	/// </summary>
 	public AddPointsResult AddPointsNoMult(float points, TrackingEventSub2 source, DateTime time, bool fromCoinStore = false)
 	{
-		throw new NotImplementedException();
+		DataPersister.instance._data.vipPoints += points;
+		FC.Debug.Log("VipManagerModel.AddPointsNoMult: " + points + " from " + source + ", now " + GetTotalPoints() + " (level " + GetCurrentLevel() + ")");
+		return new AddPointsResult();
 	}
 
 	public bool PromoCanClaimReward()

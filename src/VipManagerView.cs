@@ -1,4 +1,5 @@
 using System;
+using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
@@ -8,14 +9,24 @@ public class VipManagerView : MonoBehaviour
 {
 	public static VipManagerView instance;
 
+	/// <summary>
+	/// The VIP badge and its points.
+	/// </summary>
+	public Transform _vipBadge;
+	public TextBoxProxy _vipPointsText;
+
 	void Awake()
 	{
 		instance = this;
 	}
 
+	/// <summary>
+	/// The badge shows the player's points now, with a punch.
+	/// </summary>
 	public void AnimateVipPoints()
 	{
-		throw new NotImplementedException();
+		_vipPointsText.text = Brain.instance._vipManagerModel.GetTotalPoints().ToString("N0");
+		_vipBadge.DOPunchScale(Vector3.one * 0.2f, 0.5f);
 	}
 
 	public string GetTextColorHexForLevel(int level)

@@ -75,7 +75,7 @@ namespace UnityEngine
             }
             float dt = now - m_SimulatedUntil;
             m_SimulatedUntil = now;
-            if (dt <= 0f || m_AngularVelocity == 0f)
+            if (dt <= 0f || m_AngularVelocity == 0f || !Physics2D.autoSimulation)
             {
                 return;
             }
