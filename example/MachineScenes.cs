@@ -131,6 +131,7 @@ namespace Example
                 s._symbolStatic = Child(s.gameObject, new GameObject("Art").transform).gameObject.AddComponent<SymbolStatic>();
             }
             MechanicsScenes.Theme(go, id);
+            BonusScenes.Theme(go, id);
         }
 
         /// <summary>

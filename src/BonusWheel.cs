@@ -354,6 +354,9 @@ public class BonusWheel : MonoBehaviour, iWheel
     IEnumerator SpinCor(Button button)
     {
         _spinning = true;
+        // Each spin of a round holds at full speed again, and a stop tapped on an earlier spin is over.
+        _spinHoldTimeCurr = 0f;
+        _didForceStop = false;
         button.interactable = false;
 
         if (OnSpinStart != null)

@@ -63,13 +63,13 @@ public class BonusWheelGame : MiniGameBase
             _wheel.Init(_prizes.Select(x => x * betAmount).ToArray(), false);
         }
 
-        if (_jackpotMode)
+        // With no play there is no win for a jackpot to replace, and it is not claimed.
+        if (_jackpotMode && winLocations.Count > 0)
         {
             _jackpotAmount = TournamentDataManager.instance.TryClaimProgressiveGift();
 
             // A positive jackpot replaces the last rolled win. Its credits are removed and the
-            // spin is pointed at slice 0, the jackpot slice. This assumes at least one minigame
-            // play.
+            // spin is pointed at slice 0, the jackpot slice.
             if (_jackpotAmount > 0d)
             {
                 //Turn off ticking up, but only if the value only exists for the jackpot

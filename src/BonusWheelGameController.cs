@@ -18,6 +18,7 @@ public class BonusWheelGameController : MonoBehaviour
 
 	BonusWheel _wheel;
 	double _won;
+	float _spinStart;
 
 	IEnumerator Start()
 	{
@@ -45,6 +46,7 @@ public class BonusWheelGameController : MonoBehaviour
 
 	void OnSpinStart()
 	{
+		_spinStart = Time.time;
 		// The last spin's landing would end the game: the end waits for its prize to count up.
 		if (_wheel._currentSpin == _wheel._numSpins - 1)
 		{
@@ -54,8 +56,8 @@ public class BonusWheelGameController : MonoBehaviour
 
 	void OnSingleSpinComplete(double prize)
 	{
-		ZENLANIX.Debug.LogFormat("BonusWheelGameController: spin {0} of {1} landed on slice {2}: {3}", _wheel._currentSpin + 1, _wheel._numSpins,
-			_wheel._targetSlice[_wheel._currentSpin], prize);
+		ZENLANIX.Debug.LogFormat("BonusWheelGameController: spin {0} of {1} landed after {2:0.0} s on slice {3} (rolled {4}): {5}", _wheel._currentSpin + 1, _wheel._numSpins,
+			Time.time - _spinStart, _wheel._lastPass, _wheel._targetSlice[_wheel._currentSpin], prize);
 		// The jackpot slice (prize -1) pays through the jackpot window, not into the win.
 		prize = System.Math.Max(prize, 0d);
 		StartCoroutine(CountUp(_won, _won + prize, _wheel._currentSpin == _wheel._numSpins - 1));
