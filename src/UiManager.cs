@@ -269,20 +269,6 @@ public class UiManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The bars' buttons take taps or not (not while a bonus game plays).
-	/// </summary>
-	public void SetUiButtonStatus(bool status)
-	{
-		if (LobbyTopBar.instance != null)
-		{
-			foreach (UnityEngine.UI.Button button in LobbyTopBar.instance.GetComponentsInChildren<UnityEngine.UI.Button>(true))
-			{
-				button.interactable = status;
-			}
-		}
-	}
-
-	/// <summary>
 	/// Set while something on screen (the bonus wheel) moves by physics; SetPhysicsSettings then
 	/// runs the physics step, which is otherwise held.
 	/// </summary>
