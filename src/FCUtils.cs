@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -64,5 +65,25 @@ public static class FCUtils
 	{
 		T found = component.GetComponent<T>();
 		return found != null ? found : component.gameObject.AddComponent<T>();
+	}
+
+	/// <summary>
+	/// Shows the first object and hides the second; null ones are skipped.
+	/// </summary>
+	public static void SafeSetStatusInv(GameObject on, GameObject off)
+	{
+		on.SafeSetStatus(true);
+		off.SafeSetStatus(false);
+	}
+
+	/// <summary>
+	/// Runs the action on each item in order.
+	/// </summary>
+	public static void Map<T>(this IEnumerable<T> items, System.Action<T> action)
+	{
+		foreach (T item in items)
+		{
+			action(item);
+		}
 	}
 }

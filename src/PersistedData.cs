@@ -23,6 +23,8 @@ public class PersistedData : PersistedDataSaveFile
 	public ObscuredInt xpLevel;
 	public ObscuredDouble xpAmount;
 	public ObscuredDouble vipPoints;
+	public DateTime vipPromoEnd;
+	public DateTime vipPromoLastClaim;
 	public ObscuredInt loyaltyStars;
 	public ObscuredInt numKeys;
 	public int numSpins;

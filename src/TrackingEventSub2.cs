@@ -6,4 +6,5 @@ public enum TrackingEventSub2
 	options,
 	purchase,
 	sound,
+	vippromo,
 }

@@ -62,6 +62,14 @@ public class TuningData
     public List<float> vipPointMultiplier;
     public List<float> vipXpMultiplier;
 
+    /// <summary>Per VIP level: VIP service (1) or not (0), bonus keys unlocked, daily gift multiplier.</summary>
+    public List<int> vipService;
+    public List<int> vipBonusKeysUnlocked;
+    public List<float> vipDailyGiftMultiplier;
+
+    /// <summary>The daily VIP promo: [0] days it runs, [1] coins and [2] VIP points each day.</summary>
+    public List<double> vipPromo;
+
     /// <summary>Features the server turns on by key (AgeGateScreen.AGE_GATE_KEY, ...).</summary>
     public Dictionary<string, bool> flags;
 

@@ -563,9 +563,19 @@ public class UiManager : MonoBehaviour
 		throw new NotImplementedException();
 	}
 
+	/// <summary>
+	/// The VIP promo's daily reward dialog; asked again while it is up or waiting, it stays one.
+	/// </summary>
 	public void ShowVipPromoReward()
 	{
-		throw new NotImplementedException();
+		if (VipPromoRewardDialog.instance != null)
+		{
+			return;
+		}
+
+		string path = GameSettings.instance._footprint.vipPromoReward;
+		WindowManager.instance.RemoveFromQueue(path);
+		WindowManager.instance.TryShowWindow(path);
 	}
 
 	public void ShowQuestRewardScreen(Quest quest)

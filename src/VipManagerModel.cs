@@ -3,10 +3,13 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The player's VIP status. The points live in the save (PersistedData.vipPoints); the levels come
-/// from the tuning data, one entry per level from level 0: vipPointsToNextLevel (points needed to
-/// go from that level to the next), vipNames, vipCoinPackageMult (extra share of coins on a coin
-/// package, used as 1 + value), vipPointMultiplier and vipXpMultiplier (factors). Brain.Init
-/// creates it and it registers itself on the brain.
+/// from the tuning data, one entry per level from level 0 (VipLevelInfo): vipPointsToNextLevel
+/// (points needed to go from that level to the next), vipNames, vipCoinPackageMult (extra share of
+/// coins on a coin package, used as 1 + value), vipPointMultiplier and vipXpMultiplier (factors),
+/// vipService, vipBonusKeysUnlocked and vipDailyGiftMultiplier (0 when missing); a
+/// VipDebugOverrideData in the scene replaces tables first. The daily VIP promo, once bought, runs
+/// for vipPromo[0] days and gives vipPromo[1] coins and vipPromo[2] VIP points once each server day.
+/// Brain.Init creates it and it registers itself on the brain.
 /// </summary>
 public class VipManagerModel
 {
@@ -15,6 +18,18 @@ public class VipManagerModel
 	/// </summary>
 	public class AddPointsResult
 	{
+		public double _points;
+		public int _oldLevel;
+		public int _newLevel;
+	}
+
+	/// <summary>
+	/// One prize of the VIP promo's daily reward.
+	/// </summary>
+	public class PromoReward
+	{
+		public TreasurePrizeType _type;
+		public double _amount;
 	}
 
 	/// <summary>
@@ -23,23 +38,65 @@ public class VipManagerModel
 	public bool _promoActive;
 
 	/// <summary>
+	/// Days of the running promo left, today included.
+	/// </summary>
+	public int _promoDaysLeft;
+
+	/// <summary>
+	/// How long the promo runs once bought.
+	/// </summary>
+	public TimeSpan _promoDuration;
+
+	/// <summary>
 	/// When set, every lobby theme counts as unlocked (UITileNew.ResetLockedStatus).
 	/// </summary>
 	public bool AllThemesUnlocked { get; set; }
 
+	private List<VipLevelInfo> _levels = new List<VipLevelInfo>();
+	private List<PromoReward> _promoRewards = new List<PromoReward>();
+
 	public VipManagerModel(Brain brain)
 	{
 		brain._vipManagerModel = this;
+		TuningDataManager.instance.AddOnGotTuningDataCallback(GotTuningData);
+		DataPersister.instance.AddOnDataLoadedCallback(data => UpdatePromo());
 	}
 
-	private static TuningData Tuning
+	private void GotTuningData(TuningData data)
 	{
-		get { return TuningDataManager._data; }
+		VipDebugOverrideData overrides = UnityEngine.Object.FindObjectOfType<VipDebugOverrideData>();
+		if (overrides != null)
+		{
+			overrides.ReplaceData(data);
+		}
+
+		_levels = new List<VipLevelInfo>();
+		for (int i = 0; data.vipPointsToNextLevel != null && i < data.vipPointsToNextLevel.Count; i++)
+		{
+			_levels.Add(new VipLevelInfo(At(data.vipNames, i, string.Empty), data.vipPointsToNextLevel[i],
+				At(data.vipCoinPackageMult, i, 0f), At(data.vipPointMultiplier, i, 1f), At(data.vipXpMultiplier, i, 1f),
+				At(data.vipService, i, 0) != 0, At(data.vipBonusKeysUnlocked, i, 0), At(data.vipDailyGiftMultiplier, i, 0f)));
+		}
+
+		List<double> promo = data.vipPromo ?? new List<double>();
+		_promoDuration = TimeSpan.FromDays(At(promo, 0, 0d));
+		_promoRewards = new List<PromoReward>();
+		if (At(promo, 1, 0d) > 0)
+		{
+			_promoRewards.Add(new PromoReward { _type = TreasurePrizeType.CoinVariableAmount, _amount = promo[1] });
+		}
+		if (At(promo, 2, 0d) > 0)
+		{
+			_promoRewards.Add(new PromoReward { _type = TreasurePrizeType.VIPPoints, _amount = promo[2] });
+		}
+
+		FC.Debug.Log("VipManagerModel.GotTuningData: " + _levels.Count + " levels, promo " + _promoDuration.TotalDays + " days");
+		UpdatePromo();
 	}
 
-	private static List<int> PointsToNextLevel
+	private static T At<T>(List<T> values, int index, T missing)
 	{
-		get { return Tuning != null ? Tuning.vipPointsToNextLevel : null; }
+		return values != null && index < values.Count ? values[index] : missing;
 	}
 
 	/// <summary>
@@ -55,13 +112,7 @@ public class VipManagerModel
 	/// </summary>
 	public int GetMaxLevel()
 	{
-		List<int> points = PointsToNextLevel;
-		if (points == null || points.Count == 0)
-		{
-			return 0;
-		}
-
-		return points.Count - 1;
+		return Math.Max(_levels.Count - 1, 0);
 	}
 
 	/// <summary>
@@ -71,14 +122,13 @@ public class VipManagerModel
 	/// </summary>
 	public int GetLevelForPoints(double points)
 	{
-		List<int> toNext = PointsToNextLevel;
 		int maxLevel = GetMaxLevel();
 		int level = 0;
 		double needed = 0;
 
 		while (level < maxLevel)
 		{
-			needed += toNext[level];
+			needed += _levels[level]._pointsToNextLevel;
 			if (points < needed)
 			{
 				break;
@@ -100,12 +150,11 @@ public class VipManagerModel
 	/// </summary>
 	public int GetTotalPointsFromAllPreviousLevels(int level)
 	{
-		List<int> toNext = PointsToNextLevel;
 		int total = 0;
 
-		for (int i = 0; toNext != null && i < level && i < toNext.Count; i++)
+		for (int i = 0; i < level && i < _levels.Count; i++)
 		{
-			total += toNext[i];
+			total += _levels[i]._pointsToNextLevel;
 		}
 
 		return total;
@@ -133,25 +182,22 @@ public class VipManagerModel
 	/// </summary>
 	public int GetPointsForNextLevel(int level)
 	{
-		List<int> toNext = PointsToNextLevel;
-		if (toNext == null || level < 0 || level >= toNext.Count)
+		if (level < 0 || level >= _levels.Count)
 		{
 			return 0;
 		}
 
-		return toNext[level];
+		return _levels[level]._pointsToNextLevel;
 	}
 
 	public string GetCurrentVipLevelName()
 	{
-		List<string> names = Tuning != null ? Tuning.vipNames : null;
-		int level = GetCurrentLevel();
-		if (names == null || level >= names.Count)
-		{
-			return string.Empty;
-		}
+		return GetVipLevelName(GetCurrentLevel());
+	}
 
-		return names[level];
+	public string GetVipLevelName(int level)
+	{
+		return level < _levels.Count ? _levels[level]._name : string.Empty;
 	}
 
 	/// <summary>
@@ -159,7 +205,7 @@ public class VipManagerModel
 	/// </summary>
 	public float GetCurrentCoinPackageMultiplier()
 	{
-		return ValueForCurrentLevel(Tuning != null ? Tuning.vipCoinPackageMult : null, 0f);
+		return _levels.Count > 0 ? _levels[GetCurrentLevel()]._coinPackageMultiplier : 0f;
 	}
 
 	/// <summary>
@@ -167,7 +213,7 @@ public class VipManagerModel
 	/// </summary>
 	public float GetCurrentVipPointMultiplier()
 	{
-		return ValueForCurrentLevel(Tuning != null ? Tuning.vipPointMultiplier : null, 1f);
+		return _levels.Count > 0 ? _levels[GetCurrentLevel()]._vipPointMultiplier : 1f;
 	}
 
 	/// <summary>
@@ -175,40 +221,78 @@ public class VipManagerModel
 	/// </summary>
 	public float GetCurrentXpMultiplier()
 	{
-		return ValueForCurrentLevel(Tuning != null ? Tuning.vipXpMultiplier : null, 1f);
+		return _levels.Count > 0 ? _levels[GetCurrentLevel()]._xpMultiplier : 1f;
 	}
 
 	/// <summary>
-	/// A level without an entry in the table gets the value that changes nothing.
-	/// </summary>
-	private float ValueForCurrentLevel(List<float> values, float noEffect)
-	{
-		int level = GetCurrentLevel();
-		if (values == null || level >= values.Count)
-		{
-			return noEffect;
-		}
-
-		return values[level];
-	}
-
-	/// <summary>
-	/// Adds the points as given, with no multiplier.
+	/// Adds the points as given (the level's point multiplier is not applied) and tracks them by
+	/// source; the result tells the levels before and after.
 	/// </summary>
 	public AddPointsResult AddPointsNoMult(float points, TrackingEventSub2 source, DateTime time, bool fromCoinStore = false)
 	{
-		DataPersister.instance._data.vipPoints += points;
-		FC.Debug.Log("VipManagerModel.AddPointsNoMult: " + points + " from " + source + ", now " + GetTotalPoints() + " (level " + GetCurrentLevel() + ")");
-		return new AddPointsResult();
+		PersistedData data = DataPersister.instance._data;
+		AddPointsResult result = new AddPointsResult { _points = points, _oldLevel = GetCurrentLevel() };
+		data.vipPoints += points;
+		result._newLevel = GetCurrentLevel();
+
+		FC.Debug.Log("VipManagerModel.AddPointsNoMult: " + points + " from " + source + ", total " + GetTotalPoints()
+			+ ", level " + result._oldLevel + (result._newLevel != result._oldLevel ? " -> " + result._newLevel : string.Empty));
+		TrackingEngine.UploadEvent(new TrackingEvent(TrackingEventCategory.collect)
+		{
+			sub2 = source,
+			store = fromCoinStore ? "coin_store" : null,
+			vip_exp_source = (ulong)points,
+			level = result._newLevel,
+			val = GetTotalPoints(),
+			txt_val = time == DateTime.MinValue ? null : time.ToString("o")
+		});
+		return result;
 	}
 
+	public List<PromoReward> GetPromoRewards()
+	{
+		return _promoRewards;
+	}
+
+	/// <summary>
+	/// The promo is running and its reward was not claimed yet this server day.
+	/// </summary>
 	public bool PromoCanClaimReward()
 	{
-		throw new NotImplementedException();
+		UpdatePromo();
+		return _promoActive && DataPersister.instance._data.vipPromoLastClaim.Date < Now().Date;
 	}
 
+	public void PromoClaimReward()
+	{
+		DataPersister.instance._data.vipPromoLastClaim = Now();
+		FC.Debug.Log("VipManagerModel.PromoClaimReward: claimed, " + _promoDaysLeft + " days left");
+	}
+
+	/// <summary>
+	/// The promo bought: it runs for its duration from now (from its end while it still runs), and
+	/// today's reward can be claimed.
+	/// </summary>
 	public void PromoPurchase()
 	{
-		throw new NotImplementedException();
+		PersistedData data = DataPersister.instance._data;
+		DateTime now = Now();
+		data.vipPromoEnd = (data.vipPromoEnd > now ? data.vipPromoEnd : now) + _promoDuration;
+		data.vipPromoLastClaim = DateTime.MinValue;
+		UpdatePromo();
+		FC.Debug.Log("VipManagerModel.PromoPurchase: the promo runs until " + data.vipPromoEnd.ToString("o"));
+	}
+
+	private static DateTime Now()
+	{
+		return ServerTimeManager.instance.GetServerTimeUtcNow();
+	}
+
+	private void UpdatePromo()
+	{
+		PersistedData data = DataPersister.instance._data;
+		TimeSpan left = data != null ? data.vipPromoEnd - Now() : TimeSpan.Zero;
+		_promoActive = left > TimeSpan.Zero;
+		_promoDaysLeft = _promoActive ? (int)Math.Ceiling(left.TotalDays) : 0;
 	}
 }

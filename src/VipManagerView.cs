@@ -29,18 +29,46 @@ public class VipManagerView : MonoBehaviour
 		_vipBadge.DOPunchScale(Vector3.one * 0.2f, 0.5f);
 	}
 
+	/// <summary>
+	/// The level's text color as RRGGBB (white when the footprint has no VIP settings).
+	/// </summary>
 	public string GetTextColorHexForLevel(int level)
 	{
-		throw new NotImplementedException();
+		PrefabFootprintConfig.VipLevelSettings settings = Settings(level);
+		Color c = settings != null ? settings._textColor : Color.white;
+		return Hex(c.r) + Hex(c.g) + Hex(c.b);
 	}
 
 	public Sprite GetBigSpriteForVipLevel(int level)
 	{
-		throw new NotImplementedException();
+		PrefabFootprintConfig.VipLevelSettings settings = Settings(level);
+		return settings != null ? settings._badge : null;
 	}
 
+	/// <summary>
+	/// The level's name in its text color, as rich text.
+	/// </summary>
 	public string GetColoredNameForVipLevel(int level)
 	{
-		throw new NotImplementedException();
+		return "<color=#" + GetTextColorHexForLevel(level) + ">" + Brain.instance._vipManagerModel.GetVipLevelName(level) + "</color>";
+	}
+
+	/// <summary>
+	/// The footprint's settings of the level, levels past the last using the last.
+	/// </summary>
+	static PrefabFootprintConfig.VipLevelSettings Settings(int level)
+	{
+		PrefabFootprintConfig.VipLevelSettings[] all = GameSettings.instance._footprint._vipLevelSettings;
+		if (all == null || all.Length == 0)
+		{
+			return null;
+		}
+
+		return all[Mathf.Clamp(level, 0, all.Length - 1)];
+	}
+
+	static string Hex(float channel)
+	{
+		return Mathf.RoundToInt(Mathf.Clamp01(channel) * 255f).ToString("X2");
 	}
 }

@@ -1,0 +1,35 @@
+using System;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class VipTests
+    {
+        [Fact]
+        public void PointsRaiseTheLevelAtTheTablesThresholdsAndTheMultipliersFollow() { NewPlayer.Run(typeof(VipTests), nameof(Levels)); }
+
+        static void Levels()
+        {
+            using GameServer.Server server = NewPlayer.BootToLobby();
+            Assert.True(NewPlayer.RunUntil(() => TuningDataManager._data != null, 10f));
+            VipManagerModel vip = Brain.instance._vipManagerModel;
+            Assert.Equal(("Bronze", 0f, 1f, 1f), (vip.GetCurrentVipLevelName(), vip.GetCurrentCoinPackageMultiplier(), vip.GetCurrentVipPointMultiplier(), vip.GetCurrentXpMultiplier()));
+
+            VipManagerModel.AddPointsResult result = vip.AddPointsNoMult(99f, TrackingEventSub2.level_up, DateTime.MinValue);
+            Assert.Equal((0, 0), (result._oldLevel, result._newLevel));
+            result = vip.AddPointsNoMult(1f, TrackingEventSub2.purchase, DateTime.UtcNow, true);
+            Assert.Equal((0, 1), (result._oldLevel, result._newLevel));
+            Assert.Equal(("Silver", 0.1f, 1.2f, 1.1f), (vip.GetCurrentVipLevelName(), vip.GetCurrentCoinPackageMultiplier(), vip.GetCurrentVipPointMultiplier(), vip.GetCurrentXpMultiplier()));
+            Assert.Equal((0, 400), (vip.GetCurrentPointsForLevel(), vip.GetPointsForNextLevel()));
+
+            // 100 + 400 + 1,500 reach the last level, which is the highest however many points follow.
+            vip.AddPointsNoMult(1899f, TrackingEventSub2.purchase, DateTime.UtcNow);
+            Assert.Equal(2, vip.GetCurrentLevel());
+            vip.AddPointsNoMult(5001f, TrackingEventSub2.purchase, DateTime.UtcNow);
+            Assert.Equal((3, 3, 2f), (vip.GetCurrentLevel(), vip.GetMaxLevel(), vip.GetCurrentVipPointMultiplier()));
+            Assert.Equal(7000d, (double)DataPersister.instance._data.vipPoints);
+            Assert.Equal("<color=#FFD600>Gold</color>", VipManagerView.instance.GetColoredNameForVipLevel(2));
+        }
+    }
+}
