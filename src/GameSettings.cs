@@ -72,6 +72,14 @@ public class GameSettings : MonoBehaviour
 		get { return _lobbyThemes; }
 	}
 
+	/// <summary>
+	/// The game's themes, in lobby order.
+	/// </summary>
+	public SlotMachineLobbyConfig[] _themes
+	{
+		get { return _lobbyThemes; }
+	}
+
 	void Awake()
 	{
 		instance = this;

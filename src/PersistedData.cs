@@ -50,6 +50,7 @@ public class PersistedData : PersistedDataSaveFile
 	public ObscuredDouble currentQuestPercent;
 	public string lastPlayedQuestTheme;
 	public int lastPlayedQuestStarIndex;
+	public int maxBigWinBetLevel;
 
 	// daily challenges
 	public DateTime _dailyChallengeDate;

@@ -277,6 +277,27 @@ public class SlotMachine : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The end of a spin waits while the running quest checks whether it is complete (its reward
+    /// flow included); nothing to wait on with no quest running.
+    /// </summary>
+    public IEnumerator EmitCheckQuestCompleteBlocking()
+    {
+        if (CheckQuestCompleteBlocking != null)
+        {
+            yield return StartCoroutine(CheckQuestCompleteBlocking());
+        }
+    }
+
+    /// <summary>
+    /// The simulator's quest check: completes the quest at once, with no screens.
+    /// </summary>
+    public void EmitCheckQuestCompleteBankroll()
+    {
+        if (CheckQuestCompleteBankroll != null)
+            CheckQuestCompleteBankroll();
+    }
+
     public void EmitOnEndOfSpinSequenceDone()
     {
         if (_doneFreeSpinning && _model._isFreeSpinningOrWonFreeSpins)

@@ -122,6 +122,14 @@ public class SlotMachineModel
         return value;
     }
 
+    /// <summary>
+    /// The bet's index in the whole bet table, whatever the player's level opens.
+    /// </summary>
+    public int _currentUnfilteredBetAmountIndex
+    {
+        get { return Array.IndexOf(BetAmountManager.GetBetAmountsForLevelAndTheme(0, _theme != null ? _theme._id : string.Empty, true), _currentBetAmount); }
+    }
+
     public double GetBetAmount()
     {
         return _currentBetAmount;

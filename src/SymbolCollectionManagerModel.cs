@@ -130,6 +130,15 @@ public class SymbolCollectionManagerModel
         return _finalBoard;
     }
 
+    /// <summary>
+    /// Makes the next board a win of the type (QuestsFlow's big win after a raised bet, which
+    /// nothing runs yet).
+    /// </summary>
+    public void ForceWin(ForcedWinType type, bool debug)
+    {
+        throw new NotImplementedException();
+    }
+
     SymbolSpriteData[][] BoardAt(int[] stops)
     {
         SymbolSpriteData[][] board = new SymbolSpriteData[_strips.Length][];

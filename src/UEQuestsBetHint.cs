@@ -92,23 +92,23 @@ public class UEQuestsBetHint : MonoBehaviour
 
         if (_hint != null)
         {
-            _hint.Show();
+            _hint.Show(null);
         }
     }
 
     private void Hide() {
         if (_hint != null)
         {
-            _hint.Hide();
+            _hint.Hide(null);
         }
     }
 
     private bool ShouldShow() {
-        var bet = _smModel.GetBetAmount(false);
+        var bet = _smModel.GetBetAmount();
         var q = QuestManager.instance.GetCurrentQuest();
         // No quest, a quest with no threshold type, or a bet already valid for the quest means no
         // hint.
-        if (q == null || q._type == QuestManagerTypes.ThresholdRewardType.NONE || q.IsValidBet(bet)) return false;
+        if (q == null || q._type == Quest.Type.None || q.IsValidBet(bet)) return false;
 
         return true;
     }
