@@ -95,6 +95,7 @@ namespace Example
             Text("Text", hint.transform, "Tap SPIN to play!");
             hint.SetActive(false);
             Set(tutorial, "_spinTutorial", hint.GetComponent<Image>());
+            QuestScenes.Machine(go);
         }
 
         static void Theme(GameObject go, string id, ReelController reel, ReelSymbol symbol, ReelSpinSequence normal, ReelSpinSequence quick)
@@ -132,6 +133,7 @@ namespace Example
             }
             MechanicsScenes.Theme(go, id);
             BonusScenes.Theme(go, id);
+            QuestScenes.Theme(go, id);
         }
 
         /// <summary>

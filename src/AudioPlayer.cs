@@ -179,14 +179,33 @@ public class AudioPlayer : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Cutoff of the filter that muffles the music under a reward screen.
+	/// </summary>
+	public const float MUSIC_LOW_PASS_CUTOFF = 1000f;
+
+	/// <summary>
+	/// Muffles the music (a low-pass filter on its source) while a reward screen is up.
+	/// </summary>
 	public void FadeMusicWithLowPassFiler()
 	{
-		throw new NotImplementedException();
+		if (MusicController.instance == null)
+		{
+			return;
+		}
+
+		AudioLowPassFilter filter = MusicController.instance._source.GetOrAddComponent<AudioLowPassFilter>();
+		filter.cutoffFrequency = MUSIC_LOW_PASS_CUTOFF;
+		filter.enabled = true;
 	}
 
 	public void RemoveMusicLowPassFilter()
 	{
-		throw new NotImplementedException();
+		AudioLowPassFilter filter = MusicController.instance != null ? MusicController.instance._source.GetComponent<AudioLowPassFilter>() : null;
+		if (filter != null)
+		{
+			filter.enabled = false;
+		}
 	}
 
 	public void PlayLobbyCoinLoop(float duration, float delay)

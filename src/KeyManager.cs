@@ -23,8 +23,26 @@ public class KeyManager : MonoBehaviour
 		throw new NotImplementedException();
 	}
 
+	/// <summary>
+	/// Unlocks, in lobby order, every level-locked theme the player's level now reaches; newTheme
+	/// is the first whose unlock level is the level just reached, null when none is.
+	/// </summary>
 	public void UnlockThemesOnLevelUp(out SlotMachineLobbyConfig newTheme)
 	{
-		throw new NotImplementedException();
+		newTheme = null;
+		PersistedData data = DataPersister.instance._data;
+		foreach (ThemeSpecificSettings settings in GameSettings.instance._themeSpecificSettings)
+		{
+			if (!settings.RequiresLevel() || settings._unlockLevel > data.xpLevel || data.unlockedMachines.Contains(settings._theme._id))
+			{
+				continue;
+			}
+			data.unlockedMachines.Add(settings._theme._id);
+			FC.Debug.Log("KeyManager.UnlockThemesOnLevelUp: " + settings._theme._id + " at level " + data.xpLevel);
+			if (newTheme == null && settings._unlockLevel == data.xpLevel)
+			{
+				newTheme = settings._theme;
+			}
+		}
 	}
 }

@@ -51,6 +51,7 @@ public class PersistedData : PersistedDataSaveFile
 	public string lastPlayedQuestTheme;
 	public int lastPlayedQuestStarIndex;
 	public int maxBigWinBetLevel;
+	public int pinataPoints;
 
 	// daily challenges
 	public DateTime _dailyChallengeDate;

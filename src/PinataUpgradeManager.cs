@@ -11,7 +11,7 @@ public static class PinataUpgradeManager
 	/// </summary>
 	public static List<int> GetPinataUnlockList()
 	{
-		throw new NotImplementedException();
+		return new List<int>(GameSettings.instance._footprint._pinataUnlockLevels);
 	}
 
 	/// <summary>
@@ -19,11 +19,15 @@ public static class PinataUpgradeManager
 	/// </summary>
 	public static bool DidPinataUnlock(out int pinataRank)
 	{
-		throw new NotImplementedException();
+		pinataRank = GetPinataUnlockList().IndexOf(DataPersister.instance._data.xpLevel);
+		return pinataRank != -1;
 	}
 
+	/// <summary>
+	/// Pinata points are kept in the save.
+	/// </summary>
 	public static void AddUpgradePoints(int points)
 	{
-		throw new NotImplementedException();
+		DataPersister.instance._data.pinataPoints += points;
 	}
 }

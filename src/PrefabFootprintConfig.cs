@@ -153,6 +153,8 @@ public class PrefabFootprintConfig : ScriptableObject
     [Header("Pinata")]
     public Sprite[] _pinataSprites;
     public string[] _pinataNames;
+    /// <summary>The level that unlocks each pinata rank, by rank.</summary>
+    public int[] _pinataUnlockLevels = new int[0];
 
 	[Header("Trophy Cards")]
 	public string trophyCardTrophyPrefab;

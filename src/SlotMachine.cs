@@ -468,6 +468,8 @@ public class SlotMachine : MonoBehaviour
             EmitOnEndOfSpinSequenceDone();
             _isHandlingEndOfSpin = false;
             ChangeState(State.Idle);
+            // The buttons come back at the spin's end (a quest's reward flow takes them while it runs).
+            _uiManagerSlotMachine.SetButtonStatus(true);
         }
     }
 

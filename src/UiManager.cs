@@ -578,9 +578,15 @@ public class UiManager : MonoBehaviour
 		WindowManager.instance.TryShowWindow(path);
 	}
 
+	/// <summary>
+	/// The completed quest's reward screen, queued behind any window on screen.
+	/// </summary>
 	public void ShowQuestRewardScreen(Quest quest)
 	{
-		throw new NotImplementedException();
+		WindowManager.instance.TryShowWindow(GameSettings.instance._footprint.questRewardScreen, window =>
+		{
+			((QuestRewardScreen)window).Init(quest);
+		}, BusyBehaviour.Queue);
 	}
 
 	public void ShowNewGameUnlocked(SlotMachineLobbyConfig theme, bool scatterFlow)

@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -20,6 +22,12 @@ public class UiManagerSlotMachine : MonoBehaviour
     /// </summary>
     public Button _autoSpinButton;
     public AutospinFX _autospinFX;
+
+    /// <summary>
+    /// The banner that tells of a new top bet, shown for NEW_BET_SHOW_TIME seconds.
+    /// </summary>
+    public TextBoxProxy _newBetUnlocked;
+    const float NEW_BET_SHOW_TIME = 3f;
 
     void Awake()
     {
@@ -89,13 +97,38 @@ public class UiManagerSlotMachine : MonoBehaviour
         _maxBetButton.interactable = status;
     }
 
+    /// <summary>
+    /// Fades the machine's UI (its canvas group) to the alpha over the time; at once when 0.
+    /// </summary>
     public void SetUIAlpha(float alpha, float time = 0f)
     {
-        throw new NotImplementedException();
+        CanvasGroup cg = GetComponent<CanvasGroup>();
+        DOTween.Kill(cg);
+        if (time <= 0f)
+        {
+            cg.alpha = alpha;
+        }
+        else
+        {
+            cg.DOFade(alpha, time);
+        }
     }
 
+    /// <summary>
+    /// A level up opened a higher bet: the banner names it for a while.
+    /// </summary>
     public void ShowNewBetUnlocked()
     {
-        throw new NotImplementedException();
+        double[] bets = SlotMachine.instance._model._betAmounts;
+        _newBetUnlocked.text = "New bet unlocked: " + bets[bets.Length - 1].ToString("N0");
+        _newBetUnlocked.gameObject.SetActive(true);
+        StopCoroutine("HideNewBetUnlocked");
+        StartCoroutine("HideNewBetUnlocked");
+    }
+
+    IEnumerator HideNewBetUnlocked()
+    {
+        yield return new WaitForSeconds(NEW_BET_SHOW_TIME);
+        _newBetUnlocked.gameObject.SetActive(false);
     }
 }

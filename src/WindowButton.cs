@@ -5,14 +5,18 @@ using UnityEngine.EventSystems;
 
 /// <summary>
 /// A button inside a window, tied to its window by WindowV2.Init: a click calls the method named
-/// _method on _target (as the button's persistent click event would, with _intArgument when the
-/// method takes an int), unless the window is blocked (opening, closing, ...).
+/// _method on _target (as the button's persistent click event would, with _argument when set, or
+/// _intArgument when the method takes an int), unless the window is blocked (opening, closing, ...).
 /// </summary>
 public class WindowButton : MonoBehaviour, IPointerClickHandler
 {
 	public MonoBehaviour _target;
 	public string _method;
 	public int _intArgument;
+	/// <summary>
+	/// The click event's object argument, when the method takes one (a chest's own button, ...).
+	/// </summary>
+	public UnityEngine.Object _argument;
 
 	private WindowV2 _window;
 
@@ -35,10 +39,10 @@ public class WindowButton : MonoBehaviour, IPointerClickHandler
 		}
 
 		const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-		MethodInfo method = _target.GetType().GetMethod(_method, flags, null, Type.EmptyTypes, null);
+		MethodInfo method = _target.GetType().GetMethod(_method, flags, null, _argument != null ? new[] { _argument.GetType() } : Type.EmptyTypes, null);
 		if (method != null)
 		{
-			method.Invoke(_target, null);
+			method.Invoke(_target, _argument != null ? new object[] { _argument } : null);
 			return;
 		}
 
