@@ -8,11 +8,11 @@ namespace Game.Tests
         const string Machine = "Cameras/Root/slot-machine(Clone)/UI/";
         const string Windows = "Cameras/Root/ui-manager(Clone)/Windows/";
 
-        static GameServer.Server EnterSonic()
+        static GameServer.Server EnterSMB1()
         {
             GameServer.Server server = NewPlayer.BootToLobby();
             Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f));
-            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/Sonic");
+            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/SMB1");
             Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
             Player.Step(2);
             return server;
@@ -32,7 +32,7 @@ namespace Game.Tests
 
         static void CompleteQuest()
         {
-            using GameServer.Server server = EnterSonic();
+            using GameServer.Server server = EnterSMB1();
             Player.Tap(Machine + "BetUp");
             Assert.Equal("Spin 3 times (0.00%)", Text(Machine + "QuestBar/Root/Description"));
             SpinAndWait();
@@ -71,7 +71,7 @@ namespace Game.Tests
 
         static void BetRules()
         {
-            using GameServer.Server server = EnterSonic();
+            using GameServer.Server server = EnterSMB1();
             Quest quest = QuestManager.instance.GetCurrentQuest();
             Assert.True(Player.Find(Machine + "QuestBar/Root/BetTooLow") != null);
             Assert.Equal("Bet 200 or higher to continue", Text(Machine + "QuestBar/Root/BetTooLow/Text"));
@@ -97,18 +97,18 @@ namespace Game.Tests
             using GameServer.Server server = NewPlayer.BootToLobby();
             Assert.True(NewPlayer.RunUntil(() => TuningDataManager._data != null, 10f));
             TuningData data = TuningDataManager._data;
-            data.ql = "# comment\n*3,5\nSonic\t1\tSpinX\t\t\t5\t3\t10\t100\t200\t500\t1\t2\t3\t0\t1\n"
-                + "Sonic\t2\tNoSuchType\t\t\t5\t3\t10\t100\t200\t500\t1\t2\t3\t0\t1\n"
-                + "Sonic\tx\tSpinX\n"
-                + "Sonic\t3\tFreeMaxBet\t\t\t30\t30\t30\t100\t200\t500\t1\t2\t3\t0\t1";
+            data.ql = "# comment\n*3,5\nSMB1\t1\tSpinX\t\t\t5\t3\t10\t100\t200\t500\t1\t2\t3\t0\t1\n"
+                + "SMB1\t2\tNoSuchType\t\t\t5\t3\t10\t100\t200\t500\t1\t2\t3\t0\t1\n"
+                + "SMB1\tx\tSpinX\n"
+                + "SMB1\t3\tFreeMaxBet\t\t\t30\t30\t30\t100\t200\t500\t1\t2\t3\t0\t1";
             QuestManager qm = QuestManager.instance;
             qm.GotTuningData(data);
 
             Assert.Equal(3, qm.GetMaxLevel());
-            Assert.Equal(Quest.Type.SpinX, qm.GetQuest("Sonic", 0)._type);
-            Assert.Equal(Quest.Type.None, qm.GetQuest("Sonic", 1)._type);
-            Assert.Equal(Quest.Type.None, qm.GetQuest("SMB1", 0)._type);
-            Assert.Equal(3d, qm.GetQuest("Sonic", 0)._quantity);
+            Assert.Equal(Quest.Type.SpinX, qm.GetQuest("SMB1", 0)._type);
+            Assert.Equal(Quest.Type.None, qm.GetQuest("SMB1", 1)._type);
+            Assert.Equal(Quest.Type.None, qm.GetQuest("Sonic", 0)._type);
+            Assert.Equal(3d, qm.GetQuest("SMB1", 0)._quantity);
             Assert.True(qm.IsTreasureNode(2));
             Assert.True(qm.IsBossNode(2));
             Assert.False(qm.IsBossNode(3));
