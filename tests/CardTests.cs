@@ -120,7 +120,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void GrantsDrawDistinctCardsFromTheirTableAndLevelUpsGrantTheTutorialThenEveryTenLevels() { NewPlayer.Run(typeof(CardTests), nameof(Grants)); }
+        public void LevelUpsGrantTheTutorialAndItsCardPackThenCardsEveryTenLevelsAndGrantsAreDistinct() { NewPlayer.Run(typeof(CardTests), nameof(Grants)); }
 
         static void Grants()
         {
@@ -130,7 +130,29 @@ namespace Game.Tests
             CardManagerModel.CheckForLevelUpCards(3, false);
             Assert.True(CardManagerModel.GotTutorialCards);
             Assert.Equal(3, CardManagerModel.LastCardGrant.Distinct().Count());
-            CardManagerModel.ClearLastCardGrant();
+
+            // The tutorial pages, then the tutorial's cards as a card pack opened by a tap.
+            const string Tutorial = Windows + "tutorial-window(Clone)/";
+            UiManager.instance.ShowTrophyCardTutorialWindow();
+            Player.Run(1f);
+            Assert.Equal("Lose a spin or level up to win cards. | >", Texts(Tutorial.TrimEnd('/')).Replace(" | X", ""));
+            Player.Tap(Tutorial + "Next");
+            Player.Tap(Tutorial + "Next");
+            Player.Tap(Tutorial + "Next");
+            Assert.Equal("Complete the season's trophies for the grand prize. | <", Texts(Tutorial.TrimEnd('/')).Replace(" | X", ""));
+            Player.Tap(Tutorial + "Close");
+            Assert.True(NewPlayer.RunUntil(() => Find(Grant + "Cards/CardPack") != null, 5f));
+            Player.Run(1f);
+            Assert.Equal("You received a card pack!", Find(Grant + "Cards/Message").GetComponent<TextBoxProxy>().text);
+            Player.Tap(Grant + "Cards/CardPack");
+            Assert.True(NewPlayer.RunUntil(() => Find(Grant + "Cards/Buttons/Continue") != null, 10f));
+            Assert.Equal(3, Find(Grant + "Cards/Row").GetComponentsInChildren<CollectableCardPrefab>().Length);
+            for (int i = 0; i < 3 && Find(Grant) != null; i++)
+            {
+                Player.Tap(Find(Grant).GetComponentsInChildren<WindowButton>().First(b => b.name == "Continue").gameObject);
+                Player.Run(3f);
+            }
+            Assert.Null(Find(Grant));
 
             // The rare table holds four cards: a grant of six gives those four.
             CardManagerModel.GetRandomCards(6, "rare");
