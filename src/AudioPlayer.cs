@@ -208,8 +208,17 @@ public class AudioPlayer : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The coins' counting sound, after the delay, for the duration.
+	/// </summary>
 	public void PlayLobbyCoinLoop(float duration, float delay)
 	{
-		throw new NotImplementedException();
+		StartCoroutine(PlayLobbyCoinLoopCor(duration, delay));
+	}
+
+	IEnumerator PlayLobbyCoinLoopCor(float duration, float delay)
+	{
+		yield return new WaitForSeconds(delay);
+		SpewManager.instance.LoopCoinAudio(duration);
 	}
 }

@@ -805,6 +805,7 @@ public class Brain : MonoBehaviour
     IEnumerator SetPromoWaitForBilling(PromoResponse promo)
     {
         yield return 0;
+        PromoManager.GotPromos(promo.promos);
     }
 
     public static IEnumerator CallWithDelay(Action function, float delay)

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -6,8 +5,10 @@ using UnityEngine;
 /// </summary>
 public class ImageAndTextBox : MonoBehaviour
 {
+	public TextBoxProxy _text;
+
 	public void Set(string text)
 	{
-		throw new NotImplementedException();
+		_text.text = text;
 	}
 }

@@ -69,6 +69,7 @@ public class PersistedData : PersistedDataSaveFile
 	public int _w2eDayCnt;
 
 	// purchases
+	public int numPurchases;
 	public HashSet<string> purchasedSkus;
 	public HashSet<string> owedSkus;
 	public List<string> iapReceipts;

@@ -1,8 +1,11 @@
 using System;
+using System.Collections;
+using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
-/// Flies a number of projectiles (coins, gems, ...) from one point to another.
+/// Flies a number of projectiles (coins, gems, ...) from one point to another: after the delay,
+/// _emitCount copies of _projectile leave at _emitRate a second and fly for _flightTime seconds.
 /// </summary>
 public class Projectiles : MonoBehaviour
 {
@@ -69,8 +72,75 @@ public class Projectiles : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// What is flown; one copy per projectile.
+	/// </summary>
+	public GameObject _projectile;
+
+	public float _flightTime = 0.5f;
+
 	public void Emit(Vector3 from, Vector3 to, EmitParams emitParams)
 	{
-		throw new NotImplementedException();
+		StartCoroutine(EmitCor(from, to, emitParams));
+	}
+
+	private IEnumerator EmitCor(Vector3 from, Vector3 to, EmitParams p)
+	{
+		if (p._onStart != null)
+		{
+			p._onStart();
+		}
+
+		yield return new WaitForSeconds(p._delay);
+
+		int count = Mathf.Max(1, p._emitCount);
+		float interval = p._emitRate > 0f ? 1f / p._emitRate : 0f;
+		int hits = 0;
+		for (int i = 0; i < count; i++)
+		{
+			GameObject projectile = _projectile != null ? Instantiate(_projectile, transform) : null;
+			if (projectile != null)
+			{
+				projectile.SetActive(true);
+				projectile.transform.position = from;
+				projectile.transform.DOMove(to, _flightTime);
+			}
+
+			StartCoroutine(HitAfter(_flightTime, projectile, () =>
+			{
+				hits++;
+				if (hits == 1 && p._onFirstHit != null)
+				{
+					p._onFirstHit();
+				}
+				if (p._onHit != null)
+				{
+					p._onHit();
+				}
+				if (hits == count)
+				{
+					if (p._onLastHit != null)
+					{
+						p._onLastHit();
+					}
+					if (p._onComplete != null)
+					{
+						p._onComplete();
+					}
+				}
+			}));
+
+			yield return new WaitForSeconds(interval);
+		}
+	}
+
+	private IEnumerator HitAfter(float time, GameObject projectile, Action hit)
+	{
+		yield return new WaitForSeconds(time);
+		if (projectile != null)
+		{
+			Destroy(projectile);
+		}
+		hit();
 	}
 }

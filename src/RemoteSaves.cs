@@ -502,4 +502,59 @@ public class RemoteSaves : MonoBehaviour
         throw new NotImplementedException();
     }
     #endregion
+
+    #region Purchases
+    /// <summary>
+    /// Sends a purchase's receipt (the store's signed JSON and signature) to the server, which
+    /// answers whether it is genuine; the check's Success or Error runs with the answer. No answer
+    /// counts as not verified.
+    /// </summary>
+    public void VerifyReceipt(IapSignatureCheck check)
+    {
+        Dictionary<string, object> receipt = new Dictionary<string, object>
+        {
+            { "guid", CurrentGuid() },
+            { "sku", check.sku },
+            { "orderId", check.orderId },
+            { "token", check.token },
+            { "json", check.json },
+            { "signature", check.signature },
+        };
+        StartCoroutine(VerifyReceiptCor(check, Post("verify", JsonWriter.Serialize(receipt))));
+    }
+
+    IEnumerator VerifyReceiptCor(IapSignatureCheck check, Task<string> request)
+    {
+        while (!request.IsCompleted)
+        {
+            yield return null;
+        }
+
+        if (request.Status != TaskStatus.RanToCompletion)
+        {
+            check.Error("no answer: " + ErrorOf(request));
+            yield break;
+        }
+
+        Dictionary<string, object> answer = null;
+        try
+        {
+            answer = JsonReader.Deserialize<Dictionary<string, object>>(request.Result);
+        }
+        catch (Exception e)
+        {
+            FC.Debug.LogWarning("RemoteSaves.VerifyReceipt: bad answer: " + e.Message);
+        }
+
+        object valid;
+        if (answer != null && answer.TryGetValue("valid", out valid) && valid is bool && (bool)valid)
+        {
+            check.Success();
+        }
+        else
+        {
+            check.Error("receipt not valid");
+        }
+    }
+    #endregion
 }

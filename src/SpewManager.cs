@@ -37,6 +37,7 @@ public class SpewManager : MonoBehaviour
     {
         return _spews > 0;
     }
+    }
 
     /// <summary>
     /// The coin sound, looping for the duration.

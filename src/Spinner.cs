@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -10,8 +9,16 @@ public class Spinner : MonoBehaviour
 	{
 	}
 
+	/// <summary>
+	/// One look per style, in the order of Style; the chosen one shows.
+	/// </summary>
+	public GameObject[] _styles;
+
 	public void SetStyle(Style style)
 	{
-		throw new NotImplementedException();
+		for (int i = 0; _styles != null && i < _styles.Length; i++)
+		{
+			_styles[i].SetActive(i == (int)style);
+		}
 	}
 }

@@ -40,6 +40,8 @@ public class TrackingEvent
 	public double discount;
 	public string mmpName;
 	public string machine;
+	/// <summary>Sent from a test (sandbox) purchase or an admin.</summary>
+	public bool dev;
 
 	public int level;
 	public ulong coin_source;

@@ -80,8 +80,11 @@ public class TuningData
         return flags != null && flags.TryGetValue(key, out on) && on;
     }
 
+    /// <summary>Coins of one loyalty store reward.</summary>
+    public double _lsr;
+
     public double GetLoyaltyStarsAmount()
     {
-        throw new NotImplementedException();
+        return _lsr;
     }
 }

@@ -315,9 +315,14 @@ public class UiManager : MonoBehaviour
 		}, "Yes", "No", true);
 	}
 
+	/// <summary>
+	/// The add-coins button (or anything standing for it): opens the coin store on its coins page.
+	/// </summary>
 	public void AddCreditsButton(Transform button)
 	{
-		throw new NotImplementedException();
+		FC.Debug.Log("UiManager.AddCreditsButton: " + (button != null ? button.name : string.Empty));
+		IAPScreenV2._showGems = false;
+		WindowManager.instance.TryShowWindow(GameSettings.instance._footprint.coinStore);
 	}
 
 	/// <summary>
@@ -495,14 +500,49 @@ public class UiManager : MonoBehaviour
 		throw new NotImplementedException();
 	}
 
+	/// <summary>
+	/// The reward dialog with its title and the coins given; the coroutine ends when it has closed.
+	/// </summary>
 	public Coroutine ShowRewardDialog(string title, double amount, bool fromVideo = false)
 	{
-		throw new NotImplementedException();
+		return StartCoroutine(ShowRewardDialogCor(title, amount, fromVideo));
 	}
 
+	IEnumerator ShowRewardDialogCor(string title, double amount, bool fromVideo)
+	{
+		FC.Debug.Log("UiManager.ShowRewardDialog: " + title + " " + amount.ToString("N0") + (fromVideo ? " (video)" : string.Empty));
+		bool closed = false;
+		WindowManager.instance.TryShowWindow(GameSettings.instance._footprint.rewardDialog, window =>
+		{
+			PostPurchaseDialog dialog = (PostPurchaseDialog)window;
+			dialog.SetTitle(title);
+			dialog.Set(amount);
+			window.AddOnHideCallback(hidden => closed = true);
+		});
+
+		while (!closed)
+		{
+			yield return null;
+		}
+	}
+
+	/// <summary>
+	/// The post-purchase dialog with what the purchase gave; it waits for the window before it (the
+	/// store, when fromStore).
+	/// </summary>
 	public void ShowIAPPostPurchase(PurchaseResult result, bool fromStore = false, Action<WindowV2> onShow = null)
 	{
-		throw new NotImplementedException();
+		IAPPackageData package = result._package;
+		FC.Debug.Log("UiManager.ShowIAPPostPurchase: " + package.sku + " coins " + result._coinsAmount.ToString("N0") + (fromStore ? " (store)" : string.Empty));
+		WindowManager.instance.TryShowWindow(GameSettings.instance._footprint.coinStorePostPurchase, window =>
+		{
+			PostPurchaseDialog dialog = (PostPurchaseDialog)window;
+			dialog.Set(result._coinsAmount, package.GetFinalVIPPointsAmount(), package.gemAmount, package.loyaltyStars, package.numCards);
+			if (onShow != null)
+			{
+				onShow(window);
+			}
+		});
 	}
 
 	public void ShowPiggyBankWindow()

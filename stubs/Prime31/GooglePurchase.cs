@@ -9,5 +9,10 @@ namespace Prime31
         public string productId { get; set; }
 
         public string purchaseToken { get; set; }
+
+        /// <summary>The purchase as the store signed it (JSON).</summary>
+        public string originalJson { get; set; }
+
+        public string signature { get; set; }
     }
 }
