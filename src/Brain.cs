@@ -223,6 +223,7 @@ public class Brain : MonoBehaviour
         StartCoroutine(PendingIapTrackingEventsTick());
 
         new IAPManager();
+        IronSourceIncentVideo.Init();
         new VipManagerModel(this);
         new LevelUpModel(this);
 

@@ -96,6 +96,8 @@ public static class IronSourceIncentVideo
 		// new day.
 		pd.ResetWatchToEarnDayCounterIfNewDay();
 		pd._w2eDayCnt++;
+		// The cooldown and the day's count run from this video.
+		pd._w2eLast = ServerTimeManager.instance.GetServerTimeUtcNow();
 		if( IAPScreenV2.instance != null && IAPScreenV2.instance._isShown ) {
 			IAPScreenV2.instance.SetWatchToEarnStatus();
 		}

@@ -160,9 +160,15 @@ public class PersistedData : PersistedDataSaveFile
 		return unlockedMachines != null && themeId != null && unlockedMachines.Contains(themeId);
 	}
 
+	/// <summary>
+	/// The count of videos watched today starts again on a new day (server time) after the last one.
+	/// </summary>
 	public void ResetWatchToEarnDayCounterIfNewDay()
 	{
-		throw new NotImplementedException();
+		if (_w2eLast.Date < ServerTimeManager.instance.GetServerTimeUtcNow().Date)
+		{
+			_w2eDayCnt = 0;
+		}
 	}
 
 	public void AddPassivePromoAction(PromoAction action)

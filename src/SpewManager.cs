@@ -37,7 +37,6 @@ public class SpewManager : MonoBehaviour
     {
         return _spews > 0;
     }
-    }
 
     /// <summary>
     /// The coin sound, looping for the duration.
