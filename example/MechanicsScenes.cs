@@ -60,6 +60,7 @@ namespace Example
                 wilds._freeSpinWeights = new[] { Multiplier(3, 1), Multiplier(5, 1) };
                 mechanics.AddComponent<ConsistentWildMultipliers>()._extraFreeSpinsMultiplier = 2f;
                 mechanics.AddComponent<CustomAnimationsBoardState>();
+                mechanics.AddComponent<UEThemeSaves>();
 
                 // Symbols not in the wins are darkened while the paylines show.
                 DarkSymbolsWhenNotInPaylines dark = mechanics.AddComponent<DarkSymbolsWhenNotInPaylines>();

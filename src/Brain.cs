@@ -122,6 +122,7 @@ public class Brain : MonoBehaviour
 
     public void CreatedSlotMachineModel(SlotMachineModel obj)
     {
+        _dtm = new DynamicTuningManager(obj);
         if (OnCreatedSlotMachineModel != null)
             OnCreatedSlotMachineModel(obj);
     }

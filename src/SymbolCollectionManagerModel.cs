@@ -34,6 +34,13 @@ public class SymbolCollectionManagerModel
     /// </summary>
     public bool _IsOrWillReplay;
 
+    /// <summary>
+    /// The odds forced on the next board: drawn this many more times, the best (positive) or the
+    /// worst of the draws kept.
+    /// </summary>
+    int _forceOddsDraws;
+    bool _forceOddsPositive;
+
     SymbolValue[][] _strips;
     Dictionary<SymbolValue, Symbol> _symbols = new Dictionary<SymbolValue, Symbol>();
     List<Symbol> _substitutes = new List<Symbol>();
@@ -117,10 +124,25 @@ public class SymbolCollectionManagerModel
     /// </summary>
     public SymbolSpriteData[][] GenerateFinalBoard(SlotMachineModel.SpinType spinType)
     {
-        for (int reel = 0; reel < _strips.Length; reel++)
+        int[] drawn = DrawStops();
+        if (_forceOddsDraws > 0)
         {
-            _lastFinalBoardPositions[reel] = Brain.instance._rnd._rand.Next(_strips[reel].Length);
+            SlotMachineModel model = Brain.instance._slotMachineModel;
+            double kept = Payout(model, drawn);
+            for (int i = 0; i < _forceOddsDraws; i++)
+            {
+                int[] stops = DrawStops();
+                double payout = Payout(model, stops);
+                if (_forceOddsPositive ? payout > kept : payout < kept)
+                {
+                    kept = payout;
+                    drawn = stops;
+                }
+            }
+            FC.Debug.Log("SymbolCollectionManagerModel.ForceOdds: kept the board paying " + kept + " of " + (_forceOddsDraws + 1) + " draws");
+            _forceOddsDraws = 0;
         }
+        Array.Copy(drawn, _lastFinalBoardPositions, drawn.Length);
         _finalBoard = BoardAt(_lastFinalBoardPositions);
 
         if (OnAfterBoardGeneration != null)
@@ -137,6 +159,36 @@ public class SymbolCollectionManagerModel
     public void ForceWin(ForcedWinType type, bool debug)
     {
         throw new NotImplementedException();
+    }
+
+    /// <summary>
+    /// The next board is the best (positive) or the worst of numRespins + 1 draws.
+    /// </summary>
+    public void ForceOdds(bool positive, int numRespins, string segmentName)
+    {
+        FC.Debug.Log("SymbolCollectionManagerModel.ForceOdds: " + segmentName + (positive ? ", best of " : ", worst of ") + (numRespins + 1) + " draws");
+        _forceOddsPositive = positive;
+        _forceOddsDraws = numRespins;
+    }
+
+    int[] DrawStops()
+    {
+        int[] stops = new int[_strips.Length];
+        for (int reel = 0; reel < _strips.Length; reel++)
+        {
+            stops[reel] = Brain.instance._rnd._rand.Next(_strips[reel].Length);
+        }
+        return stops;
+    }
+
+    double Payout(SlotMachineModel model, int[] stops)
+    {
+        double payout = 0d;
+        foreach (PaylineResult result in model.GetSpinResults(BoardAt(stops)))
+        {
+            payout += result._payOut;
+        }
+        return payout;
     }
 
     SymbolSpriteData[][] BoardAt(int[] stops)

@@ -12,6 +12,9 @@ public class TuningData
     /// <summary>Seed of Brain's secure random generator.</summary>
     public int rng;
 
+    /// <summary>Dynamic tuning rules, tried in order before each paid spin.</summary>
+    public List<DynamicTuning> dynamicTuning;
+
     /// <summary>Quest chests, one QuestChestInfo row per line.</summary>
     public string ci;
 

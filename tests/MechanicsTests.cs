@@ -184,5 +184,64 @@ namespace Game.Tests
                 Assert.Null(fall._currentReplacement);
             }
         }
+    
+        [Fact]
+        public void TheThemesSavedDataIsKeptAcrossARestart()
+        {
+            string dir = NewPlayer.NewDataDir();
+            NewPlayer.Run(typeof(MechanicsTests), nameof(MarkTutorialShownAndQuit), dir);
+            NewPlayer.Run(typeof(MechanicsTests), nameof(TutorialStillShown), dir);
+        }
+
+        static void MarkTutorialShownAndQuit()
+        {
+            using GameServer.Server server = Enter("UE");
+            UEThemeSaves saves = SlotMachine.instance._model.GetCustomMechanics<UEThemeSaves>();
+            Assert.False(saves._data._tutorialShown);
+            saves._data._tutorialShown = true;
+            SpinToEnd(1);
+            Player.Quit();
+        }
+
+        static void TutorialStillShown()
+        {
+            using GameServer.Server server = Enter("UE");
+            Assert.True(SlotMachine.instance._model.GetCustomMechanics<UEThemeSaves>()._data._tutorialShown);
+        }
+    
+        [Fact]
+        public void DynamicTuningKeepsTheBestOrWorstOfItsDrawsOnlyForValidBetsAndChances() { NewPlayer.Run(typeof(MechanicsTests), nameof(ForcedOdds)); }
+
+        static void ForcedOdds()
+        {
+            using GameServer.Server server = Enter("Sonic");
+            SlotMachineModel model = SlotMachine.instance._model;
+            SymbolCollectionManagerModel scmm = model._symbolCollectionManagerModel;
+            Func<int, bool?, double> payout = (seed, positive) =>
+            {
+                if (positive != null) scmm.ForceOdds(positive.Value, 3, "test");
+                Brain.instance._rnd = new UnityRandom(seed);
+                return model.GetSpinResults(scmm.GenerateFinalBoard(SlotMachineModel.SpinType.Paid)).Sum(r => r._payOut);
+            };
+            bool better = false, worse = false;
+            for (int seed = 1; seed <= 10; seed++)
+            {
+                double plain = payout(seed, null), best = payout(seed, true), worst = payout(seed, false);
+                Assert.True(best >= plain && worst <= plain);
+                Assert.Equal(plain, payout(seed, null));
+                better |= best > plain;
+                worse |= worst < plain;
+            }
+            Assert.True(better && worse);
+
+            Brain.instance._secureRnd = new UnityRandom(7);
+            DynamicTuning rule = new DynamicTuning { _percentChanceToTrigger = 1f, _numRespins = 2, _minBet = 200, _maxBet = 500 };
+            Assert.Equal(new[] { false, true, true, false }, new double[] { 100, 200, 500, 1000 }.Select(bet => rule.IsValid(bet)));
+            rule._numRespins = 0;
+            Assert.False(rule.IsValid(200));
+            rule._numRespins = 2;
+            rule._percentChanceToTrigger = 0f;
+            Assert.False(rule.IsValid(200));
+        }
     }
 }
