@@ -1,6 +1,8 @@
 // The host's part for auto spin and free spins (J4): the machine's auto spin button with its effect,
 // the free spin winnings, the debug HUD that can force a free spins board, each theme's auto spin flow
-// and free spins intro (the Lights start screen), and the voice-overs the intro plays. Art is blank.
+// and free spins intro (the Lights start screen), and the voice-overs the intro plays; and for the test
+// tools (J26): the options screen's admin debug buttons, the gameplay tracker and the final board
+// overlay. Art is blank.
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -90,6 +92,56 @@ namespace Example
             screen._customSounds = new StaticFeatureStartScreenLights.FreeSpinSounds[0];
             foreach (Transform t in new[] { screen._blackHaze.transform, screen._bonusText.transform, screen._startEffectParticlesParent.transform, screen._bodyTexts.transform, screen._startText.transform })
                 t.gameObject.SetActive(false);
+        }
+
+        /// <summary>
+        /// The options screen's admin debug buttons (shown for admins as DataPersister decides): their first page
+        /// opens the gameplay tracker and the final board overlay over the machine.
+        /// </summary>
+        public static void DebugButtons(OptionsScreen options)
+        {
+            options._debugButtons = Ui("DebugButtons", options.transform);
+            options._debugButtonsPrefab = Player.Prefab("options-debug-buttons", go =>
+            {
+                go.AddComponent<RectTransform>();
+                OptionsScreenDebugButtons debug = go.AddComponent<OptionsScreenDebugButtons>();
+                debug._firstPage = Ui("FirstPage", go.transform).transform;
+                debug._buttonPrefab = Player.Prefab("debug-button", b => { b.AddComponent<RectTransform>(); b.AddComponent<Image>(); b.AddComponent<Button>(); Text("Text", b.transform); }).GetComponent<Button>();
+                debug._trackerPrefab = Player.Prefab("debug-gameplay-tracker", Tracker).GetComponent<DebugGameplayTracker>();
+                debug._finalBoardPrefab = Player.Prefab("final-board-debug", FinalBoard).GetComponent<FinalBoardDebug>();
+            });
+        }
+
+        /// <summary>The tracker: its output, a button per bankroll mode (Off, On, Bankrupt, QuestComplete), Reset and Close.</summary>
+        static void Tracker(GameObject go)
+        {
+            go.AddComponent<RectTransform>();
+            DebugGameplayTracker tracker = go.AddComponent<DebugGameplayTracker>();
+            tracker._outputText = Text("Output", go.transform);
+            string[] modes = { "Off", "On", "Bankrupt", "QuestComplete" };
+            tracker._buttonImages = new Image[modes.Length];
+            for (int i = 0; i < modes.Length; i++)
+            {
+                WindowButton mode = WindowsScenes.Button(modes[i], go.transform, tracker, "ButtonPressed", modes[i].ToUpperInvariant());
+                mode._intArgument = i;
+                tracker._buttonImages[i] = mode.GetComponent<Image>();
+            }
+            WindowsScenes.Button("Reset", go.transform, tracker, "Reset", "RESET");
+            WindowsScenes.Button("Close", go.transform, tracker, "Close", "X");
+        }
+
+        /// <summary>The final board overlay: a column per reel of the symbols' names, and its buttons.</summary>
+        static void FinalBoard(GameObject go)
+        {
+            go.AddComponent<RectTransform>();
+            FinalBoardDebug board = go.AddComponent<FinalBoardDebug>();
+            board._canvasGroup = go.AddComponent<CanvasGroup>();
+            board._contentRoot = Ui("Reels", go.transform).transform;
+            board._reelPrefab = Player.Prefab("final-board-reel", r => r.AddComponent<RectTransform>());
+            board._symbolPrefab = Player.Prefab("final-board-symbol", t => { t.AddComponent<RectTransform>(); t.AddComponent<TextMeshProUGUI>(); t.AddComponent<TextBoxProxy>(); }).GetComponent<TextBoxProxy>();
+            WindowsScenes.Button("Expand", go.transform, board, "ToggleExpandCollapse", "+/-");
+            WindowsScenes.Button("Transparent", go.transform, board, "ToggleTransparent", "ALPHA");
+            WindowsScenes.Button("Hide", go.transform, board, "Hide", "X");
         }
 
         static TextMeshProUGUI Tmp(string name, Transform parent, string text)

@@ -89,6 +89,7 @@ namespace Example
             Button("Close", go.transform, options, "CloseButton", "X");
             options._closeGameButton = Button("Quit", go.transform, options, "QuitButtonPressed", "QUIT GAME").gameObject;
             options._version = Text("Version", go.transform);
+            AutoScenes.DebugButtons(options);
 
             GenericTabManager tabs = Ui("Tabs", go.transform).AddComponent<GenericTabManager>();
             string[] names = { "Settings", "Help" };

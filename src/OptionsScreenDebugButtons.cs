@@ -41,8 +41,57 @@ public class OptionsScreenDebugButtons : MonoBehaviour
         _onAdminUiStatus -= cb;
     }
 
+    /// <summary>
+    /// The pages' button template (a Button with a TextBoxProxy label) and where the first page's
+    /// buttons go.
+    /// </summary>
+    public UnityEngine.UI.Button _buttonPrefab;
+    public Transform _firstPage;
+
+    /// <summary>
+    /// The testers' tools the first page opens over the machine.
+    /// </summary>
+    public DebugGameplayTracker _trackerPrefab;
+    public FinalBoardDebug _finalBoardPrefab;
+
+    void Start()
+    {
+        List<DebugButton> buttons = new List<DebugButton>();
+        buttons.Add(AddButton("Gameplay Tracker", () => OpenOverMachine(_trackerPrefab), true, Visiblity.SlotMachine));
+        buttons.Add(AddButton("Final Board", () => OpenOverMachine(_finalBoardPrefab), true, Visiblity.SlotMachine));
+        if (_debugButtonsFirstPageOverride != null)
+        {
+            _debugButtonsFirstPageOverride(this, DebugButtonsHandler.instance, buttons);
+        }
+    }
+
+    /// <summary>
+    /// Opens one of the tools on the machine's UI; one of each at a time.
+    /// </summary>
+    static void OpenOverMachine(MonoBehaviour tool)
+    {
+        Transform ui = SlotMachine.instance._uiManagerSlotMachine.transform;
+        if (ui.GetComponentInChildren(tool.GetType()) == null)
+        {
+            Instantiate(tool.gameObject, ui);
+        }
+    }
+
+    /// <summary>
+    /// Adds a button to the first page: a click calls onClick and, with closeOnClick, closes the
+    /// options screen. A SlotMachine button shows only while in a machine.
+    /// </summary>
     public DebugButton AddButton(string label, UnityAction onClick, bool closeOnClick = true, Visiblity visibility = Visiblity.SlotMachine)
     {
-        throw new NotImplementedException();
+        UnityEngine.UI.Button button = Instantiate(_buttonPrefab, _firstPage);
+        button.name = label;
+        button.GetComponentInChildren<TextBoxProxy>().text = label;
+        button.onClick.AddListener(onClick);
+        if (closeOnClick)
+        {
+            button.onClick.AddListener(() => OptionsScreen.instance.TryHide());
+        }
+        button.gameObject.SetActive(visibility == Visiblity.Both || UiManager.instance.InSlotMachine);
+        return button.gameObject.AddComponent<DebugButton>();
     }
 }

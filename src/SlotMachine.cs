@@ -304,6 +304,7 @@ public class SlotMachine : MonoBehaviour
         {
             EndFreeSpins();
         }
+        _model.EmitOnEndOfSpin();
         if (OnEndOfSpinSequenceDone != null)
             OnEndOfSpinSequenceDone();
     }

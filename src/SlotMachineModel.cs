@@ -21,6 +21,11 @@ public class SlotMachineModel
     public event Action OnBeforeFinalBoardGeneration;
 
     /// <summary>
+    /// Raised when a spin's sequence is done, its board shown and its results handled.
+    /// </summary>
+    public event Action OnEndOfSpin;
+
+    /// <summary>
     /// A special (mystery) symbol comes off a reel strip: the theme's mechanics may replace it.
     /// </summary>
     public delegate void ReelSpecialSymbolHandler(ref SymbolValue value, int reelId, int reelStripPos);
@@ -189,6 +194,14 @@ public class SlotMachineModel
     public bool CanPayForSpin()
     {
         return _numSpecialSpins > 0 || _numFreeSpins > 0 || Brain.instance._credits.GetCredits() >= _currentBetAmount;
+    }
+
+    public void EmitOnEndOfSpin()
+    {
+        if (OnEndOfSpin != null)
+        {
+            OnEndOfSpin();
+        }
     }
 
     public T GetCustomMechanics<T>() where T : CustomMechanics

@@ -6,6 +6,14 @@ using UnityEngine;
 public class Symbol : MonoBehaviour
 {
     public SymbolValue _value;
+
+    /// <summary>
+    /// The symbol's name in the theme: its object's.
+    /// </summary>
+    public string _name
+    {
+        get { return name; }
+    }
     public SymbolAnimation _symbolAnimation;
     public SymbolStatic _symbolStatic;
 

@@ -119,6 +119,14 @@ public class SymbolCollectionManagerModel
     }
 
     /// <summary>
+    /// The theme's symbol for the value, as GetSymbol; null when it has none.
+    /// </summary>
+    public Symbol GetSymbolForSymbolId(SymbolValue value)
+    {
+        return GetSymbol(value);
+    }
+
+    /// <summary>
     /// Draws a stop on every reel strip with Brain's random generator; the board is the symbols
     /// from each stop down, as many as the reel shows.
     /// </summary>
