@@ -39,6 +39,7 @@ namespace Example
             DebugButtonsHandler debug = Ui("DebugHud", ui).AddComponent<DebugButtonsHandler>();
             debug._hud = Ui("Buttons", debug.transform);
             debug._freeSpinsButton = Button("FreeSpins", debug._hud.transform, "Free Spins");
+            debug._bigWinButton = Button("BigWin", debug._hud.transform, "Big Win");
         }
 
         /// <summary>

@@ -123,6 +123,7 @@ namespace Example
             Child(go, new GameObject("TournamentPointsFlow").transform).gameObject.AddComponent<TournamentPointsFlow>();
             AutoScenes.Theme(go, config);
             CardScenes.Flow(go);
+            WindowsScenes.Theme(go);
 
             Transform symbols = Child(go, new GameObject("Symbols").transform);
             foreach (SymbolValue value in Symbols)

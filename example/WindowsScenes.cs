@@ -18,6 +18,15 @@ namespace Example
             footprint.workInProgress = "wip-dialog";
             footprint.options = "options-screen";
             footprint.ageGate = "age-gate";
+            footprint.rateUs = "review-questionnaire";
+            Player.Prefab(footprint.rateUs, go =>
+            {
+                go.AddComponent<RectTransform>();
+                ReviewQuestionnaireScreen review = go.AddComponent<ReviewQuestionnaireScreen>();
+                Text("Title", go.transform, "Are you enjoying the game?");
+                Button("Yes", go.transform, review, "YesButtonClicked", "YES!");
+                Button("No", go.transform, review, "NoButtonClicked", "NOT REALLY");
+            });
             Player.Prefab(footprint.ageGate, AgeGate);
             Player.Prefab(footprint.options, Options);
             Player.Prefab(footprint.generic, go => GenericDialog(go, "No"));
@@ -38,6 +47,14 @@ namespace Example
             UiManager ui = go.GetComponent<UiManager>();
             ui._blackLayer = Ui("BlackLayer", windows.transform, typeof(Image), typeof(CanvasGroup)).GetComponent<Image>();
             ui._blackLayerTexture = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+        }
+
+        /// <summary>A theme's end-of-spin step that asks for a review after a big win, after the paylines and wins.</summary>
+        public static void Theme(GameObject go)
+        {
+            GameObject flow = new GameObject("ReviewPopupFlow");
+            flow.transform.SetParent(go.transform, false);
+            flow.AddComponent<ReviewPopupFlow>().executionOrder = 50;
         }
 
         /// <summary>The top bar's options button, which glows after a while without a touch, its support badge, and the bar's fade.</summary>

@@ -20,6 +20,7 @@ public class DebugButtonsHandler : MonoBehaviour
     /// </summary>
     public GameObject _hud;
     public Button _freeSpinsButton;
+    public Button _bigWinButton;
 
     Func<bool> _forceCondition;
     bool _forceOnce;
@@ -29,6 +30,7 @@ public class DebugButtonsHandler : MonoBehaviour
         instance = this;
         _hud.SetActive(_visibleHud);
         _freeSpinsButton.onClick.AddListener(ForceScatters);
+        _bigWinButton.onClick.AddListener(ForceBigWin);
     }
 
     void OnDestroy()
@@ -54,6 +56,18 @@ public class DebugButtonsHandler : MonoBehaviour
     public void ForceScatters()
     {
         ForceCustom(() => SlotMachine.instance._model._currentSpinResultSummary._freeSpins > 0, true);
+    }
+
+    /// <summary>
+    /// The next spin pays a big win (and wins no free spins).
+    /// </summary>
+    public void ForceBigWin()
+    {
+        ForceCustom(() =>
+        {
+            SlotMachineModel model = SlotMachine.instance._model;
+            return model._currentSpinResultSummary._totalPayout >= model.bigWinAmount && model._currentSpinResultSummary._freeSpins == 0;
+        }, true);
     }
 
     /// <summary>

@@ -30,6 +30,7 @@ public class PersistedDataLog
 	public string firstName;
 	public DateTime fbConxNextTime;
 	public bool seenAgeGateScreen;
+	public bool seenReviewQuestionnaire;
 	/// <summary>
 	/// Until this server time the age gate takes no new age (after under-age answers).
 	/// </summary>

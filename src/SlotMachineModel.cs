@@ -57,6 +57,19 @@ public class SlotMachineModel
     public SpinResultSummary _currentSpinResultSummary = new SpinResultSummary();
     public List<PaylineResult> _currentPaylineResults = new List<PaylineResult>();
     public bool _gotBigWin;
+
+    /// <summary>
+    /// The payout from which a win at the last bet is a big one: the theme's big-win multiple of the
+    /// bet; never reached when the theme sets none.
+    /// </summary>
+    public double bigWinAmount
+    {
+        get
+        {
+            float multiple = _theme != null && _theme._reelSpinList != null ? _theme._reelSpinList._bigWinAmount : 0f;
+            return multiple > 0f ? _lastBetAmount * multiple : double.MaxValue;
+        }
+    }
     public bool _got5OAK;
     public bool _isFreeSpinningOrWonFreeSpins;
     public int _numFreeSpins;

@@ -5,6 +5,7 @@ public enum TrackingEventSub2
 	music,
 	options,
 	purchase,
+	rate_us,
 	sound,
 	vippromo,
 }

@@ -4,5 +4,6 @@ public enum TrackingEventSub5
 	email,
 	facebook,
 	rate,
+	show,
 	sms,
 }

@@ -490,6 +490,22 @@ public class UiManager : MonoBehaviour
 		});
 	}
 
+	/// <summary>
+	/// The review question after a big win; with no prefab to show, the flow waiting on it goes on.
+	/// </summary>
+	public void ShowReviewQuestionnaireScreen()
+	{
+		string path = GameSettings.instance._footprint.rateUs;
+		if (string.IsNullOrEmpty(path) || Resources.Load<GameObject>(path) == null)
+		{
+			FC.Debug.LogError("UiManager.ShowReviewQuestionnaireScreen: no prefab at Resources/" + path);
+			ReviewQuestionnaireScreen._showing = false;
+			return;
+		}
+
+		WindowManager.instance.TryShowWindow(path);
+	}
+
 	public void ShowWIPDialog()
 	{
 		WindowManager.instance.TryShowWindow(GameSettings.instance._footprint.workInProgress);

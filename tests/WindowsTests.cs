@@ -57,6 +57,35 @@ namespace Game.Tests
             Assert.False(MusicController.instance._source.mute);
         }
 
+        [Fact]
+        public void AfterABigWinTheReviewQuestionShowsOnceAndHoldsTheSpinsEnd() { NewPlayer.Run(typeof(WindowsTests), nameof(ReviewAfterBigWin)); }
+
+        static void ReviewAfterBigWin()
+        {
+            using GameServer.Server server = NewPlayer.BootToLobby();
+            Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f));
+            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/SMB1");
+            Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
+            Player.Step(2);
+
+            DebugButtonsHandler.instance.ForceBigWin();
+            Player.Key(KeyCode.Space);
+            Assert.True(NewPlayer.RunUntil(() => WindowManager.instance.GetCurrentWindow() is ReviewQuestionnaireScreen, 10f));
+            Assert.True(SlotMachine.instance._model._gotBigWin);
+            Player.Run(1f);
+            Assert.True(SlotMachine.instance.IsSpinningOrEndOfSpin);
+            Player.Tap(Windows + "review-questionnaire(Clone)/No");
+            Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 5f));
+            Assert.True(DataPersister.instance._log.seenReviewQuestionnaire);
+
+            DebugButtonsHandler.instance.ForceBigWin();
+            Player.Key(KeyCode.Space);
+            Player.Step(2);
+            Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 10f));
+            Assert.True(SlotMachine.instance._model._gotBigWin);
+            Assert.False(WindowManager.instance.IsShowingWindow());
+        }
+
         static string Title(WindowV2 window) { return window.transform.Find("Title").GetComponent<TextBoxProxy>().text; }
 
         [Fact]
