@@ -2,10 +2,12 @@ using UnityEngine;
 
 /// <summary>
 /// Asked after a big win: does the player enjoy the game? Yes opens the store's review page, no the
-/// help and feedback. A player is asked once.
+/// help and feedback. Asked when the tuning turns it on, once per player.
 /// </summary>
 public class ReviewQuestionnaireScreen : WindowV2
 {
+	public const string REVIEW_KEY = "review_popup";
+
 	/// <summary>
 	/// Set while the question is up (from the request until the window is gone); the spin's end
 	/// waits on it.
@@ -14,7 +16,8 @@ public class ReviewQuestionnaireScreen : WindowV2
 
 	public static bool ShouldShowReviewQuestionnaireScreen()
 	{
-		return !_showing && !DataPersister.instance._log.seenReviewQuestionnaire;
+		TuningData tuning = TuningDataManager._data;
+		return tuning != null && tuning.GetFlag(REVIEW_KEY) && !_showing && !DataPersister.instance._log.seenReviewQuestionnaire;
 	}
 
 	protected override void OnAfterShow()

@@ -14,26 +14,32 @@ namespace Game.Tests
 
         static string Text(string path) { return Player.Find(Gate + path).GetComponent<TextBoxProxy>().text; }
 
+        /// <summary>A server over the example's data with the tuning turning the flag on; the game's setting points at it.</summary>
+        internal static GameServer.Server ServerWithFlag(string flag, out string store)
+        {
+            string source = Path.Combine(AppContext.BaseDirectory, "data");
+            string data = Path.Combine(Path.GetTempPath(), "game-test-data-" + Guid.NewGuid().ToString("N"));
+            store = data + "-store";
+            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                string to = Path.Combine(data, Path.GetRelativePath(source, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(to));
+                File.Copy(file, to);
+            }
+            JObject tuning = JObject.Parse(File.ReadAllText(Path.Combine(data, "tuning.json")));
+            tuning["flags"] = new JObject { [flag] = true };
+            File.WriteAllText(Path.Combine(data, "tuning.json"), tuning.ToString());
+            GameServer.Server server = new GameServer.Server(data, store).Start();
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+            return server;
+        }
+
         [Fact]
         public void AFirstStartAsksTheAgeWhenTheTuningDoesAndSavesItWithTheGender() { NewPlayer.Run(typeof(AgeGateTests), nameof(FirstStart)); }
 
         static void FirstStart()
         {
-            // The example's data with the tuning asking for the age gate.
-            string data = Path.Combine(Path.GetTempPath(), "game-test-data-" + Guid.NewGuid().ToString("N"));
-            string store = data + "-store";
-            foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "data"), "*", SearchOption.AllDirectories))
-            {
-                string to = Path.Combine(data, Path.GetRelativePath(Path.Combine(AppContext.BaseDirectory, "data"), file));
-                Directory.CreateDirectory(Path.GetDirectoryName(to));
-                File.Copy(file, to);
-            }
-            JObject tuning = JObject.Parse(File.ReadAllText(Path.Combine(data, "tuning.json")));
-            tuning["flags"] = new JObject { [AgeGateScreen.AGE_GATE_KEY] = true };
-            File.WriteAllText(Path.Combine(data, "tuning.json"), tuning.ToString());
-
-            using GameServer.Server server = new GameServer.Server(data, store).Start();
-            Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+            using GameServer.Server server = ServerWithFlag(AgeGateScreen.AGE_GATE_KEY, out string store);
             Host.Boot();
             Assert.True(NewPlayer.RunUntil(() => GameLoadingManager._allLoadingDone, 30f));
             Player.Run(0.5f);

@@ -62,7 +62,9 @@ namespace Game.Tests
 
         static void ReviewAfterBigWin()
         {
-            using GameServer.Server server = NewPlayer.BootToLobby();
+            using GameServer.Server server = AgeGateTests.ServerWithFlag(ReviewQuestionnaireScreen.REVIEW_KEY, out string store);
+            Example.Host.Boot();
+            Assert.True(NewPlayer.RunUntil(() => GameLoadingManager._allLoadingDone, 30f));
             Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f));
             Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/SMB1");
             Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
