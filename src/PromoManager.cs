@@ -128,12 +128,12 @@ public static class PromoManager
 		_nextCheckTime = Time.time + 300.0f;
 		if (promoInfos == null|| promoInfos.Length == 0)
 		{
-			// With an empty or null list, the early exit leaves _coinStores, the state and
-			// _gotPromosCor unchanged. Because _gotPromosCor stays set, every later GotPromos call
-			// is ignored.
+			// With an empty or null list, the early exit leaves _coinStores and the state
+			// unchanged; the batch is done, so later GotPromos calls are taken.
 			_allPromos = new PromoInfo[0];
 			_sortedPromos = new Dictionary<PromoInfo.TriggerType, List<PromoInfo>>();
 			_activePromos = new List<PromoInfo>();
+			_gotPromosCor = null;
 			yield break;
 		}
 

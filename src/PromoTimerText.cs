@@ -75,7 +75,7 @@ public class PromoTimerText : MonoBehaviour
 
         if ( _text != null )
         {
-            _text.text = _originalText.Replace(_replaceText, addText);
+            _text.text = string.IsNullOrEmpty(_replaceText) ? addText : _originalText.Replace(_replaceText, addText);
         }
     }
 }

@@ -53,4 +53,20 @@ public static class UITools
             renderer.sortingOrder = order;
         }
     }
+
+    /// <summary>
+    /// The nearest T on the transform or one of its parents; null when there is none.
+    /// </summary>
+    public static T FindInParents<T>(Transform t) where T : Component
+    {
+        for (; t != null; t = t.parent)
+        {
+            T found = t.GetComponent<T>();
+            if (found != null)
+            {
+                return found;
+            }
+        }
+        return null;
+    }
 }
