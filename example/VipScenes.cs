@@ -28,6 +28,35 @@ namespace Example
             go.AddComponent<VipPromoBonus>();
         }
 
+        /// <summary>The store's VIP promo panel: the offer to buy, or the bought promo's days left.</summary>
+        public static void PromoPanel(Transform store)
+        {
+            GameObject go = Ui("VipPromo", store);
+            VipPromoPanel panel = go.AddComponent<VipPromoPanel>();
+            VipPromoPanel.AvailablePanel available = new VipPromoPanel.AvailablePanel { _root = Ui("Offer", go.transform) };
+            Text("Title", available._root.transform, "VIP DAILY BONUS: DAYS");
+            available._daysLeft = Text("Days", available._root.transform);
+            available._price = Text("Price", available._root.transform);
+            available._purchaseButton = Ui("Buy", available._root.transform, typeof(Image)).AddComponent<Button>();
+            Text("Text", available._purchaseButton.transform, "BUY");
+            VipPromoPanel.PurchasedPanel purchased = new VipPromoPanel.PurchasedPanel { _root = Ui("Active", go.transform) };
+            Text("Title", purchased._root.transform, "VIP DAILY BONUS: DAYS LEFT");
+            purchased._daysLeft = Text("Days", purchased._root.transform);
+            foreach (TreasurePrizeType type in new[] { TreasurePrizeType.CoinVariableAmount, TreasurePrizeType.VIPPoints })
+            {
+                available._rewards.Add(PanelReward(available._root.transform, type));
+                purchased._rewards.Add(PanelReward(purchased._root.transform, type));
+            }
+            typeof(VipPromoPanel).GetField("_availablePanel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(panel, available);
+            typeof(VipPromoPanel).GetField("_purchasedPanel", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(panel, purchased);
+        }
+
+        static VipPromoPanel.Reward PanelReward(Transform parent, TreasurePrizeType type)
+        {
+            GameObject root = Ui(type == TreasurePrizeType.VIPPoints ? "VipPoints" : "Coins", parent);
+            return new VipPromoPanel.Reward { _type = type, _root = root, _amount = Text("Amount", root.transform), _icon = Ui("Icon", root.transform, typeof(Image)).GetComponent<Image>() };
+        }
+
         static void RewardDialog(GameObject go, Transform burst)
         {
             go.AddComponent<RectTransform>();

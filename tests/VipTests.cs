@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -30,6 +31,41 @@ namespace Game.Tests
             Assert.Equal((3, 3, 2f), (vip.GetCurrentLevel(), vip.GetMaxLevel(), vip.GetCurrentVipPointMultiplier()));
             Assert.Equal(7000d, (double)DataPersister.instance._data.vipPoints);
             Assert.Equal("<color=#FFD600>Gold</color>", VipManagerView.instance.GetColoredNameForVipLevel(2));
+        }
+    
+        const string Dialog = "Cameras/Root/ui-manager(Clone)/Windows/promo-reward(Clone)";
+
+        [Fact]
+        public void TheBoughtVipPromoGivesItsDailyRewardOnceAServerDay() { NewPlayer.Run(typeof(VipTests), nameof(Promo)); }
+
+        static void Promo()
+        {
+            using GameServer.Server server = NewPlayer.BootToLobby();
+            Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && PromoManager.GetVipDataPromo() != null, 10f));
+            VipManagerModel vip = Brain.instance._vipManagerModel;
+            Player.Run(3f);
+            Assert.False(vip._promoActive);
+            Assert.Null(Player.Find(Dialog));
+
+            // What a paid purchase of the VIP promo does.
+            vip.PromoPurchase();
+            Assert.Equal((true, 7), (vip._promoActive, vip._promoDaysLeft));
+            double coins = Brain.instance._credits.GetCredits();
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Dialog) != null, 3f));
+            Player.Run(1.5f);
+            Assert.Equal("VIP DAILY BONUS | 7 | 25,000 | 50 | CLAIM", string.Join(" | ", Player.Find(Dialog).GetComponentsInChildren<TextBoxProxy>().Select(t => t.text)));
+            Player.Tap(Dialog + "/Claim");
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Dialog) == null, 5f));
+            Assert.Equal(coins + 25000, Brain.instance._credits.GetCredits());
+            Assert.Equal(50d, (double)DataPersister.instance._data.vipPoints);
+
+            Player.Run(5f);
+            Assert.Null(Player.Find(Dialog));
+            Assert.False(vip.PromoCanClaimReward());
+
+            // A claim made yesterday (server time) leaves today's to take.
+            DataPersister.instance._data.vipPromoLastClaim -= TimeSpan.FromDays(1);
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Dialog) != null, 3f));
         }
     }
 }
