@@ -115,6 +115,7 @@ namespace Example
             store._vipPointsText = Text("Points", store._vipRoot);
             store._vipProgressBar = (RectTransform)Ui("Bar", store._vipRoot, typeof(Image)).transform;
             store._vipProgressBar.sizeDelta = new Vector2(300f, 20f);
+            VipScenes.PromoPanel(go.transform);
 
             store._watchToEarnRoot = WindowsScenes.Button("WatchToEarn", go.transform, store, "WatchToEarnClicked").gameObject;
             store._watchToEarnButtonText = Text("Text", store._watchToEarnRoot.transform);
