@@ -186,10 +186,6 @@ namespace Example
                 view.SetActive(false);
                 Set(animator, "_prize" + prize, view.GetComponent<ImageAndTextBox>());
             }
-            // The pinata prize's target: the timed bonus is not built in the lobby yet (BrainForPausing's
-            // notifications would then need the tournaments' winnings), so the dialog carries one.
-            Bonus bonus = Ui("Bonus", go.transform).AddComponent<Bonus>();
-            bonus._coinSource = bonus.gameObject;
             GameObject tap = Text("TapToContinue", go.transform, "Tap to continue").gameObject;
             tap.SetActive(false);
             Set(animator, "_tapToContinue", tap);

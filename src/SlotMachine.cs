@@ -621,9 +621,17 @@ public class SlotMachine : MonoBehaviour
         throw new NotImplementedException();
     }
 
+    /// <summary>
+    /// The app goes to the background: the machine's state goes in the save, as on quit, and the
+    /// save is written again so a spin still landing is not lost if the app is killed.
+    /// </summary>
     public void OnPause()
     {
-        throw new NotImplementedException();
+        if (_pendingPayout > 0d)
+        {
+            SaveData();
+            DataPersister.instance.SaveData(true, false, false);
+        }
     }
 
     /// <summary>
