@@ -55,6 +55,37 @@ namespace Example
             Player.Prefab(footprint.coinStore, go => Store(go, pack));
             Player.Prefab(footprint.coinStorePostPurchase, go => PostPurchase(go, "Thank you!"));
             Player.Prefab(footprint.rewardDialog, go => PostPurchase(go, string.Empty));
+
+            // The promos' art, downloaded as bundles (data/files/promos/<url> names the bundle).
+            foreach (string sale in new[] { "promo-sale", "promo-sale2" })
+                AssetBundle.StandInRegister(sale, Player.Prefab("promos/" + sale, go => Promo(go, "DoPurchase", "BUY")));
+            AssetBundle.StandInRegister("promo-gift", Player.Prefab("promos/promo-gift", go => Promo(go, "GiveComboGift", "COLLECT")));
+        }
+
+        /// <summary>A promo window: its combo's texts, the countdown, a button on the combo and a close button.</summary>
+        static void Promo(GameObject go, string method, string label)
+        {
+            go.AddComponent<RectTransform>();
+            PromoV2 promo = go.AddComponent<PromoV2>();
+            WindowsScenes.Button("Close", go.transform, promo, "CloseButton", "X");
+            promo._eventDuration = Text("EventDuration", go.transform);
+            PromoTimerText timer = Text("Timer", go.transform, "Ends in TIME").gameObject.AddComponent<PromoTimerText>();
+            timer._replaceText = "TIME";
+            timer.TypeOfTime = PromoTimerText.TimeType.All;
+            GameObject combo = Ui("Combo", go.transform);
+            DynamicPromoText texts = combo.AddComponent<DynamicPromoText>();
+            texts._coinAmount = Font("Coins", combo.transform);
+            texts._price = Font("Price", combo.transform);
+            texts._bonusPercent = Font("BonusPercent", combo.transform);
+            WindowsScenes.Button(label, combo.transform, texts, method, label);
+        }
+
+        static CustomFont Font(string name, Transform parent)
+        {
+            TextBoxProxy text = Text(name, parent);
+            CustomFont font = text.gameObject.AddComponent<CustomFont>();
+            font._text = text;
+            return font;
         }
 
         /// <summary>The lobby bottom bar's add-coins button.</summary>

@@ -27,8 +27,15 @@ public class ConsoleLog : MonoBehaviour
 		throw new NotImplementedException();
 	}
 
+	/// <summary>
+	/// Sends the log so far to the server, saying so on screen when showConfirmation.
+	/// </summary>
 	public void SendLogDump(bool showConfirmation, RemoteSaves.LogDumpType type = RemoteSaves.LogDumpType.GenericError)
 	{
-		throw new NotImplementedException();
+		RemoteSaves.instance.UploadLogDump(FC.Debug.GetLastLog(), type);
+		if (showConfirmation)
+		{
+			Brain.instance.ShowGenericInfoMessage("The log was sent.");
+		}
 	}
 }

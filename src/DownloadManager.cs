@@ -15,6 +15,7 @@ public class DownloadManager : MonoBehaviour
 {
     const string DOWNLOAD_FOLDER = "downloads";
     const string THEME_FOLDER = "themes";
+    const string PROMO_FOLDER = "promos";
 
     static DownloadManager _instance;
 
@@ -91,14 +92,28 @@ public class DownloadManager : MonoBehaviour
         throw new NotImplementedException();
     }
 
+    /// <summary>
+    /// A promo's bundle: promos/&lt;url&gt;; the request carries userData (the promo's id).
+    /// </summary>
     public void DownloadPromo(string url, DownloadRequestSource source, DownloadRequestCallbackGroup callbacks, int priority, object userData)
     {
-        throw new NotImplementedException();
+        string filename = PROMO_FOLDER + "/" + url;
+        Download(filename, null, source, callbacks, 0);
+        DownloadRequest request = _queue.Find(r => r._filename == filename);
+        if (request != null)
+        {
+            request._userData = userData;
+        }
     }
 
     public void DeleteFile(string filename)
     {
-        throw new NotImplementedException();
+        string path = GetLocalPath(filename);
+        if (File.Exists(path))
+        {
+            File.Delete(path);
+            FC.Debug.Log("DownloadManager.DeleteFile: " + filename);
+        }
     }
 
     void Download(string filename, string themeId, DownloadRequestSource source, DownloadRequestCallbackGroup callbacks, DownloadFlags flags)

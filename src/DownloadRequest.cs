@@ -24,13 +24,45 @@ public class DownloadRequest
     public AssetBundle _assetBundle;
     public List<DownloadRequestCallbackGroup> _callbacks = new List<DownloadRequestCallbackGroup>();
 
+    /// <summary>
+    /// Loads the downloaded file as an asset bundle and tells the askers: loaded, or an error.
+    /// </summary>
     public void LoadAssetBundle(DownloadRequestSource source)
     {
-        throw new NotImplementedException();
+        if (_assetBundle == null)
+        {
+            _assetBundle = AssetBundle.LoadFromFile(_path);
+        }
+
+        FC.Debug.Log("DownloadRequest.LoadAssetBundle: " + _filename + " for " + source + (_assetBundle == null ? ": failed" : string.Empty));
+        foreach (DownloadRequestCallbackGroup cb in _callbacks.ToArray())
+        {
+            if (_assetBundle != null && cb._assetBundleLoadedCb != null)
+            {
+                cb._assetBundleLoadedCb(this);
+            }
+            else if (_assetBundle == null && cb._errorCb != null)
+            {
+                cb._errorCb(this);
+            }
+        }
     }
 
+    /// <summary>
+    /// The asker is done with the bundle: it is unloaded, and with clearUnusedResources the assets
+    /// nothing uses any more go too.
+    /// </summary>
     public void DoneWithAssetBundle(DownloadRequestSource source, bool clearUnusedResources = false)
     {
-        throw new NotImplementedException();
+        if (_assetBundle != null)
+        {
+            _assetBundle.Unload(false);
+            _assetBundle = null;
+        }
+
+        if (clearUnusedResources)
+        {
+            Resources.UnloadUnusedAssets();
+        }
     }
 }

@@ -20,8 +20,32 @@ public class FreeGiftManager : MonoBehaviour
 		instance = this;
 	}
 
+	private const string CLAIMED_KEY = "gift_claimed_";
+
+	/// <summary>
+	/// A gift is claimable until it has been claimed; claims are kept in the save.
+	/// </summary>
 	public bool IsGiftClaimable(FreeGifts gift)
 	{
-		throw new NotImplementedException();
+		GenericKeyValueCollection values = DataPersister.instance._data.genericKeyValueCollection;
+		bool claimedBefore = values != null && values._values != null && values._values.ContainsKey(CLAIMED_KEY + gift.giftGuid);
+		return !gift.claimed && !claimedBefore;
+	}
+
+	/// <summary>
+	/// Notes the gift as claimed in the save and drops it from the list.
+	/// </summary>
+	public void SetClaimed(FreeGifts gift)
+	{
+		gift.claimed = true;
+		DataPersister.instance._data.genericKeyValueCollection.Set(CLAIMED_KEY + gift.giftGuid, gift.giftSource);
+		if (_freeGifts.Remove(gift.giftGuid) && _onFreeGiftRemoved != null)
+		{
+			_onFreeGiftRemoved(gift.giftGuid);
+		}
+		if (_onFreeGiftsListUpdated != null)
+		{
+			_onFreeGiftsListUpdated();
+		}
 	}
 }

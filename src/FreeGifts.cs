@@ -14,8 +14,19 @@ public class FreeGifts
 	public bool isPermanent;
 	public bool claimed;
 
+	/// <summary>
+	/// Claims a promo's gift once: it is kept as claimed, so the promo is not offered again. The
+	/// promo's window gives the coins.
+	/// </summary>
 	public void ClaimPromoGift()
 	{
-		throw new NotImplementedException();
+		if (!FreeGiftManager.instance.IsGiftClaimable(this))
+		{
+			FC.Debug.LogWarning("FreeGifts.ClaimPromoGift: already claimed " + giftGuid);
+			return;
+		}
+
+		FC.Debug.Log("FreeGifts.ClaimPromoGift: " + giftGuid + " " + quantity + " (" + giftSource + ")");
+		FreeGiftManager.instance.SetClaimed(this);
 	}
 }

@@ -1,4 +1,4 @@
-using System;
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -13,8 +13,30 @@ public class RegularWinMessages : MonoBehaviour
         instance = this;
     }
 
+    /// <summary>
+    /// Where the amount floats; hidden between wins.
+    /// </summary>
+    public TextBoxProxy _text;
+
+    /// <summary>
+    /// Floats the amount for the duration (style 1: a "+" in front, as for coins given).
+    /// </summary>
     public void ShowWinAmount(double amount, float duration, int style)
     {
-        throw new NotImplementedException();
+        if (_text == null)
+        {
+            return;
+        }
+
+        StopAllCoroutines();
+        StartCoroutine(ShowWinAmountCor((style == 1 ? "+" : string.Empty) + amount.ToString("N0"), duration));
+    }
+
+    IEnumerator ShowWinAmountCor(string text, float duration)
+    {
+        _text.gameObject.SetActive(true);
+        _text.text = text;
+        yield return new WaitForSeconds(duration);
+        _text.gameObject.SetActive(false);
     }
 }

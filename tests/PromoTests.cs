@@ -15,6 +15,52 @@ namespace Game.Tests
             };
         }
 
+        const string Windows = "Cameras/Root/ui-manager(Clone)/Windows/";
+
+        static string Text(string path) { return Player.Find(path).GetComponent<TextBoxProxy>().text; }
+
+        [Fact]
+        public void ValidPromosShowTwoInARowWithTheirCountdownAnUnpaidBuyGrantsNothingAndTheGiftIsGiven() { NewPlayer.Run(typeof(PromoTests), nameof(ShowPromos)); }
+
+        static void ShowPromos()
+        {
+            using GameServer.Server server = NewPlayer.BootToLobby();
+            Assert.True(NewPlayer.RunUntil(() => PromoManager.GetCoinStorePromo() != null, 10f));
+            PersistedData pd = DataPersister.instance._data;
+            double coins = pd.numCoins;
+            System.Collections.Generic.List<string> shown = new System.Collections.Generic.List<string>();
+            WindowManager.instance._onWindowClose += w => shown.Add(((PromoV2)w)._info._id);
+
+            Assert.False(PromoManager.TriggerPromo(PromoInfo.TriggerType.Auto));
+            pd.numSpins = 40;
+            Assert.True(PromoManager.TriggerPromo(PromoInfo.TriggerType.Auto));
+            Assert.True(NewPlayer.RunUntil(() => WindowManager.instance.GetCurrentWindow() is PromoV2, 5f));
+            Player.Run(1f);
+            Assert.Equal("sale-weekend", ((PromoV2)WindowManager.instance.GetCurrentWindow())._info._id);
+            Assert.StartsWith("Ends in 00:59:", Text(Windows + "promo-sale(Clone)/Timer"));
+            Assert.Equal("60,000", Text(Windows + "promo-sale(Clone)/Combo/Coins"));
+            Assert.Equal("$4.99", Text(Windows + "promo-sale(Clone)/Combo/Price"));
+
+            Assert.True(Player.Tap(Windows + "promo-sale(Clone)/Combo/BUY"));
+            Player.Run(3f);
+            Assert.Equal(coins, (double)pd.numCoins);
+            Assert.Empty(pd.purchasedSkus);
+
+            Assert.True(Player.Tap(Windows + "promo-sale(Clone)/Close"));
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Windows + "promo-gift(Clone)/Combo/COLLECT") != null, 5f));
+            Player.Run(1f);
+            Assert.True(Player.Tap(Windows + "promo-gift(Clone)/Combo/COLLECT"));
+            Player.Run(0.5f);
+            Assert.Equal(coins + 5000d, (double)pd.numCoins);
+            Assert.False(PromoManager.GetAllPromos()[4].IsCurrentlyValidPromo()); // the claimed gift is not offered again
+            Assert.True(Player.Tap(Windows + "promo-gift(Clone)/Close"));
+            Player.Run(3f);
+
+            // Two in a row: the third valid promo waits for another trigger; the expired one never shows.
+            Assert.Equal(new[] { "sale-weekend", "gift-welcome" }, shown);
+            Assert.False(WindowManager.instance.IsShowingWindow());
+        }
+
         [Fact]
         public void AnEmptyBatchDoesNotStopTheNextOneAndAnExpiredPromoIsNeverValid() { NewPlayer.Run(typeof(PromoTests), nameof(Batches)); }
 
