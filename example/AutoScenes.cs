@@ -107,6 +107,7 @@ namespace Example
                 go.AddComponent<RectTransform>();
                 OptionsScreenDebugButtons debug = go.AddComponent<OptionsScreenDebugButtons>();
                 debug._firstPage = Ui("FirstPage", go.transform).transform;
+                WindowsScenes.DebugPages(debug);
                 debug._buttonPrefab = Player.Prefab("debug-button", b => { b.AddComponent<RectTransform>(); b.AddComponent<Image>(); b.AddComponent<Button>(); Text("Text", b.transform); }).GetComponent<Button>();
                 debug._trackerPrefab = Player.Prefab("debug-gameplay-tracker", Tracker).GetComponent<DebugGameplayTracker>();
                 debug._finalBoardPrefab = Player.Prefab("final-board-debug", FinalBoard).GetComponent<FinalBoardDebug>();

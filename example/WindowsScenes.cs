@@ -49,6 +49,16 @@ namespace Example
             ui._blackLayerTexture = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
         }
 
+        /// <summary>The admin debug buttons' second page, the pager with its bullet template, and the next page button.</summary>
+        public static void DebugPages(OptionsScreenDebugButtons debug)
+        {
+            debug._secondPage = Ui("SecondPage", debug.transform).transform;
+            debug._pager = Ui("Pager", debug.transform).AddComponent<Pager>();
+            debug._pager._bulletPrefab = Ui("Bullet", debug._pager.transform, typeof(Image)).AddComponent<Toggle>();
+            debug._pager._bulletPrefab.gameObject.SetActive(false);
+            Button("NextPage", debug.transform, debug, "NextPage", ">");
+        }
+
         /// <summary>A theme's end-of-spin step that asks for a review after a big win, after the paylines and wins.</summary>
         public static void Theme(GameObject go)
         {

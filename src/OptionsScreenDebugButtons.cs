@@ -49,6 +49,18 @@ public class OptionsScreenDebugButtons : MonoBehaviour
     public Transform _firstPage;
 
     /// <summary>
+    /// The second page (the machine's own buttons), and the pager with a bullet per page.
+    /// </summary>
+    public Transform _secondPage;
+    public Pager _pager;
+
+    /// <summary>
+    /// The page AddButton adds to while the pages are built.
+    /// </summary>
+    Transform _buildPage;
+    int _page;
+
+    /// <summary>
     /// The testers' tools the first page opens over the machine.
     /// </summary>
     public DebugGameplayTracker _trackerPrefab;
@@ -63,6 +75,33 @@ public class OptionsScreenDebugButtons : MonoBehaviour
         {
             _debugButtonsFirstPageOverride(this, DebugButtonsHandler.instance, buttons);
         }
+
+        // A second page only when something adds buttons to it.
+        _pager.AddBullet();
+        if (_debugButtonsSecondPageOverride != null)
+        {
+            _buildPage = _secondPage;
+            _debugButtonsSecondPageOverride(this, DebugButtonsHandler.instance, new List<DebugButton>());
+            _buildPage = null;
+            _pager.AddBullet();
+        }
+        ShowPage(0);
+    }
+
+    /// <summary>
+    /// The next page, back to the first after the last.
+    /// </summary>
+    public void NextPage()
+    {
+        ShowPage(_debugButtonsSecondPageOverride != null && _page == 0 ? 1 : 0);
+    }
+
+    void ShowPage(int page)
+    {
+        _page = page;
+        _firstPage.gameObject.SetActive(page == 0);
+        _secondPage.gameObject.SetActive(page == 1);
+        _pager.Show(page);
     }
 
     /// <summary>
@@ -78,12 +117,12 @@ public class OptionsScreenDebugButtons : MonoBehaviour
     }
 
     /// <summary>
-    /// Adds a button to the first page: a click calls onClick and, with closeOnClick, closes the
+    /// Adds a button to the page being built (the first, unless the second page's are asked for): a click calls onClick and, with closeOnClick, closes the
     /// options screen. A SlotMachine button shows only while in a machine.
     /// </summary>
     public DebugButton AddButton(string label, UnityAction onClick, bool closeOnClick = true, Visiblity visibility = Visiblity.SlotMachine)
     {
-        UnityEngine.UI.Button button = Instantiate(_buttonPrefab, _firstPage);
+        UnityEngine.UI.Button button = Instantiate(_buttonPrefab, _buildPage != null ? _buildPage : _firstPage);
         button.name = label;
         button.GetComponentInChildren<TextBoxProxy>().text = label;
         button.onClick.AddListener(onClick);

@@ -217,9 +217,34 @@ public class UiManager : MonoBehaviour
 		throw new NotImplementedException();
 	}
 
+	/// <summary>
+	/// Back: the top window closes when it lets back close it (force: unless it vetoes every close),
+	/// and only a forced back goes on; then a machine goes back to the lobby, and the back key in
+	/// the lobby asks whether to quit.
+	/// </summary>
 	public void GoBack(bool force, bool fromBackButton)
 	{
-		throw new NotImplementedException();
+		WindowV2 window = WindowManager.instance.GetCurrentWindow();
+		if (window != null)
+		{
+			if (force || window._tryCloseFromBackClick)
+			{
+				window.TryHide(force);
+			}
+			if (!force)
+			{
+				return;
+			}
+		}
+
+		if (InSlotMachine)
+		{
+			ShowLobby();
+		}
+		else if (fromBackButton)
+		{
+			QuitButtonPressed();
+		}
 	}
 
 	/// <summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -88,6 +89,34 @@ namespace Game.Tests
             Assert.False(WindowManager.instance.IsShowingWindow());
         }
 
+        [Fact]
+        public void TheAdminButtonsPageToTheMachinesOwnPageWithTheirBullets() { NewPlayer.Run(typeof(WindowsTests), nameof(AdminPages)); }
+
+        static void AdminPages()
+        {
+            using GameServer.Server server = NewPlayer.BootToLobby();
+            Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f));
+            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/UE");
+            Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
+            Player.Step(2);
+            DataPersister.IsAdmin = true;
+            Player.Tap("Cameras/Root/top-bar(Clone)/Options");
+            Player.Run(1f);
+
+            const string Debug = Windows + "options-screen(Clone)/DebugButtons/options-debug-buttons(Clone)/";
+            Toggle[] bullets = Player.Find(Debug + "Pager").GetComponentsInChildren<Toggle>().Where(t => t.gameObject.activeSelf).ToArray();
+            Assert.Equal(new[] { true, false }, bullets.Select(b => b.isOn));
+            Assert.NotNull(Player.Find(Debug + "FirstPage/Gameplay Tracker"));
+            Assert.Null(Player.Find(Debug + "SecondPage"));
+
+            Player.Tap(Debug + "NextPage");
+            Assert.Equal(new[] { false, true }, bullets.Select(b => b.isOn));
+            Assert.Null(Player.Find(Debug + "FirstPage"));
+            Assert.True(Player.Tap(Debug + "SecondPage/Reset Stacked Symbol"));
+            Player.Run(0.5f);
+            Assert.False(WindowManager.instance.IsShowingWindow());
+        }
+
         static string Title(WindowV2 window) { return window.transform.Find("Title").GetComponent<TextBoxProxy>().text; }
 
         [Fact]
@@ -126,6 +155,29 @@ namespace Game.Tests
             Assert.Equal(1, emptied);
             Assert.False(WindowManager.instance.IsShowingWindow());
             Assert.Null(Player.Find(Windows + "BlackLayer"));
+        }
+
+        [Fact]
+        public void TheBackKeyClosesTheTopWindowAndInTheLobbyAsksToQuit() { NewPlayer.Run(typeof(WindowsTests), nameof(BackKey)); }
+
+        static void BackKey()
+        {
+            using GameServer.Server server = NewPlayer.BootToLobby();
+            DebugButtonsHandler._visibleHud = true;
+            UiManager.instance.ShowWIPDialog();
+            Player.Run(0.5f);
+            Player.Key(KeyCode.Escape);
+            Player.Run(0.5f);
+            Assert.False(WindowManager.instance.IsShowingWindow());
+
+            Player.Key(KeyCode.Escape);
+            Player.Run(0.5f);
+            Assert.Equal("Quit", Title(WindowManager.instance.GetCurrentWindow()));
+            // Back again dismisses the question: no quit.
+            Player.Key(KeyCode.Escape);
+            Player.Run(0.5f);
+            Assert.False(WindowManager.instance.IsShowingWindow());
+            Assert.False(Player.HasQuit);
         }
 
         [Fact]
