@@ -1,8 +1,11 @@
-// The host's part for the bonus wheel (J7): the SMB3 theme's machine, whose strips carry bonus symbols and
+// The host's part for the bonus games (J7, J8). J7: the SMB3 theme's machine, whose strips carry bonus symbols and
 // whose bonus game is the wheel, the wheel game's prefab (BonusWheelGame with its controller and the
 // weights of example/data/wheel-weights.txt), the wheel's prefab (slices, pointer, spin and stop buttons,
 // its camera) and the voice pack and jackpot counters the wheel reaches, built in code with the game's own
-// components (art is blank).
+// components (art is blank). J8: the SMB theme's bonus meter: its mechanics (bonus points and credits from
+// symbols, the trigger), the meter's view, the fake social party with its seats and banners, the bonus-ready
+// window and the monkey ball bonus game, its strips in example/data/smb-reels.txt.
+using System;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -15,6 +18,8 @@ namespace Example
     public static class BonusScenes
     {
         static GameObject s_wheelGame;
+        static GameObject s_monkeyGame;
+        static FakeSocialSlotsPartyView s_partyView;
 
         public static void Register()
         {
@@ -37,6 +42,43 @@ namespace Example
                 game._bonusWheelPrefab = wheel;
                 game._configWeights = DataText("wheel-weights.txt");
                 go.AddComponent<BonusWheelGameController>()._winText = Text("Win", Ui("Canvas", go.transform, typeof(Canvas)).transform);
+            });
+
+            s_monkeyGame = Player.Prefab("smb-bonus-game", go =>
+            {
+                SuperMonkeyBonus3d game = go.AddComponent<SuperMonkeyBonus3d>();
+                game._ball = Child(go, "Ball").transform;
+                int[] multipliers = { 0, 1, 2, 5 }, weights = { 2, 4, 3, 1 };
+                game._goals = new SuperMonkeyBonus3d.Goal[multipliers.Length];
+                for (int i = 0; i < multipliers.Length; i++)
+                {
+                    Transform target = Child(go, "Goal x" + multipliers[i]).transform;
+                    target.localPosition = new Vector3(-300f + 200f * i, -500f, 0f);
+                    game._goals[i] = new SuperMonkeyBonus3d.Goal { _target = target, _multiplier = multipliers[i], _weight = weights[i] };
+                }
+                game._winText = Text("Win", Ui("Canvas", go.transform, typeof(Canvas)).transform, "0");
+            });
+
+            s_partyView = Player.Prefab("smb-party-view", go =>
+            {
+                go.AddComponent<RectTransform>();
+                FakeSocialSlotsPartyView view = go.AddComponent<FakeSocialSlotsPartyView>();
+                view._slots = new RectTransform[FakeSocialSlotsParty.PLAYERS_COUNT];
+                view._names = new TextBoxProxy[FakeSocialSlotsParty.PLAYERS_COUNT];
+                for (int i = 0; i < view._slots.Length; i++)
+                {
+                    view._slots[i] = (RectTransform)Ui("Seat" + i, go.transform, typeof(Image)).transform;
+                    view._slots[i].localPosition = new Vector3(150f * i, 0f, 0f);
+                    view._names[i] = Text("Name", view._slots[i]);
+                }
+            }).GetComponent<FakeSocialSlotsPartyView>();
+
+            Player.Prefab(SuperMonkeyBonusTriggerView.BONUS_READY_TOOLTIP, go =>
+            {
+                go.AddComponent<RectTransform>();
+                WindowV2 window = go.AddComponent<WindowV2>();
+                Text("Text", go.transform, "BONUS READY!");
+                WindowsScenes.Button("Close", go.transform, window, "CloseButton", "X");
             });
         }
 
@@ -86,9 +128,10 @@ namespace Example
                 if (f.FieldType == typeof(FCSoundClip)) f.SetValue(wheel, Sound(f.Name));
         }
 
-        /// <summary>The machine of the bonus theme: bonus symbols on its strips, the wheel as its bonus game.</summary>
+        /// <summary>The machines of the bonus themes: SMB3 with the wheel, SMB with the bonus meter.</summary>
         public static void Theme(GameObject go, string id)
         {
+            if (id == "SMB") MeterTheme(go);
             if (id != "SMB3") return;
             SlotMachineThemeConfig config = go.GetComponent<SlotMachineThemeConfig>();
             config._reelStrips = DataText("bonus-reels.txt");
@@ -100,6 +143,70 @@ namespace Example
             bonus._value = SymbolValue.Hi_Bonus;
             bonus._symbolStatic = Child(bonus.gameObject, "Art").AddComponent<SymbolStatic>();
             Child(go, "MiniGameFlow").AddComponent<MiniGameFlow>().executionOrder = 10;
+        }
+
+        /// <summary>
+        /// The bonus meter theme: bananas (Hi_Special1) on reels 4 and 5 give points, Mid4, Mid5 and Mid6 in a win give credits; the meter's
+        /// view and the party on the machine; the monkey ball game when the meter is full.
+        /// </summary>
+        static void MeterTheme(GameObject go)
+        {
+            SlotMachineThemeConfig config = go.GetComponent<SlotMachineThemeConfig>();
+            config._reelStrips = DataText("smb-reels.txt");
+            config._bonusGamePrefab = s_monkeyGame;
+            config._bonusGameType = "SuperMonkeyBonus3d";
+            Symbol banana = Child(go.transform.Find("Symbols").gameObject, "Hi_Special1").AddComponent<Symbol>();
+            banana._value = SymbolValue.Hi_Special1;
+            banana._symbolStatic = Child(banana.gameObject, "Art").AddComponent<SymbolStatic>();
+
+            GameObject mechanics = Child(go, "Mechanics");
+            CustomBonusPoints cbp = mechanics.AddComponent<CustomBonusPoints>();
+            cbp._bonusPointsSymbols.Add(SymbolValue.Hi_Special1);
+            cbp._bonusCreditSymbols.AddRange(new[] { SymbolValue.Mid4, SymbolValue.Mid5, SymbolValue.Mid6 });
+            cbp._pointsPerSymbol.AddRange(new[] { 0.25f, 0.25f, 0.5f, 0.5f, 1f });
+            cbp._weightPerSocialBananaAmount = new[] { Pair(1, 5), Pair(2, 3), Pair(3, 2) };
+            SuperMonkeyBonusTrigger trigger = mechanics.AddComponent<SuperMonkeyBonusTrigger>();
+            trigger._cbp = cbp;
+            trigger._pointsForTrigger = 20;
+            Child(go, "MeterFlow").AddComponent<SuperMonkeyBonusTriggerViewFlow>().executionOrder = 5;
+            Child(go, "MiniGameFlow").AddComponent<MiniGameFlow>().executionOrder = 10;
+
+            GameObject ui = Ui("MeterUI", go.transform, typeof(Canvas));
+            SuperMonkeyBonusTriggerView view = ui.AddComponent<SuperMonkeyBonusTriggerView>();
+            ProgressBarWithGameObjects bar = view._bonusProgressBar = Ui("Meter", ui.transform).AddComponent<ProgressBarWithGameObjects>();
+            bar._parts = new GameObject[trigger._pointsForTrigger];
+            for (int i = 0; i < bar._parts.Length; i++) bar._parts[i] = Ui("Part" + (i + 1), bar.transform, typeof(Image));
+            bar._tickSounds = new[] { Sound("meter-tick") };
+            view._pointsSpew = Ui("Bananas", ui.transform).AddComponent<Projectiles>();
+            view._boardText = Text("Board", ui.transform, "BONUS\nPROGRESS");
+            view._creditsText = Text("Credits", ui.transform);
+
+            FakeSocialSlotsParty party = Ui("Party", ui.transform).AddComponent<FakeSocialSlotsParty>();
+            Set(party, "_viewPrefab", s_partyView);
+            Set(party, "_viewRoot", (RectTransform)party.transform);
+            Set(party, "_slotRootBanner", (RectTransform)Ui("WinHighlight", party.transform, typeof(Image)).transform);
+            Set(party, "_profilePicBannerSlideRight", Banner("BannerRight", party.transform));
+            Set(party, "_profilePicBannerSlideLeft", Banner("BannerLeft", party.transform));
+            Set(party, "_spewBonus", Ui("PartyBananas", party.transform).AddComponent<Projectiles>());
+            Set(party, "_spewBonusSound", Sound("banana"));
+            Set(party, "_messageBonusProgress", "%PLAYER% sent you bananas!");
+            Set(party, "_messageBonusComplete", "%PLAYER% filled your\nbonus meter!");
+            Set(party, "_messageFruitProgress", "%PLAYER% found fruit!");
+        }
+
+        static IntWeightPair Pair(int value, int weight) { return new IntWeightPair { _integerValue = value, _weight = weight }; }
+
+        static SMBBanner Banner(string name, Transform parent)
+        {
+            SMBBanner banner = Ui(name, parent, typeof(Image)).AddComponent<SMBBanner>();
+            banner._text = Text("Text", banner.transform);
+            return banner;
+        }
+
+        /// <summary>A serialized field as the prefab sets it, private ones included.</summary>
+        static void Set(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
         }
 
         /// <summary>The exclamations of the game's voice pack (on the audio player) that a gold slice calls.</summary>

@@ -16,7 +16,27 @@ public class CustomMechanics : MonoBehaviour
     {
         _model = model;
         _brain = Brain.instance;
-        Init();
+        // The model loads a theme before its objects wake; mechanics on an object not yet awake
+        // (which cannot start coroutines) set up as it wakes.
+        if (isActiveAndEnabled)
+        {
+            Init();
+        }
+        else
+        {
+            _initWhenEnabled = true;
+        }
+    }
+
+    bool _initWhenEnabled;
+
+    void OnEnable()
+    {
+        if (_initWhenEnabled)
+        {
+            _initWhenEnabled = false;
+            Init();
+        }
     }
 
     /// <summary>

@@ -51,6 +51,14 @@ public class DebugButtonsHandler : MonoBehaviour
     }
 
     /// <summary>
+    /// Closes the debug menu (after a button did its work).
+    /// </summary>
+    public static void Hide()
+    {
+        SetHudVisible(false);
+    }
+
+    /// <summary>
     /// The next spin lands scatters that win free spins.
     /// </summary>
     public void ForceScatters()

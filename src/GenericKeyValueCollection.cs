@@ -19,4 +19,27 @@ public class GenericKeyValueCollection
 
 		_values[key] = value;
 	}
+
+	/// <summary>
+	/// The number under the key; the default when there is none (or it is no number).
+	/// </summary>
+	public double GetDoubleOrDefault(string key, double defaultValue)
+	{
+		string text;
+		double value;
+		if (_values != null && _values.TryGetValue(key, out text) &&
+		    double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value))
+		{
+			return value;
+		}
+		return defaultValue;
+	}
+
+	/// <summary>
+	/// Stores the number under the key, as text that reads back the same.
+	/// </summary>
+	public void SafeSet(string key, double value)
+	{
+		Set(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
+	}
 }

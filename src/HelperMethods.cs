@@ -108,12 +108,30 @@ public static class HelperMethods
 	/// </summary>
 	public static void CallAfterDelay(Action cb, float delay)
 	{
-		Brain.instance.StartCoroutine(CallAfterDelayCor(cb, delay));
+		CallAfterDelay(cb, delay, false);
 	}
 
-	private static IEnumerator CallAfterDelayCor(Action cb, float delay)
+	/// <summary>
+	/// As above; with realtime the delay runs on the unscaled clock.
+	/// </summary>
+	public static void CallAfterDelay(Action cb, float delay, bool realtime)
 	{
-		yield return new WaitForSeconds(delay);
+		Brain.instance.StartCoroutine(CallAfterDelayCor(cb, delay, realtime));
+	}
+
+	private static IEnumerator CallAfterDelayCor(Action cb, float delay, bool realtime)
+	{
+		if (realtime)
+		{
+			for (float end = Time.unscaledTime + delay; Time.unscaledTime < end; )
+			{
+				yield return null;
+			}
+		}
+		else
+		{
+			yield return new WaitForSeconds(delay);
+		}
 
 		if (cb != null)
 		{

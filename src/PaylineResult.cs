@@ -12,6 +12,14 @@ public class PaylineResult
     public class ProcessPaylineData
     {
         public SymbolValue[] _originalSymbols;
+
+        /// <summary>
+        /// The line's symbol at the cell stood in for the symbol (a wild), not the symbol itself.
+        /// </summary>
+        public bool HasSymbolSubstitution(SymbolValue symbol, SymbolPosition position)
+        {
+            return _originalSymbols[position._reel] != symbol;
+        }
     }
 
     public SymbolValue _symbol;

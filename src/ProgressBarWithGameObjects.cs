@@ -34,7 +34,7 @@ public sealed class ProgressBarWithGameObjects : MonoBehaviour
 		return _parts[index];
 	}
 
-	public void UpdateViewInstant(int cnt, bool playSounds, bool reset)
+	public void UpdateViewInstant(int cnt, bool playSounds = false, bool reset = false)
 	{
 		if (reset)
 		{

@@ -104,7 +104,7 @@ public class SlotMachine : MonoBehaviour
     /// </summary>
     double _pendingPayout;
 
-    State _state = State.Idle;
+    public State _state = State.Idle;
 
     public bool _isFreeSpinningOrWonFreeSpins
     {
@@ -304,7 +304,6 @@ public class SlotMachine : MonoBehaviour
         {
             EndFreeSpins();
         }
-        _model.EmitOnEndOfSpin();
         if (OnEndOfSpinSequenceDone != null)
             OnEndOfSpinSequenceDone();
     }

@@ -21,7 +21,8 @@ public class SlotMachineModel
     public event Action OnBeforeFinalBoardGeneration;
 
     /// <summary>
-    /// Raised when a spin's sequence is done, its board shown and its results handled.
+    /// Raised when a spin's results are settled, before its reels land (the
+    /// bonus meter's trigger sets the bonus game it wins here).
     /// </summary>
     public event Action OnEndOfSpin;
 
@@ -290,6 +291,8 @@ public class SlotMachineModel
             _isFreeSpinningOrWonFreeSpins = true;
             _numFreeSpins += _currentSpinResultSummary._freeSpins;
         }
+
+        EmitOnEndOfSpin();
     }
 
     /// <summary>

@@ -8,6 +8,11 @@ public static class SocialNetworkFacebook
 {
 	public static bool _loggedIn = false;
 
+	/// <summary>
+	/// Raised when the player's Facebook account connects.
+	/// </summary>
+	public static event Action _onFbConnected;
+
 	public static void FacebookLogin(Action<string, string> onConnected, Action<string> onError, bool silent = false)
 	{
 		throw new NotImplementedException();

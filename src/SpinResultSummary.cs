@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 /// <summary>
@@ -20,11 +19,38 @@ public class SpinResultSummary
     /// </summary>
     public List<PaylineResult> _minigamePaylines = new List<PaylineResult>();
 
+    Dictionary<string, object> _mechanicData;
+
     /// <summary>
-    /// Data a theme's mechanics attached to the spin under a key.
+    /// Attaches a theme mechanics' data to the spin under the key, replacing what was there.
+    /// </summary>
+    public void SetMechanicData(string key, object data)
+    {
+        if (_mechanicData == null)
+        {
+            _mechanicData = new Dictionary<string, object>();
+        }
+        _mechanicData[key] = data;
+    }
+
+    /// <summary>
+    /// Data a theme's mechanics attached to the spin under a key; false when there is none of
+    /// the type.
     /// </summary>
     public bool TryGetMechanicData<T>(string key, out T data)
     {
-        throw new NotImplementedException();
+        object value;
+        if (_mechanicData != null && _mechanicData.TryGetValue(key, out value) && value is T)
+        {
+            data = (T)value;
+            return true;
+        }
+        data = default(T);
+        return false;
+    }
+
+    public bool WonBonusGame()
+    {
+        return _minigamePlays > 0;
     }
 }

@@ -11,4 +11,12 @@ public struct SymbolPosition
         _reel = reel;
         _position = position;
     }
+
+    /// <summary>
+    /// One number for the cell, the same for equal cells: reel times 100 plus the position.
+    /// </summary>
+    public static int GetUniqueIntBoardPosition(int reel, int position)
+    {
+        return reel * 100 + position;
+    }
 }

@@ -42,6 +42,9 @@ public class TuningData
     /// <summary>Cards granted on losing spins, one row per bet amount.</summary>
     public string _scgc;
 
+    /// <summary>The fake social party's players, picked at random to join it.</summary>
+    public SocialSlotsPlayer[] fssp;
+
     /// <summary>Loyalty stars that make one store reward.</summary>
     public int _ls;
 

@@ -284,6 +284,21 @@ public class UiManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The bars' and the machine's buttons as the machine's state asks: on while it is idle (or in
+	/// the lobby), off while a spin or bonus game runs.
+	/// </summary>
+	public void SetUiButtonsToProperStatus()
+	{
+		bool idle = !InSlotMachine || !SlotMachine.instance.IsSpinningOrEndOfSpin;
+		SetUiButtonStatus(idle);
+		if (InSlotMachine)
+		{
+			SetSlotMachineButtonStatus(idle);
+			SetSlotMachineButtonStatusForSpin(idle);
+		}
+	}
+
+	/// <summary>
 	/// The machine is idle and no spin follows: auto spin, if on, ends, and the machine's buttons
 	/// are the player's again.
 	/// </summary>

@@ -1,0 +1,5 @@
+public enum CustomBonusProgressSymbolType
+{
+	BonusCredits,
+	BonusPoints
+}

@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class MeterTests
+    {
+        /// <summary>The SMB theme's credits per reel (times the bet) and its credit symbols, as example/BonusScenes.cs sets them.</summary>
+        static readonly double[] PerReel = { 0.25, 0.25, 0.5, 0.5, 1 };
+        static readonly SymbolValue[] CreditSymbols = { SymbolValue.Mid4, SymbolValue.Mid5, SymbolValue.Mid6 };
+
+        static GameServer.Server EnterSmb()
+        {
+            GameServer.Server server = NewPlayer.BootToLobby();
+            Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f));
+            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/SMB");
+            Assert.True(NewPlayer.RunUntil(() => SuperMonkeyBonusTriggerView.instance != null, 5f));
+            Player.Step(2);
+            return server;
+        }
+
+        static int Lit() { return SuperMonkeyBonusTriggerView.instance._bonusProgressBar._parts.Count(p => p.activeSelf); }
+
+        [Fact]
+        public void PartyAndSpinsFillTheMeterWhoseBonusGamePaysTheCreditsAndStartsItAgain() { NewPlayer.Run(typeof(MeterTests), nameof(Meter)); }
+
+        static void Meter()
+        {
+            using GameServer.Server server = EnterSmb();
+            SlotMachineModel model = SlotMachine.instance._model;
+            CustomBonusPoints cbp = model.GetCustomMechanics<CustomBonusPoints>();
+            int start = SuperMonkeyBonusTrigger._currentPoints;
+            Assert.Equal(start, Lit());
+
+            // Idle, a party player gives points; they fly into the bar.
+            Assert.True(NewPlayer.RunUntil(() => SuperMonkeyBonusTrigger._currentPoints > start, 60f));
+            FakeSocialSlotsParty._instance._model.AddTimeToPlayerTimers(1000f);
+            Player.Run(3f);
+            Assert.Equal(SuperMonkeyBonusTrigger._currentPoints, Lit());
+
+            double won = -1, creditsAtTrigger = 0;
+            for (int seed = 1; seed < 30 && won < 0; seed++)
+            {
+                double credits = cbp._credits;
+                int room = 20 - SuperMonkeyBonusTrigger._currentPoints;
+                Brain.instance._rnd = new UnityRandom(seed);
+                Player.Key(KeyCode.Space);
+                Player.Step(2);
+                SpinResultSummary summary = model._currentSpinResultSummary;
+                SymbolSpriteData[][] board = model._symbolCollectionManagerModel._finalBoard;
+
+                // Credit symbols in wins count once a cell, by their reel, times the bet; bananas anywhere, up to the meter's room.
+                var cells = new HashSet<(int, int)>();
+                foreach (PaylineResult r in model._currentPaylineResults.Where(r => CreditSymbols.Contains(r._symbol)))
+                    for (int i = 0; i < r._count; i++) cells.Add((r._reelPositions[i], r._symbolPositions[i]));
+                double gained = cells.Sum(c => PerReel[c.Item1]) * model._lastBetAmount;
+                int bananas = Math.Min(room, board.Sum(reel => reel.Count(s => s._symbolValue == SymbolValue.Hi_Special1)));
+                double data;
+                Assert.Equal(gained, summary.TryGetMechanicData(CustomBonusPoints.CREDITS_KEY, out data) ? data : 0d);
+                int points;
+                Assert.Equal(bananas, summary.TryGetMechanicData(CustomBonusPoints.POINTS_KEY, out points) ? points : 0);
+                Assert.Equal(credits + gained, cbp._credits);
+
+                if (summary.WonBonusGame())
+                {
+                    creditsAtTrigger = credits + gained;
+                    Assert.Equal(0, summary._minigamePaylines.Count);
+                    Assert.True(NewPlayer.RunUntil(() => DownloadingAndErrorDialog.GetInstance(DownloadingAndErrorDialog.DialogState.Info) != null, 20f));
+                    Assert.Equal(0d, cbp._credits);
+                    Assert.Equal("0", DataPersister.instance._data.genericKeyValueCollection._values[CustomBonusPoints.CREDITS_KEY]);
+                    Player.Tap("DownloadingAndErrorDialog(Clone)/Button");
+                    won = SlotMachine.instance._bonusGameWinnings;
+                }
+                Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 20f));
+                Player.Run(1f);
+                Assert.Equal(SuperMonkeyBonusTrigger._currentPoints, Lit());
+            }
+            Assert.True(creditsAtTrigger > 0);
+            Assert.Contains(won / creditsAtTrigger, new double[] { 0, 1, 2, 5 });
+            Assert.True(SuperMonkeyBonusTrigger._currentPoints < 20);
+        }
+
+        [Fact]
+        public void AFullMeterWithoutCreditsEmptiesInsteadOfStartingTheBonus() { NewPlayer.Run(typeof(MeterTests), nameof(NoCredits)); }
+
+        static void NoCredits()
+        {
+            using GameServer.Server server = EnterSmb();
+            int before = SuperMonkeyBonusTrigger._currentPoints;
+            Assert.Equal(0d, SlotMachine.instance._model.GetCustomMechanics<CustomBonusPoints>()._credits);
+            int last = before;
+            bool emptied = false;
+            // Only the party gives points here; when they reach the goal the meter starts again from nothing.
+            for (float t = 0; t < 600f && !emptied; t += Player.FrameTime)
+            {
+                Player.Step();
+                int now = SuperMonkeyBonusTrigger._currentPoints;
+                emptied = now < last;
+                last = now;
+            }
+            Assert.True(emptied);
+            Assert.Equal(0, SuperMonkeyBonusTrigger._currentPoints);
+            Player.Run(8f);
+            Assert.Null(SlotMachine.instance._themeConfig.GetComponentInChildren<MiniGameBase>());
+            Assert.False(SlotMachine.instance._inBonusGame);
+        }
+
+        [Fact]
+        public void OnlyActivePartyPlayersGiveRewardsWhenTheirTimeComesAndHeldTimersWait() { NewPlayer.Run(typeof(MeterTests), nameof(Party)); }
+
+        static void Party()
+        {
+            using GameServer.Server server = EnterSmb();
+            FakeSocialSlotsPartyModel model = FakeSocialSlotsParty._instance._model;
+            List<int> givers = new List<int>();
+            model.OnPlayerGiveReward += givers.Add;
+            FakeSocialSlotsPartyModel.Player[] players = model._players.ToArray();
+            Assert.Equal("You", players[0]._player.name);
+            Assert.Equal(players.Length, players.Select(p => p._player.name).Distinct().Count());
+
+            // Held back, no timer runs out; after the hold they do, and only active players other than "You" give.
+            model.AddTimeToPlayerTimers(1000f);
+            Player.Run(FakeSocialSlotsPartyModel.REWARD_MAX + 1f);
+            model.CheckForRewards();
+            Assert.Empty(givers);
+            model.AddTimeToPlayerTimers(-1000f);
+            model.CheckForRewards();
+            Assert.NotEmpty(givers);
+            Assert.All(givers, i => Assert.True(i > 0 && model._players[i]._active));
+            Assert.Equal(givers.Count, givers.Distinct().Count());
+        }
+    }
+}
