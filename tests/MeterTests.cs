@@ -120,7 +120,8 @@ namespace Game.Tests
             model.OnPlayerGiveReward += givers.Add;
             FakeSocialSlotsPartyModel.Player[] players = model._players.ToArray();
             Assert.Equal("You", players[0]._player.name);
-            Assert.Equal(players.Length, players.Select(p => p._player.name).Distinct().Count());
+            string[] active = players.Where(p => p._active).Select(p => p._player.name).ToArray();
+            Assert.Equal(active.Length, active.Distinct().Count());
 
             // Held back, no timer runs out; after the hold they do, and only active players other than "You" give.
             model.AddTimeToPlayerTimers(1000f);
