@@ -48,7 +48,6 @@ public class IAPManager
 	private event Action<string> _onPurchaseError;
 	private event Action _onRefreshPurchaseData;
 
-	private TrackingEvent _purchaseTracking;
 	private bool _consumePurchase = true;
 
 	public IAPManager()
@@ -181,7 +180,6 @@ public class IAPManager
 
 	public void AfterFailWait(string error)
 	{
-		_purchaseTracking = null;
 		CallPurchaseError(error);
 	}
 
@@ -216,8 +214,8 @@ public class IAPManager
 
 	private void VerifyReceipt(GooglePurchase purchase)
 	{
-		TrackingEvent tracking = _purchaseTracking ?? new TrackingEvent(TrackingEventCategory.purchase, TrackingEventType.coin_store) { sku = purchase.productId };
-		_purchaseTracking = null;
+		TrackingEvent tracking = PurchaseTrackingEventStorageManager.PurchaseTracking_Take(purchase.productId)
+			?? new TrackingEvent(TrackingEventCategory.purchase, TrackingEventType.coin_store) { sku = purchase.productId };
 
 		IapSignatureCheck check = new IapSignatureCheck(purchase, tracking);
 		check.AddSignature(purchase.originalJson, purchase.signature);
@@ -342,14 +340,14 @@ public class IAPManager
 	public void Purchase(IAPPackageData package, TrackingEvent trackingEvent)
 	{
 		string sku = package.sku;
-		_purchaseTracking = trackingEvent;
+		PurchaseTrackingEventStorageManager.PurchaseTracking_Store(sku, trackingEvent);
 		_consumePurchase = true;
 
 		if (HasOwedSku(sku))
 		{
 			FC.Debug.Log("IAPManager.Purchase: " + sku + " was owed");
 			DataPersister.instance._data.owedSkus.Remove(sku);
-			_purchaseTracking = null;
+			PurchaseTrackingEventStorageManager.PurchaseTracking_Take(sku);
 			if (_onPurchaseComplete != null)
 			{
 				_onPurchaseComplete(new GenericStoreProduct { productId = sku, orderId = string.Empty });
@@ -373,7 +371,7 @@ public class IAPManager
 	/// </summary>
 	public void PurchaseWithoutConsume(string sku)
 	{
-		_purchaseTracking = null;
+		PurchaseTrackingEventStorageManager.PurchaseTracking_Take(sku);
 		_consumePurchase = false;
 		GoogleIAB.purchaseProduct(sku);
 	}
