@@ -1,5 +1,6 @@
-// The host's part for VIP: the level styles of the footprint, the VIP promo's daily reward dialog (game
-// components, art blank) and the VIP view and promo check the game's always-loaded prefab holds.
+// The host's part for VIP: the level styles of the footprint, the VIP promo's daily reward dialog and the
+// store's VIP promo panel (game components, art blank), the top bar's VIP badge and view, and the promo
+// check the game's always-loaded prefab holds.
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -21,11 +22,18 @@ namespace Example
             Player.Prefab(footprint.vipPromoReward, go => RewardDialog(go, burst));
         }
 
-        /// <summary>The VIP view and the promo reward check on the game's always-loaded objects.</summary>
+        /// <summary>The promo reward check on the game's always-loaded objects.</summary>
         public static void ImportantStuff(GameObject go)
         {
-            go.AddComponent<VipManagerView>();
             go.AddComponent<VipPromoBonus>();
+        }
+
+        /// <summary>The top bar's VIP badge with the player's points, and the VIP view that animates it.</summary>
+        public static void TopBar(GameObject go)
+        {
+            VipManagerView view = go.AddComponent<VipManagerView>();
+            view._vipBadge = Ui("Vip", go.transform, typeof(Image)).transform;
+            view._vipPointsText = Text("Points", view._vipBadge, "0");
         }
 
         /// <summary>The store's VIP promo panel: the offer to buy, or the bought promo's days left.</summary>
