@@ -635,7 +635,8 @@ public class SlotMachine : MonoBehaviour
 
     /// <summary>
     /// Puts the machine's state in the save before the game writes it (on quit): the payout of a
-    /// spin whose reels have not landed yet is credited.
+    /// spin whose reels have not landed yet is credited, and so is what free spins won so far (the
+    /// save keeps no free spins).
     /// </summary>
     public void SaveData()
     {
@@ -643,6 +644,11 @@ public class SlotMachine : MonoBehaviour
         {
             Brain.instance._credits.AddCredits(_pendingPayout, false, CreditBalanceModel.Giver.SlotMachineWin);
             _pendingPayout = 0d;
+        }
+        if (_model._isFreeSpinningOrWonFreeSpins && _model._freeSpinPayout > 0d)
+        {
+            Brain.instance._credits.AddCredits(_model._freeSpinPayout, false, CreditBalanceModel.Giver.SlotMachineWin);
+            _model._freeSpinPayout = 0d;
         }
     }
 }

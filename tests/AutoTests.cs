@@ -88,6 +88,26 @@ namespace Game.Tests
             Assert.Equal(spins, DataPersister.instance._data.numSpins);
         }
 
+        [Fact]
+        public void QuittingDuringFreeSpinsKeepsWhatTheyWonSoFarInTheSave() { NewPlayer.Run(typeof(AutoTests), nameof(QuitDuringFreeSpins)); }
+
+        static void QuitDuringFreeSpins()
+        {
+            using GameServer.Server server = EnterSonic(5);
+            SlotMachine machine = SlotMachine.instance;
+            double before = Brain.instance._credits.GetCredits();
+            Player.Key(KeyCode.Escape);
+            Player.Step(2);
+            Player.Tap(Machine + "DebugHud/Buttons/FreeSpins");
+            Player.Tap(Machine + "Spin");
+            double won = machine._model._currentSpinResultSummary._totalPayout;
+            Assert.True(NewPlayer.RunUntil(() => machine._model._freeSpinPayout > 0 && !machine.IsSpinningOrEndOfSpin, 60f));
+            double freeSpinsWon = machine._model._freeSpinPayout;
+            Assert.True(machine._model._isFreeSpinningOrWonFreeSpins);
+            Player.Quit();
+            Assert.Equal(before - 100 + won + freeSpinsWon, (double)DataPersister.instance._data.numCoins);
+        }
+
         /// <summary>A board of two rows: the first as given, the second Mid4 but for a scatter on its first reel when given.</summary>
         static SymbolSpriteData[][] Board(string row, string second)
         {
