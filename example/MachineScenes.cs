@@ -102,6 +102,7 @@ namespace Example
         {
             SlotMachineThemeConfig config = go.AddComponent<SlotMachineThemeConfig>();
             config._id = id;
+            config._SpinsType = id == "Shinobi" ? ServerSpinsManager.ServerSpinsType.ServerFile : ServerSpinsManager.ServerSpinsType.LocalTuning;
             config._reelStrips = DataText("reels.txt");
             config._paytable = DataText("paytable.txt");
             config._config._reelBg = Blank("reel-bg", 100, 400);

@@ -333,6 +333,8 @@ public class GameLoadingManager : MonoBehaviour
         slotMachineRequest = null;
         // The slot machine must be loaded before Brain's _slotMachine can be reparented.
         Brain.instance._slotMachine._t.SetParent(CameraLocator.instance._root, true);
+        // The machine's model now exists, so the server spins can follow its theme loads.
+        ServerSpinsManager.Init();
 
         if (GameSettings.instance._footprint.reelsConfigData.IsNotEmpty())
         {

@@ -252,8 +252,7 @@ public sealed class ServerSpin
 						break;
 					}
                 default:
-                    // An unknown type stops decoding without updating _lastSize, which then still
-                    // holds the previous spin's size.
+                    _lastSize = (i - si);
                     return;
             }
         }

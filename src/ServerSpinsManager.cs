@@ -152,7 +152,7 @@ public static class ServerSpinsManager {
 
   public static bool UseServerSpins {
     get {
-      if (!_enabled || Brain.instance._slotMachineModel._inReelEditMode == true) {
+      if (!_enabled || !_spinsForTheme || Brain.instance._slotMachineModel._inReelEditMode == true) {
         return false; 
       }
       return true;

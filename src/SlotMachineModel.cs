@@ -261,6 +261,13 @@ public class SlotMachineModel
         {
             OnBeforeFinalBoardGeneration();
         }
+        // A theme on server spins stops on the next server spin's board while it has any left.
+        bool serverSpin = ServerSpinsManager.UseServerSpins && ServerSpinsManager.HasMoreSpins();
+        if (serverSpin)
+        {
+            ServerSpinsManager.GetNextSpin();
+        }
+        _symbolCollectionManagerModel._serverSpin = serverSpin;
         // The debug HUD may force an outcome: the board is drawn again until it has it.
         SymbolSpriteData[][] board;
         int draws = 0;
@@ -271,6 +278,10 @@ public class SlotMachineModel
             _currentSpinResultSummary = GenerateSpinResultsSummary(_spinType, _currentPaylineResults, board);
         }
         while (DebugButtonsHandler.RedrawBoard(++draws));
+        if (serverSpin)
+        {
+            ServerSpinsManager.VerifySpinWinRatio(_currentSpinResultSummary._totalPayout / _lastBetAmount);
+        }
         _got5OAK = _currentPaylineResults.Exists(r => r._paylineIndex >= 0 && r._count == board.Length);
         float bigWin = _theme._reelSpinList != null ? _theme._reelSpinList._bigWinAmount : 0f;
         _gotBigWin = bigWin > 0f && _currentSpinResultSummary._totalPayout >= _lastBetAmount * bigWin;

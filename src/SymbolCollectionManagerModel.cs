@@ -35,6 +35,11 @@ public class SymbolCollectionManagerModel
     public bool _IsOrWillReplay;
 
     /// <summary>
+    /// The next board is the current server spin's: its reel stops, not drawn ones.
+    /// </summary>
+    public bool _serverSpin;
+
+    /// <summary>
     /// The odds forced on the next board: drawn this many more times, the best (positive) or the
     /// worst of the draws kept.
     /// </summary>
@@ -132,8 +137,8 @@ public class SymbolCollectionManagerModel
     /// </summary>
     public SymbolSpriteData[][] GenerateFinalBoard(SlotMachineModel.SpinType spinType)
     {
-        int[] drawn = DrawStops();
-        if (_forceOddsDraws > 0)
+        int[] drawn = _serverSpin ? ServerStops() : DrawStops();
+        if (_forceOddsDraws > 0 && !_serverSpin)
         {
             SlotMachineModel model = Brain.instance._slotMachineModel;
             double kept = Payout(model, drawn);
@@ -177,6 +182,16 @@ public class SymbolCollectionManagerModel
         FC.Debug.Log("SymbolCollectionManagerModel.ForceOdds: " + segmentName + (positive ? ", best of " : ", worst of ") + (numRespins + 1) + " draws");
         _forceOddsPositive = positive;
         _forceOddsDraws = numRespins;
+    }
+
+    int[] ServerStops()
+    {
+        int[] stops = new int[_strips.Length];
+        for (int reel = 0; reel < _strips.Length; reel++)
+        {
+            stops[reel] = Wrap(reel, ServerSpinsManager.GetNextSetOfReelIndexes(_strips[reel].Length, reel));
+        }
+        return stops;
     }
 
     int[] DrawStops()
