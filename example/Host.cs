@@ -28,6 +28,7 @@ namespace Example
         /// <summary>Registers the scenes and prefabs and loads the first scene, as Unity does at start.</summary>
         public static void Boot()
         {
+            ScreenScenes.SetScreen();
             Scenes.Register();
             Player.LoadScene(0);
         }

@@ -95,6 +95,7 @@ namespace Example
             Text("Text", hint.transform, "Tap SPIN to play!");
             hint.SetActive(false);
             Set(tutorial, "_spinTutorial", hint.GetComponent<Image>());
+            ScreenScenes.MachineUi(ui);
             QuestScenes.Machine(go);
         }
 
