@@ -44,6 +44,7 @@ namespace Game.Tests
             Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
             Player.Step(2);
             Player.Tap("Cameras/Root/slot-machine(Clone)/UI/MaxBet");
+            Brain.instance._rnd = new UnityRandom(51);
 
             // Winning spins grant nothing; the first losing one at the 1,000 bet grants the rare table's four.
             double before = 0;

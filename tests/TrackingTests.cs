@@ -14,7 +14,11 @@ namespace Game.Tests
             string store = NewPlayer.NewDataDir();
             using GameServer.Server server = new GameServer.Server(Path.Combine(AppContext.BaseDirectory, "data"), store).Start();
             NewPlayer.Run(typeof(TrackingTests), nameof(ReachLevelTwo), serverUrl: server.Url);
-            string[] events = File.ReadAllLines(Path.Combine(store, "track.log"));
+            // The last events are posted at quit; their answers may still be on the way.
+            string log = Path.Combine(store, "track.log");
+            for (int wait = 0; wait < 100 && !(File.Exists(log) && File.ReadAllText(log).Contains("\"level_up\"")); wait++)
+                System.Threading.Thread.Sleep(100);
+            string[] events = File.ReadAllLines(log);
             Assert.Contains(events, e => e.Contains("\"sub1\":\"startup_time\"") && e.Contains("\"AdjustDeviceId\":null") && e.Contains("\"AndroidId\":null"));
             Assert.Contains(events, e => e.Contains("\"type\":\"level_up\"") && e.Contains("\"level\":1") && e.Contains("\"coin_source\":5000") && e.Contains("\"gem_source\":5"));
         }
