@@ -18,6 +18,18 @@ namespace Example
             footprint.workInProgress = "wip-dialog";
             footprint.options = "options-screen";
             footprint.ageGate = "age-gate";
+            footprint.paytable = "paytable";
+            Player.Prefab(footprint.paytable, go =>
+            {
+                go.AddComponent<RectTransform>();
+                WindowV2 window = go.AddComponent<WindowV2>();
+                Button("Close", go.transform, window, "CloseButton", "X");
+                PaytablePage pays = Ui("Pays", go.transform).AddComponent<PaytablePage>();
+                pays._paysText = Text("Text", pays.transform);
+                PaytablePage rules = Ui("TournamentRules", go.transform).AddComponent<PaytablePage>();
+                rules._layout = PaytablePage.Layout.Tournament;
+                Text("Text", rules.transform, "Win coins in the tournament theme to score; the best scores share the prize pool.");
+            });
             footprint.rateUs = "review-questionnaire";
             Player.Prefab(footprint.rateUs, go =>
             {

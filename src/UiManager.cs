@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Linq;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -551,9 +552,20 @@ public class UiManager : MonoBehaviour
 		WindowManager.instance.TryShowWindow(GameSettings.instance._footprint.workInProgress);
 	}
 
+	/// <summary>
+	/// The paytable window on the index-th of its pages for the layout (the machine's paytable or a
+	/// tournament's rules); the other pages are hidden.
+	/// </summary>
 	public void ShowPaytable(PaytablePage.Layout page, int index)
 	{
-		throw new NotImplementedException();
+		WindowManager.instance.TryShowWindow(GameSettings.instance._footprint.paytable, (window) =>
+		{
+			PaytablePage[] pages = window.GetComponentsInChildren<PaytablePage>(true).Where(p => p._layout == page).ToArray();
+			foreach (PaytablePage p in window.GetComponentsInChildren<PaytablePage>(true))
+			{
+				p.gameObject.SetActive(pages.Length > 0 && p == pages[Mathf.Clamp(index, 0, pages.Length - 1)]);
+			}
+		});
 	}
 
 	/// <summary>

@@ -117,6 +117,43 @@ namespace Game.Tests
             Assert.False(WindowManager.instance.IsShowingWindow());
         }
 
+        [Fact]
+        public void TheOptionsPaytableShowsTheMachinesPaysOrInATournamentItsRules()
+        {
+            NewPlayer.Run(typeof(WindowsTests), nameof(PaytableSMB1));
+            NewPlayer.Run(typeof(WindowsTests), nameof(PaytableSonic));
+        }
+
+        static WindowV2 OpenPaytable(string theme)
+        {
+            NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f);
+            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/" + theme);
+            Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
+            Player.Step(2);
+            Player.Tap("Cameras/Root/top-bar(Clone)/Options");
+            Player.Run(0.5f);
+            Assert.True(Player.Tap(Settings + "Paytable"));
+            Player.Run(0.5f);
+            return WindowManager.instance.GetCurrentWindow();
+        }
+
+        static void PaytableSMB1()
+        {
+            using GameServer.Server server = NewPlayer.BootToLobby();
+            WindowV2 paytable = OpenPaytable("SMB1");
+            Assert.Equal("paytable", paytable.GetName());
+            Assert.StartsWith("Hi_Wild: 3 x 50  4 x 200  5 x 1,000", Player.Find(Windows + "paytable(Clone)/Pays/Text").GetComponent<TextBoxProxy>().text);
+            Assert.Null(Player.Find(Windows + "paytable(Clone)/TournamentRules"));
+        }
+
+        static void PaytableSonic()
+        {
+            using GameServer.Server server = NewPlayer.BootToLobby();
+            OpenPaytable("Sonic");
+            Assert.NotNull(Player.Find(Windows + "paytable(Clone)/TournamentRules"));
+            Assert.Null(Player.Find(Windows + "paytable(Clone)/Pays"));
+        }
+
         static string Title(WindowV2 window) { return window.transform.Find("Title").GetComponent<TextBoxProxy>().text; }
 
         [Fact]
