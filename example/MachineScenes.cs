@@ -137,6 +137,7 @@ namespace Example
             MechanicsScenes.Theme(go, id);
             BonusScenes.Theme(go, id);
             QuestScenes.Theme(go, id);
+            WinScenes.Theme(go, id);
         }
 
         /// <summary>

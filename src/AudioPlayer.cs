@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -93,6 +94,7 @@ public class AudioPlayer : MonoBehaviour
 		{
 			yield return new WaitForSeconds(delay);
 		}
+		FC.Debug.Log("AudioPlayer.PlaySoundEffect: " + clip._audioClip.name);
 		PlaySoundEffectForTime(clip, duration, source =>
 		{
 			source.volume = volume;
@@ -139,43 +141,63 @@ public class AudioPlayer : MonoBehaviour
 		Destroy(source.gameObject);
 	}
 
+	/// <summary>
+	/// Plays one of the clips, picked at random.
+	/// </summary>
 	public void PlayRandomSoundEffect(FCSoundClip[] clips, float delay = 0f, float volume = 1f, Action<AudioSource> onStart = null, Action<AudioSource> onEnd = null)
 	{
-		throw new NotImplementedException();
+		if (clips == null || clips.Length == 0)
+		{
+			return;
+		}
+
+		PlaySoundEffect(clips[UnityEngine.Random.Range(0, clips.Length)], delay, volume, onStart, onEnd);
 	}
 
+	private readonly Dictionary<AudioSource, Coroutine> _fades = new Dictionary<AudioSource, Coroutine>();
+
 	/// <summary>
-	/// Brings the source's volume to volume over time after the delay (from silence when fadeIn),
-	/// on the unscaled clock when asked; stopAtEnd stops the source when the fade is done.
+	/// Fades the source's volume to volume over time after the delay (from silence when fadeIn), on
+	/// the unscaled clock when unscaledTime. With stopAtEnd a fade that ends silent stops the
+	/// source. A new fade of the source replaces a running one.
 	/// </summary>
 	public void FadeAudioSource(AudioSource source, float time, float volume, float delay, bool fadeIn, bool stopAtEnd, bool unscaledTime)
 	{
-		StartCoroutine(FadeAudioSourceCor(source, time, volume, delay, fadeIn, stopAtEnd, unscaledTime));
-	}
-
-	IEnumerator FadeAudioSourceCor(AudioSource source, float time, float volume, float delay, bool fadeIn, bool stopAtEnd, bool unscaledTime)
-	{
-		float from = fadeIn ? 0f : source.volume;
-		if (fadeIn)
-		{
-			source.volume = 0f;
-		}
-		for (float t = -delay; t < time && source != null; t += unscaledTime ? Time.unscaledDeltaTime : Time.deltaTime)
-		{
-			if (t > 0f)
-			{
-				source.volume = Mathf.Lerp(from, volume, t / time);
-			}
-			yield return null;
-		}
 		if (source == null)
 		{
-			yield break;
+			return;
 		}
-		source.volume = volume;
-		if (stopAtEnd)
+
+		Coroutine running;
+		if (_fades.TryGetValue(source, out running))
 		{
-			source.Stop();
+			StopCoroutine(running);
+		}
+		_fades[source] = StartCoroutine(FadeCor(source, time, volume, delay, fadeIn, stopAtEnd, unscaledTime));
+	}
+
+	IEnumerator FadeCor(AudioSource source, float time, float volume, float delay, bool fadeIn, bool stopAtEnd, bool unscaledTime)
+	{
+		float elapsed = -delay;
+		float from = fadeIn ? 0f : source.volume;
+		while (elapsed < time && source != null)
+		{
+			if (elapsed >= 0f)
+			{
+				source.volume = Mathf.Lerp(from, volume, elapsed / time);
+			}
+			yield return null;
+			elapsed += unscaledTime ? Time.unscaledDeltaTime : Time.deltaTime;
+		}
+
+		_fades.Remove(source);
+		if (source != null)
+		{
+			source.volume = volume;
+			if (stopAtEnd && volume <= 0f)
+			{
+				source.Stop();
+			}
 		}
 	}
 

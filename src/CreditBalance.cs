@@ -100,9 +100,19 @@ public class CreditBalance : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Seconds a win's count-up takes: the tier's time from the animation settings (the top
+    /// tier's for any above it); nothing to count takes no time.
+    /// </summary>
     public static float AnimationTimeForWinAmountCountUp(BigWinText.BigWinType bigWinType, double amount)
     {
-        throw new NotImplementedException();
+        float[] times = GameSettings.instance._animationSettings._countUpTimes;
+        if (amount <= 0d || times.Length == 0)
+        {
+            return 0f;
+        }
+
+        return times[Mathf.Clamp((int)bigWinType, 0, times.Length - 1)];
     }
 
     /// <summary>

@@ -86,4 +86,20 @@ public static class FCUtils
 			action(item);
 		}
 	}
+
+	/// <summary>
+	/// Starts the animations playing on the object's skeletons (and its children's) again from
+	/// their beginning.
+	/// </summary>
+	public static void RewindSkeletonAnimations(GameObject go)
+	{
+		foreach (Spine.Unity.SkeletonAnimation skeleton in go.GetComponentsInChildren<Spine.Unity.SkeletonAnimation>(true))
+		{
+			Spine.TrackEntry entry = skeleton.state != null ? skeleton.state.GetCurrent(0) : null;
+			if (entry != null)
+			{
+				entry.TrackTime = 0f;
+			}
+		}
+	}
 }

@@ -20,6 +20,26 @@ public class GameSettings : MonoBehaviour
 		public ThemeSelectorTags.TagType _secondaryTag;
 	}
 
+	/// <summary>
+	/// How wins are celebrated: the big win banners, the bet multiples at which each tier starts
+	/// and how long each tier's count-up takes.
+	/// </summary>
+	[Serializable]
+	public class AnimationSettings
+	{
+		public bool _hasBigWinBanners = true;
+
+		/// <summary>
+		/// Where BigWin, MegaWin and EpicWin start, as multiples of the bet.
+		/// </summary>
+		public float[] _bigWinRatios = { 10f, 25f, 50f };
+
+		/// <summary>
+		/// Seconds of count-up per tier, indexed by BigWinText.BigWinType (None first).
+		/// </summary>
+		public float[] _countUpTimes = { 1f, 4f, 6f, 8f };
+	}
+
 	[Serializable]
 	public class SoundSettings
 	{
@@ -58,6 +78,9 @@ public class GameSettings : MonoBehaviour
 	public ThemeSpecificSettings[] _themeSpecificSettings = new ThemeSpecificSettings[0];
 	public LobbyCardSettings[] _lobbyCardSettings = new LobbyCardSettings[0];
 	public ThemeTagOverride[] _tagOverrides = new ThemeTagOverride[0];
+
+	[Header("Animation")]
+	public AnimationSettings _animationSettings = new AnimationSettings();
 
 	[Header("Audio")]
 	public GlobalAudio _globalAudio;

@@ -40,7 +40,7 @@ public static class PromoManager
 	static float _nextCheckTime;
 	static int _consecPromoShows;
 	static PromoInfo[] _allPromos;
-	static Dictionary<PromoInfo.TriggerType, List<PromoInfo>> _sortedPromos;
+	static Dictionary<PromoInfo.TriggerType, List<PromoInfo>> _sortedPromos = new Dictionary<PromoInfo.TriggerType, List<PromoInfo>>();
 	static List<PromoInfo> _activePromos = new List<PromoInfo>();
 	static List<PromoInfo> _coinStores = new List<PromoInfo>();
 	static List<PromoInfo> _validPromoQueue = new List<PromoInfo>();

@@ -106,6 +106,14 @@ public class SlotMachine : MonoBehaviour
 
     public State _state = State.Idle;
 
+    /// <summary>
+    /// Seconds a win's payline animation lasts.
+    /// </summary>
+    public static float _paylineAnimTime
+    {
+        get { return PaylineController.instance._paylineShowTime; }
+    }
+
     public bool _isFreeSpinningOrWonFreeSpins
     {
         get { return _model._isFreeSpinningOrWonFreeSpins; }

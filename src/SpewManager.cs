@@ -25,6 +25,11 @@ public class SpewManager : MonoBehaviour
 
     int _spews;
 
+    /// <summary>
+    /// Raised by StopCoinsLoop: the loops started before it stop sending coins.
+    /// </summary>
+    int _loopGeneration;
+
     void Awake()
     {
         instance = this;
@@ -58,12 +63,21 @@ public class SpewManager : MonoBehaviour
         StartCoroutine(SpewCor(time, start, end));
     }
 
+    /// <summary>
+    /// Stops the coin loops running; the coins already flying land.
+    /// </summary>
+    public void StopCoinsLoop()
+    {
+        _loopGeneration++;
+    }
+
     IEnumerator SpewCor(float time, Vector3 start, Vector3 end)
     {
+        int generation = _loopGeneration;
         _spews++;
         LoopCoinAudio(time);
         float sent = 0f;
-        for (float t = 0f; t < time; t += Time.deltaTime)
+        for (float t = 0f; t < time && generation == _loopGeneration; t += Time.deltaTime)
         {
             for (; sent < t * _coinsPerSecond; sent++)
             {

@@ -292,11 +292,13 @@ public class TournamentDataManager : MonoBehaviour
         return _data == null ? 0d : GetScore(_data);
     }
 
-    /// <summary>A spin's payout as a multiple of its bet, the scale of the ranged win sounds.</summary>
+    /// <summary>
+    /// The win a spin's sounds are sized by. The server's tournaments here pay in coins (none
+    /// turns points into coins), so it is the payout itself.
+    /// </summary>
     public double CheckPointsToCoinsGuam(double payout)
     {
-        double bet = SlotMachine.instance._model._lastBetAmount;
-        return bet > 0d ? payout / bet : 0d;
+        return payout;
     }
 
     /// <summary>The player's level opens the tournament running on the machine's theme.</summary>

@@ -486,6 +486,7 @@ public class UiManager : MonoBehaviour
 		}
 	}
 
+
 	/// <summary>
 	/// Takes the player back to the lobby while a replaced save loads, since the machine being
 	/// played may not be open in the new data.

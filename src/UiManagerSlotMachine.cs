@@ -29,6 +29,12 @@ public class UiManagerSlotMachine : MonoBehaviour
     public TextBoxProxy _newBetUnlocked;
     const float NEW_BET_SHOW_TIME = 3f;
 
+    /// <summary>
+    /// The free spins' texts and UI (their winnings), shown during free spins.
+    /// </summary>
+    public GameObject _freeSpinsTexts;
+    public CanvasGroup _freeSpinUi;
+
     void Awake()
     {
         _spinButton.onClick.AddListener(() => Handle_spinButtonButtonDownEventInternal(false));
@@ -87,6 +93,28 @@ public class UiManagerSlotMachine : MonoBehaviour
     {
         _spinButton.interactable = status;
         _autoSpinButton.interactable = status;
+    }
+
+    public void ToggleFreeSpinsTexts(bool status)
+    {
+        _freeSpinsTexts.SetActive(status);
+    }
+
+    /// <summary>
+    /// Shows or hides the free spins' UI, fading over 0.3 s unless instant.
+    /// </summary>
+    public void SetFreeSpinUiEnabled(bool status, bool instant)
+    {
+        _freeSpinUi.gameObject.SetActive(true);
+        if (instant)
+        {
+            _freeSpinUi.alpha = status ? 1f : 0f;
+            _freeSpinUi.gameObject.SetActive(status);
+        }
+        else
+        {
+            _freeSpinUi.DOFade(status ? 1f : 0f, 0.3f).OnComplete(() => _freeSpinUi.gameObject.SetActive(status));
+        }
     }
 
     public void SetButtonStatus(bool status)

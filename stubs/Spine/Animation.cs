@@ -13,6 +13,9 @@ namespace Spine
 
         internal float duration;
 
+        /// <summary>Seconds the animation lasts.</summary>
+        public float Duration { get { return duration; } }
+
         // Ordered by time.
         internal readonly List<Event> events = new List<Event>();
 

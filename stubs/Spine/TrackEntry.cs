@@ -13,6 +13,9 @@ namespace Spine
         internal float wait;
         // Seconds this entry has played.
         internal float time;
+
+        /// <summary>Seconds this entry has played; 0 starts it again.</summary>
+        public float TrackTime { get { return time; } set { time = value; } }
         internal TrackEntry next;
 
         internal TrackEntry(Animation animation, bool loop)

@@ -1,0 +1,129 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class WinTests
+    {
+        const string Theme = "Cameras/Root/slot-machine(Clone)/Theme/theme-sonic(Clone)/";
+        const string Banner = Theme + "BigWinSkin/Banner/";
+
+        static GameServer.Server EnterSonic()
+        {
+            GameServer.Server server = NewPlayer.BootToLobby();
+            Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f));
+            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/Sonic");
+            Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
+            Player.Step(2);
+            return server;
+        }
+
+        /// <summary>Spins on the seed and runs until the big win banner is up.</summary>
+        static BigWinText SpinToBanner(int seed)
+        {
+            Brain.instance._rnd = new UnityRandom(seed);
+            Player.Key(KeyCode.Space);
+            BigWinText bigWin = Core.Get<BigWinText>();
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Banner + "Title") != null, 6f));
+            return bigWin;
+        }
+
+        static string Shown(string path) { return Player.Find(path).GetComponent<TextBoxProxy>().text; }
+
+        [Fact]
+        public void FiveOfAKindAndBigWinsShowTheirBannerCountUpAndATapSkips() { NewPlayer.Run(typeof(WinTests), nameof(Banners)); }
+
+        static void Banners()
+        {
+            using GameServer.Server server = EnterSonic();
+            SlotMachineModel model = SlotMachine.instance._model;
+
+            // Seed 13: five Mid4 in a row, 10 bets, under Sonic's big win (15 bets).
+            BigWinText bigWin = SpinToBanner(13);
+            Assert.True(model._got5OAK && !model._gotBigWin);
+            Assert.Equal("FIVE OF A KIND", Shown(Banner + "Title"));
+            Assert.Contains(Player.Find("AudioPlayer(Clone)").GetComponentsInChildren<AudioSource>(), s => s.clip.name == "five-of-a-kind-tune");
+            Player.Run(0.5f);
+            double shown = double.Parse(Shown(Banner + "CountUp/Text"), System.Globalization.NumberStyles.Number);
+            Assert.InRange(shown, 1, 999);
+            Assert.True(bigWin._isBlockingFlow && SlotMachine.instance.IsSpinningOrEndOfSpin);
+            Assert.True(SpewManager.instance.Shown());
+
+            // A tap skips the count-up to the win; the banner holds, then goes and the spin ends.
+            Assert.True(Player.Tap("big-texts(Clone)/TapArea"));
+            Player.Step(2);
+            Assert.True(bigWin._interrupted);
+            Assert.Equal("1,000", Shown(Banner + "CountUp/Text"));
+            Assert.True(bigWin._isBlockingFlow);
+            Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 10f));
+            Assert.Null(Player.Find(Banner + "Title"));
+            Assert.Equal("1,000", Shown(Theme + "Winnings/Text"));
+
+            // Seed 36: 25 bets, a mega win by the game's tiers, with the mega win tune and its voice-over.
+            SpinToBanner(36);
+            Assert.True(model._gotBigWin);
+            Assert.Equal("MEGA WIN", Shown(Banner + "Title"));
+            Assert.Contains(Player.Find("AudioPlayer(Clone)").GetComponentsInChildren<AudioSource>(), s => s.clip.name == "mega-win-tune");
+            // Untapped, it counts up in the tier's time, holds and goes by itself.
+            Player.Run(7f);
+            Assert.Equal("2,500", Shown(Banner + "CountUp/Text"));
+            Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 12f));
+            Assert.False(bigWin._interrupted);
+        }
+
+        [Fact]
+        public void ASmallWinFloatsItsPayoutAndAnExclamationThatTheNextSpinClears() { NewPlayer.Run(typeof(WinTests), nameof(SmallWin)); }
+
+        static void SmallWin()
+        {
+            using GameServer.Server server = EnterSonic();
+            Brain.instance._rnd = new UnityRandom(51);
+            Player.Key(KeyCode.Space);
+            Player.Step(2);
+            Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 10f));
+            Assert.Equal("400", Shown(Theme + "Winnings/Text"));
+            Assert.Null(Player.Find(Banner + "Title"));
+            GameObject exclamation = Player.RootObjects.Single(g => g.name.StartsWith("exclamation-"));
+            Assert.InRange(exclamation.transform.position.y, 100f, 700f);
+
+            Brain.instance._rnd = new UnityRandom(2);
+            Player.Key(KeyCode.Space);
+            Player.Run(0.5f);
+            Assert.True(exclamation == null);
+        }
+
+        [Fact]
+        public void TiersComeFromTheSkinsOwnRatiosOrTheGamesAndBannersCanBeTurnedOff() { NewPlayer.Run(typeof(WinTests), nameof(Tiers)); }
+
+        static void Tiers()
+        {
+            using GameServer.Server server = EnterSonic();
+            Assert.Equal(BigWinText.BigWinType.None, BigWinText.GetBigWinType(9.9f));
+            Assert.Equal(BigWinText.BigWinType.MegaWin, BigWinText.GetBigWinType(25f));
+            Assert.Equal(BigWinText.BigWinType.EpicWin, BigWinText.GetBigWinType(500f));
+            Assert.Equal(8f, CreditBalance.AnimationTimeForWinAmountCountUp(BigWinText.BigWinType.EpicWin, 1));
+            Assert.Equal(0f, CreditBalance.AnimationTimeForWinAmountCountUp(BigWinText.BigWinType.EpicWin, 0));
+
+            BigWinText.CustomBigWin custom = Core.Get<BigWinText>()._customBigWinSkin._customBigWin;
+            custom._useOwnRatios = true;
+            custom._messages[0]._minRatio = 15f;
+            custom._messages[1]._minRatio = 100f;
+            custom._messages[2]._minRatio = 1000f;
+            Assert.Equal(BigWinText.BigWinType.BigWin, BigWinText.GetBigWinType(25f));
+            Assert.Equal(BigWinText.BigWinType.MegaWin, BigWinText.GetBigWinType(25f * 4));
+            // The win sounds go by the game's tiers.
+            Assert.Equal(BigWinText.BigWinType.MegaWin, BigWinText.GetBigWinType(25f, false));
+
+            // With the banners off, a big win shows none and the spin ends at once.
+            GameSettings.instance._animationSettings._hasBigWinBanners = false;
+            Brain.instance._rnd = new UnityRandom(36);
+            Player.Key(KeyCode.Space);
+            Player.Step(2);
+            Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 4f));
+            Assert.True(SlotMachine.instance._model._gotBigWin);
+            Assert.False(Core.Get<BigWinText>()._isBlockingFlow);
+        }
+    }
+}
