@@ -1,8 +1,9 @@
 // The host's part for the win celebrations (J5): the big win banner with its tap area, the coin spew,
 // the win sounds of the game's audio, and what a theme's prefab carries for its wins (the banner skin
 // with its animator and messages, the floating payout, the exclamations, the win sounds, the big win
-// flow), built in code with the game's own components (art blank). Sonic, the theme a new player
-// has, carries the five of a kind skin, SMB1 and Shinobi the plain one; UE shows its wilds' multipliers.
+// flow), built in code with the game's own components (art blank). SMB2 carries the five of a kind
+// skin and plays on strips of its own (example/data/smb2-reels.txt); Shinobi carries the plain skin;
+// UE shows its wilds' multipliers.
 using System.Reflection;
 using Spine.Unity;
 using UnityEngine;
@@ -40,19 +41,21 @@ namespace Example
             audio._ranged5OAKSounds = new[] { Ranged("five-of-a-kind-tune", 3f) };
         }
 
-        /// <summary>What a theme's prefab carries for its wins; Sonic has a five of a kind banner.</summary>
+        /// <summary>What a theme's prefab carries for its wins; SMB2 has a five of a kind banner.</summary>
         public static void Theme(GameObject go, string id)
         {
-            // The mechanics themes (MechanicsScenes) play without celebrations; UE shows its wild multipliers.
+            // UE (MechanicsScenes) shows its wilds' multipliers; SMB2 and Shinobi celebrate their wins.
             if (id == "UE") Multiplier(go);
-            if (id == "Taxi" || id == "UE") return;
-            bool smb = id == "Sonic";
-            ReelSpinList list = go.GetComponent<SlotMachineThemeConfig>()._reelSpinList;
-            list._randomExclamationAmount = 2f;
+            if (id != "SMB2" && id != "Shinobi") return;
+            bool smb = id == "SMB2";
+            SlotMachineThemeConfig config = go.GetComponent<SlotMachineThemeConfig>();
+            config._reelSpinList._randomExclamationAmount = 2f;
             if (smb)
             {
-                // Five Mid4 in a row pay 10 bets: below this a five of a kind shows its own banner.
-                list._bigWinAmount = 15f;
+                // Every line has three Mid4; one Mid4 lands on reels 4 and 5 each, on a random row. A
+                // five of a kind line makes 17.5 bets, under the big win's 20; two of them make a big win.
+                config._reelStrips = DataText("smb2-reels.txt");
+                config._reelSpinList._bigWinAmount = 20f;
             }
 
             BigWinFlow flow = Node(go, "BigWinFlow").AddComponent<BigWinFlow>();
@@ -94,7 +97,7 @@ namespace Example
         }
 
         /// <summary>
-        /// The banner skin: Sonic's (SMB2BigWinAnimator, a Spine title, five of a kind) or the others'
+        /// The banner skin: SMB2's (SMB2BigWinAnimator, a Spine title, five of a kind) or the others'
         /// (ShinobiBigWinAnimator), with a message per tier and a count-up.
         /// </summary>
         static void Skin(GameObject go, bool smb)

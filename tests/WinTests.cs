@@ -7,14 +7,14 @@ namespace Game.Tests
 {
     public class WinTests
     {
-        const string Theme = "Cameras/Root/slot-machine(Clone)/Theme/theme-sonic(Clone)/";
+        const string Theme = "Cameras/Root/slot-machine(Clone)/Theme/theme-smb2(Clone)/";
         const string Banner = Theme + "BigWinSkin/Banner/";
 
-        static GameServer.Server EnterSonic()
+        static GameServer.Server EnterSMB2()
         {
             GameServer.Server server = NewPlayer.BootToLobby();
             Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f));
-            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/Sonic");
+            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/SMB2");
             Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
             Player.Step(2);
             return server;
@@ -37,17 +37,17 @@ namespace Game.Tests
 
         static void Banners()
         {
-            using GameServer.Server server = EnterSonic();
+            using GameServer.Server server = EnterSMB2();
             SlotMachineModel model = SlotMachine.instance._model;
 
-            // Seed 13: five Mid4 in a row, 10 bets, under Sonic's big win (15 bets).
-            BigWinText bigWin = SpinToBanner(13);
+            // Seed 1: a five Mid4 line and three Mid4 on the others, 17.5 bets, under SMB2's big win (20 bets).
+            BigWinText bigWin = SpinToBanner(1);
             Assert.True(model._got5OAK && !model._gotBigWin);
             Assert.Equal("FIVE OF A KIND", Shown(Banner + "Title"));
             Assert.Contains(Player.Find("AudioPlayer(Clone)").GetComponentsInChildren<AudioSource>(), s => s.clip.name == "five-of-a-kind-tune");
             Player.Run(0.5f);
             double shown = double.Parse(Shown(Banner + "CountUp/Text"), System.Globalization.NumberStyles.Number);
-            Assert.InRange(shown, 1, 999);
+            Assert.InRange(shown, 1, 1749);
             Assert.True(bigWin._isBlockingFlow && SlotMachine.instance.IsSpinningOrEndOfSpin);
             Assert.True(SpewManager.instance.Shown());
 
@@ -55,20 +55,20 @@ namespace Game.Tests
             Assert.True(Player.Tap("big-texts(Clone)/TapArea"));
             Player.Step(2);
             Assert.True(bigWin._interrupted);
-            Assert.Equal("1,000", Shown(Banner + "CountUp/Text"));
+            Assert.Equal("1,750", Shown(Banner + "CountUp/Text"));
             Assert.True(bigWin._isBlockingFlow);
             Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 10f));
             Assert.Null(Player.Find(Banner + "Title"));
-            Assert.Equal("1,000", Shown(Theme + "Winnings/Text"));
+            Assert.Equal("1,750", Shown(Theme + "Winnings/Text"));
 
-            // Seed 36: 25 bets, a mega win by the game's tiers, with the mega win tune and its voice-over.
-            SpinToBanner(36);
+            // Seed 5: 27 bets, a mega win by the game's tiers, with the mega win tune.
+            SpinToBanner(5);
             Assert.True(model._gotBigWin);
             Assert.Equal("MEGA WIN", Shown(Banner + "Title"));
             Assert.Contains(Player.Find("AudioPlayer(Clone)").GetComponentsInChildren<AudioSource>(), s => s.clip.name == "mega-win-tune");
             // Untapped, it counts up in the tier's time, holds and goes by itself.
             Player.Run(7f);
-            Assert.Equal("2,500", Shown(Banner + "CountUp/Text"));
+            Assert.Equal("2,700", Shown(Banner + "CountUp/Text"));
             Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 12f));
             Assert.False(bigWin._interrupted);
         }
@@ -78,12 +78,12 @@ namespace Game.Tests
 
         static void SmallWin()
         {
-            using GameServer.Server server = EnterSonic();
-            Brain.instance._rnd = new UnityRandom(51);
+            using GameServer.Server server = EnterSMB2();
+            Brain.instance._rnd = new UnityRandom(3);
             Player.Key(KeyCode.Space);
             Player.Step(2);
             Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 10f));
-            Assert.Equal("400", Shown(Theme + "Winnings/Text"));
+            Assert.Equal("950", Shown(Theme + "Winnings/Text"));
             Assert.Null(Player.Find(Banner + "Title"));
             GameObject exclamation = Player.RootObjects.Single(g => g.name.StartsWith("exclamation-"));
             Assert.InRange(exclamation.transform.position.y, 100f, 700f);
@@ -99,7 +99,7 @@ namespace Game.Tests
 
         static void Tiers()
         {
-            using GameServer.Server server = EnterSonic();
+            using GameServer.Server server = EnterSMB2();
             Assert.Equal(BigWinText.BigWinType.None, BigWinText.GetBigWinType(9.9f));
             Assert.Equal(BigWinText.BigWinType.MegaWin, BigWinText.GetBigWinType(25f));
             Assert.Equal(BigWinText.BigWinType.EpicWin, BigWinText.GetBigWinType(500f));
@@ -118,7 +118,7 @@ namespace Game.Tests
 
             // With the banners off, a big win shows none and the spin ends at once.
             GameSettings.instance._animationSettings._hasBigWinBanners = false;
-            Brain.instance._rnd = new UnityRandom(36);
+            Brain.instance._rnd = new UnityRandom(5);
             Player.Key(KeyCode.Space);
             Player.Step(2);
             Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 4f));
