@@ -2,8 +2,8 @@
 // the win sounds of the game's audio, and what a theme's prefab carries for its wins (the banner skin
 // with its animator and messages, the floating payout, the exclamations, the win sounds, the big win
 // flow), built in code with the game's own components (art blank). SMB2 carries the five of a kind
-// skin and plays on strips of its own (example/data/smb2-reels.txt); Shinobi carries the plain skin;
-// UE shows its wilds' multipliers.
+// skin and plays on strips of its own (example/data/smb2-reels.txt); UE shows its wilds' multipliers.
+// Other themes are left as they are, so their spins are not held by banners.
 using System.Reflection;
 using Spine.Unity;
 using UnityEngine;
@@ -44,9 +44,9 @@ namespace Example
         /// <summary>What a theme's prefab carries for its wins; SMB2 has a five of a kind banner.</summary>
         public static void Theme(GameObject go, string id)
         {
-            // UE (MechanicsScenes) shows its wilds' multipliers; SMB2 and Shinobi celebrate their wins.
+            // UE (MechanicsScenes) shows its wilds' multipliers; SMB2 celebrates its wins.
             if (id == "UE") Multiplier(go);
-            if (id != "SMB2" && id != "Shinobi") return;
+            if (id != "SMB2") return;
             bool smb = id == "SMB2";
             SlotMachineThemeConfig config = go.GetComponent<SlotMachineThemeConfig>();
             config._reelSpinList._randomExclamationAmount = 2f;
