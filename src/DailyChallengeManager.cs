@@ -20,10 +20,15 @@ public static class DailyChallengeManager
 
     public static void Init()
     {
+        // Init runs on every tuning arrival: the handlers are taken off first so each is on once.
+        SlotMachine.instance.OnSpinStart -= OnSpinStart;
         SlotMachine.instance.OnSpinStart += OnSpinStart;
+        SlotMachine.instance.OnEndOfSpinSequenceDone -= CheckForComplete;
         SlotMachine.instance.OnEndOfSpinSequenceDone += CheckForComplete;
 
+        HourlyBonusPinataWindow.OnPinataPlay -= OnPinataPlay;
         HourlyBonusPinataWindow.OnPinataPlay += OnPinataPlay;
+        HourlyBonusPinataWindow.OnPinataComplete -= CheckForComplete;
         HourlyBonusPinataWindow.OnPinataComplete += CheckForComplete;
 
         TuningDataManager.instance.AddOnGotTuningDataCallback(GotTuningData);
@@ -231,7 +236,7 @@ public static class DailyChallengeManager
             if (string.IsNullOrEmpty(line.Trim()) || line.StartsWith("#"))
                 continue;
 
-            var quest = Quest.ParseQuest(line);
+            var quest = Quest.ParseQuest(line, true);
             if ( quest != null )
             {
                 dict.Add(quest._type, quest);
