@@ -494,7 +494,8 @@ public class SlotMachine : MonoBehaviour
     }
 
     /// <summary>
-    /// The bet cannot be paid: auto spin stops, and after the delay a message says so.
+    /// The bet cannot be paid: auto spin stops, and after the delay an out-of-coins promo (the
+    /// tournament one while betting in a tournament) is offered; with none, a message says so.
     /// </summary>
     public void DoOutOfCoins(float delay)
     {
@@ -506,6 +507,11 @@ public class SlotMachine : MonoBehaviour
     {
         yield return new WaitForSeconds(delay);
         FC.Debug.Log("SlotMachine.DoOutOfCoins: " + Brain.instance._credits.GetCredits() + " coins, bet " + _model._currentBetAmount);
+        bool inTournament = TournamentDataManager.instance != null && TournamentDataManager.instance.IsBettingInTournament();
+        if (PromoManager.GetAllPromos() != null && PromoManager.TriggerPromo(inTournament ? PromoInfo.TriggerType.OocTourney : PromoInfo.TriggerType.OocNoTourney))
+        {
+            yield break;
+        }
         Brain.instance.ShowGenericInfoMessage("You don't have enough coins for this bet.", null, "OK", "Out of coins");
     }
 

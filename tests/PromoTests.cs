@@ -62,6 +62,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OutOfCoinsOffersThePromoOfThePlayersVipSegmentInsteadOfTheMessage() { NewPlayer.Run(typeof(PromoTests), nameof(OutOfCoins)); }
+
+        static void OutOfCoins()
+        {
+            using GameServer.Server server = NewPlayer.BootToLobby();
+            Assert.True(NewPlayer.RunUntil(() => PromoManager.GetCoinStorePromo() != null && UiManager.instance.CanLeaveLobby(), 10f));
+            DataPersister.instance._data.vipPoints = 150d; // Silver, the out-of-coins sale's segment
+            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/SMB1"); // no tournament runs there
+            Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
+            Player.Step(2);
+            Brain.instance._credits.AddCredits(50 - Brain.instance._credits.GetCredits());
+            Player.Tap("Cameras/Root/slot-machine(Clone)/UI/Spin");
+
+            Assert.True(NewPlayer.RunUntil(() => WindowManager.instance.GetCurrentWindow() is PromoV2, 5f));
+            Assert.Equal("sale-ooc", ((PromoV2)WindowManager.instance.GetCurrentWindow())._info._id);
+            Assert.Null(DownloadingAndErrorDialog.GetInstance(DownloadingAndErrorDialog.DialogState.Info));
+            Assert.Equal(50d, Brain.instance._credits.GetCredits());
+        }
+
+        [Fact]
         public void AnEmptyBatchDoesNotStopTheNextOneAndAnExpiredPromoIsNeverValid() { NewPlayer.Run(typeof(PromoTests), nameof(Batches)); }
 
         static void Batches()
