@@ -140,6 +140,25 @@ public static class HelperMethods
 	}
 
 	/// <summary>
+	/// Short form of a number in at most three digits (rounded down): 950 stays "950", 1,234 gives
+	/// "1.23K", 12,345 gives "12.3K", 123,456 gives "123K", 2,500,000 gives "2.5M".
+	/// </summary>
+	public static string ConvertToShortNumberNotation3(double value)
+	{
+		string[] suffixes = { string.Empty, "K", "M", "B", "T" };
+		double abs = Math.Abs(value);
+		int i = 0;
+		while (abs >= 1000d && i < suffixes.Length - 1)
+		{
+			abs /= 1000d;
+			i++;
+		}
+		double factor = abs >= 100d ? 1d : abs >= 10d ? 10d : 100d;
+		abs = Math.Floor(abs * factor + 1e-6) / factor;
+		return (value < 0 ? "-" : string.Empty) + abs.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + suffixes[i];
+	}
+
+	/// <summary>
 	/// Short form of a number: 950 stays "950", 1,500 gives "1.5K", 2,250,000 gives "2.25M",
 	/// 3,000,000,000 gives "3B" (at most two decimals, trailing zeros dropped). With roundUp the
 	/// shortened value is rounded up instead of down, so a threshold never reads lower than it is.

@@ -138,10 +138,12 @@ public class SymbolCollectionManagerModel
     public SymbolSpriteData[][] GenerateFinalBoard(SlotMachineModel.SpinType spinType)
     {
         int[] drawn = _serverSpin ? ServerStops() : DrawStops();
+        SymbolSpriteData[][] board = null;
         if (_forceOddsDraws > 0 && !_serverSpin)
         {
             SlotMachineModel model = Brain.instance._slotMachineModel;
             double kept = Payout(model, drawn);
+            board = _finalBoard;
             for (int i = 0; i < _forceOddsDraws; i++)
             {
                 int[] stops = DrawStops();
@@ -150,13 +152,14 @@ public class SymbolCollectionManagerModel
                 {
                     kept = payout;
                     drawn = stops;
+                    board = _finalBoard;
                 }
             }
             FC.Debug.Log("SymbolCollectionManagerModel.ForceOdds: kept the board paying " + kept + " of " + (_forceOddsDraws + 1) + " draws");
             _forceOddsDraws = 0;
         }
         Array.Copy(drawn, _lastFinalBoardPositions, drawn.Length);
-        _finalBoard = BoardAt(_lastFinalBoardPositions);
+        _finalBoard = board ?? BoardAt(_lastFinalBoardPositions);
 
         if (OnAfterBoardGeneration != null)
         {
@@ -204,10 +207,14 @@ public class SymbolCollectionManagerModel
         return stops;
     }
 
+    /// <summary>
+    /// What a drawn board pays, resolved as the final board (the mechanics read it there).
+    /// </summary>
     double Payout(SlotMachineModel model, int[] stops)
     {
         double payout = 0d;
-        foreach (PaylineResult result in model.GetSpinResults(BoardAt(stops)))
+        _finalBoard = BoardAt(stops);
+        foreach (PaylineResult result in model.GetSpinResults(_finalBoard))
         {
             payout += result._payOut;
         }

@@ -4,8 +4,9 @@ using URandom;
 
 /// <summary>
 /// Wilds that multiply the wins they are part of: each wild on a board gets a multiplier drawn by
-/// the weights (the free spin weights while free spins are left), once per board, and a payline
-/// win through wilds pays times all of their multipliers.
+/// the weights (the free spin weights while free spins are left), once per board of the spin (the
+/// boards drawn for it keep theirs), and a payline win through wilds pays times all of their
+/// multipliers.
 /// </summary>
 public class WildsMultiplier : CustomMechanics
 {
@@ -34,7 +35,7 @@ public class WildsMultiplier : CustomMechanics
     public bool _triggered;
     public List<Wild> _wilds = new List<Wild>();
 
-    SymbolSpriteData[][] _board;
+    Dictionary<SymbolSpriteData[][], List<Wild>> _drawn = new Dictionary<SymbolSpriteData[][], List<Wild>>();
     ShuffleBagCollection<int> _bag;
     ShuffleBagCollection<int> _freeSpinBag;
 
@@ -42,6 +43,12 @@ public class WildsMultiplier : CustomMechanics
     {
         _bag = Bag(_weights);
         _freeSpinBag = _freeSpinWeights.Length > 0 ? Bag(_freeSpinWeights) : _bag;
+        _model.OnBeforeFinalBoardGeneration += _drawn.Clear;
+    }
+
+    public override void Unload()
+    {
+        _model.OnBeforeFinalBoardGeneration -= _drawn.Clear;
     }
 
     ShuffleBagCollection<int> Bag(MultiplierWeight[] weights)
@@ -60,10 +67,9 @@ public class WildsMultiplier : CustomMechanics
     public void ApplyMultiplier(SlotMachineSpinResolverModel.RawSpinResults rawSpinResults, int numFreeSpins)
     {
         SymbolSpriteData[][] board = _model._symbolCollectionManagerModel._finalBoard;
-        if (board != _board)
+        if (!_drawn.TryGetValue(board, out _wilds))
         {
-            _board = board;
-            DrawWilds(board, numFreeSpins > 0 ? _freeSpinBag : _bag);
+            _drawn[board] = _wilds = DrawWilds(board, numFreeSpins > 0 ? _freeSpinBag : _bag);
         }
 
         _triggered = false;
@@ -90,22 +96,23 @@ public class WildsMultiplier : CustomMechanics
         }
     }
 
-    void DrawWilds(SymbolSpriteData[][] board, ShuffleBagCollection<int> bag)
+    List<Wild> DrawWilds(SymbolSpriteData[][] board, ShuffleBagCollection<int> bag)
     {
-        _wilds.Clear();
+        List<Wild> wilds = new List<Wild>();
         for (int reel = 0; reel < board.Length; reel++)
         {
             for (int row = 0; row < board[reel].Length; row++)
             {
                 if (board[reel][row]._symbolValue == SymbolValue.Hi_Wild)
                 {
-                    _wilds.Add(new Wild { _position = new SymbolPosition(reel, row), _multiplier = bag.Size > 0 ? bag.Next() : 1 });
+                    wilds.Add(new Wild { _position = new SymbolPosition(reel, row), _multiplier = bag.Size > 0 ? bag.Next() : 1 });
                 }
             }
         }
-        if (_wilds.Count > 0)
+        if (wilds.Count > 0)
         {
-            FC.Debug.Log("WildsMultiplier: " + string.Join(", ", _wilds.ConvertAll(w => "x" + w._multiplier + " at " + w._position._reel + "," + w._position._position)));
+            FC.Debug.Log("WildsMultiplier: " + string.Join(", ", wilds.ConvertAll(w => "x" + w._multiplier + " at " + w._position._reel + "," + w._position._position)));
         }
+        return wilds;
     }
 }
