@@ -58,6 +58,11 @@ namespace Example
                 config._reelSpinList._bigWinAmount = 20f;
             }
 
+            // Its ambience (J25): birds on waking, then every 4 to 6 seconds (1 to 2 in free spins).
+            CustomAmbientSounds ambient = Node(go, "Ambience").AddComponent<CustomAmbientSounds>();
+            ambient._sounds = new[] { new CustomAmbientSounds.SoundEntry { _sound = new[] { Clip("ambient-birds", 3f) }, _timeRange = new Vector2(4f, 6f), _timeRangeFreeSpins = new Vector2(1f, 2f), _playOnAwake = true } };
+            ambient.gameObject.AddComponent<CustomAmbianceMusic>();
+
             BigWinFlow flow = Node(go, "BigWinFlow").AddComponent<BigWinFlow>();
             flow.executionOrder = 1;
 

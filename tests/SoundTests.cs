@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class SoundTests
+    {
+        static GameServer.Server EnterSMB2()
+        {
+            GameServer.Server server = NewPlayer.BootToLobby();
+            Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f));
+            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/SMB2");
+            Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
+            return server;
+        }
+
+        static AudioSource[] Playing(string clip)
+        {
+            return Player.Find("AudioPlayer(Clone)").GetComponentsInChildren<AudioSource>().Where(s => s.clip.name == clip && s.isPlaying).ToArray();
+        }
+
+        [Fact]
+        public void AmbientClipsPlayAtRandomIntervalsInTheirRangeAndGoQuietWithTheMusicOff() { NewPlayer.Run(typeof(SoundTests), nameof(Ambient)); }
+
+        static void Ambient()
+        {
+            using GameServer.Server server = EnterSMB2();
+            // The birds play on waking, then every 4 to 6 seconds.
+            HashSet<AudioSource> plays = new HashSet<AudioSource>();
+            for (float t = 0f; t < 20f; t += Player.FrameTime)
+            {
+                Player.Step();
+                foreach (AudioSource s in Playing("ambient-birds")) plays.Add(s);
+            }
+            Assert.InRange(plays.Count, 4, 6);
+
+            AudioSource source = null;
+            Assert.True(NewPlayer.RunUntil(() => (source = Playing("ambient-birds").FirstOrDefault()) != null, 7f));
+            Assert.Equal(1f, source.volume);
+            DataPersister.instance._data.music = false;
+            Player.Step(2);
+            Assert.Equal(0.001f, source.volume, 3);
+        }
+
+        [Fact]
+        public void ASharedClipPlaysOnceForAllItsUsersAndStopsWhenTheLastLetsGo() { NewPlayer.Run(typeof(SoundTests), nameof(Shared)); }
+
+        static void Shared()
+        {
+            using GameServer.Server server = EnterSMB2();
+            SharedSoundClip shared = new SharedSoundClip { _sound = new FCSoundClip { _audioClip = AudioClip.Create("reel-hum", 44100 * 30, 1, 44100, false) } };
+            shared.Play();
+            shared.Play();
+            Player.Step();
+            Assert.Single(Playing("reel-hum"));
+            shared.Stop();
+            Player.Run(1f);
+            Assert.Single(Playing("reel-hum"));
+            shared.Stop();
+            Player.Run(1f);
+            Assert.Empty(Playing("reel-hum"));
+        }
+    }
+}
