@@ -203,12 +203,6 @@ namespace Example
             return banner;
         }
 
-        /// <summary>A serialized field as the prefab sets it, private ones included.</summary>
-        static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-        }
-
         /// <summary>The exclamations of the game's voice pack (on the audio player) that a gold slice calls.</summary>
         public static void VoicePack(GameObject audioPlayer)
         {

@@ -189,19 +189,6 @@ namespace Example
             return sprite;
         }
 
-        /// <summary>A serialized field as the scene file would set it, private ones included.</summary>
-        static void Set(object target, string field, object value) { Field(target, field).SetValue(target, value); }
-        static object Get(object target, string field) { return Field(target, field).GetValue(target); }
-
-        static FieldInfo Field(object target, string name)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) return f;
-            }
-            throw new MissingFieldException(target.GetType().Name, name);
-        }
         #endregion
     }
 }

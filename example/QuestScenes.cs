@@ -217,16 +217,5 @@ namespace Example
         {
             return new GenericAnimation.AnimEvent { _time = time, _name = name };
         }
-
-        /// <summary>A serialized field as the prefab file would set it, private ones included.</summary>
-        static void Set(object target, string field, object value) { Field(target, field).SetValue(target, value); }
-        static object Get(object target, string field) { return Field(target, field).GetValue(target); }
-
-        static FieldInfo Field(object target, string name)
-        {
-            FieldInfo f = target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (f == null) throw new MissingFieldException(target.GetType().Name, name);
-            return f;
-        }
     }
 }

@@ -221,16 +221,5 @@ namespace Example
             tap.SetActive(false);
             Set(animator, "_tapToContinue", tap);
         }
-
-        /// <summary>A serialized field as the prefab file would set it, private ones included.</summary>
-        static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
     }
 }
