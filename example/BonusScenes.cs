@@ -207,13 +207,13 @@ namespace Example
         public static void VoicePack(GameObject audioPlayer)
         {
             AudioVoPack vo = audioPlayer.GetComponent<AudioPlayer>()._globalVo;
-            vo._lights_VO_Wow = Sound("vo-wow");
-            vo._lights_VO_Awesome = Sound("vo-awesome");
+            vo._lights_VO_Wow = Sound("vo-wow", 0.8f);
+            vo._lights_VO_Awesome = Sound("vo-awesome", 0.8f);
         }
 
-        static FCSoundClip Sound(string name)
+        static FCSoundClip Sound(string name, float seconds = 0.1f)
         {
-            return new FCSoundClip { _audioClip = AudioClip.Create(name, 4410, 1, 44100, false) };
+            return new FCSoundClip { _audioClip = AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false) };
         }
 
         static GameObject Child(GameObject parent, string name)

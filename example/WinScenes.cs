@@ -70,7 +70,9 @@ namespace Example
             sounds._playFiveOfAKindSound = true;
             sounds._numSoundPerBigWinType = new[] { 1, 1, 1 };
             sounds._bigWinVos = new[] { Clip("vo-big-win", 1f), Clip("vo-what-a-win", 1f) };
-            sounds._randomExclamations = new[] { Clip("vo-wow", 0.8f), Clip("vo-sweet", 0.8f) };
+            // Its small wins' voices are the clips of the game's voice pack (J25), as the prefab refers to them.
+            AudioVoPack vo = Resources.Load<GameObject>("AudioPlayer").GetComponent<AudioPlayer>()._globalVo;
+            sounds._randomExclamations = new[] { vo._lights_VO_Wow, vo._lights_VO_Awesome };
 
             WinningsAnimation winnings = Node(go, "Winnings").AddComponent<WinningsAnimation>();
             Set(winnings, "_text", Text("Text", winnings.transform));

@@ -40,7 +40,10 @@ namespace Game.Tests
             AudioSource source = null;
             Assert.True(NewPlayer.RunUntil(() => (source = Playing("ambient-birds").FirstOrDefault()) != null, 7f));
             Assert.Equal(1f, source.volume);
-            DataPersister.instance._data.music = false;
+            Player.Tap("Cameras/Root/top-bar(Clone)/Options");
+            Player.Run(1f);
+            Player.Tap("Cameras/Root/ui-manager(Clone)/Windows/options-screen(Clone)/Tabs/Settings/Music");
+            Assert.False(DataPersister.instance._data.music);
             Player.Step(2);
             Assert.Equal(0.001f, source.volume, 3);
         }

@@ -87,6 +87,9 @@ namespace Game.Tests
             Assert.Null(Player.Find(Banner + "Title"));
             GameObject exclamation = Player.RootObjects.Single(g => g.name.StartsWith("exclamation-"));
             Assert.InRange(exclamation.transform.position.y, 100f, 700f);
+            // Its voice is one of the voice pack's small-win exclamations (J25).
+            AudioVoPack vo = AudioPlayer.instance._globalVo;
+            Assert.Contains(Player.Find("AudioPlayer(Clone)").GetComponentsInChildren<AudioSource>(), s => s.isPlaying && (s.clip == vo._lights_VO_Wow._audioClip || s.clip == vo._lights_VO_Awesome._audioClip));
 
             Brain.instance._rnd = new UnityRandom(2);
             Player.Key(KeyCode.Space);
