@@ -1,8 +1,10 @@
 // The host's part for the theme reel mechanics (J6): the mechanics that the Taxi and UE themes' machine
 // prefabs carry, added in code to the themes MachineScenes builds. Both spin strips with mystery symbols
 // (example/data/mech-reels.txt): Taxi replaces them by the weights of example/data/taxi-mystery.txt and
-// may turn every mid symbol of a losing board into one; UE replaces them per reel.
+// may turn every mid symbol of a losing board into one, and drives the taxi scene whose admin debug buttons
+// turn the street and force a sequence; UE replaces them per reel.
 using UnityEngine;
+using UnityEngine.StandIn;
 
 namespace Example
 {
@@ -44,6 +46,7 @@ namespace Example
                 land._symbols.Add(SymbolValue.Hi_Wild);
                 land._symbols.Add(SymbolValue.Hi_Scatter);
                 Child(go, "SymbolLandAnimationFlow").AddComponent<SymbolLandAnimationFlow>().executionOrder = -1;
+                TaxiScene(go, config._reelSpinList);
             }
             else
             {
@@ -72,6 +75,25 @@ namespace Example
                 holder._reelHolder = Child(go, "ReelHolder").transform;
                 Child(go, "ReelHolderSonicMachineFlow").AddComponent<ReelHolderSonicMachineFlow>().executionOrder = -1;
             }
+        }
+
+        /// <summary>
+        /// The taxi scene behind the reels: its cameras, the street it drives down, and the full reels
+        /// respin sequence its debug button forces (no share, so never picked otherwise).
+        /// </summary>
+        static void TaxiScene(GameObject go, ReelSpinList list)
+        {
+            TaxiController taxi = Child(go, "TaxiScene").AddComponent<TaxiController>();
+            taxi._t = taxi.transform;
+            taxi._cameraRoot = Child(taxi.gameObject, "CameraRoot").transform;
+            taxi._cameras = Player.Prefab("taxi-cameras", c => { c.AddComponent<Animator>(); Child(c, "Camera").AddComponent<Camera>(); }).transform;
+            StreetBlockController street = taxi._streetBlockController = Child(taxi.gameObject, "Street").AddComponent<StreetBlockController>();
+            street._blockPrefab = Player.Prefab("street-block", b => { }).transform;
+            street._turnBlockPrefab = Player.Prefab("street-turn", b => { }).transform;
+
+            ReelSpinSequence respin = Object.Instantiate(list._normalSpinNoSuspense);
+            respin._statsName = "CTFullReelsRespin";
+            list._genericSequences = new System.Collections.Generic.List<ReelSpinSequenceWithProbability> { new ReelSpinSequenceWithProbability(0f, respin, 0f) { maxWinRatio = double.MaxValue } };
         }
 
         static SymbolValueWeightPair Weight(SymbolValue value, int weight)

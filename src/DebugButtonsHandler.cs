@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -24,6 +26,7 @@ public class DebugButtonsHandler : MonoBehaviour
 
     Func<bool> _forceCondition;
     bool _forceOnce;
+    ReelSpinSequence _forcedSequence;
 
     void Awake()
     {
@@ -76,6 +79,37 @@ public class DebugButtonsHandler : MonoBehaviour
             SlotMachineModel model = SlotMachine.instance._model;
             return model._currentSpinResultSummary._totalPayout >= model.bigWinAmount && model._currentSpinResultSummary._freeSpins == 0;
         }, true);
+    }
+
+    /// <summary>
+    /// The next spin plays the theme's spin sequence of that name (its _statsName), whatever board
+    /// it stops on; a theme without one keeps its own picks.
+    /// </summary>
+    public void ForceSpinSequence(string name)
+    {
+        ReelSpinList list = ReelSpinManager.instance._reelSpinList;
+        if (list == null || !list.HasSpinWithName(name))
+        {
+            FC.Debug.LogWarning("DebugButtonsHandler.ForceSpinSequence: the theme has no sequence " + name);
+            return;
+        }
+        List<ReelSpinSequenceWithProbability>[] lists = { list._genericSequences, list._genericSequences2, list._scatterSequences, list._scatterMissSequences, list._normalMissSequences, list._backupMissSequences };
+        _forcedSequence = lists.Where(l => l != null).SelectMany(l => l).First(s => s.sequence._statsName == name).sequence;
+        FC.Debug.Log("DebugButtonsHandler.ForceSpinSequence: next spin plays " + name);
+    }
+
+    /// <summary>
+    /// The sequence forced on the spin starting now, if any; it is forced once.
+    /// </summary>
+    public static ReelSpinSequence TakeForcedSequence()
+    {
+        ReelSpinSequence sequence = instance != null ? instance._forcedSequence : null;
+        if (sequence != null)
+        {
+            instance._forcedSequence = null;
+            FC.Debug.Log("DebugButtonsHandler: the spin plays the forced sequence " + sequence._statsName);
+        }
+        return sequence;
     }
 
     /// <summary>

@@ -89,10 +89,10 @@ public class ReelSpinManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The sequence for the spin: the quick stop sequence for a quick stop; the free or special
-    /// spin sequence for those spins; else one of the generic sequences whose win ratio range holds
-    /// the spin's, by their probabilities, played without suspense as often as its share says;
-    /// else the normal spin without suspense.
+    /// The sequence for the spin: the quick stop sequence for a quick stop; one the debug buttons
+    /// force; the free or special spin sequence for those spins; else one of the generic sequences
+    /// whose win ratio range holds the spin's, by their probabilities, played without suspense as
+    /// often as its share says; else the normal spin without suspense.
     /// </summary>
     public ReelSpinSequence PickSequence(SlotMachineModel model, bool quickStop)
     {
@@ -100,6 +100,11 @@ public class ReelSpinManager : MonoBehaviour
         if (quickStop && list._quickStop != null)
         {
             return list._quickStop;
+        }
+        ReelSpinSequence forced = DebugButtonsHandler.TakeForcedSequence();
+        if (forced != null)
+        {
+            return forced;
         }
         if (model._spinType == SlotMachineModel.SpinType.FreeSpin && list._freeSpinSequence != null)
         {

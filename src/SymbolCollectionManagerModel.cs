@@ -46,6 +46,14 @@ public class SymbolCollectionManagerModel
     int _forceOddsDraws;
     bool _forceOddsPositive;
 
+    /// <summary>
+    /// The win forced on the next board (drawn until it is one, at most this many times), and
+    /// whether a debug button asked for it.
+    /// </summary>
+    const int MAX_FORCE_WIN_DRAWS = 1000;
+    ForcedWinType _forceWin;
+    bool _forceWinDebug;
+
     SymbolValue[][] _strips;
     Dictionary<SymbolValue, Symbol> _symbols = new Dictionary<SymbolValue, Symbol>();
     List<Symbol> _substitutes = new List<Symbol>();
@@ -139,7 +147,29 @@ public class SymbolCollectionManagerModel
     {
         int[] drawn = _serverSpin ? ServerStops() : DrawStops();
         SymbolSpriteData[][] board = null;
-        if (_forceOddsDraws > 0 && !_serverSpin)
+        if (_forceWin != ForcedWinType.None && !_serverSpin)
+        {
+            // A big win pays the model's big win amount or more; the best draw is kept.
+            SlotMachineModel model = Brain.instance._slotMachineModel;
+            double kept = Payout(model, drawn);
+            board = _finalBoard;
+            int draws = 1;
+            for (; kept < model.bigWinAmount && draws < MAX_FORCE_WIN_DRAWS; draws++)
+            {
+                int[] stops = DrawStops();
+                double payout = Payout(model, stops);
+                if (payout > kept)
+                {
+                    kept = payout;
+                    drawn = stops;
+                    board = _finalBoard;
+                }
+            }
+            FC.Debug.Log("SymbolCollectionManagerModel.ForceWin: " + _forceWin + (_forceWinDebug ? " (debug)" : "") + ", kept the board paying " + kept + " of " + draws + " draws");
+            _forceWin = ForcedWinType.None;
+            _forceOddsDraws = 0;
+        }
+        else if (_forceOddsDraws > 0 && !_serverSpin)
         {
             SlotMachineModel model = Brain.instance._slotMachineModel;
             double kept = Payout(model, drawn);
@@ -169,12 +199,14 @@ public class SymbolCollectionManagerModel
     }
 
     /// <summary>
-    /// Makes the next board a win of the type (QuestsFlow's big win after a raised bet, which
-    /// nothing runs yet).
+    /// Makes the next drawn board a win of the type (the tuning's forced win, QuestsFlow's big win
+    /// after a raised bet); server spins keep their boards.
     /// </summary>
     public void ForceWin(ForcedWinType type, bool debug)
     {
-        throw new NotImplementedException();
+        FC.Debug.Log("SymbolCollectionManagerModel.ForceWin: next board a " + type + (debug ? " (debug)" : ""));
+        _forceWin = type;
+        _forceWinDebug = debug;
     }
 
     /// <summary>

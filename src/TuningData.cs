@@ -15,6 +15,9 @@ public class TuningData
     /// <summary>Dynamic tuning rules, tried in order before each paid spin.</summary>
     public List<DynamicTuning> dynamicTuning;
 
+    /// <summary>Forced wins by theme id: ForcedWin's type, quest objective count and paid spins.</summary>
+    public Dictionary<string, int[]> fw;
+
     /// <summary>Quest chests, one QuestChestInfo row per line.</summary>
     public string ci;
 
