@@ -4,9 +4,12 @@
 // its camera) and the voice pack and jackpot counters the wheel reaches, built in code with the game's own
 // components (art is blank). J8: the SMB theme's bonus meter: its mechanics (bonus points and credits from
 // symbols, the trigger), the meter's view, the fake social party with its seats and banners, the bonus-ready
-// window and the monkey ball bonus game, its strips in example/data/smb-reels.txt.
+// window and the monkey ball bonus game, its strips in example/data/smb-reels.txt; the fruit that falls from
+// its winning credit symbols. SMBFruit: bananas fill a bar and gather a bonus shown in the bonus panel, a full
+// bar plays the monkey ball game for it.
 using System;
 using System.Reflection;
+using Spine.Unity;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -19,6 +22,8 @@ namespace Example
     {
         static GameObject s_wheelGame;
         static GameObject s_monkeyGame;
+        static GameObject s_flyingFruit;
+        static GameObject s_landFx;
         static FakeSocialSlotsPartyView s_partyView;
 
         public static void Register()
@@ -58,6 +63,18 @@ namespace Example
                 }
                 game._winText = Text("Win", Ui("Canvas", go.transform, typeof(Canvas)).transform, "0");
             });
+
+            // A banana that falls from its reel (a Spine animation whose event sends it to the bar).
+            s_flyingFruit = Player.Prefab("smb-flying-fruit", go =>
+            {
+                GameObject art = Child(go, "Fruit");
+                SkeletonAnimation spine = art.AddComponent<SkeletonAnimation>();
+                spine.skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+                spine.skeletonDataAsset.StandInDefaultAnimationLength = 0.3f;
+                spine.AnimationName = "fall";
+                go.AddComponent<CustomBonusFromSymbolsAnimator>()._anim = spine;
+            });
+            s_landFx = Player.Prefab("smb-fruit-land-fx", go => go.AddComponent<ParticleSystem>());
 
             s_partyView = Player.Prefab("smb-party-view", go =>
             {
@@ -132,6 +149,7 @@ namespace Example
         public static void Theme(GameObject go, string id)
         {
             if (id == "SMB") MeterTheme(go);
+            if (id == "SMBFruit") FruitTheme(go);
             if (id != "SMB3") return;
             SlotMachineThemeConfig config = go.GetComponent<SlotMachineThemeConfig>();
             config._reelStrips = DataText("bonus-reels.txt");
@@ -169,6 +187,7 @@ namespace Example
             trigger._cbp = cbp;
             trigger._pointsForTrigger = 20;
             Child(go, "MeterFlow").AddComponent<SuperMonkeyBonusTriggerViewFlow>().executionOrder = 5;
+            Child(go, "FruitFallFlow").AddComponent<SuperMonkeyBallFruitFallFlow>().executionOrder = 4;
             Child(go, "MiniGameFlow").AddComponent<MiniGameFlow>().executionOrder = 10;
 
             GameObject ui = Ui("MeterUI", go.transform, typeof(Canvas));
@@ -180,6 +199,7 @@ namespace Example
             view._pointsSpew = Ui("Bananas", ui.transform).AddComponent<Projectiles>();
             view._boardText = Text("Board", ui.transform, "BONUS\nPROGRESS");
             view._creditsText = Text("Credits", ui.transform);
+            ui.AddComponent<SuperMonkeyBallFruitFall>()._fruitSpew = Ui("Fruit", ui.transform).AddComponent<Projectiles>();
 
             FakeSocialSlotsParty party = Ui("Party", ui.transform).AddComponent<FakeSocialSlotsParty>();
             Set(party, "_viewPrefab", s_partyView);
@@ -192,6 +212,47 @@ namespace Example
             Set(party, "_messageBonusProgress", "%PLAYER% sent you bananas!");
             Set(party, "_messageBonusComplete", "%PLAYER% filled your\nbonus meter!");
             Set(party, "_messageFruitProgress", "%PLAYER% found fruit!");
+        }
+
+        /// <summary>
+        /// The bonus-from-symbols theme: bananas (Hi_Special1, reels 4 and 5) fill a bar of 8 and gather 0.5 x bet each in
+        /// the bonus panel; a full bar plays the monkey ball game for it.
+        /// </summary>
+        static void FruitTheme(GameObject go)
+        {
+            SlotMachineThemeConfig config = go.GetComponent<SlotMachineThemeConfig>();
+            config._reelStrips = DataText("smb-reels.txt");
+            config._bonusGamePrefab = s_monkeyGame;
+            config._bonusGameType = "SuperMonkeyBonus3d";
+            Symbol banana = Child(go.transform.Find("Symbols").gameObject, "Hi_Special1").AddComponent<Symbol>();
+            banana._value = SymbolValue.Hi_Special1;
+            banana._symbolStatic = Child(banana.gameObject, "Art").AddComponent<SymbolStatic>();
+
+            CustomBonusFromSymbols mechanics = Child(go, "Mechanics").AddComponent<CustomBonusFromSymbols>();
+            mechanics._symbols.Add(SymbolValue.Hi_Special1);
+            mechanics._symbolsToFill = 8;
+            Child(go, "BonusFlow").AddComponent<CustomBonusFromSymbolsViewFlow>().executionOrder = 5;
+            Child(go, "MiniGameFlow").AddComponent<MiniGameFlow>().executionOrder = 10;
+
+            GameObject ui = Ui("BonusUI", go.transform, typeof(Canvas));
+            FillBar bar = Ui("Bar", ui.transform).AddComponent<FillBar>();
+            bar._progress = bar.gameObject.AddComponent<ProgressBarControl>();
+            bar._progress._fill = (RectTransform)Ui("Fill", bar.transform, typeof(Image)).transform;
+            bar._progress._fullWidth = 600f;
+            bar._progress._easeTime = 0.3f;
+            bar._targetPos = Ui("Target", bar.transform).transform;
+            bar._fillFx = Ui("FullFx", bar.transform);
+            bar._fillFx.SetActive(false);
+            BonusPanel panel = Ui("BonusPanel", ui.transform).AddComponent<BonusPanel>();
+            panel._amount = panel.gameObject.AddComponent<CreditBalance>();
+            panel._amount._textBox = Text("Amount", panel.transform, "0");
+            CustomBonusFromSymbolsView view = ui.AddComponent<CustomBonusFromSymbolsView>();
+            Set(view, "_symbolPrefab", s_flyingFruit.transform);
+            Set(view, "_landVfx", s_landFx.transform);
+            Set(view, "_tweenSound", Sound("fruit-fly"));
+            Set(view, "_countUpTime", 1.2f);
+            Set(view, "_countUpTweenScale", 0.2f);
+            Set(view, "_countUpTweenLoops", 4);
         }
 
         static IntWeightPair Pair(int value, int weight) { return new IntWeightPair { _integerValue = value, _weight = weight }; }

@@ -6,8 +6,8 @@ using UnityEngine;
 /// <summary>
 /// The bonus meter's game: the monkey ball rolls down to one of the goals, drawn by their weights
 /// (a forced win never misses, a forced win-all takes the best goal), and wins the bonus credits
-/// gathered from the symbols (CustomBonusPoints) times the goal's multiplier; the credits then
-/// start again from nothing.
+/// gathered from the symbols (CustomBonusPoints, or the bonus of CustomBonusFromSymbols) times the
+/// goal's multiplier; the credits then start again from nothing.
 /// </summary>
 public class SuperMonkeyBonus3d : MiniGameBase
 {
@@ -31,11 +31,20 @@ public class SuperMonkeyBonus3d : MiniGameBase
 	{
 		base.Start();
 		CustomBonusPoints cbp = SlotMachine.instance._model.GetCustomMechanics<CustomBonusPoints>();
+		CustomBonusFromSymbols fromSymbols = SlotMachine.instance._model.GetCustomMechanics<CustomBonusFromSymbols>();
 		int goal = PickGoal();
 		_forceWin = _forceWinAll = false;
 
-		_totalWinnings = cbp._credits * _goals[goal]._multiplier;
-		cbp.ResetBonusCredits();
+		if (cbp != null)
+		{
+			_totalWinnings = cbp._credits * _goals[goal]._multiplier;
+			cbp.ResetBonusCredits();
+		}
+		else
+		{
+			_totalWinnings = fromSymbols._bonusAmount * _goals[goal]._multiplier;
+			fromSymbols.ResetBonusAmount();
+		}
 		Brain.instance._credits.AddCredits(_totalWinnings, false, CreditBalanceModel.Giver.SlotMachineWin);
 
 		_trackingName = "SuperMonkeyBonus3d";

@@ -65,6 +65,15 @@ namespace Game.Tests
                 Assert.Equal(bananas, summary.TryGetMechanicData(CustomBonusPoints.POINTS_KEY, out points) ? points : 0);
                 Assert.Equal(credits + gained, cbp._credits);
 
+                // The fruit falls into the credits text one by one: it counts from the credits before the spin, a reel's share at a time.
+                TextBoxProxy text = SuperMonkeyBonusTriggerView.instance._creditsText;
+                var seen = new List<string>();
+                NewPlayer.RunUntil(() => { if (seen.Count == 0 || seen[^1] != text.text) seen.Add(text.text); return seen[^1] == (credits + gained).ToString("N0"); }, 10f);
+                double[] steps = seen.Select(double.Parse).ToArray();
+                Assert.Equal(credits, steps[0]);
+                Assert.Equal(cells.Count, steps.Length - 1);
+                for (int i = 1; i < steps.Length; i++) Assert.Contains(steps[i] - steps[i - 1], PerReel.Select(p => p * model._lastBetAmount));
+
                 if (summary.WonBonusGame())
                 {
                     creditsAtTrigger = credits + gained;
@@ -82,6 +91,64 @@ namespace Game.Tests
             Assert.True(creditsAtTrigger > 0);
             Assert.Contains(won / creditsAtTrigger, new double[] { 0, 1, 2, 5 });
             Assert.True(SuperMonkeyBonusTrigger._currentPoints < 20);
+        }
+
+        [Fact]
+        public void BananasFillTheBonusBarAndGatherTheBonusWhichAFullBarPlaysForThenStartsAgain() { NewPlayer.Run(typeof(MeterTests), nameof(FromSymbols)); }
+
+        static void FromSymbols()
+        {
+            using GameServer.Server server = NewPlayer.BootToLobby();
+            Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f));
+            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/SMBFruit");
+            Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._model.GetCustomMechanics<CustomBonusFromSymbols>() != null, 5f));
+            Player.Step(2);
+            SlotMachineModel model = SlotMachine.instance._model;
+            CustomBonusFromSymbols mechanics = model.GetCustomMechanics<CustomBonusFromSymbols>();
+            CreditBalance panel = UnityEngine.Object.FindObjectOfType<BonusPanel>()._amount;
+            RectTransform fill = UnityEngine.Object.FindObjectOfType<FillBar>()._progress._fill;
+            GenericKeyValueCollection saved = DataPersister.instance._data.genericKeyValueCollection;
+
+            double won = -1, pot = 0;
+            for (int seed = 1; seed < 30 && won < 0; seed++)
+            {
+                double amount = mechanics._bonusAmount;
+                float progress = mechanics._progressPercent;
+                Brain.instance._rnd = new UnityRandom(seed);
+                Player.Key(KeyCode.Space);
+                Player.Step(2);
+                SymbolSpriteData[][] board = model._symbolCollectionManagerModel._finalBoard;
+                // Each banana on the board adds 0.5 x bet to the bonus and an eighth of the bar; a full bar wins the bonus game.
+                int bananas = board.Sum(reel => reel.Count(s => s._symbolValue == SymbolValue.Hi_Special1));
+                Assert.Equal(bananas, mechanics._symbolsPositions.Count);
+                Assert.Equal(amount + bananas * 0.5 * model._lastBetAmount, mechanics._bonusAmount);
+                bool full = progress + bananas / 8f >= 1f;
+                Assert.Equal(full, model._currentSpinResultSummary.WonBonusGame());
+                Assert.Equal(full ? progress + bananas / 8f - 1f : progress + bananas / 8f, mechanics._progressPercent, 4);
+                if (full)
+                {
+                    // The bar shows full and the panel counts up to the bonus before the game plays for it; it pays the bonus times the goal, the bonus starts again.
+                    pot = mechanics._bonusAmount;
+                    Assert.True(NewPlayer.RunUntil(() => panel._textBox.text == pot.ToString("N0"), 20f));
+                    Assert.Equal(600f, fill.sizeDelta.x);
+                    Assert.True(NewPlayer.RunUntil(() => DownloadingAndErrorDialog.GetInstance(DownloadingAndErrorDialog.DialogState.Info) != null, 20f));
+                    Assert.Equal(0d, mechanics._bonusAmount);
+                    Assert.Equal("0", saved._values[CustomBonusFromSymbols.AMOUNT_KEY]);
+                    Player.Tap("DownloadingAndErrorDialog(Clone)/Button");
+                    won = SlotMachine.instance._bonusGameWinnings;
+                }
+                Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 20f));
+                Player.Run(3f);
+                if (!full && bananas > 0)
+                {
+                    Assert.Equal(mechanics._progressPercent * 600f, fill.sizeDelta.x, 2);
+                    Assert.Equal(mechanics._bonusAmount.ToString("N0"), panel._textBox.text);
+                }
+                // The symbols that flew to the bar are back on their reels.
+                Assert.All(Enumerable.Range(0, board.Length), r => Assert.All(ReelManagerView.instance.GetSymbols(r), s => Assert.True(s._SymbolRoot.gameObject.activeSelf)));
+            }
+            Assert.True(pot > 0);
+            Assert.Contains(won / pot, new double[] { 0, 1, 2, 5 });
         }
 
         [Fact]

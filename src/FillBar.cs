@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// A bar filled by a 0..1 fraction, the spot things fly to on it, and the effect shown while it is
+/// full.
+/// </summary>
+public class FillBar : MonoBehaviour
+{
+	public ProgressBarControl _progress;
+
+	/// <summary>
+	/// Where symbols flying to the bar land.
+	/// </summary>
+	public Transform _targetPos;
+
+	/// <summary>
+	/// The bar is an effect bar, which takes the fraction as it is; a plain one is given a 0..1 range.
+	/// </summary>
+	public bool _useFxProgressBar;
+
+	public GameObject _fillFx;
+
+	public void SetValue(float value, bool immediate = true)
+	{
+		_progress.SetValue(value, immediate);
+	}
+
+	public void ShowBarFillFX(bool show = true)
+	{
+		FCUtils.SafeSetStatus(_fillFx, show);
+	}
+}
