@@ -62,6 +62,11 @@ namespace Example
                     string item = "  [" + member + ": " + v + "]";
                     if ((v is string || v is float || v is bool) && !shown.Contains(item)) shown += item;
                 }
+            if (t.localScale.x != 1f) shown += "  [scale: " + t.localScale.x.ToString("0.00") + "]";
+            MeshRenderer bulb = t.GetComponent<MeshRenderer>();
+            MaterialPropertyBlock block = new MaterialPropertyBlock();
+            if (bulb != null) bulb.GetPropertyBlock(block);
+            if (block.GetVector("_Color").w > 0f) shown += "  [lit]";
             sb.Append(shown);
             sb.AppendLine();
             foreach (Transform child in t) Show(child, depth + 1, sb);

@@ -74,6 +74,7 @@ namespace Example
             UiManagerSlotMachine uism = ui.AddComponent<UiManagerSlotMachine>();
             machine._uiManagerSlotMachine = uism;
             uism._spinButton = Button("Spin", ui.transform, "SPIN");
+            FxUiScenes.Machine(uism._spinButton);
             uism._betDownButton = Button("BetDown", ui.transform, "-");
             uism._betText = Text("Bet", ui.transform);
             uism._betUpButton = Button("BetUp", ui.transform, "+");
@@ -138,6 +139,7 @@ namespace Example
             BonusScenes.Theme(go, id);
             QuestScenes.Theme(go, id);
             WinScenes.Theme(go, id);
+            FxUiScenes.Theme(go, id);
         }
 
         /// <summary>

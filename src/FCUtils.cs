@@ -88,6 +88,20 @@ public static class FCUtils
 	}
 
 	/// <summary>
+	/// Starts the object's particle systems (and its children's) again from their beginning, with
+	/// none of their particles left.
+	/// </summary>
+	public static void RewindParticleSystems(GameObject go)
+	{
+		foreach (ParticleSystem system in go.GetComponentsInChildren<ParticleSystem>(true))
+		{
+			system.Stop(false);
+			system.Clear(false);
+			system.Play(false);
+		}
+	}
+
+	/// <summary>
 	/// Starts the animations playing on the object's skeletons (and its children's) again from
 	/// their beginning.
 	/// </summary>

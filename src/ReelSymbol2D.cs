@@ -66,6 +66,10 @@ public class ReelSymbol2D : ReelSymbol
     {
         SymbolPoolManager.Return(_art);
         _art = symbol != null ? SymbolPoolManager.Get(symbol, _symbolRoot) : null;
+        if (_symbolAnimation != null)
+        {
+            _symbolAnimation.Attach(this);
+        }
     }
 
     public bool IsMissingSprite()

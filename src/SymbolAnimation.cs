@@ -12,7 +12,42 @@ public class SymbolAnimation : MonoBehaviour
     public class AnimChildren
     {
         public System.Collections.Generic.List<Spine.Unity.SkeletonAnimation> _animations = new System.Collections.Generic.List<Spine.Unity.SkeletonAnimation>();
+
+        /// <summary>
+        /// Takes the animations under root (none for no root).
+        /// </summary>
+        public void Init(GameObject root)
+        {
+            if (root != null)
+            {
+                _animations.AddRange(root.GetComponentsInChildren<Spine.Unity.SkeletonAnimation>(true));
+            }
+        }
+
+        public void Clear()
+        {
+            _animations.Clear();
+        }
     }
+
+    /// <summary>
+    /// The art is given to a reel symbol (a skin chooses its parts then).
+    /// </summary>
+    public event System.Action<SymbolAnimation, ReelSymbol> OnAttach;
+    public event System.Action<SymbolAnimation, ReelSymbol, PaylineController.PaylineAnimationState> OnPlay;
+    public event System.Action<SymbolAnimation, ReelSymbol, PaylineController.PaylineAnimationState> OnPlaySpecial;
+    public event System.Action<SymbolAnimation, SymbolValue> OnPaytableCreate;
+
+    /// <summary>
+    /// The animation shown while the symbol plays, with its masks and its special animations.
+    /// </summary>
+    public GameObject _animatedGameObject;
+    public AnimChildren _animatedChildren;
+    public FCSymbolMask _mask;
+    public GameObject _specialAnimatedGameObject;
+    public FCSymbolMask _specialAnimationMask;
+    public GameObject _specialAnimatedGameObject2;
+    public FCSymbolMask _specialAnimationMask2;
 
     public AnimChildren _special1AnimatedChildren;
     public AnimChildren _special2AnimatedChildren;
@@ -32,6 +67,17 @@ public class SymbolAnimation : MonoBehaviour
     /// The renderer holding the still frame of the animation.
     /// </summary>
     public SpriteRenderer _staticAnimationSR;
+
+    /// <summary>
+    /// The reel symbol shows this art now.
+    /// </summary>
+    public void Attach(ReelSymbol symbol)
+    {
+        if (OnAttach != null)
+        {
+            OnAttach(this, symbol);
+        }
+    }
 
     public Transform _t
     {
