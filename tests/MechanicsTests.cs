@@ -208,6 +208,41 @@ namespace Game.Tests
             using GameServer.Server server = Enter("UE");
             Assert.True(SlotMachine.instance._model.GetCustomMechanics<UEThemeSaves>()._data._tutorialShown);
         }
+
+        [Fact]
+        public void TaxiForcesABigWinAfterSixPaidSpinsWithoutOneAndItsDebugButtonsTurnTheStreetAndForceASequence() { NewPlayer.Run(typeof(MechanicsTests), nameof(TaxiForcedWinAndDebugButtons)); }
+
+        static void TaxiForcedWinAndDebugButtons()
+        {
+            using GameServer.Server server = Enter("Taxi");
+            SlotMachineModel model = SlotMachine.instance._model;
+            // The tuning's forced win: never six paid spins in a row without a big win; the count is saved.
+            int since = 0;
+            for (int seed = 1; seed <= 14; seed++)
+            {
+                SpinToEnd(seed);
+                since = model._gotBigWin ? 0 : since + 1;
+                Assert.True(since < 6);
+            }
+            Assert.Equal(since, JsonFx.Json.JsonReader.Deserialize<ForcedWin>(Brain.instance.GetGenericKeyValueCollection()._values["fw_Taxi"])._spinsSinceWin);
+
+            // The admin's Turn Right: the cameras turn once the taxi reaches the turn; Full Reels Respin: the next spin plays it.
+            const string page = "Cameras/Root/ui-manager(Clone)/Windows/options-screen(Clone)/DebugButtons/options-debug-buttons(Clone)/FirstPage/";
+            DataPersister.IsAdmin = true;
+            Player.Tap("Cameras/Root/top-bar(Clone)/Options");
+            Player.Run(1f);
+            Assert.True(Player.Tap(page + "Turn Right"));
+            Transform cameras = TaxiController.instance._cameraRoot;
+            Assert.True(NewPlayer.RunUntil(() => Math.Abs(cameras.eulerAngles.y - 90f) < 0.1f, 15f));
+            Player.Tap("Cameras/Root/top-bar(Clone)/Options");
+            Player.Run(1f);
+            Assert.True(Player.Tap(page + "Full Reels Respin"));
+            Func<string> played = () => ((ReelSpinSequence)typeof(ReelSpinManager).GetField("_currentSequence", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ReelSpinManager.instance))._statsName;
+            SpinToEnd(1);
+            Assert.Equal("CTFullReelsRespin", played());
+            SpinToEnd(2);
+            Assert.Equal("normal", played());
+        }
     
         [Fact]
         public void DynamicTuningKeepsTheBestOrWorstOfItsDrawsOnlyForValidBetsAndChances() { NewPlayer.Run(typeof(MechanicsTests), nameof(ForcedOdds)); }
