@@ -97,6 +97,7 @@ namespace Example
             hint.SetActive(false);
             Set(tutorial, "_spinTutorial", hint.GetComponent<Image>());
             ScreenScenes.MachineUi(ui);
+            ScreenScenes.OffScreen(go);
             QuestScenes.Machine(go);
         }
 
@@ -140,6 +141,7 @@ namespace Example
             QuestScenes.Theme(go, id);
             WinScenes.Theme(go, id);
             FxUiScenes.Theme(go, id);
+            ScreenScenes.Theme(go, id);
         }
 
         /// <summary>

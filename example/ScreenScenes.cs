@@ -1,8 +1,11 @@
 // The host's part for screen fitting: the screen size from the setting GAME_SCREEN (WIDTHxHEIGHT, default
 // 1920x1080), and the fitting components that the game's bars and machine prefabs carry, built in code
-// with the game's own components (art is blank).
+// with the game's own components (art is blank); the machine's 2D cameras and off-screen cameras, and
+// SMB1's 3D cameras and animated symbols with their win frame.
 using System;
+using Spine.Unity;
 using UnityEngine;
+using UnityEngine.StandIn;
 
 namespace Example
 {
@@ -70,5 +73,81 @@ namespace Example
             between._rightObjectName = "BetUp";
             between._effectAxis = new Vector3(1f, 0f, 0f);
         }
-    }
+            /// <summary>
+        /// The reels' 2D cameras sit at the 1024x768 design screen's centre, where the off-screen
+        /// cameras' offset expects them.
+        /// </summary>
+        public static void Cameras(CameraLocator locator)
+        {
+            locator._reels.transform.localPosition = new Vector3(512f, 384f, 0f);
+            locator._reelsUnderlay = Tk2d("ReelsUnderlayCamera", locator.transform);
+            locator._reelsOverlay = Tk2d("ReelsOverlayCamera", locator.transform);
+            locator._symbolsTk2d = Tk2d("SymbolsTk2dCamera", locator.transform);
+        }
+
+        /// <summary>The machine's off-screen cameras: where they and the symbols' copies go, and the camera to copy.</summary>
+        public static void OffScreen(GameObject machine)
+        {
+            GameObject go = Child(machine, "OffscreenCameras");
+            OffScreenCameras cameras = go.AddComponent<OffScreenCameras>();
+            cameras._camerasRoot = Child(go, "Cameras").transform;
+            cameras._animationsRoot = Child(go, "Animations").transform;
+            cameras._cameraPrefab = Player.Prefab("offscreen-camera", c => { c.AddComponent<Camera>().depth = 3f; c.AddComponent<tk2dCamera>(); }).GetComponent<tk2dCamera>();
+        }
+
+        /// <summary>
+        /// SMB1's machine: 3D scene cameras fitted to the screen, animated symbols (a still frame and a
+        /// looping Spine animation) and a frame around winning symbols in the theme's payline color.
+        /// </summary>
+        public static void Theme(GameObject go, string id)
+        {
+            if (id != "SMB1") return;
+            Camera3DController rig = Child(go, "Camera3D").AddComponent<Camera3DController>();
+            rig._cameraRoot = rig.transform;
+            rig._camOffsetT = Child(rig.gameObject, "Offset").transform;
+            rig._camOffsetY = -40f;
+            GameObject adjust = Child(rig._camOffsetT.gameObject, "AspectRatioAdjustment");
+            rig._3DAspectRatioAdjustment = new[] { adjust.transform };
+            rig._3DSceneBelow = Child(adjust, "Below").AddComponent<Camera>();
+            rig._3DSceneMid = Child(adjust, "Mid").AddComponent<Camera>();
+            rig._3DSceneAbove = Child(adjust, "Above").AddComponent<Camera>();
+            rig._3DSceneAboveEverything = Child(adjust, "AboveEverything").AddComponent<Camera>();
+
+            SlotMachineThemeConfig config = go.GetComponent<SlotMachineThemeConfig>();
+            config._useCustomPaylinesColor = true;
+            config._customPaylinesColor = new Color(1f, 0.8f, 0f);
+            config._reelsHolderAnimates = true;
+            config._fxSymbolFramePrefab = Player.Prefab("symbol-frame", f =>
+            {
+                f.AddComponent<SpriteRenderer>();
+                f.AddComponent<ColorableObject>();
+                f.AddComponent<FrameAnimation>();
+            }).GetComponent<FrameAnimation>();
+            foreach (Symbol symbol in config.GetSymbols())
+            {
+                SymbolAnimation animation = Child(symbol.gameObject, "Animation").AddComponent<SymbolAnimation>();
+                animation._staticAnimationSR = Child(animation.gameObject, "Still").AddComponent<SpriteRenderer>();
+                SkeletonAnimation spine = Child(animation.gameObject, "Spine").AddComponent<SkeletonAnimation>();
+                spine.skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+                spine.AnimationName = "win";
+                spine.loop = true;
+                symbol._symbolAnimation = animation;
+            }
+        }
+
+        static tk2dCamera Tk2d(string name, Transform parent)
+        {
+            GameObject go = new GameObject(name, typeof(Camera));
+            go.transform.SetParent(parent, false);
+            go.transform.localPosition = new Vector3(512f, 384f, 0f);
+            return go.AddComponent<tk2dCamera>();
+        }
+
+        static GameObject Child(GameObject parent, string name)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
+}
 }

@@ -4,4 +4,5 @@
 public static class Layers
 {
     public const string symbols = "Symbols";
+    public const string offScreenSymbols = "OffScreenSymbols";
 }

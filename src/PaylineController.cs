@@ -14,6 +14,11 @@ public class PaylineController : MonoBehaviour
     public class PaylineAnimationState
     {
         public PaylineResult _result;
+
+        /// <summary>
+        /// The round of the wins shown: 0 the first time, then one more each time they loop.
+        /// </summary>
+        public int _pulseNumber;
     }
 
     public static PaylineController instance;
@@ -77,11 +82,12 @@ public class PaylineController : MonoBehaviour
 
     IEnumerator HighlightWins(List<PaylineResult> results, bool loop)
     {
+        int pulse = 0;
         do
         {
             foreach (PaylineResult result in results)
             {
-                PaylineAnimationState state = new PaylineAnimationState { _result = result };
+                PaylineAnimationState state = new PaylineAnimationState { _result = result, _pulseNumber = pulse };
                 for (int i = 0; i < result._count; i++)
                 {
                     ReelSymbol symbol = ReelManagerView.instance.GetSymbols(result._reelPositions[i])[result._symbolPositions[i]];
@@ -90,6 +96,7 @@ public class PaylineController : MonoBehaviour
                 }
                 yield return new WaitForSeconds(_paylineShowTime);
             }
+            pulse++;
         }
         while (loop);
         _showCor = null;

@@ -72,6 +72,18 @@ public class ReelSymbol2D : ReelSymbol
         }
     }
 
+    /// <summary>
+    /// A win's symbol plays its animation on a copy off-stage, which an off-screen camera shows
+    /// over the symbol; a symbol without an animation keeps its still art.
+    /// </summary>
+    public override void PlaySymbolAnim(SymbolHighlight symbolHighlight, PaylineController.PaylineAnimationState state, float animTime = 0f, bool showFrame = true)
+    {
+        if (_SpriteData != null && _SpriteData.GetAnimationPrefab(-1) != null)
+        {
+            OffScreenCameras.instance.PlayAnimation(this, OffScreenCameras.AnimationSource.Normal, state);
+        }
+    }
+
     public bool IsMissingSprite()
     {
         return _art == null;

@@ -55,4 +55,20 @@ public class ReelsConfig : MonoBehaviour
     public Vector3 _ReelsOffset;
     public ReelController _ReelPrefab;
     public ReelSymbol _SymbolPrefab;
+
+    /// <summary>
+    /// The most symbols any reel shows.
+    /// </summary>
+    public int _MaxSymbolsPerReel
+    {
+        get
+        {
+            int max = 0;
+            foreach (Reel reel in _Reels)
+            {
+                max = Mathf.Max(max, reel._NumSymbolsVisible);
+            }
+            return max;
+        }
+    }
 }

@@ -170,6 +170,7 @@ public class SlotMachine : MonoBehaviour
         ReelSpinManager.instance._reelSpinList = _themeConfig._reelSpinList;
         _themeRoot.gameObject.SetActive(true);
         ReelManagerView.instance.OnMachineLoad(_themeConfig, _reelsHolder);
+        OffScreenCameras.instance.InitForTheme(_themeConfig);
 
         _state = State.Idle;
         _uiManagerSlotMachine.gameObject.SetActive(true);
@@ -358,6 +359,7 @@ public class SlotMachine : MonoBehaviour
     public void ResetSymbolsAndPaylineForSpin()
     {
         PaylineController.instance.HidePaylines();
+        OffScreenCameras.instance.ResetForSpin();
         if (CreditBalance.instanceLastWin != null)
         {
             CreditBalance.instanceLastWin.Reset();

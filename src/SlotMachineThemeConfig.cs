@@ -68,6 +68,21 @@ public class SlotMachineThemeConfig : MonoBehaviour
     public GameObject _fxPaylinePrefab;
 
     /// <summary>
+    /// The frame drawn around a winning symbol's animation (one for tall symbols), in the paylines'
+    /// color or a color of the theme's own; none when the theme draws frames on its symbols itself.
+    /// </summary>
+    public FrameAnimation _fxSymbolFramePrefab;
+    public FrameAnimation _fxTallSymbolFramePrefab;
+    public bool _handleFrameOnSymbol;
+    public bool _useCustomPaylinesColor;
+    public Color _customPaylinesColor = Color.white;
+
+    /// <summary>
+    /// The reels holder moves while wins show, so the off-screen cameras follow their symbols.
+    /// </summary>
+    public bool _reelsHolderAnimates;
+
+    /// <summary>
     /// The theme's bonus game, a prefab with a MiniGameBase that a spin winning bonus plays starts
     /// (none: the theme has no bonus game), the name it goes by in the log, and the screen shown
     /// before it when the theme has one.

@@ -18,6 +18,18 @@ public class Symbol : MonoBehaviour
     public SymbolStatic _symbolStatic;
 
     /// <summary>
+    /// The animation an expanding symbol plays over its reel; per height (from 1), the animation of
+    /// a tall symbol of that height, when they differ from the one drawn for two.
+    /// </summary>
+    public SymbolAnimation _expandingSymbolAnimation;
+    public SymbolAnimation[] _dynamicHeightTallSymbols = new SymbolAnimation[0];
+
+    /// <summary>
+    /// Added to the depth of the off-screen camera that shows the symbol's animation (higher: drawn later).
+    /// </summary>
+    public float _offscreenCameraDepthOffset;
+
+    /// <summary>
     /// The group a value's name puts it in: "Hi_" symbols are high, "Mid" symbols mid.
     /// </summary>
     public static SymbolType GetSymbolType(SymbolValue value)

@@ -110,4 +110,73 @@ public class SymbolAnimation : MonoBehaviour
     {
         FCUtils.SafeSetStatus(_staticAnimationSR, true);
     }
+
+    /// <summary>
+    /// The camera an off-screen copy of the animation is seen through: the reels' camera, or the
+    /// symbols' one (a tall symbol reaching out of the reels' window).
+    /// </summary>
+    public enum UsedCamera
+    {
+        Reels,
+        Symbols,
+    }
+
+    [HideInInspector]
+    public UsedCamera _usedCamera;
+
+    /// <summary>
+    /// Played again from its start on each round of looping wins, not only on the first.
+    /// </summary>
+    public bool _rewindOnEachPulse;
+
+    /// <summary>
+    /// Plays the animation for the reel symbol's win: it shows in place of the still frame.
+    /// </summary>
+    public void Play(ReelSymbol reelSymbol, PaylineController.PaylineAnimationState state)
+    {
+        FCUtils.SafeSetStatus(_staticAnimationSR, false);
+    }
+
+    /// <summary>
+    /// The special animations play from their start over the art.
+    /// </summary>
+    public void PlaySpecialAnimation1(ReelSymbol reelSymbol, PaylineController.PaylineAnimationState state)
+    {
+        PlaySpecialAnimation1();
+        RewindChildren(_special1AnimatedChildren);
+    }
+
+    public void PlaySpecialAnimation2(ReelSymbol reelSymbol, PaylineController.PaylineAnimationState state, int reelId)
+    {
+        FCUtils.SafeSetStatus(_staticAnimationSR, false);
+        RewindChildren(_special2AnimatedChildren);
+    }
+
+    /// <summary>
+    /// The animation plays on the symbol's own cell (a piece of a tall symbol).
+    /// </summary>
+    public void PlaySmallAnim()
+    {
+        Play(null, null);
+    }
+
+    /// <summary>
+    /// Back to the start of the animation.
+    /// </summary>
+    public void Rewind()
+    {
+        FCUtils.RewindSkeletonAnimations(gameObject);
+    }
+
+    private static void RewindChildren(AnimChildren children)
+    {
+        if (children == null)
+        {
+            return;
+        }
+        foreach (Spine.Unity.SkeletonAnimation animation in children._animations)
+        {
+            FCUtils.RewindSkeletonAnimations(animation.gameObject);
+        }
+    }
 }

@@ -22,6 +22,30 @@ public class SymbolSpriteData
         _symbolValue = symbol != null ? symbol._value : SymbolValue.Blank;
     }
 
+    /// <summary>
+    /// The symbol's animation prefab; the symbol has one, whatever the variation asked for (-1: the
+    /// default).
+    /// </summary>
+    public SymbolAnimation GetAnimationPrefab(int variation)
+    {
+        return _symbol != null ? _symbol._symbolAnimation : null;
+    }
+
+    public SymbolAnimation _expandingSymbolAnimation
+    {
+        get { return _symbol != null ? _symbol._expandingSymbolAnimation : null; }
+    }
+
+    public SymbolAnimation[] _dynamicHeightTallSymbols
+    {
+        get { return _symbol != null ? _symbol._dynamicHeightTallSymbols : null; }
+    }
+
+    public float _offscreenCameraDepthOffset
+    {
+        get { return _symbol != null ? _symbol._offscreenCameraDepthOffset : 0f; }
+    }
+
     public void IncTallSymbolPosition()
     {
         _tallSymbolPosition++;

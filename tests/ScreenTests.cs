@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using Spine.Unity;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -16,20 +19,22 @@ namespace Game.Tests
             NewPlayer.Run(typeof(ScreenTests), nameof(Widescreen));
         }
 
-        static void EnterSMB1(string screen)
+        static GameServer.Server EnterSMB1(string screen)
         {
             Environment.SetEnvironmentVariable("GAME_SCREEN", screen);
-            try { NewPlayer.BootToLobby(); }
+            GameServer.Server server;
+            try { server = NewPlayer.BootToLobby(); }
             finally { Environment.SetEnvironmentVariable("GAME_SCREEN", null); }
             Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f));
             Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/SMB1");
             Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
             Player.Step(2);
+            return server;
         }
 
         static void Tablet()
         {
-            EnterSMB1("1024x768");
+            using GameServer.Server server = EnterSMB1("1024x768");
             Assert.False(Brain._widescreen);
             Assert.Equal(0.85f, Player.Find("Cameras/Root/top-bar(Clone)").transform.localScale.x, 3);
             Assert.Equal(1440f, ((RectTransform)Player.Find("bottom-bar(Clone)").transform).sizeDelta.x, 0);
@@ -43,11 +48,20 @@ namespace Game.Tests
             Assert.Null(Player.Find(Machine + "WideFrame"));
             float left = Player.Find(Machine + "BetDown").transform.position.x, right = Player.Find(Machine + "BetUp").transform.position.x;
             Assert.Equal((left + right) / 2f, Player.Find(Machine + "Bet").transform.position.x, 3);
+
+            // The theme's cameras: zoomed out, the reels' cameras and the off-screen offset moved down-left, wider 3D view.
+            CameraLocator cameras = CameraLocator.instance;
+            Assert.Equal(0.84f, cameras._zoomFactor, 3);
+            Assert.Equal(0.84f, cameras._reelsOverlay.ZoomFactor, 3);
+            Assert.Equal(new Vector3(512f - 33f, 384f - 43f, 0f), cameras._reels.transform.localPosition);
+            Assert.Equal(new Vector3(512f - 33f, 384f - 43f, 0f), OffScreenCameras.instance._camOffset);
+            Assert.Equal(40f, Camera3DController.instance._3DSceneAbove.fieldOfView, 3);
+            Assert.Equal(0.76f, Camera3DController.instance._3DAspectRatioAdjustment[0].localPosition.y, 3);
         }
 
         static void Widescreen()
         {
-            EnterSMB1("1920x1080");
+            using GameServer.Server server = EnterSMB1("1920x1080");
             Assert.True(Brain._widescreen);
             Assert.Equal(1f, Player.Find("Cameras/Root/top-bar(Clone)").transform.localScale.x);
             Assert.Equal(1920f, ((RectTransform)Player.Find("bottom-bar(Clone)").transform).sizeDelta.x);
@@ -57,6 +71,63 @@ namespace Game.Tests
             Assert.Equal(1f, spin.localScale.x);
             Assert.NotNull(Player.Find(Machine + "WideFrame"));
             Assert.Null(Player.Find(Machine + "TabletFrame"));
+            Assert.Equal(1f, CameraLocator.instance._zoomFactor);
+            Assert.Equal(new Vector3(512f, 384f, 0f), OffScreenCameras.instance._camOffset);
+            Assert.Equal(32f, Camera3DController.instance._3DSceneBelow.fieldOfView);
+        }
+
+        [Fact]
+        public void AWinPlacesAnOffScreenCameraOverEachWinningSymbolsCopyAndTheNextSpinPutsThemAway() { NewPlayer.Run(typeof(ScreenTests), nameof(WinCameras)); }
+
+        /// <summary>The symbol's copy is seen through its camera where the symbol itself is seen through the reels' camera.</summary>
+        static void AssertFramed(ReelSymbol symbol)
+        {
+            OffScreenCameras offscreen = OffScreenCameras.instance;
+            OffScreenCameras.CameraEntry camera = offscreen._cameras[offscreen._symbolPositionToCameraId[symbol._ReelId, symbol._SymbolVisibleId]];
+            Assert.True(camera._camera.gameObject.activeInHierarchy);
+            Assert.Same(symbol, camera._reelSymbol);
+            OffScreenCameras.SymbolEntry copy = offscreen.GetAnimations().Single(e => e._symbolValue == symbol._SymbolValue);
+            Assert.True(copy._animation.gameObject.activeInHierarchy);
+            Vector3 seen = copy._animation.transform.position - camera._t.position, onReels = symbol._SymbolRoot.position - CameraLocator.instance._reels.transform.position;
+            Assert.Equal(onReels.x, seen.x, 2);
+            Assert.Equal(onReels.y, seen.y, 2);
+            Assert.Equal(1750f, seen.z, 2);
+            Assert.Equal(3.5f + 0.01f * symbol._SymbolId, camera._unityCamera.depth, 3);
+        }
+
+        static void WinCameras()
+        {
+            using GameServer.Server server = EnterSMB1("1920x1080");
+            Brain.instance._rnd = new UnityRandom(51);
+            Player.Key(KeyCode.Space);
+            Player.Step(2);
+            Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 10f));
+            List<PaylineResult> wins = SlotMachine.instance._model._currentPaylineResults;
+            Assert.True(wins.Count > 1);
+            Player.Run(PaylineController.instance._paylineShowTime * wins.Count);
+
+            List<ReelSymbol> winning = wins.SelectMany(w => Enumerable.Range(0, w._count).Select(i => ReelManagerView.instance.GetSymbols(w._reelPositions[i])[w._symbolPositions[i]])).Distinct().ToList();
+            foreach (ReelSymbol symbol in winning) AssertFramed(symbol);
+            Assert.Equal(winning.Count, OffScreenCameras.instance._camerasRoot.GetComponentsInChildren<Camera>().Length);
+            // One copy per symbol, reused; it plays its animation in place of the still frame, framed in the theme's color but for scatters.
+            Assert.Equal(winning.Select(s => s._SymbolValue).Distinct().Count(), OffScreenCameras.instance.GetAnimations().Count);
+            foreach (OffScreenCameras.SymbolEntry copy in OffScreenCameras.instance.GetAnimations())
+            {
+                Assert.False(copy._animation._staticAnimationSR.gameObject.activeSelf);
+                Assert.Equal(copy._symbolValue != SymbolValue.Hi_Scatter, copy._frameAnimation != null);
+                if (copy._frameAnimation != null) Assert.Equal(new Color(1f, 0.8f, 0f), copy._frameAnimation.GetComponent<SpriteRenderer>().color);
+            }
+
+            // The reels holder moves: the cameras follow their symbols.
+            SlotMachine.instance._reelsHolder.position += new Vector3(30f, -20f, 0f);
+            Player.Step(2);
+            foreach (ReelSymbol symbol in winning) AssertFramed(symbol);
+
+            Player.Key(KeyCode.Space);
+            Player.Step(2);
+            Assert.True(SlotMachine.instance._isSpinning);
+            Assert.Empty(OffScreenCameras.instance._camerasRoot.GetComponentsInChildren<Camera>());
+            Assert.All(OffScreenCameras.instance.GetAnimations(), e => Assert.False(e._animation.gameObject.activeSelf));
         }
     }
 }

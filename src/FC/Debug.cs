@@ -36,6 +36,12 @@ namespace FC
 			UnityEngine.Debug.LogWarning(message);
 		}
 
+		public static void LogWarning(object message, UnityEngine.Object context)
+		{
+			Keep(message);
+			UnityEngine.Debug.LogWarning(message, context);
+		}
+
 		public static void LogWarningFormat(string format, params object[] args)
 		{
 			LogWarning(string.Format(format, args));
