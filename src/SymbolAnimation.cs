@@ -130,11 +130,17 @@ public class SymbolAnimation : MonoBehaviour
     public bool _rewindOnEachPulse;
 
     /// <summary>
-    /// Plays the animation for the reel symbol's win: it shows in place of the still frame.
+    /// Plays the animation for the reel symbol's win: it shows in place of the still frame (a skin
+    /// then picks its parts).
     /// </summary>
     public void Play(ReelSymbol reelSymbol, PaylineController.PaylineAnimationState state)
     {
         FCUtils.SafeSetStatus(_staticAnimationSR, false);
+        FCUtils.SafeSetStatus(_animatedGameObject, true);
+        if (OnPlay != null)
+        {
+            OnPlay(this, reelSymbol, state);
+        }
     }
 
     /// <summary>
@@ -143,13 +149,23 @@ public class SymbolAnimation : MonoBehaviour
     public void PlaySpecialAnimation1(ReelSymbol reelSymbol, PaylineController.PaylineAnimationState state)
     {
         PlaySpecialAnimation1();
+        FCUtils.SafeSetStatus(_specialAnimatedGameObject, true);
         RewindChildren(_special1AnimatedChildren);
+        if (OnPlaySpecial != null)
+        {
+            OnPlaySpecial(this, reelSymbol, state);
+        }
     }
 
     public void PlaySpecialAnimation2(ReelSymbol reelSymbol, PaylineController.PaylineAnimationState state, int reelId)
     {
         FCUtils.SafeSetStatus(_staticAnimationSR, false);
+        FCUtils.SafeSetStatus(_specialAnimatedGameObject2, true);
         RewindChildren(_special2AnimatedChildren);
+        if (OnPlaySpecial != null)
+        {
+            OnPlaySpecial(this, reelSymbol, state);
+        }
     }
 
     /// <summary>
@@ -157,7 +173,8 @@ public class SymbolAnimation : MonoBehaviour
     /// </summary>
     public void PlaySmallAnim()
     {
-        Play(null, null);
+        FCUtils.SafeSetStatus(_staticAnimationSR, false);
+        Rewind();
     }
 
     /// <summary>
@@ -166,6 +183,7 @@ public class SymbolAnimation : MonoBehaviour
     public void Rewind()
     {
         FCUtils.RewindSkeletonAnimations(gameObject);
+        FCUtils.RewindParticleSystems(gameObject);
     }
 
     private static void RewindChildren(AnimChildren children)
