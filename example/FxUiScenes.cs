@@ -32,6 +32,45 @@ namespace Example
             pulse._timeScale = 2f;
 
             if (id == "SMB") Skins(go);
+            if (id == "SMBFruit") FxBar(go, go.GetComponentInChildren<FillBar>(true));
+        }
+
+        /// <summary>
+        /// The fruit bar's effect bar: a glowing outline over the fill that grows with it, its right end and the
+        /// stars along it; the bar's icon outlined around its sprite at full intensity. The effect bar wakes before
+        /// the bar's view sets its first value (first in the theme, as the project's script order puts it).
+        /// </summary>
+        static void FxBar(GameObject theme, FillBar fill)
+        {
+            GameObject go = Ui("FxBar", theme.transform);
+            go.transform.SetAsFirstSibling();
+            go.SetActive(false);
+            FxProgressBar bar = go.AddComponent<FxProgressBar>();
+            bar._BarRightSide = Ui("RightSide", go.transform).transform;
+            bar._BarFillStars = Ui("Stars", go.transform).transform;
+            bar._RefBarImage = (RectTransform)Ui("Fill", go.transform, typeof(Image)).transform;
+            bar._RefBarImage.sizeDelta = new Vector2(0f, 20f);
+            bar._RefValue = Ui("Value", go.transform).transform;
+            bar._SpriteOutlineMaskGameObject = Ui("Outline", go.transform, typeof(Image));
+            bar._SpriteOutlineMaskGameObject.GetComponent<Image>().material = Outline(1.5f);
+            bar._maxValue = 600f;
+            bar._easeTime = 0.3f;
+            fill._useFxProgressBar = true;
+            fill._fxProgressBar = bar;
+            go.SetActive(true);
+
+            Image icon = Ui("Icon", fill.transform, typeof(Image)).GetComponent<Image>();
+            icon.sprite = Sprite.Create(new Texture2D(256, 256), new Rect(64f, 64f, 64f, 128f), new Vector2(0.5f, 0.5f));
+            icon.material = Outline(1f);
+            icon.gameObject.AddComponent<SpriteOutliner2>();
+            icon.gameObject.AddComponent<SpriteOutlineMask>()._SpriteOutlineMaskGameObject = icon.gameObject;
+        }
+
+        static Material Outline(float intensity)
+        {
+            Material material = new Material(Shader.Find("UI/SpriteOutline"));
+            material.SetFloat("_OutlineIntensity", intensity);
+            return material;
         }
 
         /// <summary>The spin button's glow, played by the button's tap.</summary>

@@ -62,6 +62,7 @@ namespace Example
                     string item = "  [" + member + ": " + v + "]";
                     if ((v is string || v is float || v is bool) && !shown.Contains(item)) shown += item;
                 }
+            if (t is RectTransform rect && rect.sizeDelta.x != 0f && t.GetComponent<UnityEngine.UI.Image>() != null) shown += "  [width: " + rect.sizeDelta.x.ToString("0.#") + "]";
             if (t.localScale.x != 1f) shown += "  [scale: " + t.localScale.x.ToString("0.00") + "]";
             MeshRenderer bulb = t.GetComponent<MeshRenderer>();
             MaterialPropertyBlock block = new MaterialPropertyBlock();

@@ -18,11 +18,20 @@ public class FillBar : MonoBehaviour
 	/// </summary>
 	public bool _useFxProgressBar;
 
+	/// <summary>
+	/// The effect bar shown over the plain fill when _useFxProgressBar is set.
+	/// </summary>
+	public FxProgressBar _fxProgressBar;
+
 	public GameObject _fillFx;
 
 	public void SetValue(float value, bool immediate = true)
 	{
 		_progress.SetValue(value, immediate);
+		if (_useFxProgressBar && _fxProgressBar != null)
+		{
+			_fxProgressBar.SetValue(value, immediate);
+		}
 	}
 
 	public void ShowBarFillFX(bool show = true)
