@@ -129,5 +129,40 @@ namespace Game.Tests
             Assert.Empty(OffScreenCameras.instance._camerasRoot.GetComponentsInChildren<Camera>());
             Assert.All(OffScreenCameras.instance.GetAnimations(), e => Assert.False(e._animation.gameObject.activeSelf));
         }
-    }
+            [Fact]
+        public void ACopyRestartsOnTheFirstRoundOnlyUnlessItRewindsEachAndCellsOutOfViewShareTheEdgeCamera() { NewPlayer.Run(typeof(ScreenTests), nameof(PulsesAndCameraMap)); }
+
+        static void PulsesAndCameraMap()
+        {
+            using GameServer.Server server = EnterSMB1("1920x1080");
+            OffScreenCameras offscreen = OffScreenCameras.instance;
+            ReelSymbol above = ReelManagerView.instance.GetSymbols(1, true)[0];
+            Assert.Equal(-1, above._SymbolVisibleId);
+            offscreen.PlayAnimation(above, OffScreenCameras.AnimationSource.Normal, new PaylineController.PaylineAnimationState());
+            Assert.Same(above, offscreen._cameras[offscreen._symbolPositionToCameraId[1, 0]]._reelSymbol);
+
+            SymbolAnimation copy = offscreen.GetAnimations().Single()._animation;
+            Spine.TrackEntry track = copy.GetComponentInChildren<SkeletonAnimation>().state.GetCurrent(0);
+            Func<int, float> pulse = n =>
+            {
+                Player.Run(0.5f);
+                offscreen.PlayAnimation(above, OffScreenCameras.AnimationSource.Normal, new PaylineController.PaylineAnimationState { _pulseNumber = n });
+                return track.TrackTime;
+            };
+            Assert.True(pulse(1) >= 0.5f);
+            Assert.Equal(0f, pulse(0));
+            copy._rewindOnEachPulse = true;
+            Assert.Equal(0f, pulse(1));
+            Assert.Single(offscreen.GetAnimations());
+
+            // Reels showing 3, 4 and 3 symbols: cameras 0-2, 3-6 and 7-9, one per cell in view.
+            SlotMachineThemeConfig config = new GameObject("Uneven").AddComponent<SlotMachineThemeConfig>();
+            config._reelsConfig = config.gameObject.AddComponent<ReelsConfig>();
+            config._reelsConfig._NumReels = 3;
+            config._reelsConfig._Reels = new[] { new ReelsConfig.Reel(), new ReelsConfig.Reel { _numSymbolsVisible = 4 }, new ReelsConfig.Reel() };
+            offscreen.InitForTheme(config);
+            Assert.Equal(10, offscreen._cameras.Length);
+            Assert.Equal(new[] { 3, 6, 7 }, new[] { offscreen._symbolPositionToCameraId[1, 0], offscreen._symbolPositionToCameraId[1, 3], offscreen._symbolPositionToCameraId[2, 0] });
+        }
+}
 }
