@@ -64,6 +64,8 @@ namespace Example
                 }
             if (t is RectTransform rect && rect.sizeDelta.x != 0f && t.GetComponent<UnityEngine.UI.Image>() != null) shown += "  [width: " + rect.sizeDelta.x.ToString("0.#") + "]";
             if (t.localScale.x != 1f) shown += "  [scale: " + t.localScale.x.ToString("0.00") + "]";
+            tk2dCamera camera = t.GetComponent<tk2dCamera>();
+            if (camera != null) shown += "  [at: " + t.position.x.ToString("0.#") + ", " + t.position.y.ToString("0.#") + "  zoom: " + camera.ZoomFactor.ToString("0.00") + "]";
             MeshRenderer bulb = t.GetComponent<MeshRenderer>();
             MaterialPropertyBlock block = new MaterialPropertyBlock();
             if (bulb != null) bulb.GetPropertyBlock(block);
