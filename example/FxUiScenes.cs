@@ -93,7 +93,12 @@ namespace Example
             {
                 new SymbolAnimationSkinOverrides.SkinSettings { _symbol = SymbolValue.Mid7, _name = "AiAi" },
                 new SymbolAnimationSkinOverrides.SkinSettings { _symbol = SymbolValue.Mid6, _name = "MeeMee_Star" },
+                new SymbolAnimationSkinOverrides.SkinSettings { _symbol = SymbolValue.Hi_Special1, _name = "Green" },
             };
+            // The banana's still art in the skin's colour.
+            SkinnedArtProvider banana = go.transform.Find("Symbols/Hi_Special1/Art").gameObject.AddComponent<SkinnedArtProvider>();
+            banana._symbol = SymbolValue.Hi_Special1;
+            banana._parts = new[] { Part("Yellow"), Part("Green") };
             foreach (SymbolValue value in new[] { SymbolValue.Mid7, SymbolValue.Mid6 })
             {
                 Symbol symbol = go.transform.Find("Symbols/" + value).GetComponent<Symbol>();
@@ -104,6 +109,13 @@ namespace Example
                 SMBCustomSymbolAnimationSkin skin = art.AddComponent<SMBCustomSymbolAnimationSkin>();
                 skin._animationGroups = new[] { Group(art, "AiAi"), Group(art, "MeeMee") };
             }
+        }
+
+        static SkinnedArtProvider.NamedColoredPart Part(string color)
+        {
+            Sprite sprite = Sprite.Create(new Texture2D(64, 64), new Rect(0f, 0f, 64f, 64f), new Vector2(0.5f, 0.5f));
+            sprite.name = "banana-" + color.ToLowerInvariant();
+            return new SkinnedArtProvider.NamedColoredPart { _color = color, _sprite = sprite };
         }
 
         /// <summary>A monkey's art: still and animated, normal and star (hero).</summary>
@@ -119,6 +131,7 @@ namespace Example
                 _animation = Child(root, "Animated"),
                 _heroStatic = Child(root, "StarStill").AddComponent<SpriteRenderer>(),
                 _heroAnimation = Child(root, "StarAnimated"),
+                _specialAnimation = Child(root, "Special"),
             };
             foreach (Transform part in root.transform) part.gameObject.SetActive(false);
             return group;

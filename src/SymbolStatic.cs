@@ -6,4 +6,18 @@ using UnityEngine;
 public class SymbolStatic : MonoBehaviour
 {
     public Sprite _normalSprite;
+
+    /// <summary>
+    /// An art provider beside it (the part of the theme's skin for the symbol) gives the sprite,
+    /// when it has one.
+    /// </summary>
+    void Awake()
+    {
+        SymbolArtProvider provider = GetComponent<SymbolArtProvider>();
+        Sprite sprite = provider != null ? provider.GetNormalSprite() : null;
+        if (sprite != null)
+        {
+            _normalSprite = sprite;
+        }
+    }
 }

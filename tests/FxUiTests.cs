@@ -34,6 +34,9 @@ namespace Game.Tests
             using GameServer.Server server = EnterSmb();
             Transform theme = SymbolAnimationSkinOverrides.instance.transform;
 
+            // The banana's still art is the part in the colour of its skin.
+            Assert.Equal("banana-green", theme.Find("Symbols/Hi_Special1/Art").GetComponent<SymbolStatic>()._normalSprite.name);
+
             // Two bulbs of eight lit, four apart; the pair steps one bulb on at a time, all the way round.
             MeshRenderer[] bulbs = theme.Find("Marquee").GetComponentsInChildren<MeshRenderer>();
             int head = Lit(bulbs)[0], steps = 0;
