@@ -1,4 +1,4 @@
-using System;
+using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
@@ -11,20 +11,50 @@ public class DownloadAnimationControllerBase : MonoBehaviour
 	/// <summary>
 	/// Download progress in percent.
 	/// </summary>
-	public int progress { get; set; }
+	public int progress
+	{
+		get { return _progress; }
+		set
+		{
+			_progress = value;
+			SetText(value + "%");
+		}
+	}
+	private int _progress;
 
+	/// <summary>
+	/// The status shown over the tile: the progress, the unlock or the error.
+	/// </summary>
+	public TextBoxProxy _text;
+
+	/// <summary>
+	/// The tile was just unlocked: the status says so with a pulse.
+	/// </summary>
 	public virtual void AnimateOnUnlock()
 	{
-		throw new NotImplementedException();
+		SetText("UNLOCKED!");
+		transform.DOPunchScale(Vector3.one * 0.2f, 0.5f);
 	}
 
+	/// <summary>
+	/// The animation goes: its tweens stop.
+	/// </summary>
 	public virtual void OnHide()
 	{
-		throw new NotImplementedException();
+		DOTween.Kill(transform);
 	}
 
 	public virtual void ShowError(string message)
 	{
-		throw new NotImplementedException();
+		FC.Debug.LogWarning("DownloadAnimationControllerBase.ShowError: " + (_parentTile != null ? _parentTile.name + ": " : string.Empty) + message);
+		SetText(message);
+	}
+
+	void SetText(string text)
+	{
+		if (_text != null)
+		{
+			_text.text = text;
+		}
 	}
 }

@@ -16,6 +16,7 @@ public class DownloadManager : MonoBehaviour
     const string DOWNLOAD_FOLDER = "downloads";
     const string THEME_FOLDER = "themes";
     const string PROMO_FOLDER = "promos";
+    const string LOBBY_CARD_FOLDER = "lobbycards";
 
     static DownloadManager _instance;
 
@@ -87,9 +88,13 @@ public class DownloadManager : MonoBehaviour
         Download(ThemeFilename(themeId), themeId, source, callbacks, flags);
     }
 
+    /// <summary>
+    /// A theme's lobby card bundle: lobbycards/&lt;theme id, lower case&gt;. Cards download in the
+    /// order asked, ahead of the background downloads, whatever their priority.
+    /// </summary>
     public void DownloadLobbyCard(string themeId, DownloadRequestSource source = DownloadRequestSource.ThemeSelector, DownloadRequestCallbackGroup callbacks = null, int priority = 0)
     {
-        throw new NotImplementedException();
+        Download(LOBBY_CARD_FOLDER + "/" + themeId.ToLower(), themeId, source, callbacks, 0);
     }
 
     /// <summary>

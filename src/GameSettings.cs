@@ -189,8 +189,11 @@ public class GameSettings : MonoBehaviour
 		return null;
 	}
 
+	/// <summary>
+	/// The lobby theme with the id; null when the lobby has none.
+	/// </summary>
 	public SlotMachineLobbyConfig GetThemeLobbyConfig(string themeId)
 	{
-		throw new NotImplementedException();
+		return Array.Find(_lobbyThemes, theme => theme != null && theme._id == themeId);
 	}
 }

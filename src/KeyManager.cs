@@ -18,14 +18,39 @@ public class KeyManager : MonoBehaviour
 		FC.Debug.Log("KeyManager.AddKeys: " + amount + ", now " + _keys);
 	}
 
+	/// <summary>
+	/// The keys that unlock the theme: its settings' key cost; 0 for a theme that needs no keys.
+	/// </summary>
 	public int NextMachineUnlockKeyCost(string themeId)
 	{
-		throw new NotImplementedException();
+		ThemeSpecificSettings settings = GameSettings.instance.GetThemeSettings(themeId);
+		return settings != null && settings.RequiresKeys() ? settings._keyCost : 0;
 	}
 
 	/// <summary>
-	/// Unlocks, in lobby order, every level-locked theme the player's level now reaches; newTheme
-	/// is the first whose unlock level is the level just reached, null when none is.
+	/// Spends the theme's key cost and unlocks it; false (nothing spent) when the keys are short or
+	/// the theme is already unlocked.
+	/// </summary>
+	public bool UnlockMachineWithKeys(string themeId)
+	{
+		PersistedData data = DataPersister.instance._data;
+		int cost = NextMachineUnlockKeyCost(themeId);
+		if (cost > _keys || data.IsMachineUnlocked(themeId))
+		{
+			FC.Debug.Log("KeyManager.UnlockMachineWithKeys: " + themeId + " not unlocked, keys " + _keys + " of " + cost);
+			return false;
+		}
+
+		data.numKeys -= cost;
+		data.unlockedMachines.Add(themeId);
+		FC.Debug.Log("KeyManager.UnlockMachineWithKeys: " + themeId + " for " + cost + " keys, " + _keys + " left");
+		return true;
+	}
+
+	/// <summary>
+	/// Unlocks, in lobby order, every theme locked by level alone that the player's level now
+	/// reaches (those that require keys are bought with keys); newTheme is the first whose unlock
+	/// level is the level just reached, null when none is.
 	/// </summary>
 	public void UnlockThemesOnLevelUp(out SlotMachineLobbyConfig newTheme)
 	{
@@ -33,7 +58,7 @@ public class KeyManager : MonoBehaviour
 		PersistedData data = DataPersister.instance._data;
 		foreach (ThemeSpecificSettings settings in GameSettings.instance._themeSpecificSettings)
 		{
-			if (!settings.RequiresLevel() || settings._unlockLevel > data.xpLevel || data.unlockedMachines.Contains(settings._theme._id))
+			if (!settings.RequiresLevel() || settings.RequiresKeys() || settings._unlockLevel > data.xpLevel || data.unlockedMachines.Contains(settings._theme._id))
 			{
 				continue;
 			}

@@ -23,6 +23,21 @@ public class KeyManagerUI : MonoBehaviour
 		instance = this;
 	}
 
+	void Start()
+	{
+		DataPersister.instance.AddOnDataLoadedCallback(OnDataLoaded);
+	}
+
+	void OnDestroy()
+	{
+		DataPersister.instance.RemoveOnDataLoadedCallback(OnDataLoaded);
+	}
+
+	void OnDataLoaded(PersistedData data)
+	{
+		SetKeys(data.numKeys);
+	}
+
 	/// <summary>
 	/// The keys fly from one point to the other, each for the duration; onComplete runs when the
 	/// last has arrived.
@@ -45,8 +60,39 @@ public class KeyManagerUI : MonoBehaviour
 		_keysText.text = keys.ToString("N0");
 	}
 
+	/// <summary>
+	/// The unlock-with-keys window for a locked tile: with the keys, it offers to spend them and
+	/// the tile unlocks and opens its machine; without, it tells how many keys are missing.
+	/// </summary>
 	public void ShowWindow(string themeId, int keyCost, bool hasKeys, UITileNew tile)
 	{
-		throw new NotImplementedException();
+		string name = tile._theme._name;
+		int keys = Brain.instance._keyManager._keys;
+		FC.Debug.Log("KeyManagerUI.ShowWindow: " + themeId + " costs " + keyCost + ", keys " + keys);
+		if (hasKeys)
+		{
+			UiManager.instance.ShowGenericDialog("Unlock " + name,
+				string.Format("Unlock {0} for {1} {2}? You have {3}.", name, keyCost, keyCost == 1 ? "key" : "keys", keys),
+				() => Unlock(themeId, tile), "Unlock", "Cancel", true);
+		}
+		else
+		{
+			UiManager.instance.ShowGenericDialog("More Keys Needed",
+				string.Format("{0} needs {1} {2}. You have {3}: win keys in bonus games and chests!", name, keyCost, keyCost == 1 ? "key" : "keys", keys),
+				null, "OK", string.Empty, true);
+		}
+	}
+
+	void Unlock(string themeId, UITileNew tile)
+	{
+		if (!Brain.instance._keyManager.UnlockMachineWithKeys(themeId))
+		{
+			return;
+		}
+
+		SetKeys(Brain.instance._keyManager._keys);
+		// Every tile's lock and tag follow the keys left; the unlocked tile then opens its machine.
+		UILobby.instance.ResetTags();
+		tile.OnUnlock();
 	}
 }

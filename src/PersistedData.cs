@@ -44,6 +44,7 @@ public class PersistedData : PersistedDataSaveFile
 	public List<string> startThemes;
 	public string uaTheme;
 	public Dictionary<string, int[]> themeSpins;
+	public Dictionary<string, double> highestWinForTheme;
 
 	// quests
 	public Dictionary<string, ObscuredDouble> questProgress;
@@ -83,7 +84,7 @@ public class PersistedData : PersistedDataSaveFile
 
 	/// <summary>
 	/// A new player's save: level 1 with the starting coins of the game settings, sound and music
-	/// on, the first theme unlocked, and empty progress. The guid stays empty: the server gives
+	/// on, the first theme and those open at level 1 by level alone unlocked, and empty progress. The guid stays empty: the server gives
 	/// it with the answer to the first save (saves are not written to disk until then).
 	/// </summary>
 	public static PersistedData SetupNewData()
@@ -102,6 +103,13 @@ public class PersistedData : PersistedDataSaveFile
 		if (firstTheme.IsNotEmpty())
 		{
 			data.unlockedMachines.Add(firstTheme);
+		}
+		foreach (ThemeSpecificSettings settings in GameSettings.instance._themeSpecificSettings)
+		{
+			if (settings.RequiresLevel() && !settings.RequiresKeys() && settings._unlockLevel <= data.xpLevel)
+			{
+				data.unlockedMachines.Add(settings._theme._id);
+			}
 		}
 
 		data.questProgress = new Dictionary<string, ObscuredDouble>();

@@ -182,6 +182,36 @@ public class SlotMachine : MonoBehaviour
         StartCoroutine(Intro());
     }
 
+    /// <summary>
+    /// Leaves the theme's machine: what holds on to it lets go first (OnBeforeDisable, OnUnloadUi),
+    /// then the theme's objects and reels go and the machine's UI hides, until the next LoadTheme.
+    /// </summary>
+    public void UnloadTheme()
+    {
+        FC.Debug.Log("SlotMachine.UnloadTheme: " + _themeId);
+        SetAutoSpin(false);
+        if (OnBeforeDisable != null)
+        {
+            OnBeforeDisable();
+        }
+        if (OnUnloadUi != null)
+        {
+            OnUnloadUi(_uiManagerSlotMachine);
+        }
+
+        foreach (Transform child in _themeRoot)
+        {
+            Destroy(child.gameObject);
+        }
+        foreach (Transform child in _reelsHolder)
+        {
+            Destroy(child.gameObject);
+        }
+        _themeRoot.gameObject.SetActive(false);
+        _uiManagerSlotMachine.gameObject.SetActive(false);
+        _state = State.Idle;
+    }
+
     IEnumerator Intro()
     {
         yield return null;
@@ -458,6 +488,8 @@ public class SlotMachine : MonoBehaviour
             {
                 Brain.instance._credits.AddCredits(_pendingPayout, true, CreditBalanceModel.Giver.SlotMachineWin);
             }
+            // The theme's mastery follows its highest win.
+            MasteryStarsModel.CheckForMasteryStars(_pendingPayout, _themeId);
             _pendingPayout = 0d;
             if (OnPayout != null)
             {

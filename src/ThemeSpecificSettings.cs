@@ -11,6 +11,10 @@ public class ThemeSpecificSettings
 	public int _unlockLevel;
 	public bool _requiresLevel;
 	public bool _requiresKeys;
+	/// <summary>
+	/// The keys that unlock the theme when it requires keys.
+	/// </summary>
+	public int _keyCost;
 
 	public bool RequiresLevel()
 	{

@@ -5,6 +5,7 @@ public enum TrackingEventCategory
 	collect,
 	debug,
 	dialog,
+	feature,
 	ftue,
 	purchase,
 	session,

@@ -8,6 +8,7 @@ public enum TrackingEventType
 	level_up,
 	load_theme,
 	lobby,
+	mastery_stars,
 	promo,
 	trophy_cards,
 }

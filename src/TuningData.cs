@@ -92,6 +92,11 @@ public class TuningData
     /// <summary>Coins of one loyalty store reward.</summary>
     public double _lsr;
 
+    /// <summary>
+    /// Mastery stars: "level,win" pairs, a level's stars in order, the levels in order.
+    /// </summary>
+    public string _masteryStarsData = string.Empty;
+
     public double GetLoyaltyStarsAmount()
     {
         return _lsr;

@@ -165,9 +165,60 @@ public class UiManager : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The screen the player goes back to, as those who send the player there set it.
+	/// </summary>
+	[HideInInspector]
+	public UiState _lastState;
+
+	public static bool IsInLobby()
+	{
+		return instance != null && instance._state == UiState.Lobby;
+	}
+
+	/// <summary>
+	/// Back to the lobby from a machine: the machine lets go of its theme (unless told to keep it),
+	/// the lobby and its bottom bar come back with the lobby music, and, unless instant, the
+	/// visible tiles slide in as after loading. Refused while the reels turn or a bonus game runs.
+	/// </summary>
 	public void ShowLobby(bool unloadSlotMachine = true, bool instant = false)
 	{
-		throw new NotImplementedException();
+		SlotMachine machine = SlotMachine.instance;
+		if (InSlotMachine && machine != null && (machine.IsSpinningOrEndOfSpin || machine._inBonusGame))
+		{
+			FC.Debug.Log("UiManager.ShowLobby: the machine is busy");
+			return;
+		}
+
+		FC.Debug.Log("UiManager.ShowLobby" + (instant ? " (instant)" : string.Empty));
+		if (InSlotMachine && unloadSlotMachine && machine != null)
+		{
+			machine.UnloadTheme();
+		}
+
+		_state = UiState.Lobby;
+		_parentState = UiState.Lobby;
+
+		UILobby lobby = UILobby.instance;
+		lobby.Show();
+		if (LobbyBottomBar.instance != null)
+		{
+			LobbyBottomBar.instance.Show();
+		}
+
+		if (!instant && !GameSettings.instance._useInfiniteLobby && !GameSettings.instance._lobby._noSlideInOnLoad && lobby._tiles.Count > 0)
+		{
+			_enteringLobbyAnimationsPlaying = true;
+			lobby.GetVisibleTilesForSlideIn();
+			lobby._tileSlideCor = lobby.StartCoroutine(lobby.SlideInVisibleTiles());
+		}
+
+		PlayFirstMusic();
+		if (_onLobbyShow != null)
+		{
+			_onLobbyShow();
+		}
+		SetUiButtonsToProperStatus();
 	}
 
 	/// <summary>

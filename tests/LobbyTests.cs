@@ -1,0 +1,144 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class LobbyTests
+    {
+        const string Tiles = "Canvas/tiled-lobby(Clone)/Scroll/Tiles/";
+        const string Windows = "Cameras/Root/ui-manager(Clone)/Windows/";
+
+        static GameServer.Server Lobby()
+        {
+            GameServer.Server server = NewPlayer.BootToLobby();
+            Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f));
+            Player.Step(2);
+            return server;
+        }
+
+        static string Text(string path) { return Player.Find(path).GetComponent<TextBoxProxy>().text; }
+
+        static bool Enter(string theme)
+        {
+            Player.Tap(Tiles + theme);
+            return NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null && SlotMachine.instance._themeId == theme && UiManager.instance.InSlotMachine, 5f);
+        }
+
+        static void Back()
+        {
+            if (!DebugButtonsHandler._visibleHud) { Player.Key(KeyCode.Escape); Player.Step(2); }
+            Player.Key(KeyCode.Escape);
+            Player.Run(1f);
+        }
+
+        [Fact]
+        public void TilesShowTheirLocksAndStarsAnOpenTileLoadsItsMachineAndBackReturnsToTheLobby() { NewPlayer.Run(typeof(LobbyTests), nameof(Job)); }
+
+        static void Job()
+        {
+            using GameServer.Server server = Lobby();
+            Assert.Null(Player.Find(Tiles + "Sonic/AnimationRoot/tag-UnlockLevel(Clone)"));
+            Assert.Equal("Bronze", Text(Tiles + "Sonic/AnimationRoot/mastery-stars(Clone)/Level"));
+            Assert.Equal("Unlock at Level 3", Text(Tiles + "Fortune/AnimationRoot/tag-UnlockLevel(Clone)/Text"));
+            Assert.NotNull(Player.Find(Tiles + "Vault/AnimationRoot/tag-NeedsMoreKeys(Clone)"));
+
+            Assert.True(Enter("SMB1"));
+            Assert.Null(Player.Find("Canvas/tiled-lobby(Clone)"));
+            Back();
+            Assert.True(UiManager.IsInLobby());
+            Assert.NotNull(Player.Find(Tiles + "SMB1/AnimationRoot/lobbycard-smb1(Clone)"));
+            Assert.Equal(0, SlotMachine.instance._themeRoot.childCount);
+            Assert.Null(Player.Find("Cameras/Root/slot-machine(Clone)/UI"));
+
+            Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby(), 5f));
+            Assert.True(Enter("Sonic"));
+            Assert.Single(SlotMachine.instance._themeRoot.Cast<Transform>());
+        }
+
+        [Fact]
+        public void ALevelLockHoldsUntilTheLevelAndAKeyLockOpensForItsKeysThroughTheDialog() { NewPlayer.Run(typeof(LobbyTests), nameof(Locks)); }
+
+        static void Locks()
+        {
+            using GameServer.Server server = Lobby();
+            Player.Tap(Tiles + "Fortune");
+            Player.Run(1f);
+            Assert.False(UiManager.instance.InSlotMachine);
+            Assert.False(WindowManager.instance.IsShowingWindow());
+
+            // Level 3 reached: the level-only theme opens and is the new one; the key theme does not.
+            DataPersister.instance._data.xpLevel = 3;
+            Brain.instance._keyManager.UnlockThemesOnLevelUp(out SlotMachineLobbyConfig newTheme);
+            Assert.Equal("Fortune", newTheme._id);
+            Assert.False(DataPersister.instance._data.IsMachineUnlocked("Vault"));
+            UILobby.instance.ResetTags();
+            Player.Step();
+            Assert.Null(Player.Find(Tiles + "Fortune/AnimationRoot/tag-UnlockLevel(Clone)"));
+
+            // Short of keys: the dialog says so and nothing is spent.
+            Brain.instance._keyManager.AddKeys(2);
+            Player.Tap(Tiles + "Vault");
+            Player.Run(1f);
+            Assert.Equal("More Keys Needed", Text(Windows + "generic-dialog(Clone)/Title"));
+            Assert.Equal("Vault needs 3 keys. You have 2: win keys in bonus games and chests!", Text(Windows + "generic-dialog(Clone)/Body"));
+            Player.Tap(Windows + "generic-dialog(Clone)/Yes");
+            Player.Run(1f);
+            Assert.Equal(2, (int)DataPersister.instance._data.numKeys);
+            Assert.False(DataPersister.instance._data.IsMachineUnlocked("Vault"));
+
+            // Enough keys: Cancel keeps them, Unlock spends them and the machine opens.
+            Brain.instance._keyManager.AddKeys(2);
+            UILobby.instance.ResetTags();
+            Player.Step();
+            Assert.NotNull(Player.Find(Tiles + "Vault/AnimationRoot/tag-UnlockNow(Clone)"));
+            Player.Tap(Tiles + "Vault");
+            Player.Run(1f);
+            Assert.Equal("Unlock Vault for 3 keys? You have 4.", Text(Windows + "generic-dialog(Clone)/Body"));
+            Player.Tap(Windows + "generic-dialog(Clone)/No");
+            Player.Run(1f);
+            Assert.Equal(4, (int)DataPersister.instance._data.numKeys);
+            Player.Tap(Tiles + "Vault");
+            Player.Run(1f);
+            Player.Tap(Windows + "generic-dialog(Clone)/Yes");
+            Assert.True(NewPlayer.RunUntil(() => UiManager.instance.InSlotMachine && SlotMachine.instance._themeId == "Vault", 5f));
+            Assert.Equal(1, (int)DataPersister.instance._data.numKeys);
+            Assert.Equal("1", Text("Cameras/Root/top-bar(Clone)/Keys/Text"));
+            Assert.True(DataPersister.instance._data.IsMachineUnlocked("Vault"));
+        }
+
+        [Fact]
+        public void BackWaitsForTheSpinsEndAndTheStarsFollowTheThemesHighestWin() { NewPlayer.Run(typeof(LobbyTests), nameof(BackAndStars)); }
+
+        static void BackAndStars()
+        {
+            using GameServer.Server server = Lobby();
+            Assert.True(Enter("SMB2"));
+            Player.Step(2);
+            Player.Tap("Cameras/Root/slot-machine(Clone)/UI/Spin");
+            Player.Step(2);
+            Assert.True(SlotMachine.instance.IsSpinningOrEndOfSpin);
+            Back();
+            Assert.True(UiManager.instance.InSlotMachine);
+            Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 10f));
+
+            // The spin's win is the theme's highest; stars count the thresholds it reached in its level,
+            // and a lower win changes nothing.
+            Assert.Equal(SlotMachine.instance._model._currentSpinResultSummary._totalPayout, MasteryStarsModel.GetHighestWinForTheme("SMB2"));
+            MasteryStarsModel.CheckForMasteryStars(1200, "SMB");
+            Assert.False(MasteryStarsModel.CheckForMasteryStars(900, "SMB"));
+            Assert.Equal(1200, MasteryStarsModel.GetHighestWinForTheme("SMB"));
+            Assert.True(MasteryStarsModel.CheckForMasteryStars(6000, "SMB"));
+            Assert.Equal("Silver", MasteryStarsModel.GetLevelName(MasteryStarsModel.GetLevelForTheme("SMB")));
+            Assert.Equal(0, MasteryStarsModel.GetStarsInLevelForTheme("SMB"));
+            MasteryStarsModel.CheckForMasteryStars(60000, "SMB3");
+
+            Back();
+            Assert.True(UiManager.IsInLobby());
+            Assert.Equal("Silver", Text(Tiles + "SMB/AnimationRoot/mastery-stars(Clone)/Level"));
+            Assert.Equal(new[] { true, true, false }, Enumerable.Range(1, 3).Select(i => Player.Find(Tiles + "SMB3/AnimationRoot/mastery-stars(Clone)/Star" + i) != null));
+            Assert.Null(Player.Find(Tiles + "SMB/AnimationRoot/mastery-stars(Clone)/Star1"));
+        }
+    }
+}
