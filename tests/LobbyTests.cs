@@ -116,6 +116,12 @@ namespace Game.Tests
             using GameServer.Server server = Lobby();
             Assert.True(Enter("SMB2"));
             Player.Step(2);
+            DebugButtonsHandler.instance.ForceCustom(() =>
+            {
+                SlotMachineModel model = SlotMachine.instance._model;
+                SpinResultSummary spin = model._currentSpinResultSummary;
+                return spin._totalPayout > 0 && spin._totalPayout < model.bigWinAmount && spin._freeSpins == 0;
+            }, true);
             Player.Tap("Cameras/Root/slot-machine(Clone)/UI/Spin");
             Player.Step(2);
             Assert.True(SlotMachine.instance.IsSpinningOrEndOfSpin);
