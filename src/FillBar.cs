@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// A bar filled by a 0..1 fraction, the spot things fly to on it, and the effect shown while it is
-/// full.
+/// full (a bar set below full puts it out).
 /// </summary>
 public class FillBar : MonoBehaviour
 {
@@ -31,6 +31,10 @@ public class FillBar : MonoBehaviour
 		if (_useFxProgressBar && _fxProgressBar != null)
 		{
 			_fxProgressBar.SetValue(value, immediate);
+		}
+		if (value < 1f)
+		{
+			ShowBarFillFX(false);
 		}
 	}
 

@@ -77,7 +77,7 @@ namespace Game.Tests
                 if (summary.WonBonusGame())
                 {
                     creditsAtTrigger = credits + gained;
-                    Assert.Equal(0, summary._minigamePaylines.Count);
+                    Assert.Empty(summary._minigamePaylines);
                     Assert.True(NewPlayer.RunUntil(() => DownloadingAndErrorDialog.GetInstance(DownloadingAndErrorDialog.DialogState.Info) != null, 20f));
                     Assert.Equal(0d, cbp._credits);
                     Assert.Equal("0", DataPersister.instance._data.genericKeyValueCollection._values[CustomBonusPoints.CREDITS_KEY]);
@@ -106,11 +106,13 @@ namespace Game.Tests
             SlotMachineModel model = SlotMachine.instance._model;
             CustomBonusFromSymbols mechanics = model.GetCustomMechanics<CustomBonusFromSymbols>();
             CreditBalance panel = UnityEngine.Object.FindObjectOfType<BonusPanel>()._amount;
-            RectTransform fill = UnityEngine.Object.FindObjectOfType<FillBar>()._progress._fill;
+            FillBar bar = UnityEngine.Object.FindObjectOfType<FillBar>();
+            RectTransform fill = bar._progress._fill;
             GenericKeyValueCollection saved = DataPersister.instance._data.genericKeyValueCollection;
 
             double won = -1, pot = 0;
-            for (int seed = 1; seed < 30 && won < 0; seed++)
+            bool afterBonus = false;
+            for (int seed = 1; seed < 40 && !afterBonus; seed++)
             {
                 double amount = mechanics._bonusAmount;
                 float progress = mechanics._progressPercent;
@@ -131,6 +133,7 @@ namespace Game.Tests
                     pot = mechanics._bonusAmount;
                     Assert.True(NewPlayer.RunUntil(() => panel._textBox.text == pot.ToString("N0"), 20f));
                     Assert.Equal(600f, fill.sizeDelta.x);
+                    Assert.True(bar._fillFx.activeSelf);
                     Assert.True(NewPlayer.RunUntil(() => DownloadingAndErrorDialog.GetInstance(DownloadingAndErrorDialog.DialogState.Info) != null, 20f));
                     Assert.Equal(0d, mechanics._bonusAmount);
                     Assert.Equal("0", saved._values[CustomBonusFromSymbols.AMOUNT_KEY]);
@@ -143,6 +146,8 @@ namespace Game.Tests
                 {
                     Assert.Equal(mechanics._progressPercent * 600f, fill.sizeDelta.x, 2);
                     Assert.Equal(mechanics._bonusAmount.ToString("N0"), panel._textBox.text);
+                    Assert.False(bar._fillFx.activeSelf);
+                    afterBonus = won >= 0;
                 }
                 // The symbols that flew to the bar are back on their reels.
                 Assert.All(Enumerable.Range(0, board.Length), r => Assert.All(ReelManagerView.instance.GetSymbols(r), s => Assert.True(s._SymbolRoot.gameObject.activeSelf)));
