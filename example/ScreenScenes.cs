@@ -96,7 +96,7 @@ namespace Example
         }
 
         /// <summary>
-        /// SMB1's machine: 3D scene cameras fitted to the screen, animated symbols (a still frame and a
+        /// SMB1's machine: 3D scene cameras fitted to the screen (one aiming at the reels), animated symbols (a still frame and a
         /// looping Spine animation) and a frame around winning symbols in the theme's payline color.
         /// </summary>
         public static void Theme(GameObject go, string id)
@@ -112,6 +112,12 @@ namespace Example
             rig._3DSceneMid = Child(adjust, "Mid").AddComponent<Camera>();
             rig._3DSceneAbove = Child(adjust, "Above").AddComponent<Camera>();
             rig._3DSceneAboveEverything = Child(adjust, "AboveEverything").AddComponent<Camera>();
+            // The camera above the reels aims down at their middle; the rig's transitions run through its animator.
+            Transform focus = Child(go, "Focus").transform;
+            focus.localPosition = new Vector3(0f, -300f, 1000f);
+            rig._3DSceneAbove.gameObject.AddComponent<CameraLookatEditor>()._objectToLookAt = focus;
+            rig.gameObject.AddComponent<Animator>();
+            rig.gameObject.AddComponent<CameraAnimator>();
 
             SlotMachineThemeConfig config = go.GetComponent<SlotMachineThemeConfig>();
             config._useCustomPaylinesColor = true;

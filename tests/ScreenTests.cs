@@ -74,6 +74,11 @@ namespace Game.Tests
             Assert.Equal(1f, CameraLocator.instance._zoomFactor);
             Assert.Equal(new Vector3(512f, 384f, 0f), OffScreenCameras.instance._camOffset);
             Assert.Equal(32f, Camera3DController.instance._3DSceneBelow.fieldOfView);
+            // The camera above aims at the reels' focus.
+            Transform above = Camera3DController.instance._3DSceneAbove.transform;
+            Vector3 aim = Player.Find("Cameras/Root/slot-machine(Clone)/Theme/theme-smb1(Clone)/Focus").transform.position - above.position;
+            Vector3 forward = above.rotation * new Vector3(0f, 0f, 1f);
+            Assert.Equal(1f, (forward.x * aim.x + forward.y * aim.y + forward.z * aim.z) / aim.magnitude, 3);
         }
 
         [Fact]
