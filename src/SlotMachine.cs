@@ -207,6 +207,7 @@ public class SlotMachine : MonoBehaviour
         {
             Destroy(child.gameObject);
         }
+        OffScreenCameras.instance.CleanAnimationsAndCameras();
         _themeRoot.gameObject.SetActive(false);
         _uiManagerSlotMachine.gameObject.SetActive(false);
         _state = State.Idle;

@@ -57,6 +57,17 @@ namespace Game.Tests
             Assert.Equal(new Vector3(512f - 33f, 384f - 43f, 0f), OffScreenCameras.instance._camOffset);
             Assert.Equal(40f, Camera3DController.instance._3DSceneAbove.fieldOfView, 3);
             Assert.Equal(0.76f, Camera3DController.instance._3DAspectRatioAdjustment[0].localPosition.y, 3);
+
+            // Back in the lobby the machine's cameras are as before the theme; entering again fits them from there.
+            Back();
+            Assert.Equal(1f, cameras._zoomFactor);
+            Assert.Equal(new Vector3(512f, 384f, 0f), cameras._reels.transform.localPosition);
+            Assert.Equal(new Vector3(512f, 384f, 0f), OffScreenCameras.instance._camOffset);
+            Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby(), 5f));
+            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/SMB1");
+            Assert.True(NewPlayer.RunUntil(() => UiManager.instance.InSlotMachine && Camera3DController.instance != null, 5f));
+            Assert.Equal(0.84f, cameras._zoomFactor, 3);
+            Assert.Equal(new Vector3(512f - 33f, 384f - 43f, 0f), OffScreenCameras.instance._camOffset);
         }
 
         static void Widescreen()
@@ -79,6 +90,14 @@ namespace Game.Tests
             Vector3 aim = Player.Find("Cameras/Root/slot-machine(Clone)/Theme/theme-smb1(Clone)/Focus").transform.position - above.position;
             Vector3 forward = above.rotation * new Vector3(0f, 0f, 1f);
             Assert.Equal(1f, (forward.x * aim.x + forward.y * aim.y + forward.z * aim.z) / aim.magnitude, 3);
+        }
+
+        static void Back()
+        {
+            if (!DebugButtonsHandler._visibleHud) { Player.Key(KeyCode.Escape); Player.Step(2); }
+            Player.Key(KeyCode.Escape);
+            Player.Run(1f);
+            Assert.False(UiManager.instance.InSlotMachine);
         }
 
         [Fact]
@@ -133,6 +152,12 @@ namespace Game.Tests
             Assert.True(SlotMachine.instance._isSpinning);
             Assert.Empty(OffScreenCameras.instance._camerasRoot.GetComponentsInChildren<Camera>());
             Assert.All(OffScreenCameras.instance.GetAnimations(), e => Assert.False(e._animation.gameObject.activeSelf));
+
+            // Leaving the machine takes the copies and cameras away.
+            Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 10f));
+            Back();
+            Assert.Empty(OffScreenCameras.instance.GetAnimations());
+            Assert.Equal(0, OffScreenCameras.instance._camerasRoot.childCount);
         }
             [Fact]
         public void ACopyRestartsOnTheFirstRoundOnlyUnlessItRewindsEachAndCellsOutOfViewShareTheEdgeCamera() { NewPlayer.Run(typeof(ScreenTests), nameof(PulsesAndCameraMap)); }
