@@ -171,5 +171,32 @@ namespace Game.Tests
             Player.Run(0.6f);
             Assert.Equal(800f, bar._BarRightSide.localPosition.x, 2);
         }
+
+        [Fact]
+        public void AScaleAnimationPunchesItsTransformInLoopsWithinItsDurationAndStopsItsVfx() { NewPlayer.Run(typeof(FxUiTests), nameof(Punch)); }
+
+        static void Punch()
+        {
+            GameObject go = new GameObject("Button");
+            CustomUIAnimation punch = go.AddComponent<CustomUIAnimation>();
+            punch._useScaleTween = punch._autoStop = true;
+            punch._additionalScale = 0.5f;
+            punch._scaleLoops = 4;
+            punch._vfx = new GameObject("Vfx");
+            punch._vfx.SetActive(false);
+            punch.Play();
+            Assert.True(punch._vfx.activeSelf);
+            // The punches stay within the second; then the scale is back and the vfx off.
+            float widest = 0f;
+            for (float t = 0f; t < 0.95f; t += Player.FrameTime)
+            {
+                Player.Step();
+                widest = System.Math.Max(widest, System.Math.Abs(go.transform.localScale.x - 1f));
+            }
+            Assert.True(widest > 0.2f && punch._vfx.activeSelf);
+            Player.Run(0.15f);
+            Assert.Equal(1f, go.transform.localScale.x, 3);
+            Assert.False(punch._vfx.activeSelf);
+        }
     }
 }
