@@ -5,6 +5,7 @@
 // turn the street and force a sequence; UE replaces them per reel.
 using UnityEngine;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 
 namespace Example
 {
@@ -74,6 +75,17 @@ namespace Example
                 ReelHolderSonicMachine holder = mechanics.AddComponent<ReelHolderSonicMachine>();
                 holder._reelHolder = Child(go, "ReelHolder").transform;
                 Child(go, "ReelHolderSonicMachineFlow").AddComponent<ReelHolderSonicMachineFlow>().executionOrder = -1;
+
+                // The higher bet guide, shown while the bet panel is open.
+                UEGuide guide = Child(go, "Guide").AddComponent<UEGuide>();
+                guide._higherBetTutorialPrefab = guide._higherBetTutorialTabletPrefab = Player.Prefab("higher-bet-guide", w =>
+                {
+                    w.AddComponent<RectTransform>();
+                    w.AddComponent<FullScreenWindowAnimator>();
+                    UEGuideWindow window = w.AddComponent<UEGuideWindow>();
+                    window._image = Ui("Image", w.transform, typeof(Image)).transform;
+                    window._containerValue = Text("Value", window._image);
+                }).GetComponent<UEGuideWindow>();
             }
         }
 

@@ -162,18 +162,19 @@ public class SlotMachine : MonoBehaviour
         FC.Debug.Log("SlotMachine.LoadTheme: " + theme._id);
         GameObject prefab = Resources.Load(THEME_RESOURCE_PREFIX + theme._id.ToLowerInvariant()) as GameObject;
 
-        // The theme's scripts wake once the machine knows the theme.
+        // The theme's scripts wake once the machine knows the theme and its UI is up (a theme's
+        // guides look for the UI's parts as they wake).
         _themeRoot.gameObject.SetActive(false);
         _themeConfig = Instantiate(prefab, _themeRoot).GetComponent<SlotMachineThemeConfig>();
         _themeId = _themeConfig._id;
         _model.Load(_themeConfig);
         ReelSpinManager.instance._reelSpinList = _themeConfig._reelSpinList;
+        _uiManagerSlotMachine.gameObject.SetActive(true);
         _themeRoot.gameObject.SetActive(true);
         ReelManagerView.instance.OnMachineLoad(_themeConfig, _reelsHolder);
         OffScreenCameras.instance.InitForTheme(_themeConfig);
 
         _state = State.Idle;
-        _uiManagerSlotMachine.gameObject.SetActive(true);
         _uiManagerSlotMachine.ShowBet(_model._currentBetAmount);
         if (OnLoad != null)
         {

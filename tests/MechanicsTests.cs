@@ -210,6 +210,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void UeShowsTheHigherBetGuideWhileTheBetPanelIsOpenFollowingTheBetUntilASpin() { NewPlayer.Run(typeof(MechanicsTests), nameof(Guide)); }
+
+        static void Guide()
+        {
+            using GameServer.Server server = Enter("UE");
+            Assert.True(Player.Tap(Machine + "BetPanel/Open"));
+            Player.Run(1f);
+            Assert.Equal("10", Player.Find("higher-bet-guide(Clone)/Image/Value").GetComponent<TextBoxProxy>().text);
+            Player.Tap(Machine + "BetUp");
+            Assert.Equal("20", Player.Find("higher-bet-guide(Clone)/Image/Value").GetComponent<TextBoxProxy>().text);
+            SpinToEnd(1);
+            Assert.Null(Player.Find("higher-bet-guide(Clone)"));
+        }
+
+        [Fact]
         public void TaxiForcesABigWinAfterSixPaidSpinsWithoutOneAndItsDebugButtonsTurnTheStreetAndForceASequence() { NewPlayer.Run(typeof(MechanicsTests), nameof(TaxiForcedWinAndDebugButtons)); }
 
         static void TaxiForcedWinAndDebugButtons()
