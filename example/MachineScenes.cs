@@ -99,6 +99,7 @@ namespace Example
             ScreenScenes.MachineUi(ui);
             ScreenScenes.OffScreen(go);
             QuestScenes.Machine(go);
+            LobbyScenes.Machine(ui);
         }
 
         static void Theme(GameObject go, string id, ReelController reel, ReelSymbol symbol, ReelSpinSequence normal, ReelSpinSequence quick)

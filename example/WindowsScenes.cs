@@ -160,6 +160,7 @@ namespace Example
             options._supportBadge = Badge(options._contactUsButton.transform);
             options._reviewGameButton = Button("Review", help, options, "ReviewButtonPressed", "RATE US").gameObject;
             options._fbConnectButtonText = Text("Text", Button("Facebook", help, options, "FacebookButtonPressed").transform);
+            LobbyScenes.OptionsFacebook(options._fbConnectButtonText.transform.parent);
             Button("EmailFriend", help, options, "EmailFriendButtonPressed", "EMAIL A FRIEND");
             Button("TextFriend", help, options, "TextFriendButtonPressed", "TEXT A FRIEND");
             Button("Age", help, options, "Clicked_Age", "SET AGE");

@@ -31,6 +31,7 @@ public class PersistedDataLog
 	public DateTime fbConxNextTime;
 	public bool seenAgeGateScreen;
 	public bool seenReviewQuestionnaire;
+	public bool reviewButtonUsed;
 	/// <summary>
 	/// Until this server time the age gate takes no new age (after under-age answers).
 	/// </summary>

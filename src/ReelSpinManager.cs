@@ -36,6 +36,11 @@ public class ReelSpinManager : MonoBehaviour
 
     public ReelSound[] _sounds = new ReelSound[0];
 
+    /// <summary>
+    /// The machine's voice.
+    /// </summary>
+    public ReelSpinAudio _audio;
+
     ReelSpinSequence _currentSequence;
     ReelSpinInfoContainer _infos;
     Action _onReelsStopped;

@@ -97,6 +97,9 @@ public class TuningData
     /// </summary>
     public string _masteryStarsData = string.Empty;
 
+    /// <summary>Coins given once for connecting to Facebook.</summary>
+    public double _fbcr;
+
     public double GetLoyaltyStarsAmount()
     {
         return _lsr;

@@ -178,8 +178,9 @@ public class UiManager : MonoBehaviour
 
 	/// <summary>
 	/// Back to the lobby from a machine: the machine lets go of its theme (unless told to keep it),
-	/// the lobby and its bottom bar come back with the lobby music, and, unless instant, the
-	/// visible tiles slide in as after loading. Refused while the reels turn or a bonus game runs.
+	/// the lobby and its bottom bar come back with the lobby music, and, unless instant or a theme
+	/// waits to be played, the visible tiles slide in as after loading. Refused while the reels turn
+	/// or a bonus game runs.
 	/// </summary>
 	public void ShowLobby(bool unloadSlotMachine = true, bool instant = false)
 	{
@@ -200,13 +201,15 @@ public class UiManager : MonoBehaviour
 		_parentState = UiState.Lobby;
 
 		UILobby lobby = UILobby.instance;
+		// A theme waiting to be played is entered as the lobby shows: no tiles slide in before it.
+		bool themeToPlay = lobby._hasThemeToPlay;
 		lobby.Show();
 		if (LobbyBottomBar.instance != null)
 		{
 			LobbyBottomBar.instance.Show();
 		}
 
-		if (!instant && !GameSettings.instance._useInfiniteLobby && !GameSettings.instance._lobby._noSlideInOnLoad && lobby._tiles.Count > 0)
+		if (!instant && !themeToPlay && !GameSettings.instance._useInfiniteLobby && !GameSettings.instance._lobby._noSlideInOnLoad && lobby._tiles.Count > 0)
 		{
 			_enteringLobbyAnimationsPlaying = true;
 			lobby.GetVisibleTilesForSlideIn();
@@ -749,28 +752,54 @@ public class UiManager : MonoBehaviour
 		}, BusyBehaviour.Queue);
 	}
 
+	/// <summary>
+	/// The new game unlocked screen for a theme a level-up opened, queued behind the windows up:
+	/// its card, and the buttons to play it now (in the scatter flow only "continue").
+	/// </summary>
 	public void ShowNewGameUnlocked(SlotMachineLobbyConfig theme, bool scatterFlow)
 	{
-		throw new NotImplementedException();
+		FC.Debug.Log("UiManager.ShowNewGameUnlocked: " + theme._id);
+		ShowUnlockedScreen(screen => screen.Set(theme._id, scatterFlow, string.Empty, true));
 	}
 
+	/// <summary>
+	/// The pinata of the rank unlocked by a level-up; without showWindow it unlocks unannounced.
+	/// </summary>
 	public void ShowNewPinataUnlocked(int rank, bool showWindow)
 	{
-		throw new NotImplementedException();
+		FC.Debug.Log("UiManager.ShowNewPinataUnlocked: rank " + rank + (showWindow ? string.Empty : " (no window)"));
+		if (showWindow)
+		{
+			ShowUnlockedScreen(screen => screen.Set(rank, false));
+		}
 	}
 
 	public void ShowTournamentsUnlocked(bool scatterFlow)
 	{
-		throw new NotImplementedException();
+		FC.Debug.Log("UiManager.ShowTournamentsUnlocked");
+		ShowUnlockedScreen(screen => screen.InitTournamentsUnlocked(scatterFlow));
 	}
 
+	/// <summary>
+	/// The quest difficulty (chest) the level reached opened.
+	/// </summary>
 	public void ShowChestUnlocked(QuestChestInfo info)
 	{
-		throw new NotImplementedException();
+		FC.Debug.Log("UiManager.ShowChestUnlocked: " + info._name);
+		ShowUnlockedScreen(screen => screen.InitChestUnlock(info));
 	}
 
+	/// <summary>
+	/// The next quest plays at max bet for free.
+	/// </summary>
 	public void ShowFreeMaxBetEarned()
 	{
-		throw new NotImplementedException();
+		FC.Debug.Log("UiManager.ShowFreeMaxBetEarned");
+		ShowUnlockedScreen(screen => screen.InitFreeMaxBet());
+	}
+
+	void ShowUnlockedScreen(Action<NewGameUnlockedScreen> init)
+	{
+		WindowManager.instance.TryShowWindow(GameSettings.instance._footprint.newGameUnlockedScreen, window => init((NewGameUnlockedScreen)window), BusyBehaviour.Queue);
 	}
 }

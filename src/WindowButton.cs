@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 /// <summary>
 /// A button inside a window, tied to its window by WindowV2.Init: a click calls the method named
 /// _method on _target (as the button's persistent click event would, with _argument when set, or
-/// _intArgument when the method takes an int), unless the window is blocked (opening, closing, ...).
+/// _intArgument when the method takes an int, or whether it is non-zero when it takes a bool), unless the window is blocked (opening, closing, ...).
 /// </summary>
 public class WindowButton : MonoBehaviour, IPointerClickHandler
 {
@@ -43,6 +43,13 @@ public class WindowButton : MonoBehaviour, IPointerClickHandler
 		if (method != null)
 		{
 			method.Invoke(_target, _argument != null ? new object[] { _argument } : null);
+			return;
+		}
+
+		method = _target.GetType().GetMethod(_method, flags, null, new[] { typeof(bool) }, null);
+		if (method != null)
+		{
+			method.Invoke(_target, new object[] { _intArgument != 0 });
 			return;
 		}
 

@@ -146,5 +146,55 @@ namespace Game.Tests
             Assert.Equal(new[] { true, true, false }, Enumerable.Range(1, 3).Select(i => Player.Find(Tiles + "SMB3/AnimationRoot/mastery-stars(Clone)/Star" + i) != null));
             Assert.Null(Player.Find(Tiles + "SMB/AnimationRoot/mastery-stars(Clone)/Star1"));
         }
+
+        [Fact]
+        public void ALevelUpThatOpensAThemeShowsItAndPlayNowTakesTheLobbyIntoIt() { NewPlayer.Run(typeof(LobbyTests), nameof(NewGameUnlocked)); }
+
+        static void NewGameUnlocked()
+        {
+            using GameServer.Server server = Lobby();
+            GameSettings.instance.GetThemeSettings("Fortune")._unlockLevel = 2;
+            Assert.True(Enter("SMB1"));
+            Player.Step(2);
+            Player.Tap("Cameras/Root/slot-machine(Clone)/UI/BetUp");
+            for (int i = 0; i < 3; i++)
+            {
+                Player.Tap("Cameras/Root/slot-machine(Clone)/UI/Spin");
+                Player.Step(2);
+                NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin || WindowManager.instance.IsShowingWindow(), 10f);
+            }
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Windows + "quest-reward(Clone)/TapToContinue") != null, 10f));
+            Player.Tap(Windows + "quest-reward(Clone)/Chest/Button");
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Windows + "new-game-unlocked(Clone)/Theme/ThemeButtons/PlayNow") != null, 10f));
+            Assert.Equal("New Machine\nUnlocked!", Text(Windows + "new-game-unlocked(Clone)/Theme/Title"));
+            Assert.NotNull(Player.Find(Windows + "new-game-unlocked(Clone)/Theme/Card/lobbycard-fortune(Clone)"));
+            Assert.True(DataPersister.instance._data.IsMachineUnlocked("Fortune"));
+            Player.Run(1f);
+            Player.Tap(Windows + "new-game-unlocked(Clone)/Theme/ThemeButtons/PlayNow");
+            Assert.True(NewPlayer.RunUntil(() => UiManager.instance.InSlotMachine && SlotMachine.instance._themeId == "Fortune", 10f));
+            Assert.False(WindowManager.instance.IsShowingWindow());
+        }
+
+        [Fact]
+        public void TheNextRewardBannerNamesTheNextThemeToUnlockUntilNoneIsLeft() { NewPlayer.Run(typeof(LobbyTests), nameof(NextReward)); }
+
+        static void NextReward()
+        {
+            using GameServer.Server server = Lobby();
+            Assert.True(Enter("SMB1"));
+            const string Banner = "Cameras/Root/slot-machine(Clone)/UI/NextReward/Root/";
+            NextRewardSliderManager.instance.ShowReward();
+            Player.Run(1f);
+            Assert.Equal("<color=#FFD700>FORTUNE</color> UNLOCKS AT LEVEL 3!", Text(Banner + "Text"));
+            Assert.NotNull(Player.Find(Banner + "Theme/Icon"));
+            Player.Run(5f);
+            Assert.Null(Player.Find(Banner));
+
+            DataPersister.instance._data.xpLevel = 3;
+            NextRewardSliderManager.instance.CheckForNextReward();
+            NextRewardSliderManager.instance.ShowReward();
+            Player.Run(1f);
+            Assert.Null(Player.Find(Banner));
+        }
     }
 }

@@ -35,6 +35,7 @@ namespace UnityEngine
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static bool autorotateToLandscapeLeft { get; set; } = true;
         public static bool autorotateToLandscapeRight { get; set; } = true;
+        public static bool autorotateToPortrait { get; set; }
         public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
     }
 
