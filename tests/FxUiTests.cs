@@ -81,6 +81,23 @@ namespace Game.Tests
                 Assert.Equal(!aiai, Shows(s._symbolAnimation, "MeeMee/StarStill"));
                 Assert.False(Shows(s._symbolAnimation, "MeeMee/Still") || Shows(s._symbolAnimation, aiai ? "MeeMee" : "AiAi"));
             }
+
+            // A win's Mid7/Mid6 plays on a copy off-stage, which wears the animated parts of its skin.
+            SymbolAnimation[] copies = new SymbolAnimation[0];
+            for (int seed = 1; seed < 20 && copies.Length == 0; seed++)
+            {
+                Brain.instance._rnd = new UnityRandom(seed);
+                Player.Key(KeyCode.Space);
+                Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 20f));
+                Player.Run(0.5f);
+                copies = Player.Find("Cameras/Root/slot-machine(Clone)/OffscreenCameras/Animations").GetComponentsInChildren<SymbolAnimation>().Where(a => a.gameObject.activeInHierarchy && a.GetComponent<SMBCustomSymbolAnimationSkin>() != null).ToArray();
+            }
+            Assert.NotEmpty(copies);
+            foreach (SymbolAnimation copy in copies)
+            {
+                bool aiai = Shows(copy, "AiAi");
+                Assert.True(Shows(copy, aiai ? "AiAi/Animated" : "MeeMee/StarAnimated") && !Shows(copy, aiai ? "AiAi/Still" : "MeeMee/StarStill"));
+            }
         }
 
         [Fact]
