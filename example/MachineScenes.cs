@@ -68,6 +68,7 @@ namespace Example
             machine._reelsHolder = Child(go, new GameObject("Reels").transform);
             Camera reelsCamera = Child(go, new GameObject("ReelsCamera").transform).gameObject.AddComponent<Camera>();
             reelsCamera.gameObject.AddComponent<Reels3dCamera>()._main = reelsCamera;
+            FxScenes.Machine(reelsCamera);
 
             GameObject ui = Ui("UI", go.transform);
             ui.SetActive(false);
@@ -143,6 +144,7 @@ namespace Example
             WinScenes.Theme(go, id);
             FxUiScenes.Theme(go, id);
             ScreenScenes.Theme(go, id);
+            FxScenes.Theme(go, id);
         }
 
         /// <summary>

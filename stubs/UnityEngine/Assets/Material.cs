@@ -48,6 +48,13 @@ namespace UnityEngine
         public void SetTexture(string name, Texture value) { SetTexture(Shader.PropertyToID(name), value); }
         public void SetTexture(int nameID, Texture value) { m_Textures[nameID] = value; }
 
+        /// <summary>The texture last set (what the shader would sample); null for one never set.</summary>
+        public Texture GetTexture(string name)
+        {
+            Texture value;
+            return m_Textures.TryGetValue(Shader.PropertyToID(name), out value) ? value : null;
+        }
+
         public void SetVector(string name, Vector4 value) { m_Vectors[Shader.PropertyToID(name)] = value; }
 
         public void EnableKeyword(string keyword)

@@ -1,7 +1,7 @@
 // Part of the Unity engine stand-in (the Unity engine is not part of this project): the player loop
-// (Unity's message order, coroutines, destruction at the end of the frame, scene loading) and the host's
-// driver, outside Unity's API: register scenes and prefabs, load a scene, step frames, run for a time,
-// tap an object, press a key, pause, resume, quit.
+// (Unity's message order, the cameras' rendering messages, coroutines, destruction at the end of the
+// frame, scene loading) and the host's driver, outside Unity's API: register scenes and prefabs, load a
+// scene, step frames, run for a time, tap an object, press a key, pause, resume, quit.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -258,6 +258,7 @@ namespace UnityEngine.StandIn
             Broadcast("Update", null, true);
             RunCoroutines(false);
             Broadcast("LateUpdate", null, true);
+            Render();
             RunCoroutines(true);
 
             foreach (KeyValuePair<Object, float> d in s_destroyQueue.ToArray())
@@ -269,6 +270,57 @@ namespace UnityEngine.StandIn
             Input._keyUp = wasDown;
             Input._mouseHeld = false;
             if (QuitRequested) Quit();
+        }
+
+        /// <summary>
+        /// Unity's rendering of the frame, without pixels: each enabled camera, by depth, sends its
+        /// scripts OnPreCull and OnPreRender, every script OnRenderObject, its scripts OnPostRender,
+        /// then hands its picture through its scripts' OnRenderImage in component order (each one's
+        /// destination is the next one's source; the last draws into the camera's target texture, null:
+        /// the screen). Then every script's OnGUI.
+        /// </summary>
+        static void Render()
+        {
+            MonoBehaviour[] renderObject = Receivers("OnRenderObject");
+            foreach (Camera camera in FindLiveObjects(typeof(Camera)).Cast<Camera>().Where(c => c.enabled).OrderBy(c => c.depth).ToList())
+            {
+                if (camera._destroyed || !camera.isActiveAndEnabled) continue;
+                MonoBehaviour[] own = camera.gameObject._components.OfType<MonoBehaviour>().Where(m => m._awoken).ToArray();
+                foreach (string message in new[] { "OnPreCull", "OnPreRender", "OnRenderObject", "OnPostRender" })
+                    foreach (MonoBehaviour mb in message == "OnRenderObject" ? renderObject : own)
+                        if (!mb._destroyed && mb.isActiveAndEnabled) Call(mb, message);
+                RenderImage(camera, own);
+            }
+            foreach (MonoBehaviour mb in Receivers("OnGUI"))
+                if (!mb._destroyed && mb._started && mb.isActiveAndEnabled) Call(mb, "OnGUI");
+        }
+
+        static MonoBehaviour[] Receivers(string message)
+        {
+            return s_behaviours.Where(mb => Method(mb.GetType(), message, false) != null).ToArray();
+        }
+
+        static void RenderImage(Camera camera, MonoBehaviour[] scripts)
+        {
+            List<KeyValuePair<MonoBehaviour, MethodInfo>> effects = new List<KeyValuePair<MonoBehaviour, MethodInfo>>();
+            foreach (MonoBehaviour mb in scripts.Where(m => !m._destroyed && m.isActiveAndEnabled))
+                for (Type t = mb.GetType(); t != null; t = t.BaseType)
+                {
+                    MethodInfo m = t.GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, new[] { typeof(RenderTexture), typeof(RenderTexture) }, null);
+                    if (m != null) { effects.Add(new KeyValuePair<MonoBehaviour, MethodInfo>(mb, m)); break; }
+                }
+            if (effects.Count == 0) return;
+            int width = camera.pixelWidth, height = camera.pixelHeight;
+            RenderTexture target = camera.targetTexture;
+            RenderTexture source = RenderTexture.GetTemporary(width, height, 24);
+            for (int i = 0; i < effects.Count; i++)
+            {
+                RenderTexture destination = i == effects.Count - 1 ? target : RenderTexture.GetTemporary(width, height, 24);
+                try { effects[i].Value.Invoke(effects[i].Key, new object[] { source, destination }); }
+                catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+                RenderTexture.ReleaseTemporary(source);
+                source = destination;
+            }
         }
 
         static readonly List<Networking.UnityWebRequest> s_webRequests = new List<Networking.UnityWebRequest>();
