@@ -2,9 +2,9 @@
 // loading camera blurs the loading screen (SuperBlurFast); the lobby's UI camera blurs what is behind
 // the windows into the black layer's material (SuperBlur); the machine's reels camera blooms (SD_Bloom).
 // Sonic's machine carries a payline sparkle (particles that destroy themselves when they end, a ring that
-// turns), a decoration whose child meshes are combined per material (CombineChildren), a marquee whose
-// bulbs are merged into one mesh (BasicMeshCombine), a lamp that turns and pulses (SD_FX_gameObjects) and
-// a logo that scales in every few seconds (SD_GameObjectFX). Art is blank.
+// turns), a decoration whose child meshes are combined per material (CombineChildren), a sign whose
+// letters are merged into one mesh (BasicMeshCombine), a lamp that turns and pulses (SD_FX_gameObjects)
+// and a badge that scales in every few seconds (SD_GameObjectFX). Art is blank.
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -58,11 +58,11 @@ namespace Example
             Quad(Child(decoration, "FrameRight"), new Vector3(6f, 0f, 0f), gold);
             Quad(Child(decoration, "Panel"), new Vector3(0f, -4f, 0f), wood);
 
-            GameObject marquee = Child(go, "Marquee");
-            marquee.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = "Marquee" };
-            marquee.AddComponent<MeshRenderer>().sharedMaterial = gold;
-            marquee.AddComponent<BasicMeshCombine>();
-            for (int i = 0; i < 4; i++) Quad(Child(marquee, "Bulb" + i), new Vector3(-3f + 2f * i, 5f, 0f), gold);
+            GameObject sign = Child(go, "Sign");
+            sign.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = "Sign" };
+            sign.AddComponent<MeshRenderer>().sharedMaterial = gold;
+            sign.AddComponent<BasicMeshCombine>();
+            for (int i = 0; i < 4; i++) Quad(Child(sign, "Letter" + i), new Vector3(-3f + 2f * i, 5f, 0f), gold);
 
             SD_FX_gameObjects lamp = Child(go, "Lamp").AddComponent<SD_FX_gameObjects>();
             lamp._rotation = new Vector3(0f, 0f, 3f);
@@ -72,14 +72,14 @@ namespace Example
             lamp._scaleComeBackTime = 0.5f;
             lamp._EndDelay = 1f;
 
-            SD_GameObjectFX logo = Child(go, "Logo").AddComponent<SD_GameObjectFX>();
-            logo._playOnAwake = true;
-            logo._scaleEnabled = true;
-            logo._overrideStartScaleValue = true;
-            logo._startScale = Vector3.zero;
-            logo._easeType = Ease.OutBack;
-            logo._loopType = LoopType.Restart;
-            logo._playEvery = 5f;
+            SD_GameObjectFX badge = Child(go, "Badge").AddComponent<SD_GameObjectFX>();
+            badge._playOnAwake = true;
+            badge._scaleEnabled = true;
+            badge._overrideStartScaleValue = true;
+            badge._startScale = Vector3.zero;
+            badge._easeType = Ease.OutBack;
+            badge._loopType = LoopType.Restart;
+            badge._playEvery = 5f;
         }
 
         /// <summary>A sparkle that its thread fix starts a frame late and a ring that starts itself and turns;

@@ -29,11 +29,11 @@ namespace Game.Tests
             Assert.Equal(new[] { 480, 270 }, new[] { bloom.debugRT2.width, bloom.debugRT2.height });
             Assert.Same(bloom.debugRT2, SD_Bloom.Mat.GetTexture("_BloomTex"));
 
-            // The decoration's frames share one mesh, the panel has its own; the marquee's bulbs are merged.
+            // The decoration's frames share one mesh, the panel has its own; the sign's letters are merged.
             MeshFilter[] combined = Player.Find(Theme + "Decoration").GetComponentsInChildren<MeshFilter>().Where(f => f.name == "Combined mesh").ToArray();
             Assert.Equal(new[] { "Gold 8", "Wood 4" }, combined.Select(f => f.GetComponent<MeshRenderer>().sharedMaterial.name + " " + f.sharedMesh.vertices.Length));
-            Assert.Equal(16, Player.Find(Theme + "Marquee").GetComponent<MeshFilter>().sharedMesh.vertices.Length);
-            Assert.Empty(Player.Find(Theme + "Marquee").GetComponentsInChildren<MeshFilter>().Skip(1));
+            Assert.Equal(16, Player.Find(Theme + "Sign").GetComponent<MeshFilter>().sharedMesh.vertices.Length);
+            Assert.Empty(Player.Find(Theme + "Sign").GetComponentsInChildren<MeshFilter>().Skip(1));
 
             Player.Tap("Cameras/Root/slot-machine(Clone)/UI/BetUp");
             Brain.instance._rnd = new UnityRandom(51);
