@@ -29,8 +29,10 @@ namespace Example
             });
         }
 
+        /// <summary>The theme's lock; Vault's machine also comes as a download (example/data/files/themes).</summary>
         public static ThemeSpecificSettings Settings(SlotMachineLobbyConfig theme)
         {
+            theme._DlSlot = theme._id == "Vault";
             UnlockLevels.TryGetValue(theme._id, out int level);
             KeyCosts.TryGetValue(theme._id, out int keys);
             return new ThemeSpecificSettings { _theme = theme, _requiresLevel = true, _unlockLevel = Math.Max(level, 1), _requiresKeys = keys > 0, _keyCost = keys };
