@@ -267,9 +267,12 @@ public class UiManager : MonoBehaviour
 		_inStateTransition = status;
 	}
 
+	/// <summary>
+	/// The theme is one of the lobby's.
+	/// </summary>
 	public bool IsThemeValidForGame(string themeId)
 	{
-		throw new NotImplementedException();
+		return GameSettings.instance.GetThemeLobbyConfig(themeId) != null;
 	}
 
 	/// <summary>
