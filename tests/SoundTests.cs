@@ -37,11 +37,12 @@ namespace Game.Tests
             }
             Assert.InRange(plays.Count, 4, 6);
 
-            AudioSource source = null;
-            Assert.True(NewPlayer.RunUntil(() => (source = Playing("ambient-birds").FirstOrDefault()) != null, 7f));
-            Assert.Equal(1f, source.volume);
             Player.Tap("Cameras/Root/top-bar(Clone)/Options");
             Player.Run(1f);
+            // A clip that has just started, so it still plays while the music goes off.
+            AudioSource source = null;
+            Assert.True(NewPlayer.RunUntil(() => (source = Playing("ambient-birds").FirstOrDefault(s => s.time < 1f)) != null, 7f));
+            Assert.Equal(1f, source.volume);
             Player.Tap("Cameras/Root/ui-manager(Clone)/Windows/options-screen(Clone)/Tabs/Settings/Music");
             Assert.False(DataPersister.instance._data.music);
             Player.Step(2);
