@@ -169,13 +169,7 @@ namespace Example
         /// </summary>
         static void MeterTheme(GameObject go)
         {
-            SlotMachineThemeConfig config = go.GetComponent<SlotMachineThemeConfig>();
-            config._reelStrips = DataText("smb-reels.txt");
-            config._bonusGamePrefab = s_monkeyGame;
-            config._bonusGameType = "SuperMonkeyBonus3d";
-            Symbol banana = Child(go.transform.Find("Symbols").gameObject, "Hi_Special1").AddComponent<Symbol>();
-            banana._value = SymbolValue.Hi_Special1;
-            banana._symbolStatic = Child(banana.gameObject, "Art").AddComponent<SymbolStatic>();
+            MonkeyBall(go);
 
             GameObject mechanics = Child(go, "Mechanics");
             CustomBonusPoints cbp = mechanics.AddComponent<CustomBonusPoints>();
@@ -214,11 +208,8 @@ namespace Example
             Set(party, "_messageFruitProgress", "%PLAYER% found fruit!");
         }
 
-        /// <summary>
-        /// The bonus-from-symbols theme: bananas (Hi_Special1, reels 4 and 5) fill a bar of 8 and gather 0.5 x bet each in
-        /// the bonus panel; a full bar plays the monkey ball game for it.
-        /// </summary>
-        static void FruitTheme(GameObject go)
+        /// <summary>A monkey ball theme's strips, its bonus game and its banana (Hi_Special1).</summary>
+        static void MonkeyBall(GameObject go)
         {
             SlotMachineThemeConfig config = go.GetComponent<SlotMachineThemeConfig>();
             config._reelStrips = DataText("smb-reels.txt");
@@ -227,6 +218,15 @@ namespace Example
             Symbol banana = Child(go.transform.Find("Symbols").gameObject, "Hi_Special1").AddComponent<Symbol>();
             banana._value = SymbolValue.Hi_Special1;
             banana._symbolStatic = Child(banana.gameObject, "Art").AddComponent<SymbolStatic>();
+        }
+
+        /// <summary>
+        /// The bonus-from-symbols theme: bananas (Hi_Special1, reels 4 and 5) fill a bar of 8 and gather 0.5 x bet each in
+        /// the bonus panel; a full bar plays the monkey ball game for it.
+        /// </summary>
+        static void FruitTheme(GameObject go)
+        {
+            MonkeyBall(go);
 
             CustomBonusFromSymbols mechanics = Child(go, "Mechanics").AddComponent<CustomBonusFromSymbols>();
             mechanics._symbols.Add(SymbolValue.Hi_Special1);
