@@ -14,7 +14,7 @@ namespace Example
     public static class LobbyScenes
     {
         /// <summary>The locked themes: the level they open at and the keys that unlock them; the others open at level 1 by level alone.</summary>
-        static readonly Dictionary<string, int> UnlockLevels = new Dictionary<string, int> { ["Fortune"] = 3, ["Vault"] = 2 };
+        static readonly Dictionary<string, int> UnlockLevels = new Dictionary<string, int> { ["Fortune"] = 3, ["Vault"] = 5 };
         static readonly Dictionary<string, int> KeyCosts = new Dictionary<string, int> { ["Vault"] = 3 };
 
         public static void Register(PrefabFootprintConfig footprint)

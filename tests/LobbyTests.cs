@@ -88,11 +88,12 @@ namespace Game.Tests
             Assert.Equal(2, (int)DataPersister.instance._data.numKeys);
             Assert.False(DataPersister.instance._data.IsMachineUnlocked("Vault"));
 
-            // Enough keys: Cancel keeps them, Unlock spends them and the machine opens.
+            // Enough keys (the level tag back, keys unlock ahead of the level): Cancel keeps them, Unlock
+            // spends them and the machine opens.
             Brain.instance._keyManager.AddKeys(2);
             UILobby.instance.ResetTags();
             Player.Step();
-            Assert.NotNull(Player.Find(Tiles + "Vault/AnimationRoot/tag-UnlockNow(Clone)"));
+            Assert.Equal("Unlock at Level 5", Text(Tiles + "Vault/AnimationRoot/tag-UnlockLevel(Clone)/Text"));
             Player.Tap(Tiles + "Vault");
             Player.Run(1f);
             Assert.Equal("Unlock Vault for 3 keys? You have 4.", Text(Windows + "generic-dialog(Clone)/Body"));
@@ -190,7 +191,15 @@ namespace Game.Tests
             Player.Run(5f);
             Assert.Null(Player.Find(Banner));
 
+            // Past Fortune's level the banner names Vault's; past the last level nothing is left to name.
             DataPersister.instance._data.xpLevel = 3;
+            NextRewardSliderManager.instance.CheckForNextReward();
+            NextRewardSliderManager.instance.ShowReward();
+            Player.Run(1f);
+            Assert.Equal("<color=#FFD700>VAULT</color> UNLOCKS AT LEVEL 5!", Text(Banner + "Text"));
+            Player.Run(5f);
+
+            DataPersister.instance._data.xpLevel = 5;
             NextRewardSliderManager.instance.CheckForNextReward();
             NextRewardSliderManager.instance.ShowReward();
             Player.Run(1f);
