@@ -33,6 +33,14 @@ namespace Game.Tests
             Player.Run(1f);
         }
 
+        /// <summary>A spin without free spins or a big win.</summary>
+        static bool PlainSpin()
+        {
+            SlotMachineModel model = SlotMachine.instance._model;
+            SpinResultSummary spin = model._currentSpinResultSummary;
+            return spin._totalPayout < model.bigWinAmount && spin._freeSpins == 0;
+        }
+
         [Fact]
         public void TilesShowTheirLocksAndStarsAnOpenTileLoadsItsMachineAndBackReturnsToTheLobby() { NewPlayer.Run(typeof(LobbyTests), nameof(Job)); }
 
@@ -117,12 +125,7 @@ namespace Game.Tests
             using GameServer.Server server = Lobby();
             Assert.True(Enter("SMB2"));
             Player.Step(2);
-            DebugButtonsHandler.instance.ForceCustom(() =>
-            {
-                SlotMachineModel model = SlotMachine.instance._model;
-                SpinResultSummary spin = model._currentSpinResultSummary;
-                return spin._totalPayout > 0 && spin._totalPayout < model.bigWinAmount && spin._freeSpins == 0;
-            }, true);
+            DebugButtonsHandler.instance.ForceCustom(() => PlainSpin() && SlotMachine.instance._model._currentSpinResultSummary._totalPayout > 0, true);
             Player.Tap("Cameras/Root/slot-machine(Clone)/UI/Spin");
             Player.Step(2);
             Assert.True(SlotMachine.instance.IsSpinningOrEndOfSpin);
@@ -158,6 +161,7 @@ namespace Game.Tests
             Assert.True(Enter("SMB1"));
             Player.Step(2);
             Player.Tap("Cameras/Root/slot-machine(Clone)/UI/BetUp");
+            DebugButtonsHandler.instance.ForceCustom(PlainSpin, false);
             for (int i = 0; i < 3; i++)
             {
                 Player.Tap("Cameras/Root/slot-machine(Clone)/UI/Spin");
