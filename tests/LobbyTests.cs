@@ -209,5 +209,29 @@ namespace Game.Tests
             Player.Run(1f);
             Assert.Null(Player.Find(Banner));
         }
+
+        [Fact]
+        public void TheSocialSlotHoldsTheFacebookButtonWhoseLoginFailsAndGivesNoReward() { NewPlayer.Run(typeof(LobbyTests), nameof(Social)); }
+
+        static void Social()
+        {
+            using GameServer.Server server = Lobby();
+            const string Slot = "bottom-bar(Clone)/SocialSlot/";
+            Assert.Null(Player.Find(Slot + "Invite"));
+            Assert.Null(Player.Find(Slot + "social-buttons(Clone)/Review"));
+            double coins = Brain.instance._credits.GetCredits();
+
+            Assert.True(Player.Tap(Slot + "social-buttons(Clone)/Facebook"));
+            Player.Step(2);
+            Assert.False(SocialNetworkFacebook._loggedIn);
+            SocialNetworkFacebook.GiveConnectReward();
+            Assert.Equal(coins, Brain.instance._credits.GetCredits());
+            Assert.False(Tracking.IsObjectiveComplete(TrackingObjective.FacebookConnected));
+
+            Player.Tap("Cameras/Root/top-bar(Clone)/Options");
+            Player.Run(1f);
+            Player.Tap(Windows + "options-screen(Clone)/HelpTab");
+            Assert.Equal("50,000", Text(Windows + "options-screen(Clone)/Tabs/Help/Facebook/Reward"));
+        }
     }
 }
