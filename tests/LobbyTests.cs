@@ -96,8 +96,7 @@ namespace Game.Tests
             Assert.Equal(2, (int)DataPersister.instance._data.numKeys);
             Assert.False(DataPersister.instance._data.IsMachineUnlocked("Vault"));
 
-            // Enough keys (the level tag back, keys unlock ahead of the level): Cancel keeps them, Unlock
-            // spends them and the machine opens.
+            // Enough keys (ahead of the level): Cancel keeps them, Unlock spends them and enters.
             Brain.instance._keyManager.AddKeys(2);
             UILobby.instance.ResetTags();
             Player.Step();
@@ -133,8 +132,7 @@ namespace Game.Tests
             Assert.True(UiManager.instance.InSlotMachine);
             Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 10f));
 
-            // The spin's win is the theme's highest; stars count the thresholds it reached in its level,
-            // and a lower win changes nothing.
+            // The spin's win is the highest; stars count the thresholds reached in its level.
             Assert.Equal(SlotMachine.instance._model._currentSpinResultSummary._totalPayout, MasteryStarsModel.GetHighestWinForTheme("SMB2"));
             MasteryStarsModel.CheckForMasteryStars(1200, "SMB");
             Assert.False(MasteryStarsModel.CheckForMasteryStars(900, "SMB"));
@@ -195,7 +193,7 @@ namespace Game.Tests
             Player.Run(5f);
             Assert.Null(Player.Find(Banner));
 
-            // Past Fortune's level the banner names Vault's; past the last level nothing is left to name.
+            // Past Fortune's level the banner names Vault's; past the last, nothing.
             DataPersister.instance._data.xpLevel = 3;
             NextRewardSliderManager.instance.CheckForNextReward();
             NextRewardSliderManager.instance.ShowReward();
