@@ -48,10 +48,16 @@ public class NextRewardSliderManager : MonoBehaviour
 
 	/// <summary>
 	/// Advances at most one entry per call, and only when the current entry's level is at or below
-	/// xpLevel + 1; must not be called while the index is -1.
+	/// xpLevel + 1; nothing once every reward is passed (index -1), as the quests' level-ups call it
+	/// then too.
 	/// </summary>
 	public void UpdateRewardIndex()
 	{
+		if (_nextRewardIndex == -1)
+		{
+			return;
+		}
+
 		if (_rewardEntries[_nextRewardIndex]._level <= (int)DataPersister.instance._data.xpLevel + 1)
 		{
 			_nextRewardIndex++;

@@ -206,6 +206,8 @@ namespace Game.Tests
             NextRewardSliderManager.instance.ShowReward();
             Player.Run(1f);
             Assert.Null(Player.Find(Banner));
+            // A level-up with a new bet past the last reward moves the index on, as QuestManager does.
+            NextRewardSliderManager.instance.UpdateRewardIndex();
         }
 
         [Fact]

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -29,13 +28,18 @@ namespace Game.Tests
         {
             using GameServer.Server server = EnterSMB2();
             // The birds play on waking, then every 4 to 6 seconds.
-            HashSet<AudioSource> plays = new HashSet<AudioSource>();
+            // A play starts when a bird clip plays from its beginning (a source may be used again).
+            int plays = 0;
+            float last = -1f;
             for (float t = 0f; t < 20f; t += Player.FrameTime)
             {
                 Player.Step();
-                foreach (AudioSource s in Playing("ambient-birds")) plays.Add(s);
+                AudioSource s = Playing("ambient-birds").FirstOrDefault();
+                float time = s != null ? s.time : -1f;
+                if (s != null && (last < 0f || time < last)) plays++;
+                last = time;
             }
-            Assert.InRange(plays.Count, 4, 6);
+            Assert.InRange(plays, 4, 6);
 
             Player.Tap("Cameras/Root/top-bar(Clone)/Options");
             Player.Run(1f);
