@@ -48,6 +48,20 @@ namespace Example
             return sb.ToString();
         }
 
+        /// <summary>
+        /// A swipe on the scroll view that holds the object at path, let go of at velocity (units per second):
+        /// the view's content keeps moving from there and slows as the view's settings say. False without one.
+        /// </summary>
+        public static bool Fling(string path, Vector2 velocity)
+        {
+            GameObject go = Player.Find(path);
+            UnityEngine.UI.ScrollRect scroll = go == null ? null : go.GetComponentInParent<UnityEngine.UI.ScrollRect>();
+            if (scroll == null) return false;
+            scroll.velocity = velocity;
+            Player.Step(1);
+            return true;
+        }
+
         static void Show(Transform t, int depth, StringBuilder sb)
         {
             if (!t.gameObject.activeInHierarchy) return;
@@ -64,6 +78,14 @@ namespace Example
                 }
             if (t is RectTransform rect && rect.sizeDelta.x != 0f && t.GetComponent<UnityEngine.UI.Image>() != null) shown += "  [width: " + rect.sizeDelta.x.ToString("0.#") + "]";
             if (t.localScale.x != 1f) shown += "  [scale: " + t.localScale.x.ToString("0.00") + "]";
+            UnityEngine.UI.ScrollRect scroll = t.GetComponent<UnityEngine.UI.ScrollRect>();
+            if (scroll != null && scroll.content != null)
+            {
+                shown += "  [scrolled: " + scroll.content.anchoredPosition.x.ToString("0.#") + ", " + scroll.content.anchoredPosition.y.ToString("0.#") + "]";
+                if (scroll.velocity != Vector2.zero) shown += "  [moving: " + scroll.velocity.x.ToString("0.#") + ", " + scroll.velocity.y.ToString("0.#") + "]";
+                UILobby lobby = t.GetComponentInParent<UILobby>();
+                if (lobby != null && lobby._currentCenteredTheme < lobby._tiles.Count) shown += "  [centred: " + lobby._tiles[lobby._currentCenteredTheme].name + "]";
+            }
             tk2dCamera camera = t.GetComponent<tk2dCamera>();
             if (camera != null) shown += "  [at: " + t.position.x.ToString("0.#") + ", " + t.position.y.ToString("0.#") + "  zoom: " + camera.ZoomFactor.ToString("0.00") + "]";
             MeshRenderer bulb = t.GetComponent<MeshRenderer>();

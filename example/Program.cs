@@ -63,6 +63,11 @@ namespace Example
                     if (!Player.Tap(arg)) Console.WriteLine("tap: no active object at " + arg);
                     Player.Step(1);
                     break;
+                case "fling":
+                    string[] fling = arg.Split(' ');
+                    if (fling.Length < 3 || !Host.Fling(fling[0], new Vector2(float.Parse(fling[1], CultureInfo.InvariantCulture), float.Parse(fling[2], CultureInfo.InvariantCulture))))
+                        Console.WriteLine("fling: no scroll view at " + fling[0]);
+                    break;
                 case "key": Player.Key((KeyCode)Enum.Parse(typeof(KeyCode), arg)); Player.Step(2); break;
                 case "pause": Player.Pause(); break;
                 case "resume": Player.Resume(); break;

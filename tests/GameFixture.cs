@@ -80,6 +80,16 @@ namespace Game.Tests
             return server;
         }
 
+        /// <summary>
+        /// Swipes the lobby's strip of tiles to its far end and lets it stop: every tile has passed the loading
+        /// area and has its art (a tile off screen has none and takes no tap).
+        /// </summary>
+        public static void ScrollLobbyToEnd()
+        {
+            Assert.True(Host.Fling("Canvas/tiled-lobby(Clone)/Scroll", new UnityEngine.Vector2(-3000f, 0f)));
+            Player.Run(3f);
+        }
+
         /// <summary>Runs frames until the condition holds, at most the given game seconds.</summary>
         public static bool RunUntil(Func<bool> condition, float seconds)
         {

@@ -15,6 +15,7 @@ namespace Game.Tests
             GameServer.Server server = NewPlayer.BootToLobby();
             Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f));
             Player.Step(2);
+            NewPlayer.ScrollLobbyToEnd();
             return server;
         }
 
@@ -63,6 +64,39 @@ namespace Game.Tests
             Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby(), 5f));
             Assert.True(Enter("Sonic"));
             Assert.Single(SlotMachine.instance._themeRoot.Cast<Transform>());
+        }
+
+        [Fact]
+        public void AFlingMovesTheStripUntilItSlowsToAStopAtItsEndAndTilesThatComeIntoTheLoadingAreaGetTheirArt() { NewPlayer.Run(typeof(LobbyTests), nameof(Scroll)); }
+
+        static void Scroll()
+        {
+            using GameServer.Server server = NewPlayer.BootToLobby();
+            Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f));
+            UILobby lobby = UILobby.instance;
+            RectTransform strip = lobby._scrollRect.content;
+            float start = strip.anchoredPosition.x;
+            // Off screen Vault has no art and a tap on it does nothing.
+            Assert.Null(Player.Find(Tiles + "Vault/AnimationRoot/lobbycard-vault(Clone)"));
+            Player.Tap(Tiles + "Vault");
+            Player.Run(1f);
+            Assert.False(WindowManager.instance.IsShowingWindow());
+
+            Assert.True(Example.Host.Fling(Tiles + "SMB1", new Vector2(-3000f, 0f)));
+            Assert.True(strip.anchoredPosition.x < start);
+            // A press while the strip moves fast is no click.
+            Player.Tap(Tiles + "Sonic");
+            Player.Run(0.5f);
+            Assert.False(UiManager.instance.InSlotMachine);
+            Assert.InRange(lobby._scrollRect.velocity.x, -2000f, -1f);
+            Assert.True(NewPlayer.RunUntil(() => lobby._scrollRect.velocity == Vector2.zero, 5f));
+            Player.Run(1f);
+            Assert.Equal(((RectTransform)lobby._scrollRect.transform).rect.xMax - strip.rect.width, strip.anchoredPosition.x, 1);
+            Assert.NotNull(Player.Find(Tiles + "Vault/AnimationRoot/lobbycard-vault(Clone)"));
+            Assert.Equal("SMB2", lobby._tiles[lobby._currentCenteredTheme].name);
+            Player.Tap(Tiles + "Vault");
+            Player.Run(1f);
+            Assert.Equal("More Keys Needed", Text(Windows + "generic-dialog(Clone)/Title"));
         }
 
         [Fact]

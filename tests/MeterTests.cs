@@ -100,6 +100,7 @@ namespace Game.Tests
         {
             using GameServer.Server server = NewPlayer.BootToLobby();
             Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f));
+            NewPlayer.ScrollLobbyToEnd();
             Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/SMBFruit");
             Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._model.GetCustomMechanics<CustomBonusFromSymbols>() != null, 5f));
             Player.Step(2);

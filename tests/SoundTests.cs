@@ -11,6 +11,7 @@ namespace Game.Tests
         {
             GameServer.Server server = NewPlayer.BootToLobby();
             Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f));
+            NewPlayer.ScrollLobbyToEnd();
             Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/SMB2");
             Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
             return server;
