@@ -403,10 +403,11 @@ public class UILobby : MonoBehaviour {
 		_locked = false;
 
 		// On Medium, and on the first Maximum build, the animation rotation is left for
-		// SecondaryBuild to set up; the flag records that it is pending. Later Maximum builds and
-		// Minimum set it up here.
+		// SecondaryBuild to set up, started once the lobby is shown and the app loaded; the flag
+		// records that it is pending. Later Maximum builds and Minimum set it up here.
 		if( _deviceMemoryTier == MemoryTier.Medium || ( _deviceMemoryTier == MemoryTier.Maximum && !_addedPromoClosedCallback ) ) {
 		    _addedPromoClosedCallback = true;
+		    _waitForSecondaryBuildCor = StartCoroutine( CheckReadyForSecondaryBuild() );
 		} else if (!_config._disableCardsAnimationRotations)
 		{
 		    SetUpAnimationRotation();

@@ -67,7 +67,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AFlingMovesTheStripUntilItSlowsToAStopAtItsEndAndTilesThatComeIntoTheLoadingAreaGetTheirArt() { NewPlayer.Run(typeof(LobbyTests), nameof(Scroll)); }
+        public void AllTilesLoadTheirArtAndAFlingMovesTheStripUntilItSlowsToAStopAtItsEndShowingTheTilesThatComeIntoView() { NewPlayer.Run(typeof(LobbyTests), nameof(Scroll)); }
 
         static void Scroll()
         {
@@ -76,11 +76,9 @@ namespace Game.Tests
             UILobby lobby = UILobby.instance;
             RectTransform strip = lobby._scrollRect.content;
             float start = strip.anchoredPosition.x;
-            // Off screen Vault has no art and a tap on it does nothing.
+            // On this high-memory device every tile's art loads once the app is loaded; off screen Vault's stays hidden.
+            Assert.True(NewPlayer.RunUntil(() => Brain.FullyLoaded && lobby._tiles.TrueForAll(t => !t.IsCleared), 20f));
             Assert.Null(Player.Find(Tiles + "Vault/AnimationRoot/lobbycard-vault(Clone)"));
-            Player.Tap(Tiles + "Vault");
-            Player.Run(1f);
-            Assert.False(WindowManager.instance.IsShowingWindow());
 
             Assert.True(Example.Host.Fling(Tiles + "SMB1", new Vector2(-3000f, 0f)));
             Assert.True(strip.anchoredPosition.x < start);
