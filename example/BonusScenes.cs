@@ -74,7 +74,13 @@ namespace Example
                 spine.AnimationName = "fall";
                 go.AddComponent<CustomBonusFromSymbolsAnimator>()._anim = spine;
             });
-            s_landFx = Player.Prefab("smb-fruit-land-fx", go => go.AddComponent<ParticleSystem>());
+            s_landFx = Player.Prefab("smb-fruit-land-fx", go =>
+            {
+                // Its particles end after half a second and the effect goes with them.
+                ParticleSystem.MainModule main = go.AddComponent<ParticleSystem>().main;
+                main.duration = 0.5f;
+                go.AddComponent<CFX_AutoDestructShuriken>();
+            });
 
             s_partyView = Player.Prefab("smb-party-view", go =>
             {
