@@ -123,6 +123,8 @@ namespace Example
             list._normalSpinNoSuspense = normal;
             list._quickStop = quick;
             list._bigWinAmount = 10f;
+            // Shinobi's server spins may name a spin doctor sequence (example/data/spins): reels landing a second apart.
+            if (id == "Shinobi") list._spinDoctorList = new[] { new SpinDoctorSpinSequence { _minWinRatio = 2f, _sequence = Sequence("tease", reel: 5, spinTime: 1.0f, stagger: 1.0f, bounceTime: 0.3f) } };
 
             go.AddComponent<SlotMachineFlow>();
             Child(go, new GameObject("PaylinesFlow").transform).gameObject.AddComponent<PaylinesFlow>();

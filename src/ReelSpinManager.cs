@@ -95,9 +95,10 @@ public class ReelSpinManager : MonoBehaviour
 
     /// <summary>
     /// The sequence for the spin: the quick stop sequence for a quick stop; one the debug buttons
-    /// force; the free or special spin sequence for those spins; else one of the generic sequences
-    /// whose win ratio range holds the spin's, by their probabilities, played without suspense as
-    /// often as its share says; else the normal spin without suspense.
+    /// force; the spin doctor's sequence a server spin names; the free or special spin sequence for
+    /// those spins; else one of the generic sequences whose win ratio range holds the spin's, by
+    /// their probabilities, played without suspense as often as its share says; else the normal
+    /// spin without suspense.
     /// </summary>
     public ReelSpinSequence PickSequence(SlotMachineModel model, bool quickStop)
     {
@@ -110,6 +111,12 @@ public class ReelSpinManager : MonoBehaviour
         if (forced != null)
         {
             return forced;
+        }
+        ReelSpinSequence server = model._symbolCollectionManagerModel._serverSpin ? ServerSpinsManager.GetSpinSequence(list) : null;
+        if (server != null)
+        {
+            FC.Debug.Log("ReelSpinManager.PickSequence: the server spin plays its sequence " + server._statsName);
+            return server;
         }
         if (model._spinType == SlotMachineModel.SpinType.FreeSpin && list._freeSpinSequence != null)
         {

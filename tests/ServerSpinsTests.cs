@@ -62,11 +62,14 @@ namespace Game.Tests
             SymbolCollectionManagerModel board = SlotMachine.instance._model._symbolCollectionManagerModel;
             int[][] stops = { new[] { 0, 0, 0, 0, 0 }, new[] { 3, 7, 2, 5, 9 }, new[] { 10, 1, 14, 2, 6 }, new[] { 5, 12, 8, 16, 0 } };
             double[] ratios = { 0, 2, 2, 0 };
+            // The second spin names the spin doctor's sequence; the others pick as usual.
+            string[] sequences = { "normal", "tease", "normal", "normal" };
             for (int i = 0; i < 4; i++)
             {
                 double won = Spin();
                 Assert.Equal(stops[i], board._lastFinalBoardPositions);
                 Assert.Equal(ratios[i] * SlotMachine.instance._model._lastBetAmount, won);
+                Assert.Equal(sequences[i], ((ReelSpinSequence)typeof(ReelSpinManager).GetField("_currentSequence", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ReelSpinManager.instance))._statsName);
             }
             Assert.False(Brain._trackEverySpin);
             Assert.False(ServerSpinsManager.HasSpinsForTheme);
