@@ -104,11 +104,12 @@ public sealed class CustomBonusFromSymbolsView : MonoBehaviour {
     }
 
     /// <summary>
-    /// After a bonus payout the bar, panel amount and fill effect are reset for the next round.
+    /// After a bonus payout the bar (to what is left over), panel amount and fill effect are reset
+    /// for the next round.
     /// </summary>
     void OnPayout() {
         if (_sm._model._currentSpinResultSummary._minigamePlays > 0) {
-            _bar.SetValue(0f, false);
+            _bar.SetValue(_mechanics._progressPercent, false);
             _bonusPanel._amount.Reset();
             _bar.ShowBarFillFX(false);
         }

@@ -261,7 +261,8 @@ public class SlotMachine : MonoBehaviour
 
     /// <summary>
     /// A bonus game has ended with its prize (credited by the game): the machine leaves the bonus
-    /// game, keeps the prize as the spin's bonus winnings and tells whoever listens.
+    /// game, keeps the prize as the spin's bonus winnings and tells whoever listens; a spin's bonus
+    /// game (not one played while idle) ends its payout.
     /// </summary>
     public void RunOnEndMinigame(MiniGameBase game, TreasurePrize prize, bool showCongrats = false)
     {
@@ -271,6 +272,10 @@ public class SlotMachine : MonoBehaviour
         if (OnEndMinigame != null)
         {
             OnEndMinigame(game, prize, showCongrats);
+        }
+        if (OnPayout != null && _isHandlingEndOfSpin)
+        {
+            OnPayout();
         }
     }
 
@@ -493,7 +498,8 @@ public class SlotMachine : MonoBehaviour
             // The theme's mastery follows its highest win.
             MasteryStarsModel.CheckForMasteryStars(_pendingPayout, _themeId);
             _pendingPayout = 0d;
-            if (OnPayout != null)
+            // A spin that won a bonus game tells of its payout once the game has paid (RunOnEndMinigame).
+            if (OnPayout != null && _model._currentSpinResultSummary._minigamePlays <= 0)
             {
                 OnPayout();
             }

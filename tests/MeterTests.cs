@@ -113,7 +113,9 @@ namespace Game.Tests
 
             double won = -1, pot = 0;
             bool afterBonus = false;
-            for (int seed = 1; seed < 40 && !afterBonus; seed++)
+            int payouts = 0;
+            SlotMachine.instance.OnPayout += () => payouts++;
+            for (int seed = 1; seed < 40 && !afterBonus; seed++, payouts = 0)
             {
                 double amount = mechanics._bonusAmount;
                 float progress = mechanics._progressPercent;
@@ -143,12 +145,15 @@ namespace Game.Tests
                 }
                 Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 20f));
                 Player.Run(3f);
-                if (!full && bananas > 0)
+                // A line win or the bonus game it won: its payout told once.
+                Assert.Equal(full || model._currentSpinResultSummary._totalPayout > 0 ? 1 : 0, payouts);
+                // The bar and panel show the mechanic's state, after the bonus game too (what is left over, nothing).
+                if (bananas > 0)
                 {
                     Assert.Equal(mechanics._progressPercent * 600f, fill.sizeDelta.x, 2);
                     Assert.Equal(mechanics._bonusAmount.ToString("N0"), panel._textBox.text);
                     Assert.False(bar._fillFx.activeSelf);
-                    afterBonus = won >= 0;
+                    afterBonus = won >= 0 && !full;
                 }
                 // The symbols that flew to the bar are back on their reels.
                 Assert.All(Enumerable.Range(0, board.Length), r => Assert.All(ReelManagerView.instance.GetSymbols(r), s => Assert.True(s._SymbolRoot.gameObject.activeSelf)));
