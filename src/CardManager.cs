@@ -569,7 +569,7 @@ public static class CardManagerModel
 
     public static bool HasDropTable(string dropTable)
     {
-        return _shuffleBags != null && _shuffleBags.ContainsKey(dropTable);
+        return _dropTables != null && _dropTables.ContainsKey(dropTable);
     }
 
     /// <summary>

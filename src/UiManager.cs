@@ -663,7 +663,7 @@ public class UiManager : MonoBehaviour
 		WindowManager.instance.TryShowWindow(GameSettings.instance._footprint.coinStorePostPurchase, window =>
 		{
 			PostPurchaseDialog dialog = (PostPurchaseDialog)window;
-			dialog.Set(result._coinsAmount, package.GetFinalVIPPointsAmount(), package.gemAmount, package.loyaltyStars, package.numCards);
+			dialog.Set(result._coinsAmount, (float)result._vipPoints._points, package.gemAmount, package.loyaltyStars, package.numCards);
 			if (onShow != null)
 			{
 				onShow(window);

@@ -54,7 +54,7 @@ namespace Game.Tests
         {
             using GameServer.Server server = NewPlayer.BootToLobby();
             PersistedData pd = DataPersister.instance._data;
-            pd.vipPoints = 150d; // Silver: 10% more coins, 1.2 times the VIP points
+            pd.vipPoints = 300d; // Silver: 10% more coins, 1.2 times the VIP points
             double coins = pd.numCoins;
             GoogleIAB.StandInSetPaid(true);
 
@@ -63,10 +63,11 @@ namespace Game.Tests
             Player.Tap(packs[0].transform.Find("Buy").gameObject);
             Player.Run(3f);
 
-            // 100,000 base coins, 4 times, plus 10%; 20 gems; 200 VIP points times 1.2; 3 stars.
+            // 100,000 base coins, 4 times, plus 10%; 20 gems; 200 VIP points times 1.2 (to Gold); 3 stars; 3 cards (rare: no trophy completes).
             Assert.Equal(coins + 440000d, (double)pd.numCoins);
             Assert.Equal(20d, (double)pd.numGems);
-            Assert.Equal(150d + 240d, (double)pd.vipPoints, 3);
+            Assert.Equal(300d + 240d, (double)pd.vipPoints, 3);
+            Assert.Equal(3, pd._collectedCards.Values.Sum());
             Assert.Equal(3, (int)pd.loyaltyStars);
             Assert.Contains("coins_1999", pd.purchasedSkus);
             Assert.Equal(1, pd.numPurchases);
@@ -76,10 +77,10 @@ namespace Game.Tests
             PostPurchaseDialog dialog = Assert.IsType<PostPurchaseDialog>(WindowManager.instance.GetCurrentWindow());
             Assert.Equal("<sprite=0> 440,000", Text(Windows + "post-purchase(Clone)/Coins"));
             Player.Run(2f);
-            Assert.Equal("20", Text(Windows + "post-purchase(Clone)/PrizeGem/Text"));
+            Assert.Equal("20 240 3", string.Join(" ", new[] { "Gem", "VIP", "Cards" }.Select(p => Text(Windows + "post-purchase(Clone)/Prize" + p + "/Text"))));
             Assert.True(Player.Tap(Windows + "post-purchase(Clone)/Close"));
             Player.Run(3f);
-            Assert.False(WindowManager.instance.IsShowingWindow());
+            Assert.IsType<TrophyCardGrantWindow>(WindowManager.instance.GetCurrentWindow());
             Assert.Equal((coins + 440000d).ToString("N0"), Text("Cameras/Root/top-bar(Clone)/Coins/Text"));
         }
 
