@@ -1,9 +1,10 @@
-// The host's part for quests and levels (J10): the quest bar, the new-bet banner and the bet panel of the
-// machine's UI, the next reward manager on the machine, the quest flow on every theme (and the UE theme's bet
+// The host's part for quests and levels (J10): the quest bar, the new-bet banner, the bet panel and the testers'
+// quest picker of the machine's UI, the next reward manager on the machine, the quest flow on every theme (and the UE theme's bet
 // hint), and the quest overview and reward windows, built in code with the game's own components (art is
 // blank). Their animations' events (GenericAnimation._events) stand in for the clips' event tracks.
 using System;
 using System.Reflection;
+using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -22,7 +23,7 @@ namespace Example
             Player.Prefab(footprint.questRewardScreen, Reward);
         }
 
-        /// <summary>The machine's parts: next reward manager, quest bar, new-bet banner, bet panel.</summary>
+        /// <summary>The machine's parts: next reward manager, quest bar, new-bet banner, bet panel, the quest picker (its toggle shows with the admin UI).</summary>
         public static void Machine(GameObject go)
         {
             go.AddComponent<NextRewardSliderManager>();
@@ -59,6 +60,17 @@ namespace Example
             GameObject complete = Ui("LevelComplete", bar._root.transform);
             complete.SetActive(false);
             Set(bar, "_levelCompletePrefab", complete.transform);
+
+            QuestDebugSelect select = Ui("QuestDebugSelect", ui.transform).AddComponent<QuestDebugSelect>();
+            select._toggleButton = WindowsScenes.Button("Toggle", select.transform, select, "ToggleQuestSelect", "QUESTS").gameObject.AddComponent<Button>();
+            select._toggleButton.gameObject.SetActive(false);
+            select._buttonPrefab = Player.Prefab("quest-debug-button", b => { b.AddComponent<RectTransform>(); b.AddComponent<TextMeshProUGUI>(); b.AddComponent<TextBoxProxy>(); b.AddComponent<Button>(); }).GetComponent<Button>();
+            select._root = Ui("Picker", select.transform);
+            select._themeRoot = Ui("Themes", select._root.transform).transform;
+            select._questRoot = Ui("Quests", select._root.transform).transform;
+            select._questInfo = Text("Info", select._root.transform);
+            WindowsScenes.Button("Start", select._root.transform, select, "StartQuest", "START");
+            WindowsScenes.Button("Restart", select._root.transform, select, "StartQuest", "RESTART")._intArgument = 1;
         }
 
         /// <summary>Every theme runs the quest flow after its reels stop; the UE theme hints at the quest's bet.</summary>

@@ -71,6 +71,7 @@ public class OptionsScreenDebugButtons : MonoBehaviour
         List<DebugButton> buttons = new List<DebugButton>();
         buttons.Add(AddButton("Gameplay Tracker", () => OpenOverMachine(_trackerPrefab), true, Visiblity.SlotMachine));
         buttons.Add(AddButton("Final Board", () => OpenOverMachine(_finalBoardPrefab), true, Visiblity.SlotMachine));
+        buttons.Add(AddButton("Admin UI", SwitchAdminUi, true, Visiblity.Both));
         if (_debugButtonsFirstPageOverride != null)
         {
             _debugButtonsFirstPageOverride(this, DebugButtonsHandler.instance, buttons);
@@ -102,6 +103,18 @@ public class OptionsScreenDebugButtons : MonoBehaviour
         _firstPage.gameObject.SetActive(page == 0);
         _secondPage.gameObject.SetActive(page == 1);
         _pager.Show(page);
+    }
+
+    /// <summary>
+    /// Turns the admin UI on or off on this device and tells the callbacks.
+    /// </summary>
+    static void SwitchAdminUi()
+    {
+        _showAdminUI = !_showAdminUI;
+        if (_onAdminUiStatus != null)
+        {
+            _onAdminUiStatus(_showAdminUI);
+        }
     }
 
     /// <summary>

@@ -11,12 +11,12 @@ namespace Game.Tests
         const string Machine = "Cameras/Root/slot-machine(Clone)/UI/";
         const string DebugPage = "Cameras/Root/ui-manager(Clone)/Windows/options-screen(Clone)/DebugButtons/options-debug-buttons(Clone)/FirstPage/";
 
-        /// <summary>Into Sonic on an admin's device (as DataPersister would decide for a tester's), the options screen open.</summary>
-        static GameServer.Server OpenOptionsInSonic(bool admin)
+        /// <summary>Into Sonic (or theme) on an admin's device (as DataPersister would decide for a tester's), the options screen open.</summary>
+        static GameServer.Server OpenOptionsInSonic(bool admin, string theme = "Sonic")
         {
             GameServer.Server server = NewPlayer.BootToLobby();
             Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f));
-            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/Sonic");
+            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/" + theme);
             Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
             Player.Step(2);
             Brain.instance._rnd = new UnityRandom(3);
@@ -110,6 +110,27 @@ namespace Game.Tests
             Assert.Equal("Paid Spins: 1", output[0]);
             Assert.Equal("Free or Special Spins: " + awarded, output[1]);
             Assert.Equal(string.Format("Coins Won: {0:N0}", payouts.Sum()), output[3]);
+        }
+
+        [Fact]
+        public void TheAdminUiSwitchShowsTheQuestBarsDebugTextAndThePickerStartsAThemesQuest() { NewPlayer.Run(typeof(TestToolsTests), nameof(AdminUiAndQuestPicker)); }
+
+        static void AdminUiAndQuestPicker()
+        {
+            using GameServer.Server server = OpenOptionsInSonic(true, "SMB1");
+            Assert.True(Player.Tap(DebugPage + "Admin UI"));
+            Player.Run(1f);
+            Assert.True(OptionsScreenDebugButtons._showAdminUI);
+            Assert.Equal("(0/3)", Player.Find(Machine + "QuestBar/Root/Debug").GetComponent<TextBoxProxy>().text);
+
+            // The picker: Sonic, its level 2 quest (spin 20 times), restarted.
+            Assert.True(Player.Tap(Machine + "QuestDebugSelect/Toggle"));
+            Player.Tap(Player.Find(Machine + "QuestDebugSelect/Picker/Themes").transform.GetChild(0).gameObject);
+            Player.Tap(Player.Find(Machine + "QuestDebugSelect/Picker/Quests").transform.GetChild(1).gameObject);
+            Player.Tap(Machine + "QuestDebugSelect/Picker/Restart");
+            Quest quest = QuestManager.instance.GetCurrentQuest();
+            Assert.Equal(("Sonic", 2, Quest.Type.SpinX), (quest._themeId, quest._level, quest._type));
+            Assert.Equal("(0/20)", Player.Find(Machine + "QuestBar/Root/Debug").GetComponent<TextBoxProxy>().text);
         }
 
         [Fact]
