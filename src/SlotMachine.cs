@@ -677,15 +677,18 @@ public class SlotMachine : MonoBehaviour
     }
 
     /// <summary>
-    /// The app goes to the background: the machine's state goes in the save, as on quit, and the
-    /// save is written again so a spin still landing is not lost if the app is killed.
+    /// The app goes to the background: the save is written again holding what is won but not yet
+    /// credited (a spin still landing, free spins so far), so nothing is lost if the app is killed;
+    /// play then goes on as it would, crediting them when the reels land and the free spins end.
     /// </summary>
     public void OnPause()
     {
-        if (_pendingPayout > 0d)
+        double won = _pendingPayout + (_model._isFreeSpinningOrWonFreeSpins ? _model._freeSpinPayout : 0d);
+        if (won > 0d)
         {
-            SaveData();
+            Brain.instance._credits.AddCredits(won);
             DataPersister.instance.SaveData(true, false, false);
+            Brain.instance._credits.AddCredits(-won);
         }
     }
 

@@ -25,7 +25,7 @@ namespace Game.Tests
             Assert.True(SlotMachine.instance._isSpinning);
 
             Player.Pause();
-            Assert.Equal(before - 100 + 400, (double)DataPersister.instance._data.numCoins);
+            Assert.Equal(before - 100 + 400, Saved());
             string[] notes = Pushwoosh.StandInLocalNotifications.Select(n => n.Key).ToArray();
             Assert.Equal(7, notes.Length);
             Assert.Equal("Sam, your bonus chest is ready to open!", notes[0]);
@@ -40,7 +40,29 @@ namespace Game.Tests
             Assert.True(MusicController.instance._source.isPlaying);
             Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 10f));
             Assert.Equal(before - 100 + 400, Brain.instance._credits.GetCredits());
+            Assert.Equal(before - 100 + 400, (double)CreditBalance.instanceTotalCredits._actualCredits);
+
+            // A pause in a paying free spin after others paid: the save holds them; they end with all they won, on the top bar too.
+            SlotMachineModel model = SlotMachine.instance._model;
+            double won = -1;
+            SlotMachine.instance.OnEndFreeSpins += payout => won = payout;
+            Player.Key(KeyCode.Escape);
+            Player.Step(2);
+            Player.Tap("Cameras/Root/slot-machine(Clone)/UI/DebugHud/Buttons/FreeSpins");
+            Player.Tap("Cameras/Root/slot-machine(Clone)/UI/Spin");
+            before = Brain.instance._credits.GetCredits() + model._currentSpinResultSummary._totalPayout;
+            Assert.True(NewPlayer.RunUntil(() => ReelSpinManager.instance._isSpinning && model._spinType == SlotMachineModel.SpinType.FreeSpin && model._freeSpinPayout > 0 && model._currentSpinResultSummary._totalPayout > 0, 60f));
+            double sofar = model._freeSpinPayout + model._currentSpinResultSummary._totalPayout;
+            Player.Pause();
+            Assert.Equal(before + sofar, Saved());
+            Player.Resume();
+            Assert.True(NewPlayer.RunUntil(() => won >= 0, 60f));
+            Assert.Equal(before + won, Brain.instance._credits.GetCredits());
+            Assert.Equal(before + won, (double)CreditBalance.instanceTotalCredits._actualCredits);
         }
+
+        /// <summary>The coins in the save file last written (its json after the 12-character checksum).</summary>
+        static double Saved() { return JsonFx.Json.JsonReader.Deserialize<PersistedData>(System.IO.File.ReadAllText(Application.persistentDataPath + "/Save_" + DataPersister.instance._log.fileId + ".exe").Substring(12)).numCoins; }
 
         [Fact]
         public void ARunThatDidNotEndCleanlyIsReportedWithItsLastLogLines()
