@@ -75,7 +75,7 @@ namespace Example
             globalAudio._bonusMusicClip._audioClip = AudioClip.Create("bonus-music", 44100 * 30, 2, 44100, false);
         }
 
-        static void LightsIntro(GameObject go)
+        internal static void LightsIntro(GameObject go)
         {
             go.AddComponent<RectTransform>();
             StaticFeatureStartScreenLights screen = go.AddComponent<StaticFeatureStartScreenLights>();

@@ -151,7 +151,10 @@ namespace Example
                 if (f.FieldType == typeof(FCSoundClip)) f.SetValue(wheel, Sound(f.Name));
         }
 
-        /// <summary>The machines of the bonus themes: SMB3 with the wheel, SMB with the bonus meter.</summary>
+        /// <summary>
+        /// The machines of the bonus themes: SMB3 with the wheel, its reels' dividers and its own free spins intro (which
+        /// hides them), SMB with the bonus meter.
+        /// </summary>
         public static void Theme(GameObject go, string id)
         {
             if (id == "SMB") MeterTheme(go);
@@ -163,6 +166,8 @@ namespace Example
             config._bonusGamePrefab = s_wheelGame;
             config._bonusGameType = "BonusWheelGame";
             config._canOverrideJackpot = true;
+            config._reelsConfig._ReelPrefab = Player.Prefab("reel-smb3", r => { MachineScenes.Reel(r); Child(r, "Divider").AddComponent<CustomTag>()._tag = "divider"; }).GetComponent<ReelController>();
+            config._freeSpinsStartScreenPrefab = Player.Prefab("free-spins-intro-smb3", i => { AutoScenes.LightsIntro(i); i.AddComponent<SMB3FreeSpinsIntro>(); }).GetComponent<StaticFeatureStartScreen>();
             Symbol bonus = Child(go.transform.Find("Symbols").gameObject, "Hi_Bonus").AddComponent<Symbol>();
             bonus._value = SymbolValue.Hi_Bonus;
             bonus._symbolStatic = Child(bonus.gameObject, "Art").AddComponent<SymbolStatic>();

@@ -38,25 +38,28 @@ namespace Example
                 Child(go, ((GameObject)Get(s, "_comet")).transform).gameObject.SetActive(false);
             }).GetComponent<ReelSymbol>();
 
-            ReelController reel = Player.Prefab("reel", go =>
-            {
-                ReelController2D r = go.AddComponent<ReelController2D>();
-                Set(r, "_symbolRoot", Child(go, new GameObject("Symbols").transform));
-                Set(r, "_reelEditCollider", go.AddComponent<BoxCollider>());
-                Set(r, "_reelMask", Child(go, new GameObject("Mask").transform).gameObject.AddComponent<ReelMask>());
-                ScrollingSprite bg = Child(go, new GameObject("Background").transform).gameObject.AddComponent<ScrollingSprite>();
-                bg._scrollDirection = ScrollingSprite.ScrollDirection.Vertical;
-                SpriteRenderer part = Child(bg.gameObject, new GameObject("Part").transform).gameObject.AddComponent<SpriteRenderer>();
-                part.sprite = Blank("reel-bg-default", 100, 100);
-                bg._parts = new[] { part };
-                bg._partsFS = new SpriteRenderer[0];
-                Set(r, "_bg", bg);
-            }).GetComponent<ReelController>();
+            ReelController reel = Player.Prefab("reel", Reel).GetComponent<ReelController>();
 
             ReelSpinSequence normal = Sequence("normal", reel: 5, spinTime: 1.0f, stagger: 0.25f, bounceTime: 0.3f);
             ReelSpinSequence quick = Sequence("quick-stop", reel: 5, spinTime: 0.4f, stagger: 0.05f, bounceTime: 0.2f);
             foreach (string theme in Scenes.Themes)
                 Player.Prefab(SlotMachine.THEME_RESOURCE_PREFIX + theme.ToLowerInvariant(), go => Theme(go, theme, reel, symbol, normal, quick));
+        }
+
+        /// <summary>A reel: its symbols, mask and scrolling background.</summary>
+        internal static void Reel(GameObject go)
+        {
+            ReelController2D r = go.AddComponent<ReelController2D>();
+            Set(r, "_symbolRoot", Child(go, new GameObject("Symbols").transform));
+            Set(r, "_reelEditCollider", go.AddComponent<BoxCollider>());
+            Set(r, "_reelMask", Child(go, new GameObject("Mask").transform).gameObject.AddComponent<ReelMask>());
+            ScrollingSprite bg = Child(go, new GameObject("Background").transform).gameObject.AddComponent<ScrollingSprite>();
+            bg._scrollDirection = ScrollingSprite.ScrollDirection.Vertical;
+            SpriteRenderer part = Child(bg.gameObject, new GameObject("Part").transform).gameObject.AddComponent<SpriteRenderer>();
+            part.sprite = Blank("reel-bg-default", 100, 100);
+            bg._parts = new[] { part };
+            bg._partsFS = new SpriteRenderer[0];
+            Set(r, "_bg", bg);
         }
 
         /// <summary>The machine: the theme and reels holders and the machine's UI (hidden in the lobby).</summary>

@@ -163,6 +163,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Smb3sFreeSpinsPlayItsOwnIntroWhichHidesTheReelsDividersWhileItShows() { NewPlayer.Run(typeof(MeterTests), nameof(Smb3Intro)); }
+
+        static void Smb3Intro()
+        {
+            using GameServer.Server server = NewPlayer.BootToLobby();
+            Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f));
+            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/SMB3");
+            Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
+            Player.Step(2);
+            GameObject[] dividers = SlotMachine.instance._reelsHolder.GetComponentsInChildren<CustomTag>().Select(t => t.gameObject).ToArray();
+            Assert.Equal(5, dividers.Length);
+
+            // The debug HUD forces scatters: free spins with SMB3's intro, the dividers hidden while it shows.
+            const string Ui = "Cameras/Root/slot-machine(Clone)/UI/";
+            Player.Key(KeyCode.Escape);
+            Player.Step(2);
+            Player.Tap(Ui + "DebugHud/Buttons/FreeSpins");
+            Player.Tap(Ui + "Spin");
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Ui + "free-spins-intro-smb3(Clone)") != null, 10f));
+            Assert.NotNull(Player.Find(Ui + "free-spins-intro-smb3(Clone)").GetComponent<SMB3FreeSpinsIntro>());
+            Assert.All(dividers, d => Assert.False(d.activeSelf));
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Ui + "free-spins-intro-smb3(Clone)") == null, 20f));
+            Assert.All(dividers, d => Assert.True(d.activeSelf));
+        }
+
+        [Fact]
         public void AFullMeterWithoutCreditsEmptiesInsteadOfStartingTheBonus() { NewPlayer.Run(typeof(MeterTests), nameof(NoCredits)); }
 
         static void NoCredits()
