@@ -84,6 +84,7 @@ namespace Example
             uism._betUpButton = Button("BetUp", ui.transform, "+");
             uism._maxBetButton = Button("MaxBet", ui.transform, "MAX BET");
             AutoScenes.Machine(uism);
+            WinScenes.Machine(uism);
 
             CreditBalance win = Ui("Win", ui.transform).AddComponent<CreditBalance>();
             win._balanceType = CreditBalance.BalanceType.LastWin;

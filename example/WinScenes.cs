@@ -2,8 +2,9 @@
 // the win sounds of the game's audio, and what a theme's prefab carries for its wins (the banner skin
 // with its animator and messages, the floating payout, the exclamations, the win sounds, the big win
 // flow), built in code with the game's own components (art blank). SMB2 carries the five of a kind
-// skin and plays on strips of its own (example/data/smb2-reels.txt); UE shows its wilds' multipliers.
-// Other themes are left as they are, so their spins are not held by banners.
+// skin and plays on strips of its own (example/data/smb2-reels.txt); Fortune carries the Shinobi skin
+// with its free spins banners; SMB1 carries SMB2's free spins banners only; UE shows its wilds'
+// multipliers. Other themes are left as they are, so their spins are not held by banners.
 using System.Reflection;
 using Spine.Unity;
 using UnityEngine;
@@ -41,12 +42,22 @@ namespace Example
             audio._ranged5OAKSounds = new[] { Ranged("five-of-a-kind-tune", 3f) };
         }
 
+        /// <summary>The machine's free spins texts, shown and hidden by the free spins banners.</summary>
+        public static void Machine(UiManagerSlotMachine uism)
+        {
+            uism._freeSpinsTexts = Text("FreeSpinsTexts", uism.transform, "FREE SPINS").gameObject;
+            uism._freeSpinUi = uism._freeSpinsTexts.AddComponent<CanvasGroup>();
+            uism._freeSpinsTexts.SetActive(false);
+        }
+
         /// <summary>What a theme's prefab carries for its wins; SMB2 has a five of a kind banner.</summary>
         public static void Theme(GameObject go, string id)
         {
-            // UE (MechanicsScenes) shows its wilds' multipliers; SMB2 celebrates its wins.
+            // UE (MechanicsScenes) shows its wilds' multipliers; SMB1 has free spins banners only;
+            // SMB2 and Fortune (on the Shinobi skin, with its free spins banners) celebrate their wins.
             if (id == "UE") Multiplier(go);
-            if (id != "SMB2") return;
+            if (id == "SMB1") FreeSpinsBanners(Node(go, "BigWinSkin").AddComponent<BigWinTextSkin>(), true);
+            if (id != "SMB2" && id != "Fortune") return;
             bool smb = id == "SMB2";
             SlotMachineThemeConfig config = go.GetComponent<SlotMachineThemeConfig>();
             config._reelSpinList._randomExclamationAmount = 2f;
@@ -85,7 +96,13 @@ namespace Example
                 entries.Add(new WinExclamations.Entry { _prefab = Player.Prefab("exclamation-" + word.TrimEnd('!').ToLowerInvariant(), e => Text("Text", e.transform, word)).transform });
             Set(exclamations, "_entries", entries);
 
-            Skin(go, smb);
+            BigWinTextSkin skin = Skin(go, smb);
+            if (smb) return;
+            FreeSpinsBanners(skin, false);
+            CustomBackgroundChanger background = Node(go, "Background").AddComponent<CustomBackgroundChanger>();
+            background._normalBackground = Node(background.gameObject, "Normal");
+            background._freeSpinsBackground = Node(background.gameObject, "FreeSpins");
+            background._freeSpinsBackground.SetActive(false);
         }
 
         /// <summary>The "x2", "x3" over the reels for the wilds' multipliers, and the static one in free spins.</summary>
@@ -104,18 +121,14 @@ namespace Example
         }
 
         /// <summary>
-        /// The banner skin: SMB2's (SMB2BigWinAnimator, a Spine title, five of a kind) or the others'
+        /// The banner skin: SMB2's (SMB2BigWinAnimator, a Spine title, five of a kind) or Shinobi's
         /// (ShinobiBigWinAnimator), with a message per tier and a count-up.
         /// </summary>
-        static void Skin(GameObject go, bool smb)
+        static BigWinTextSkin Skin(GameObject go, bool smb)
         {
             GameObject skinGo = Node(go, "BigWinSkin");
             BigWinTextSkin skin = skinGo.AddComponent<BigWinTextSkin>();
-            BigWinText.CustomBigWin custom = skin._customBigWin;
-            custom._banner = Ui("Banner", skinGo.transform).transform;
-            custom._titleText = Text("Title", custom._banner);
-            custom._countUp = Ui("CountUp", custom._banner).AddComponent<CreditBalance>();
-            custom._countUp._textBox = Text("Text", custom._countUp.transform, "0");
+            BigWinText.CustomBigWin custom = skin._customBigWin = Banner(skinGo.transform, "Banner", null, true);
             custom._messages = new[]
             {
                 Message(BigWinText.BigWinType.BigWin, "BIG WIN", "big_in"),
@@ -127,12 +140,7 @@ namespace Example
             {
                 skin._containsFiveOfAKind = true;
                 custom._fiveOfAKind = Message(BigWinText.BigWinType.None, "FIVE OF A KIND", "5oak_in");
-                BigWinTextTitle title = Ui("TitleAnimation", custom._banner).AddComponent<BigWinTextTitle>();
-                SkeletonAnimation spine = title.gameObject.AddComponent<SkeletonAnimation>();
-                spine.skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
-                spine.skeletonDataAsset.StandInDefaultAnimationLength = 0.5f;
-                Set(title, "_animation", spine);
-                custom._title = title;
+                BigWinTextTitle title = custom._title = Title(custom._banner);
 
                 SMB2BigWinAnimator animator = skinGo.AddComponent<SMB2BigWinAnimator>();
                 Set(animator, "_title", title);
@@ -149,6 +157,101 @@ namespace Example
                 Set(animator, "_animatedT", custom._banner);
                 custom._animator = animator;
             }
+            return skin;
+        }
+
+        /// <summary>
+        /// The skin's free spins banners: SMB2's (SMB2FSAnimator: Spine panels, a retrigger panel, the
+        /// start button) or Shinobi's (ShinFSAnimator: masks that slide apart, a retrigger panel that
+        /// flies to the spin button); the intro announces, the summary counts up what they won.
+        /// </summary>
+        static void FreeSpinsBanners(BigWinTextSkin skin, bool smb)
+        {
+            for (int i = 0; i < 2; i++)
+            {
+                bool summary = i == 1;
+                BigWinText.CustomBigWin custom = Banner(skin.transform, summary ? "FreeSpinsSummary" : "FreeSpinsIntro", summary ? "FREE SPINS WON" : "FREE SPINS", summary);
+                if (summary) skin._freeSpinsSummary = custom; else skin._freeSpinsIntro = custom;
+                BigWinAnimator animator;
+                if (smb)
+                {
+                    SMB2FSAnimator fs = custom._banner.gameObject.AddComponent<SMB2FSAnimator>();
+                    custom._title = Title(custom._banner);
+                    custom._messages[0]._titleAnim = "fs_in";
+                    Set(fs, "_title", custom._title);
+                    Set(fs, "_anim", Spine("Panel", custom._banner));
+                    Set(fs, "_retriggerAnim", Spine("RetriggerPanel", custom._banner));
+                    foreach (string part in new[] { "in", "idle", "hide" })
+                    {
+                        Set(fs, "_" + part + "Anim", part);
+                        Set(fs, "_" + part + "RetriggerAnim", "more_" + part);
+                    }
+                    Set(fs, "_fx", new[] { Ui("Fx", custom._banner).AddComponent<ParticleSystem>() });
+                    Set(fs, "_outAnimTime", 0.5f);
+                    Set(fs, "_useBlackLayer", true);
+                    if (!summary)
+                    {
+                        GameObject start = Ui("Start", custom._banner, typeof(CanvasGroup));
+                        Text("Text", start.transform, "START");
+                        Set(fs, "_startButton", start.GetComponent<CanvasGroup>());
+                        Set(fs, "_hideStartButtonOnRetrigger", true);
+                    }
+                    animator = fs;
+                }
+                else
+                {
+                    ShinFSAnimator fs = custom._banner.gameObject.AddComponent<ShinFSAnimator>();
+                    GameObject root = Ui("Panel", custom._banner);
+                    Set(fs, "_normalPanel", new ShinFSAnimator.Normal
+                    {
+                        _root = root, _leftMask = (RectTransform)Ui("LeftMask", root.transform).transform, _rightMask = (RectTransform)Ui("RightMask", root.transform).transform,
+                        _outroObject = Ui("Outro", root.transform), _maskDelay = 0.2f, _maskDuration = 0.5f, _endDelay = 0.6f,
+                    });
+                    ShinFSAnimator.Retrigger retrigger = new ShinFSAnimator.Retrigger { _idleTime = 1f, _spinButtonYOffset = 40f };
+                    if (!summary)
+                    {
+                        retrigger._root = Ui("RetriggerPanel", custom._banner);
+                        retrigger._animatedObject = Text("More", retrigger._root.transform, "+ FREE SPINS").transform;
+                    }
+                    Set(fs, "_retriggerPanel", retrigger);
+                    Set(fs, "_tapToContinueText", Text("TapToContinue", custom._banner, "TAP TO CONTINUE").gameObject);
+                    Set(fs, "_fadeLastWin", true);
+                    Set(fs, summary ? "_hideFSUI" : "_showFSUI", true);
+                    animator = fs;
+                }
+                animator._animateScore = summary;
+                custom._animator = animator;
+            }
+        }
+
+        /// <summary>A banner with its title text and, when it shows a score, its count-up.</summary>
+        static BigWinText.CustomBigWin Banner(Transform skin, string name, string title, bool score)
+        {
+            BigWinText.CustomBigWin custom = new BigWinText.CustomBigWin { _banner = Ui(name, skin).transform };
+            custom._titleText = Text("Title", custom._banner);
+            if (score)
+            {
+                custom._countUp = Ui("CountUp", custom._banner).AddComponent<CreditBalance>();
+                custom._countUp._textBox = Text("Text", custom._countUp.transform, "0");
+            }
+            custom._messages = new[] { Message(BigWinText.BigWinType.None, title, null) };
+            return custom;
+        }
+
+        /// <summary>A banner's Spine title, which comes in with it and plays its hide animation as it goes.</summary>
+        static BigWinTextTitle Title(Transform banner)
+        {
+            BigWinTextTitle title = Spine("TitleAnimation", banner).gameObject.AddComponent<BigWinTextTitle>();
+            Set(title, "_animation", title.GetComponent<SkeletonAnimation>());
+            return title;
+        }
+
+        static SkeletonAnimation Spine(string name, Transform parent)
+        {
+            SkeletonAnimation spine = Ui(name, parent).AddComponent<SkeletonAnimation>();
+            spine.skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+            spine.skeletonDataAsset.StandInDefaultAnimationLength = 0.5f;
+            return spine;
         }
 
         static BigWinText.CustomBigWin.Message Message(BigWinText.BigWinType type, string title, string anim)

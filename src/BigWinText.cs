@@ -6,7 +6,8 @@ using UnityEngine.UI;
 /// <summary>
 /// The big win banner: picks the win tier from the payout and counts it up. Loaded once at startup
 /// (the footprint's bigTexts) and found through Core. The banner itself is the skin of the theme
-/// being played (_customBigWinSkin); a tap skips the count-up, a tap after it closes the banner.
+/// being played (_customBigWinSkin), which may also have free spins banners; a tap skips the
+/// count-up, a tap after it closes the banner.
 /// </summary>
 public class BigWinText : MonoBehaviour
 {
@@ -86,6 +87,10 @@ public class BigWinText : MonoBehaviour
     /// </summary>
     [HideInInspector] public bool _interrupted;
 
+    /// <summary>
+    /// The banner up: the skin's big win one or one of its free spins banners.
+    /// </summary>
+    private CustomBigWin _shown;
     private bool _countUpDone;
     private bool _closeClicked;
     private float _soundLength;
@@ -155,7 +160,7 @@ public class BigWinText : MonoBehaviour
                 message = m;
             }
         }
-        Show(message ?? custom._messages[0], type, summary._totalPayout, true);
+        Show(custom, message ?? custom._messages[0], type, summary._totalPayout, true);
     }
 
     /// <summary>
@@ -163,12 +168,35 @@ public class BigWinText : MonoBehaviour
     /// </summary>
     public void Show5InARow(SpinResultSummary summary)
     {
-        Show(_customBigWinSkin._customBigWin._fiveOfAKind, BigWinType.None, summary._totalPayout, false);
+        Show(_customBigWinSkin._customBigWin, _customBigWinSkin._customBigWin._fiveOfAKind, BigWinType.None, summary._totalPayout, false);
     }
 
-    void Show(CustomBigWin.Message message, BigWinType type, double amount, bool bigWinSound)
+    /// <summary>
+    /// The skin's free spins banner, null when it has none: the summary, or the intro.
+    /// </summary>
+    public CustomBigWin GetFreeSpinsBanner(bool summary)
+    {
+        CustomBigWin custom = _customBigWinSkin == null ? null : summary ? _customBigWinSkin._freeSpinsSummary : _customBigWinSkin._freeSpinsIntro;
+        return custom != null && custom._banner != null ? custom : null;
+    }
+
+    /// <summary>
+    /// Shows a free spins banner with its first message, counting up the amount (what the free
+    /// spins won, for the summary) when its animator animates a score, until it has gone.
+    /// </summary>
+    public IEnumerator ShowFreeSpins(CustomBigWin custom, double amount)
+    {
+        Show(custom, custom._messages[0], GetBigWinType((float)(amount / SlotMachine.instance._model._lastBetAmount)), amount, false);
+        while (_isBlockingFlow)
+        {
+            yield return null;
+        }
+    }
+
+    void Show(CustomBigWin custom, CustomBigWin.Message message, BigWinType type, double amount, bool bigWinSound)
     {
         FC.Debug.Log("BigWinText.Show: " + message._title + " (" + type + "), " + amount);
+        _shown = custom;
         _isBlockingFlow = true;
         _interrupted = false;
         _countUpDone = false;
@@ -182,7 +210,7 @@ public class BigWinText : MonoBehaviour
                 source => NotifyBigWinSoundStarted(source.clip.length), source => NotifyBigWinSoundFinished());
         }
 
-        StartCoroutine(ShowCor(message, type, amount));
+        StartCoroutine(ShowCor(custom, message, type, amount));
     }
 
     /// <summary>
@@ -206,10 +234,11 @@ public class BigWinText : MonoBehaviour
         return true;
     }
 
-    IEnumerator ShowCor(CustomBigWin.Message message, BigWinType type, double amount)
+    IEnumerator ShowCor(CustomBigWin custom, CustomBigWin.Message message, BigWinType type, double amount)
     {
-        CustomBigWin custom = _customBigWinSkin._customBigWin;
         BigWinAnimator animator = custom._animator;
+        // A banner that only announces may have no count-up.
+        CreditBalance countUp = animator._animateScore ? custom._countUp : null;
         Transform banner = custom._banner;
 
         banner.gameObject.SetActive(true);
@@ -218,16 +247,19 @@ public class BigWinText : MonoBehaviour
         {
             custom._title.Show(message._titleAnim);
         }
-        custom._countUp.Reset();
+        if (countUp != null)
+        {
+            countUp.Reset();
+        }
         _tapArea.gameObject.SetActive(true);
 
         yield return StartCoroutine(animator.In(message, banner));
 
         // The count-up lasts as long as the win sound when one told its length, else the tier's time.
         float time = _soundLength > 0f ? _soundLength : CreditBalance.AnimationTimeForWinAmountCountUp(type, amount);
-        if (animator._animateScore)
+        if (countUp != null)
         {
-            custom._countUp.AddCredits(amount, false, false, CreditBalanceModel.Giver.SlotMachineWin, string.Empty, 0, time);
+            countUp.AddCredits(amount, false, false, CreditBalanceModel.Giver.SlotMachineWin, string.Empty, 0, time);
             SpewManager.instance.SpewCoinsLoop(time, banner, Vector3.zero, CreditBalance.instanceTotalCredits, Vector3.zero);
         }
 
@@ -237,7 +269,10 @@ public class BigWinText : MonoBehaviour
         {
             yield return null;
         }
-        custom._countUp.StopCreditsAnimation(false);
+        if (countUp != null)
+        {
+            countUp.StopCreditsAnimation(false);
+        }
         SpewManager.instance.StopCoinsLoop();
         _countUpDone = true;
         if (OnStopScoreAnimation != null)
@@ -258,7 +293,7 @@ public class BigWinText : MonoBehaviour
         yield return StartCoroutine(animator.Out(message, banner, custom._outTime));
         banner.gameObject.SetActive(false);
 
-        FC.Debug.Log("BigWinText: banner done, " + custom._countUp._textBox.text);
+        FC.Debug.Log("BigWinText: banner done, " + (countUp != null ? countUp._textBox.text : message._title));
         _isBlockingFlow = false;
         if (OnHide != null)
         {
@@ -280,7 +315,7 @@ public class BigWinText : MonoBehaviour
             _interrupted = true;
         }
 
-        _customBigWinSkin._customBigWin._animator.OnSkip();
+        _shown._animator.OnSkip();
         if (OnUserClicked != null)
         {
             OnUserClicked();

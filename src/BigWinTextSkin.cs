@@ -10,6 +10,13 @@ public class BigWinTextSkin : MonoBehaviour
 
     public BigWinText.CustomBigWin _customBigWin = new BigWinText.CustomBigWin();
 
+    /// <summary>
+    /// The free spins' banners, when the skin has them (their banner set): the intro as free spins
+    /// are won, and the summary counting up what they won as they end.
+    /// </summary>
+    public BigWinText.CustomBigWin _freeSpinsIntro = new BigWinText.CustomBigWin();
+    public BigWinText.CustomBigWin _freeSpinsSummary = new BigWinText.CustomBigWin();
+
     void Awake()
     {
         BigWinText bigWin = Core.Get<BigWinText>();
@@ -17,7 +24,13 @@ public class BigWinTextSkin : MonoBehaviour
         {
             bigWin._customBigWinSkin = this;
         }
-        _customBigWin._banner.gameObject.SetActive(false);
+        foreach (BigWinText.CustomBigWin custom in new[] { _customBigWin, _freeSpinsIntro, _freeSpinsSummary })
+        {
+            if (custom._banner != null)
+            {
+                custom._banner.gameObject.SetActive(false);
+            }
+        }
     }
 
     void OnDestroy()

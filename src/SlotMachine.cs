@@ -147,8 +147,9 @@ public class SlotMachine : MonoBehaviour
         brain._slotMachineSpinResolverModel = new SlotMachineSpinResolverModel();
         brain.CreatedSlotMachineModel(_model);
 
-        // The free spins' intro holds the spin's end once its payline results show.
+        // The free spins' intro and summary hold the spin's end once its payline results show.
         OnAfterShowPaylineResultsBlocking += ShowFreeSpinsStartScreen;
+        OnAfterShowPaylineResultsBlocking += ShowFreeSpinsSummary;
 
         FC.Debug.Log("SlotMachine: created");
     }
@@ -427,6 +428,8 @@ public class SlotMachine : MonoBehaviour
         _triedToSpin = true;
         _doneFreeSpinning = false;
         _bonusGameWinnings = 0d;
+        // The free spins banner waits for this spin's win sound only.
+        _freeSpinsBannerShowDelay = 0f;
         ResetSymbolsAndPaylineForSpin();
         ChangeState(State.Spinning);
 
@@ -558,9 +561,9 @@ public class SlotMachine : MonoBehaviour
     }
 
     /// <summary>
-    /// After the payline results of a spin that won free spins: the theme's intro shows (after the
-    /// banner delay) and the spin's end waits until it is hidden; then the spin button shows the
-    /// free spins left.
+    /// After the payline results of a spin that won free spins: the free spins banner of the theme's
+    /// banner skin, or else the theme's intro, shows (after the banner delay) and the spin's end
+    /// waits until it is hidden; then the spin button shows the free spins left.
     /// </summary>
     IEnumerator ShowFreeSpinsStartScreen()
     {
@@ -572,7 +575,13 @@ public class SlotMachine : MonoBehaviour
         FC.Debug.Log("SlotMachine: " + (WonMoreFreeSpins() ? won + " more free spins, " : won + " free spins won, ") + _model._numFreeSpins + " to play");
 
         StaticFeatureStartScreen prefab = _themeConfig._freeSpinsStartScreenPrefab;
-        if (prefab != null)
+        BigWinText.CustomBigWin banner = _bigWin.GetFreeSpinsBanner(false);
+        if (banner != null)
+        {
+            yield return new WaitForSeconds(_freeSpinsBannerShowDelay);
+            yield return StartCoroutine(_bigWin.ShowFreeSpins(banner, 0d));
+        }
+        else if (prefab != null)
         {
             yield return new WaitForSeconds(_freeSpinsBannerShowDelay);
             StaticFeatureStartScreen screen = Instantiate(prefab, _uiManagerSlotMachine.transform);
@@ -589,6 +598,20 @@ public class SlotMachine : MonoBehaviour
 
         _inFreeSpinModeVfx = true;
         _uiManagerSlotMachine.SetSpinButtonText(_model._numFreeSpins);
+    }
+
+    /// <summary>
+    /// After the payline results of the last free spin, on a theme whose banner skin has a free
+    /// spins summary: it counts up what they won, and the spin's end (where they end) waits until
+    /// it has gone.
+    /// </summary>
+    IEnumerator ShowFreeSpinsSummary()
+    {
+        BigWinText.CustomBigWin banner = _bigWin.GetFreeSpinsBanner(true);
+        if (_doneFreeSpinning && _model._isFreeSpinningOrWonFreeSpins && banner != null)
+        {
+            yield return StartCoroutine(_bigWin.ShowFreeSpins(banner, _model._freeSpinPayout));
+        }
     }
 
     /// <summary>

@@ -10,12 +10,14 @@ namespace Game.Tests
         const string Theme = "Cameras/Root/slot-machine(Clone)/Theme/theme-smb2(Clone)/";
         const string Banner = Theme + "BigWinSkin/Banner/";
 
-        static GameServer.Server EnterSMB2()
+        static GameServer.Server Enter(string theme = "SMB2")
         {
             GameServer.Server server = NewPlayer.BootToLobby();
             Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f));
             NewPlayer.ScrollLobbyToEnd();
-            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/SMB2");
+            GameSettings.instance._allThemesUnlocked = true;
+            Player.Find("Canvas/tiled-lobby(Clone)/Scroll/Tiles/" + theme).GetComponent<UITileNew>().ResetLockedStatus();
+            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/" + theme);
             Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
             Player.Step(2);
             return server;
@@ -38,7 +40,7 @@ namespace Game.Tests
 
         static void Banners()
         {
-            using GameServer.Server server = EnterSMB2();
+            using GameServer.Server server = Enter();
             SlotMachineModel model = SlotMachine.instance._model;
 
             // Seed 1: a five Mid4 line and three Mid4 on the others, 17.5 bets, under SMB2's big win (20 bets).
@@ -79,7 +81,7 @@ namespace Game.Tests
 
         static void SmallWin()
         {
-            using GameServer.Server server = EnterSMB2();
+            using GameServer.Server server = Enter();
             Brain.instance._rnd = new UnityRandom(3);
             Player.Key(KeyCode.Space);
             Player.Step(2);
@@ -103,7 +105,7 @@ namespace Game.Tests
 
         static void Tiers()
         {
-            using GameServer.Server server = EnterSMB2();
+            using GameServer.Server server = Enter();
             Assert.Equal(BigWinText.BigWinType.None, BigWinText.GetBigWinType(9.9f));
             Assert.Equal(BigWinText.BigWinType.MegaWin, BigWinText.GetBigWinType(25f));
             Assert.Equal(BigWinText.BigWinType.EpicWin, BigWinText.GetBigWinType(500f));
@@ -128,6 +130,37 @@ namespace Game.Tests
             Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 4f));
             Assert.True(SlotMachine.instance._model._gotBigWin);
             Assert.False(Core.Get<BigWinText>()._isBlockingFlow);
+        }
+
+        [Fact]
+        public void WonFreeSpinsShowTheSkinsIntroBannerAndItsSummaryCountsUpWhatTheyWon() { NewPlayer.Run(typeof(WinTests), nameof(FreeSpinsBanners)); }
+
+        static void FreeSpinsBanners()
+        {
+            // Fortune has the Shinobi skin with its free spins banners (ShinFSAnimator).
+            using GameServer.Server server = Enter("Fortune");
+            const string Fortune = "Cameras/Root/slot-machine(Clone)/Theme/theme-fortune(Clone)/", Texts = "Cameras/Root/slot-machine(Clone)/UI/FreeSpinsTexts";
+            SlotMachine machine = SlotMachine.instance;
+            double won = -1;
+            machine.OnEndFreeSpins += payout => won = payout;
+            DebugButtonsHandler.instance.ForceScatters();
+            Player.Key(KeyCode.Space);
+            // The intro announces (no count-up) and turns the free spins background on; the spin's end waits on it.
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Fortune + "BigWinSkin/FreeSpinsIntro/Panel") != null, 8f));
+            Assert.Equal("FREE SPINS", Shown(Fortune + "BigWinSkin/FreeSpinsIntro/Title"));
+            Assert.Null(Player.Find(Fortune + "BigWinSkin/FreeSpinsIntro/CountUp"));
+            Player.Run(3f);
+            Assert.NotNull(Player.Find(Fortune + "Background/FreeSpins"));
+            Assert.True(machine.IsSpinningOrEndOfSpin && machine._model._numFreeSpins == 7);
+            // As it goes the free spins texts show; after the last free spin the summary counts up what they won.
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Fortune + "BigWinSkin/FreeSpinsSummary/Panel") != null, 90f));
+            Assert.NotNull(Player.Find(Texts));
+            TextBoxProxy countUp = Player.Find(Fortune + "BigWinSkin/FreeSpinsSummary/CountUp/Text").GetComponent<TextBoxProxy>();
+            Assert.True(machine.IsSpinningOrEndOfSpin);
+            Assert.True(NewPlayer.RunUntil(() => !machine.IsSpinningOrEndOfSpin, 20f));
+            Assert.Equal(won.ToString("N0"), countUp.text);
+            Assert.Null(Player.Find(Fortune + "Background/FreeSpins"));
+            Assert.Null(Player.Find(Texts));
         }
     }
 }
