@@ -1,8 +1,8 @@
 // The host's part for auto spin and free spins (J4): the machine's auto spin button with its effect,
 // the free spin winnings, the debug HUD that can force a free spins board, each theme's auto spin flow
-// and free spins intro (the Lights start screen), and the voice-overs the intro plays; and for the test
-// tools (J26): the options screen's admin debug buttons, the gameplay tracker and the final board
-// overlay. Art is blank.
+// and free spins intro (the Lights start screen; Sonic's own, on UE the FairyGrove one, each with its
+// button), and the voice-overs the intro plays; and for the test tools (J26): the options screen's
+// admin debug buttons, the gameplay tracker and the final board overlay. Art is blank.
 using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -52,7 +52,8 @@ namespace Example
             config._scatterWinCount = 4;
             config._freeSpinsAwarded = new[] { 7, 12, 50 };
             s_intro = s_intro ?? Player.Prefab("free-spins-intro", LightsIntro).GetComponent<StaticFeatureStartScreen>();
-            config._freeSpinsStartScreenPrefab = s_intro;
+            config._freeSpinsStartScreenPrefab = config._id == "Sonic" ? Player.Prefab("free-spins-intro-sonic", SonicIntro).GetComponent<StaticFeatureStartScreen>()
+                : config._id == "UE" ? Player.Prefab("free-spins-intro-fairygrove", FairyGroveIntro).GetComponent<StaticFeatureStartScreen>() : s_intro;
             GameObject flow = new GameObject("AutoSpinFlow");
             flow.transform.SetParent(go.transform, false);
             flow.AddComponent<AutoSpinFlow>().executionOrder = 100;
@@ -93,6 +94,50 @@ namespace Example
             screen._customSounds = new StaticFeatureStartScreenLights.FreeSpinSounds[0];
             foreach (Transform t in new[] { screen._blackHaze.transform, screen._bonusText.transform, screen._startEffectParticlesParent.transform, screen._bodyTexts.transform, screen._startText.transform })
                 t.gameObject.SetActive(false);
+        }
+
+        /// <summary>Sonic's intro: the award and FREE SPINS slide together over the info panel; its Tap button advances it.</summary>
+        static void SonicIntro(GameObject go)
+        {
+            go.AddComponent<RectTransform>();
+            StaticFreeSpinStartScreenSonic screen = go.AddComponent<StaticFreeSpinStartScreenSonic>();
+            Set(screen, "_background", Ui("Background", go.transform, typeof(Image)).transform);
+            Transform texts = Ui("Texts", go.transform).transform;
+            Set(screen, "_textsParent", texts);
+            Set(screen, "_freeSpinsWonText", Text("Won", texts));
+            Set(screen, "_freeSpinsText", Text("Label", texts, "FREE SPINS").transform);
+            CanvasGroup info = Ui("Info", go.transform, typeof(CanvasGroup)).GetComponent<CanvasGroup>();
+            Text("Text", info.transform, "Free spins play at the bet that won them");
+            Set(screen, "_infoPanel", info);
+            GameObject fx = Ui("Fx", go.transform, typeof(ParticleSystem));
+            fx.SetActive(false);
+            Set(screen, "_fx", fx.transform);
+            foreach (var (field, value) in new (string, object)[] { ("_offScreenRight", 1200f), ("_offScreenLeft", -1200f), ("_yOffsetForArc", 200f), ("_maxTextScale", new Vector3(1.3f, 1.3f, 1f)),
+                ("_smallTextScale", new Vector3(0.3f, 0.3f, 1f)), ("_rumbleStrength", new Vector3(10f, 10f, 0f)), ("_rumbleVibrato", 10), ("_slowMoDuration", 1f), ("_textsMeetTime", 0.5f), ("_arcTime", 0.6f), ("_rumbleTime", 0.3f) })
+                Set(screen, field, value);
+            WindowsScenes.Button("Tap", go.transform, screen, "Advance", "TAP TO START");
+        }
+
+        /// <summary>
+        /// The FairyGrove intro (on UE): a scatter's award effect, then the background with the award's banner and its
+        /// Start button, which hides it.
+        /// </summary>
+        static void FairyGroveIntro(GameObject go)
+        {
+            StaticFreeSpinStartScreenFairyGrove screen = go.AddComponent<StaticFreeSpinStartScreenFairyGrove>();
+            screen._background = Ui("Background", go.transform, typeof(Image)).transform;
+            WindowsScenes.Button("Start", screen._background, screen, "Hide", "START");
+            Transform award = Player.Prefab("fairygrove-scatter-award", a =>
+            {
+                ParticleSystem.MainModule main = a.AddComponent<ParticleSystem>().main;
+                main.duration = 1f;
+                a.AddComponent<CFX_AutoDestructShuriken>();
+            }).transform;
+            foreach (int spins in new[] { 7, 12, 50 })
+                screen._banners.Add(new StaticFreeSpinStartScreenFairyGrove.Entry { _freeSpins = spins, _root = Text("Banner" + spins, screen._background, spins + " FREE SPINS").transform, _animationPrefab = award });
+            screen._startVFX = Ui("StartVfx", go.transform, typeof(ParticleSystem)).transform;
+            screen._background.gameObject.SetActive(false);
+            screen._startVFX.gameObject.SetActive(false);
         }
 
         /// <summary>

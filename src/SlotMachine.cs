@@ -679,11 +679,11 @@ public class SlotMachine : MonoBehaviour
 
     /// <summary>
     /// Moves the bet up or down the open amounts by the change, staying within them; no bet
-    /// changes while a spin runs.
+    /// changes while a spin runs, nor while free spins are left (they play at the bet that won them).
     /// </summary>
     public void ChangeBetIndex(int index, bool animate)
     {
-        if (!IsSpinningOrEndOfSpin)
+        if (!IsSpinningOrEndOfSpin && !_isFreeSpinningOrWonFreeSpins)
         {
             SetBetIndex(_model._currentBetAmountIndex + index);
         }
@@ -691,7 +691,10 @@ public class SlotMachine : MonoBehaviour
 
     public void BetMax()
     {
-        SetBetIndex(_model._betAmounts.Length - 1);
+        if (!_isFreeSpinningOrWonFreeSpins)
+        {
+            SetBetIndex(_model._betAmounts.Length - 1);
+        }
     }
 
     public void SetBetButtonsNormal()

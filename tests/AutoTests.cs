@@ -42,8 +42,11 @@ namespace Game.Tests
             Player.Run(5f);
             Assert.Equal(3, spins.Count);
             Assert.Equal(3, DataPersister.instance._data.numSpins);
+            // The 3 spins completed the daily challenge: its coins are in before the free spins' balance is taken.
+            Player.Tap("Cameras/Root/top-bar(Clone)/daily-challenge-popup(Clone)/Root/Collect");
+            Assert.True(NewPlayer.RunUntil(() => Player.Find("Cameras/Root/top-bar(Clone)/daily-challenge-popup(Clone)") == null, 5f));
 
-            // The debug HUD forces scatters on the next spin: free spins with the theme's intro.
+            // The debug HUD forces scatters on the next spin: free spins with Sonic's intro, until the player's tap.
             Player.Key(KeyCode.Escape);
             Player.Step(2);
             Player.Tap(Machine + "DebugHud/Buttons/FreeSpins");
@@ -55,11 +58,19 @@ namespace Game.Tests
             Player.Tap(Machine + "Spin");
             Assert.Equal(7, machine._model._currentSpinResultSummary._freeSpins);
             double won = machine._model._currentSpinResultSummary._totalPayout;
-            Assert.True(NewPlayer.RunUntil(() => Player.Find(Machine + "free-spins-intro(Clone)/Body/FreeSpins") != null, 10f));
-            Assert.Equal("7", Player.Find(Machine + "free-spins-intro(Clone)/Body/FreeSpins").GetComponent<TMPro.TextMeshProUGUI>().text);
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Machine + "free-spins-intro-sonic(Clone)/Texts/Won") != null, 10f));
+            Assert.Equal("7", Player.Find(Machine + "free-spins-intro-sonic(Clone)/Texts/Won").GetComponent<TextBoxProxy>().text);
+            Player.Run(10f);
             Assert.Equal(4, spins.Count);
+            Player.Tap(Machine + "free-spins-intro-sonic(Clone)/Tap");
 
+            // Free spins play at the bet that won them: MAX BET and BET+ between them change nothing.
+            Assert.True(NewPlayer.RunUntil(() => spins.Count == 6 && !machine.IsSpinningOrEndOfSpin, 30f));
+            Player.Tap(Machine + "MaxBet");
+            Player.Tap(Machine + "BetUp");
+            Assert.Equal("100", Player.Find(Machine + "Bet").GetComponent<TextBoxProxy>().text);
             Assert.True(NewPlayer.RunUntil(() => freeSpinsWon >= 0, 90f));
+            Assert.Equal(100d, machine._model._lastBetAmount);
             Assert.Equal(new[] { "FreeSpin 6 FREE SPINS", "FreeSpin 5 FREE SPINS", "FreeSpin 4 FREE SPINS", "FreeSpin 3 FREE SPINS", "FreeSpin 2 FREE SPINS", "FreeSpin 1 FREE SPINS", "FreeSpin SPIN" }, spins.Skip(4));
             Assert.Equal(4, DataPersister.instance._data.numSpins);
             Assert.Equal(payouts.Skip(1).Sum(), freeSpinsWon);
@@ -101,6 +112,8 @@ namespace Game.Tests
             Player.Tap(Machine + "DebugHud/Buttons/FreeSpins");
             Player.Tap(Machine + "Spin");
             double won = machine._model._currentSpinResultSummary._totalPayout;
+            Player.Run(10f);
+            Player.Tap(Machine + "free-spins-intro-sonic(Clone)/Tap");
             Assert.True(NewPlayer.RunUntil(() => machine._model._freeSpinPayout > 0 && !machine.IsSpinningOrEndOfSpin, 60f));
             double freeSpinsWon = machine._model._freeSpinPayout;
             Assert.True(machine._model._isFreeSpinningOrWonFreeSpins);

@@ -51,6 +51,8 @@ namespace Game.Tests
             Player.Tap("Cameras/Root/slot-machine(Clone)/UI/DebugHud/Buttons/FreeSpins");
             Player.Tap("Cameras/Root/slot-machine(Clone)/UI/Spin");
             before = Brain.instance._credits.GetCredits() + model._currentSpinResultSummary._totalPayout;
+            Player.Run(10f);
+            Player.Tap("Cameras/Root/slot-machine(Clone)/UI/free-spins-intro-sonic(Clone)/Tap");
             Assert.True(NewPlayer.RunUntil(() => ReelSpinManager.instance._isSpinning && model._spinType == SlotMachineModel.SpinType.FreeSpin && model._freeSpinPayout > 0 && model._currentSpinResultSummary._totalPayout > 0, 60f));
             double sofar = model._freeSpinPayout + model._currentSpinResultSummary._totalPayout;
             Player.Pause();
