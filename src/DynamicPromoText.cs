@@ -94,8 +94,10 @@ public class DynamicPromoText : MonoBehaviour
 
     public void GiveComboGift()
     {
-        _comboInfo.ClaimGift();
-        _promo.GiveCreditsForPurchase(_packageData);
+        if (_comboInfo.ClaimGift())
+        {
+            CreditBalance.instanceTotalCredits.AddCredits(_promo.GiveCreditsForPurchase(_packageData)._coinsAmount);
+        }
     }
 
     public void TriggerActions()

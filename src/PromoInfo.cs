@@ -125,8 +125,9 @@ public class PromoInfo
                 return false;
             }
 
+            bool claimable = FreeGiftManager.instance.IsGiftClaimable(_gift);
             _gift.ClaimPromoGift();
-            return true;
+            return claimable;
         }
 
         public string GetFullSku()

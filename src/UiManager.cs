@@ -203,6 +203,7 @@ public class UiManager : MonoBehaviour
 		UILobby lobby = UILobby.instance;
 		// A theme waiting to be played is entered as the lobby shows: no tiles slide in before it.
 		bool themeToPlay = lobby._hasThemeToPlay;
+		PromoManager.SetTransitionState();
 		lobby.Show();
 		if (LobbyBottomBar.instance != null)
 		{
@@ -233,6 +234,7 @@ public class UiManager : MonoBehaviour
 		FC.Debug.Log("UiManager.HideLobbyAndLoadSlotMachine: " + theme._id + (fromPromo ? " (promo)" : string.Empty));
 		_state = UiState.SlotMachine;
 		_parentState = UiState.SlotMachine;
+		PromoManager.SetTransitionState();
 
 		UILobby.instance.Hide();
 		if (LobbyBottomBar.instance != null)

@@ -32,9 +32,9 @@ public class WindowManager : MonoBehaviour
 	private event Action<bool> _onWindowBlockChanged;
 
 	/// <summary>
-	/// Why windows are held back now (a machine loading, ...).
+	/// How many blocks hold windows back now (a machine loading, ...).
 	/// </summary>
-	private readonly List<string> _blocks = new List<string>();
+	private int _windowBlock;
 
 	private readonly List<WindowRequest> _queue = new List<WindowRequest>();
 
@@ -191,12 +191,12 @@ public class WindowManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Holds windows back until the block is removed for the same reason.
+	/// Holds windows back until each block added is removed (counted as a window's button blocks are).
 	/// </summary>
 	public void AddWindowBlock(string reason)
 	{
-		_blocks.Add(reason);
-		FC.Debug.Log("WindowManager.AddWindowBlock: " + reason);
+		_windowBlock++;
+		FC.Debug.Log("WindowManager.AddWindowBlock: " + reason + ", new total: " + _windowBlock);
 		if (_onWindowBlockChanged != null)
 		{
 			_onWindowBlockChanged(true);
@@ -208,12 +208,12 @@ public class WindowManager : MonoBehaviour
 	/// </summary>
 	public void RemoveWindowBlock(string reason)
 	{
-		if (!_blocks.Remove(reason))
+		_windowBlock--;
+		FC.Debug.Log("WindowManager.RemoveWindowBlock: " + reason + ", new total: " + _windowBlock);
+		if (_windowBlock < 0)
 		{
-			return;
+			FC.Debug.LogError("WindowManager: window block add/remove mismatch");
 		}
-
-		FC.Debug.Log("WindowManager.RemoveWindowBlock: " + reason);
 		bool blocked = IsBlocked();
 		if (_onWindowBlockChanged != null)
 		{
@@ -238,7 +238,7 @@ public class WindowManager : MonoBehaviour
 
 	public bool IsBlocked()
 	{
-		return _blocks.Count > 0;
+		return _windowBlock > 0;
 	}
 
 	/// <summary>

@@ -20,7 +20,7 @@ namespace Game.Tests
         static string Text(string path) { return Player.Find(path).GetComponent<TextBoxProxy>().text; }
 
         [Fact]
-        public void ValidPromosShowTwoInARowWithTheirCountdownAnUnpaidBuyGrantsNothingAndTheGiftIsGiven() { NewPlayer.Run(typeof(PromoTests), nameof(ShowPromos)); }
+        public void ValidPromosShowTwoInARowAndMoreOnALaterReturnAnUnpaidBuyGrantsNothingTheGiftIsGivenOnce() { NewPlayer.Run(typeof(PromoTests), nameof(ShowPromos)); }
 
         static void ShowPromos()
         {
@@ -51,7 +51,10 @@ namespace Game.Tests
             Player.Run(1f);
             Assert.True(Player.Tap(Windows + "promo-gift(Clone)/Combo/COLLECT"));
             Player.Run(0.5f);
+            Assert.True(Player.Tap(Windows + "promo-gift(Clone)/Combo/COLLECT")); // given once
+            Player.Run(1.5f);
             Assert.Equal(coins + 5000d, (double)pd.numCoins);
+            Assert.Equal((coins + 5000d).ToString("N0"), Text("Cameras/Root/top-bar(Clone)/Coins/Text"));
             Assert.False(PromoManager.GetAllPromos()[4].IsCurrentlyValidPromo()); // the claimed gift is not offered again
             Assert.True(Player.Tap(Windows + "promo-gift(Clone)/Close"));
             Player.Run(3f);
@@ -59,6 +62,17 @@ namespace Game.Tests
             // Two in a row: the third valid promo waits for another trigger; the expired one never shows.
             Assert.Equal(new[] { "sale-weekend", "gift-welcome" }, shown);
             Assert.False(WindowManager.instance.IsShowingWindow());
+
+            // Into a machine and back to the lobby: the active sale again, then the third.
+            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/SMB1");
+            Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
+            Player.Run(1f);
+            UiManager.instance.ShowLobby();
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Windows + "promo-sale(Clone)/Close") != null, 5f));
+            Player.Run(1f);
+            Assert.True(Player.Tap(Windows + "promo-sale(Clone)/Close"));
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Windows + "promo-sale2(Clone)") != null, 5f));
+            Assert.Equal(new[] { "sale-weekend", "gift-welcome", "sale-weekend" }, shown);
         }
 
         [Fact]
@@ -79,6 +93,31 @@ namespace Game.Tests
             Assert.Equal("sale-ooc", ((PromoV2)WindowManager.instance.GetCurrentWindow())._info._id);
             Assert.Null(DownloadingAndErrorDialog.GetInstance(DownloadingAndErrorDialog.DialogState.Info));
             Assert.Equal(50d, Brain.instance._credits.GetCredits());
+        }
+
+        [Fact]
+        public void ABigWinPromoLeavesNoWindowBlockOnceTheBannerIsDone() { NewPlayer.Run(typeof(PromoTests), nameof(BigWinPromo)); }
+
+        static void BigWinPromo()
+        {
+            using GameServer.Server server = NewPlayer.BootToLobby();
+            Assert.True(NewPlayer.RunUntil(() => PromoManager.GetCoinStorePromo() != null && UiManager.instance.CanLeaveLobby(), 10f));
+            DataPersister.instance._data.vipPoints = 600d; // Gold, the big win sale's segment
+            NewPlayer.ScrollLobbyToEnd();
+            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/SMB2");
+            Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
+            Player.Run(1f);
+            Brain.instance._rnd = new UnityRandom(5); // a mega win
+            Assert.True(Player.Tap("Cameras/Root/slot-machine(Clone)/UI/Spin"));
+            Player.Step(2);
+
+            // The promo's window block goes with the banner (the promo itself is not shown at the spin's end), so a
+            // window opens after the spin.
+            Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 30f));
+            Assert.True(SlotMachine.instance._model._gotBigWin);
+            Assert.False(WindowManager.instance.IsBlocked());
+            Assert.True(Player.Tap("Cameras/Root/top-bar(Clone)/Options"));
+            Assert.True(NewPlayer.RunUntil(() => WindowManager.instance.GetCurrentWindow() is OptionsScreen, 2f));
         }
 
         [Fact]
