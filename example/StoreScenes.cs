@@ -60,6 +60,7 @@ namespace Example
             foreach (string sale in new[] { "promo-sale", "promo-sale2" })
                 AssetBundle.StandInRegister(sale, Player.Prefab("promos/" + sale, go => Promo(go, "DoPurchase", "BUY")));
             AssetBundle.StandInRegister("promo-gift", Player.Prefab("promos/promo-gift", go => Promo(go, "GiveComboGift", "COLLECT")));
+            AssetBundle.StandInRegister("promo-vip", Player.Prefab("promos/promo-vip", go => { Promo(go, "DoPurchase", "BUY"); go.GetComponent<PromoV2>()._vipFlow = true; }));
         }
 
         /// <summary>A promo window: its combo's texts, the countdown, a button on the combo and a close button.</summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Prime31;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -33,7 +34,7 @@ namespace Game.Tests
             Assert.Equal("<color=#FFD600>Gold</color>", VipManagerView.instance.GetColoredNameForVipLevel(2));
         }
     
-        const string Dialog = "Cameras/Root/ui-manager(Clone)/Windows/promo-reward(Clone)";
+        const string Windows = "Cameras/Root/ui-manager(Clone)/Windows/", Dialog = Windows + "promo-reward(Clone)", Buy = Windows + "promo-vip(Clone)/Combo/BUY";
 
         [Fact]
         public void TheBoughtVipPromoGivesItsDailyRewardOnceAServerDay() { NewPlayer.Run(typeof(VipTests), nameof(Promo)); }
@@ -47,8 +48,17 @@ namespace Game.Tests
             Assert.False(vip._promoActive);
             Assert.Null(Player.Find(Dialog));
 
-            // What a paid purchase of the VIP promo does.
-            vip.PromoPurchase();
+            // The store's VIP promo panel shows the VIP promo; its buy goes to billing: unpaid, nothing; paid, the promo runs.
+            Assert.True(Player.Tap("bottom-bar(Clone)/StoreButton"));
+            Player.Run(1f);
+            Assert.True(Player.Tap(Windows + "coin-store(Clone)/VipPromo/Offer/Buy"));
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Buy) != null, 5f));
+            Player.Tap(Buy);
+            Player.Run(3f);
+            Assert.False(vip._promoActive);
+            GoogleIAB.StandInSetPaid(true);
+            Player.Tap(Buy);
+            Assert.True(NewPlayer.RunUntil(() => vip._promoActive, 3f));
             Assert.Equal((true, 7), (vip._promoActive, vip._promoDaysLeft));
             double coins = Brain.instance._credits.GetCredits();
             Assert.True(NewPlayer.RunUntil(() => Player.Find(Dialog) != null, 3f));
