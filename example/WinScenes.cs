@@ -17,6 +17,22 @@ namespace Example
 
     public static class WinScenes
     {
+        /// <summary>The screen that counts up what a free max bet quest won; a tap ends it.</summary>
+        public static void Register(PrefabFootprintConfig footprint)
+        {
+            footprint.freeMaxBetCountUpScreen = "free-max-bet-count-up";
+            Player.Prefab(footprint.freeMaxBetCountUpScreen, go =>
+            {
+                go.AddComponent<RectTransform>();
+                FreeMaxBetCountUpScreen screen = go.AddComponent<FreeMaxBetCountUpScreen>();
+                screen._congratsTexts = Ui("Congrats", go.transform, typeof(CanvasGroup)).GetComponent<CanvasGroup>();
+                Text("Text", screen._congratsTexts.transform, "FREE MAX BET IS OVER!");
+                screen._countUp = Ui("CountUp", go.transform).AddComponent<CreditBalance>();
+                screen._countUp._textBox = Text("Text", screen._countUp.transform, "0");
+                screen._screenButton = WindowsScenes.Button("TapArea", go.transform, screen, "ScreenClicked");
+            });
+        }
+
         /// <summary>The banner: BigWinText and the full-screen tap area that skips and closes it.</summary>
         public static void BigTexts(GameObject go)
         {
