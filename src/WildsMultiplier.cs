@@ -4,7 +4,7 @@ using URandom;
 
 /// <summary>
 /// Wilds that multiply the wins they are part of: each wild on a board gets a multiplier drawn by
-/// the weights (the free spin weights while free spins are left), once per board of the spin (the
+/// the weights (the free spin weights on every free spin), once per board of the spin (the
 /// boards drawn for it keep theirs), and a payline win through wilds pays times all of their
 /// multipliers.
 /// </summary>
@@ -62,14 +62,15 @@ public class WildsMultiplier : CustomMechanics
     }
 
     /// <summary>
-    /// Multiplies the payline results of the final board through its wilds.
+    /// Multiplies the payline results of the final board through its wilds. The spin's type tells a
+    /// free spin: numFreeSpins, the free spins left, is already counted down (0 on the last one).
     /// </summary>
     public void ApplyMultiplier(SlotMachineSpinResolverModel.RawSpinResults rawSpinResults, int numFreeSpins)
     {
         SymbolSpriteData[][] board = _model._symbolCollectionManagerModel._finalBoard;
         if (!_drawn.TryGetValue(board, out _wilds))
         {
-            _drawn[board] = _wilds = DrawWilds(board, numFreeSpins > 0 ? _freeSpinBag : _bag);
+            _drawn[board] = _wilds = DrawWilds(board, _model._spinType == SlotMachineModel.SpinType.FreeSpin ? _freeSpinBag : _bag);
         }
 
         _triggered = false;

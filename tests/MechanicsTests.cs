@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -115,32 +116,41 @@ namespace Game.Tests
             Assert.True(multiplied && darkened);
         }
     
-        static SymbolSpriteData[][] Board(params string[] rows)
-        {
-            return Enumerable.Range(0, 5).Select(reel => rows.Select(row => new SymbolSpriteData(null, false) { _symbolValue = SlotMachineSpinResolverModel.StringToSymbolValue(row.Split(' ')[reel]) }).ToArray()).ToArray();
-        }
-
         [Fact]
         public void WildMultipliersDrawFromTheFreeSpinWeightsInFreeSpinsWhereWinsPayTheExtraToo() { NewPlayer.Run(typeof(MechanicsTests), nameof(FreeSpinMultipliers)); }
 
         static void FreeSpinMultipliers()
         {
             using GameServer.Server server = Enter("UE");
-            SlotMachineModel model = SlotMachine.instance._model;
+            SlotMachine machine = SlotMachine.instance;
+            SlotMachineModel model = machine._model;
+            WildsMultiplier wilds = model.GetCustomMechanics<WildsMultiplier>();
             double lineBet = model._currentBetAmount / 10;
-            foreach (bool free in new[] { false, true })
+            var drawn = new List<(SlotMachineModel.SpinType type, int[] wilds)>();
+            var lines = new List<(int multiplier, double payout, double paid)>();
+            machine.OnSpinStart += () =>
             {
-                model._isFreeSpinningOrWonFreeSpins = free;
-                model._numFreeSpins = free ? 3 : 0;
-                SymbolSpriteData[][] board = model._symbolCollectionManagerModel._finalBoard = Board("Mid6 Mid4 Mid5 Mid6 Mid4", "Hi_Wild Mid7 Mid7 Mid4 Hi_Scatter", "Hi_Scatter Mid5 Mid4 Hi_Scatter Mid6");
-                var results = model.GetSpinResults(board);
-                int wild = model.GetCustomMechanics<WildsMultiplier>()._wilds.Single()._multiplier;
-                Assert.Contains(wild, free ? new[] { 3, 5 } : new[] { 2, 3 });
-                int extra = free ? 2 : 1;
-                PaylineResult line = results.Single(r => r._paylineIndex == 0);
-                Assert.Equal((SymbolValue.Mid7, 3, wild * extra, 25 * lineBet * wild * extra), (line._symbol, line._count, line._multiplier, line._payOut));
-                Assert.Equal(2 * model._currentBetAmount * extra, results.Single(r => r._paylineIndex < 0)._payOut);
-            }
+                drawn.Add((model._spinType, wilds._wilds.Select(w => w._multiplier).ToArray()));
+                if (model._spinType == SlotMachineModel.SpinType.FreeSpin)
+                    lines.AddRange(model._currentPaylineResults.Where(r => r._paylineIndex >= 0).Select(r => (r._multiplier, Brain.instance._slotMachineSpinResolverModel._paytable[r._symbol][r._count - 1] * lineBet * r._multiplier, r._payOut)));
+            };
+
+            // Scatters win free spins; from then on every spin wins through a wild not drawn x3 (x2 of the paid weights, x5 of the free spins').
+            DebugButtonsHandler.instance.ForceScatters();
+            Player.Tap(Machine + "Spin");
+            DebugButtonsHandler.instance.ForceCustom(() => wilds._triggered && wilds._wilds.Exists(w => w._multiplier != 3) && model._currentSpinResultSummary._freeSpins == 0, false);
+            const string Start = "Cameras/Root/slot-machine(Clone)/Reels/free-spins-intro-fairygrove(Clone)/Background/Start";
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Start) != null, 20f));
+            Player.Tap(Start);
+            Assert.True(NewPlayer.RunUntil(() => !model._isFreeSpinningOrWonFreeSpins && !machine.IsSpinningOrEndOfSpin, 120f));
+            SpinToEnd(1);
+
+            // All 7 free spins, the last too, draw x5 and pay twice more; the next paid spin draws x2 again.
+            Assert.Equal(Enumerable.Repeat(SlotMachineModel.SpinType.FreeSpin, 7), drawn.Skip(1).Take(7).Select(d => d.type));
+            Assert.All(drawn.Skip(1).Take(7), d => Assert.Contains(5, d.wilds));
+            Assert.All(lines, l => Assert.True(l.multiplier % 2 == 0 && l.payout == l.paid));
+            Assert.Equal(SlotMachineModel.SpinType.Paid, drawn[8].type);
+            Assert.Contains(2, drawn[8].wilds);
         }
 
         [Fact]
