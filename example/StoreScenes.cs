@@ -58,13 +58,16 @@ namespace Example
 
             // The promos' art, downloaded as bundles (data/files/promos/<url> names the bundle).
             foreach (string sale in new[] { "promo-sale", "promo-sale2" })
-                AssetBundle.StandInRegister(sale, Player.Prefab("promos/" + sale, go => Promo(go, "DoPurchase", "BUY")));
+                AssetBundle.StandInRegister(sale, Player.Prefab("promos/" + sale, go => Promo(go, "DoPurchase", "BUY", sale == "promo-sale2")));
             AssetBundle.StandInRegister("promo-gift", Player.Prefab("promos/promo-gift", go => Promo(go, "GiveComboGift", "COLLECT")));
             AssetBundle.StandInRegister("promo-vip", Player.Prefab("promos/promo-vip", go => { Promo(go, "DoPurchase", "BUY"); go.GetComponent<PromoV2>()._vipFlow = true; }));
         }
 
-        /// <summary>A promo window: its combo's texts, the countdown, a button on the combo and a close button.</summary>
-        static void Promo(GameObject go, string method, string label)
+        /// <summary>
+        /// A promo window: its combo's texts, the countdown, a button on the combo and a close button; with play, a
+        /// play now button that triggers the combo's actions and closes the window.
+        /// </summary>
+        static void Promo(GameObject go, string method, string label, bool play = false)
         {
             go.AddComponent<RectTransform>();
             PromoV2 promo = go.AddComponent<PromoV2>();
@@ -79,6 +82,10 @@ namespace Example
             texts._price = Font("Price", combo.transform);
             texts._bonusPercent = Font("BonusPercent", combo.transform);
             WindowsScenes.Button(label, combo.transform, texts, method, label);
+            if (!play) return;
+            WindowButton close = WindowsScenes.Button("PlayNow", combo.transform, texts, "TriggerActions", "PLAY NOW").gameObject.AddComponent<WindowButton>();
+            close._target = promo;
+            close._method = "CloseButton";
         }
 
         static CustomFont Font(string name, Transform parent)

@@ -129,6 +129,11 @@ public class CreditBalance : MonoBehaviour
             throw new NotImplementedException();
         }
 
+        // The top bar's balances show an award times a promo's buff, as the model adds it.
+        if (amount > 0 && (this == instanceTotalCredits || this == instanceGems))
+        {
+            amount *= PromoAction.GetPassiveBuffMod(this == instanceGems ? PromoAction.GiftType.Gems : PromoAction.GiftType.Coins);
+        }
         _actualCredits = _actualCredits + amount;
 
         if (instant || !isActiveAndEnabled)

@@ -43,20 +43,22 @@ public class CreditBalanceModel
     }
 
     /// <summary>
-    /// Adds to the balance in the save (a negative amount takes away). With updateView the view
+    /// Adds to the balance in the save (a negative amount takes away), an award times a promo's
+    /// buff while one applies (the view applies it too). With updateView the view
     /// gets the same amount, counting up (in steps of countUpStep when given) or at once when
     /// instant; without it the caller shows the credits on the view itself.
     /// </summary>
     public void AddCredits(double amount, bool updateView = false, Giver giver = Giver.Other, double countUpStep = 0, bool instant = false)
     {
         PersistedData data = DataPersister.instance._data;
+        double award = amount > 0 ? amount * PromoAction.GetPassiveBuffMod(_type == CreditType.Coins ? PromoAction.GiftType.Coins : PromoAction.GiftType.Gems) : amount;
         if (_type == CreditType.Coins)
         {
-            data.numCoins += amount;
+            data.numCoins += award;
         }
         else
         {
-            data.numGems += amount;
+            data.numGems += award;
         }
 
         CreditBalance view = _view;

@@ -19,12 +19,14 @@ public class KeyManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The keys that unlock the theme: its settings' key cost; 0 for a theme that needs no keys.
+	/// The keys that unlock the theme: a promo's new unlock cost while one applies, else its
+	/// settings' key cost; 0 for a theme that needs no keys.
 	/// </summary>
 	public int NextMachineUnlockKeyCost(string themeId)
 	{
 		ThemeSpecificSettings settings = GameSettings.instance.GetThemeSettings(themeId);
-		return settings != null && settings.RequiresKeys() ? settings._keyCost : 0;
+		int promoCost = PromoAction.GetPassiveUnlockCost(themeId);
+		return settings == null || !settings.RequiresKeys() ? 0 : promoCost >= 0 ? promoCost : settings._keyCost;
 	}
 
 	/// <summary>

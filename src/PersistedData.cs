@@ -179,8 +179,14 @@ public class PersistedData : PersistedDataSaveFile
 		}
 	}
 
+	/// <summary>
+	/// Keeps a timed promo action (a buff, a new unlock cost) until its end time has passed.
+	/// </summary>
 	public void AddPassivePromoAction(PromoAction action)
 	{
-		throw new NotImplementedException();
+		List<PromoAction> actions = new List<PromoAction>(passivePromoActions ?? new PromoAction[0]);
+		actions.Add(action);
+		passivePromoActions = actions.ToArray();
+		FC.Debug.Log("PersistedData.AddPassivePromoAction: " + action.ToStringSpecial());
 	}
 }

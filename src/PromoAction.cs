@@ -296,8 +296,9 @@ public class PromoAction
         //if type is active and gift matches
         if(_type == (int)ActionType.Buff && _gift == (int)buffType)
         {
-            //if theme is active
-            if(ContainsTheme(SlotMachine.instance._themeId))
+            //if theme is active: what the game awards in a machine comes with a spin (its payout,
+            //bonus games, quests), a purchase never does
+            if(SlotMachine.instance != null && SlotMachine.instance.IsSpinningOrEndOfSpin && ContainsTheme(SlotMachine.instance._themeId))
             {
                 // Tuning data gives the modifier as a percentage: 50 becomes 0.5.
                 return _buffModifier / 100.0;

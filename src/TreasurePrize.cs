@@ -303,9 +303,9 @@ public sealed class TreasurePrize : MonoBehaviour
     private void GiveExperience(Action onPrizeGiveCb, SyncType syncType, CreditBalanceModel.Giver giver,
         bool playSounds = false)
     {
-        // The VIP multiplier applies to model and view alike. A base of 100 at a multiplier of 1.5
-        // grants and shows 150.
-        double multiplier = Brain.instance._vipManagerModel.GetCurrentXpMultiplier();
+        // The VIP multiplier (and a promo's buff) applies to model and view alike. A base of 100 at a
+        // multiplier of 1.5 grants and shows 150.
+        double multiplier = Brain.instance._vipManagerModel.GetCurrentXpMultiplier() * PromoAction.GetPassiveBuffMod(PromoAction.GiftType.Exp);
         double qty = _quantity * multiplier;
 
         if ((syncType & SyncType.Model) != 0) GiveExperienceModel(_brain, qty);
@@ -406,7 +406,7 @@ public sealed class TreasurePrize : MonoBehaviour
     private void GiveKey(Action onPrizeGiveCb, SyncType syncType, CreditBalanceModel.Giver giver,
         bool playSounds = false)
     {
-        int qty = (int) _quantity;
+        int qty = (int) (_quantity * PromoAction.GetPassiveBuffMod(PromoAction.GiftType.Keys));
 
         if ((syncType & SyncType.View) != 0 && KeyManagerUI.instance != null)
         {

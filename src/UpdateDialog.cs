@@ -1,5 +1,3 @@
-using System;
-
 /// <summary>
 /// The "new version available" dialog; sends the player to the game's store page.
 /// </summary>
@@ -7,6 +5,7 @@ public class UpdateDialog : WindowV2
 {
 	public static void GoToAppStore()
 	{
-		throw new NotImplementedException();
+		FC.Debug.Log("UpdateDialog: to the store page");
+		EtceteraAndroid.openReviewPageInPlayStore(false);
 	}
 }

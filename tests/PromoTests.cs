@@ -20,7 +20,7 @@ namespace Game.Tests
         static string Text(string path) { return Player.Find(path).GetComponent<TextBoxProxy>().text; }
 
         [Fact]
-        public void ValidPromosShowTwoInARowAndMoreOnALaterReturnAnUnpaidBuyGrantsNothingTheGiftIsGivenOnce() { NewPlayer.Run(typeof(PromoTests), nameof(ShowPromos)); }
+        public void ValidPromosShowTwoInARowAndMoreOnALaterReturnAnUnpaidBuyGrantsNothingTheGiftIsGivenOnceAndPlayNowBuffsAMachine() { NewPlayer.Run(typeof(PromoTests), nameof(ShowPromos)); }
 
         static void ShowPromos()
         {
@@ -63,7 +63,8 @@ namespace Game.Tests
             Assert.Equal(new[] { "sale-weekend", "gift-welcome" }, shown);
             Assert.False(WindowManager.instance.IsShowingWindow());
 
-            // Into a machine and back to the lobby: the active sale again, then the third.
+            // Into a machine and back to the lobby: the active sale again, then the third, whose play now keeps a
+            // coin buff for Sonic and enters it, where a win of 400 pays 600.
             Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/SMB1");
             Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
             Player.Run(1f);
@@ -71,8 +72,21 @@ namespace Game.Tests
             Assert.True(NewPlayer.RunUntil(() => Player.Find(Windows + "promo-sale(Clone)/Close") != null, 5f));
             Player.Run(1f);
             Assert.True(Player.Tap(Windows + "promo-sale(Clone)/Close"));
-            Assert.True(NewPlayer.RunUntil(() => Player.Find(Windows + "promo-sale2(Clone)") != null, 5f));
-            Assert.Equal(new[] { "sale-weekend", "gift-welcome", "sale-weekend" }, shown);
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Windows + "promo-sale2(Clone)/Combo/PlayNow") != null && UiManager.instance.CanLeaveLobby(), 5f));
+            Player.Run(1f);
+            Assert.True(Player.Tap(Windows + "promo-sale2(Clone)/Combo/PlayNow"));
+            Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeId == "Sonic" && UiManager.instance.InSlotMachine, 5f));
+            Assert.Equal(new[] { "sale-weekend", "gift-welcome", "sale-weekend", "sale-late" }, shown);
+            Player.Run(1f);
+            Brain.instance._rnd = new UnityRandom(51);
+            coins = pd.numCoins;
+            Player.Key(UnityEngine.KeyCode.Space);
+            Player.Step(2);
+            Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 10f));
+            Assert.Equal(400d, SlotMachine.instance._model._currentSpinResultSummary._totalPayout);
+            Assert.Equal(coins - 100 + 600, (double)pd.numCoins);
+            Player.Run(1f);
+            Assert.Equal(((double)pd.numCoins).ToString("N0"), Text("Cameras/Root/top-bar(Clone)/Coins/Text"));
         }
 
         [Fact]
@@ -93,6 +107,29 @@ namespace Game.Tests
             Assert.Equal("sale-ooc", ((PromoV2)WindowManager.instance.GetCurrentWindow())._info._id);
             Assert.Null(DownloadingAndErrorDialog.GetInstance(DownloadingAndErrorDialog.DialogState.Info));
             Assert.Equal(50d, Brain.instance._credits.GetCredits());
+        }
+
+        [Fact]
+        public void APaidPromoGivesItsVipPointsKeepsItsTimedActionsAndCloses() { NewPlayer.Run(typeof(PromoTests), nameof(PaidActions)); }
+
+        static void PaidActions()
+        {
+            using GameServer.Server server = NewPlayer.BootToLobby();
+            Assert.True(NewPlayer.RunUntil(() => PromoManager.GetCoinStorePromo() != null, 10f));
+            PersistedData pd = DataPersister.instance._data;
+            pd.numSpins = 40;
+            Assert.Equal(3, Brain.instance._keyManager.NextMachineUnlockKeyCost("Vault"));
+            Assert.True(PromoManager.TriggerPromo(PromoInfo.TriggerType.Auto));
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Windows + "promo-sale(Clone)/Combo/BUY") != null, 5f));
+            Player.Run(1f);
+            Prime31.GoogleIAB.StandInSetPaid(true);
+            Assert.True(Player.Tap(Windows + "promo-sale(Clone)/Combo/BUY")); // NewUnlockCost-1-60-Vault|OpenAppPage
+            Player.Run(3f);
+
+            Assert.True(pd.vipPoints > 0);
+            Assert.Null(Player.Find(Windows + "promo-sale(Clone)"));
+            Assert.Equal(PromoAction.ActionType.NewUnlockCost, (PromoAction.ActionType)Assert.Single(pd.passivePromoActions)._type);
+            Assert.Equal(1, Brain.instance._keyManager.NextMachineUnlockKeyCost("Vault"));
         }
 
         [Fact]
