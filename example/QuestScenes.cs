@@ -73,10 +73,14 @@ namespace Example
             WindowsScenes.Button("Restart", select._root.transform, select, "StartQuest", "RESTART")._intArgument = 1;
         }
 
-        /// <summary>Every theme runs the quest flow after its reels stop; the UE theme hints at the quest's bet.</summary>
+        /// <summary>
+        /// Every theme runs the quest flow after its reels stop, once the big win banner (BigWinFlow) has gone: a
+        /// quest done in the spin (a big win counted as it hides, a timed quest's seconds run out) completes at its
+        /// end; the UE theme hints at the quest's bet.
+        /// </summary>
         public static void Theme(GameObject go, string id)
         {
-            Ui("QuestsFlow", go.transform).AddComponent<QuestsFlow>();
+            Ui("QuestsFlow", go.transform).AddComponent<QuestsFlow>().executionOrder = 2;
             if (id != "UE") return;
             UEQuestsBetHint hint = Ui("QuestsBetHint", go.transform).AddComponent<UEQuestsBetHint>();
             GameObject prefab = Ui("Hint", go.transform, typeof(CanvasGroup), typeof(CustomAnimator));

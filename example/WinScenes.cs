@@ -17,9 +17,20 @@ namespace Example
 
     public static class WinScenes
     {
-        /// <summary>The screen that counts up what a free max bet quest won; a tap ends it.</summary>
+        /// <summary>
+        /// The free max bet quest's screens: the start one (its seconds, the button that starts its timer)
+        /// and the one that counts up what it won, which a tap ends.
+        /// </summary>
         public static void Register(PrefabFootprintConfig footprint)
         {
+            footprint.timedQuestStartScreen = "timed-quest-start";
+            Player.Prefab(footprint.timedQuestStartScreen, go =>
+            {
+                go.AddComponent<RectTransform>();
+                TimedQuestStartScreen screen = go.AddComponent<TimedQuestStartScreen>();
+                screen._secondsLeft = Text("SecondsLeft", go.transform);
+                WindowsScenes.Button("Start", go.transform, screen, "StartClicked", "START");
+            });
             footprint.freeMaxBetCountUpScreen = "free-max-bet-count-up";
             Player.Prefab(footprint.freeMaxBetCountUpScreen, go =>
             {

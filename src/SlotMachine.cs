@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The slot machine: the singleton the rest of the game reaches for the machine's model, its
@@ -368,9 +369,13 @@ public class SlotMachine : MonoBehaviour
         return _themeConfig != null ? _themeConfig.GetComponentInChildren<T>(true) : null;
     }
 
+    /// <summary>
+    /// A special spin runs, or special spins are left to play (as free spins have
+    /// _isFreeSpinningOrWonFreeSpins).
+    /// </summary>
     public bool IsSpecialSpinningOrWonSpecialSpins()
     {
-        throw new NotImplementedException();
+        return _model._numSpecialSpins > 0 || (IsSpinningOrEndOfSpin && _model._spinType == SlotMachineModel.SpinType.Special);
     }
 
     /// <summary>
@@ -563,7 +568,8 @@ public class SlotMachine : MonoBehaviour
     /// <summary>
     /// After the payline results of a spin that won free spins: the free spins banner of the theme's
     /// banner skin, or else the theme's intro, shows (after the banner delay) and the spin's end
-    /// waits until it is hidden; then the spin button shows the free spins left.
+    /// waits until it is hidden; then the free spins UI shows (again, when a summary hid it as
+    /// earlier free spins ended) and the spin button the free spins left.
     /// </summary>
     IEnumerator ShowFreeSpinsStartScreen()
     {
@@ -597,6 +603,7 @@ public class SlotMachine : MonoBehaviour
         }
 
         _inFreeSpinModeVfx = true;
+        _uiManagerSlotMachine.SetFreeSpinUiEnabled(true, false);
         _uiManagerSlotMachine.SetSpinButtonText(_model._numFreeSpins);
     }
 
@@ -616,7 +623,7 @@ public class SlotMachine : MonoBehaviour
 
     /// <summary>
     /// The last free spin has been played: what the free spins won is credited at once and the
-    /// machine leaves free spin mode.
+    /// machine leaves free spin mode, its free spins UI hidden.
     /// </summary>
     void EndFreeSpins()
     {
@@ -625,6 +632,7 @@ public class SlotMachine : MonoBehaviour
         _model._isFreeSpinningOrWonFreeSpins = false;
         _inFreeSpinModeOrWonFreeSpins = false;
         _inFreeSpinModeVfx = false;
+        _uiManagerSlotMachine.SetFreeSpinUiEnabled(false, true);
 
         if (payout > 0d)
         {
@@ -697,9 +705,15 @@ public class SlotMachine : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The bet buttons back in their normal colors.
+    /// </summary>
     public void SetBetButtonsNormal()
     {
-        throw new NotImplementedException();
+        foreach (Button button in new[] { _uiManagerSlotMachine._betDownButton, _uiManagerSlotMachine._betUpButton, _uiManagerSlotMachine._maxBetButton })
+        {
+            button.targetGraphic.color = button.colors.normalColor;
+        }
     }
 
     /// <summary>

@@ -10,10 +10,15 @@ namespace Game.Tests
         const string Theme = "Cameras/Root/slot-machine(Clone)/Theme/theme-smb2(Clone)/";
         const string Banner = Theme + "BigWinSkin/Banner/";
 
-        static GameServer.Server Enter(string theme = "SMB2")
+        static GameServer.Server Enter(string theme = "SMB2", int level = 1)
         {
             GameServer.Server server = NewPlayer.BootToLobby();
             Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f));
+            if (level > 1)
+            {
+                DataPersister.instance._data.xpLevel = level;
+                QuestManager.instance.StartQuestForLevel();
+            }
             NewPlayer.ScrollLobbyToEnd();
             GameSettings.instance._allThemesUnlocked = true;
             Player.Find("Canvas/tiled-lobby(Clone)/Scroll/Tiles/" + theme).GetComponent<UITileNew>().ResetLockedStatus();
@@ -161,6 +166,36 @@ namespace Game.Tests
             Assert.Equal(won.ToString("N0"), countUp.text);
             Assert.Null(Player.Find(Fortune + "Background/FreeSpins"));
             Assert.Null(Player.Find(Texts));
+        }
+
+        [Fact]
+        public void AFreeMaxBetQuestsScreenStartsItsTimerAndWhenItsSecondsAreOutTheCoinsWonDuringItCountUp() { NewPlayer.Run(typeof(WinTests), nameof(FreeMaxBet)); }
+
+        static void FreeMaxBet()
+        {
+            // At level 2 SMB2's quest is a 30 seconds free max bet: its screen shows them, its button starts them.
+            using GameServer.Server server = Enter("SMB2", 2);
+            const string Windows = "Cameras/Root/ui-manager(Clone)/Windows/", Screen = Windows + "timed-quest-start(Clone)/", CountUp = Windows + "free-max-bet-count-up(Clone)/CountUp/Text";
+            SlotMachine machine = SlotMachine.instance;
+            Quest quest = QuestManager.instance.GetCurrentQuest();
+            double won = 0;
+            int late = 0;
+            machine.OnPayout += () => won += machine._model._currentSpinResultSummary._totalPayout;
+            machine.OnSpinStart += () => late += quest.IsComplete() ? 1 : 0;
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Screen + "Start") != null, 3f));
+            Assert.Equal("Free Max Bet Seconds Left: 0:30", Shown(Screen + "SecondsLeft"));
+            Player.Run(0.5f);
+            Player.Tap(Screen + "Start");
+            float start = Time.time;
+            // Spins play its seconds out; the quest completes at the end of the spin they run out in (no spin after).
+            while (Player.Find(CountUp) == null && Time.time - start < 60f)
+            {
+                Player.Tap("Cameras/Root/slot-machine(Clone)/UI/Spin");
+                Player.Step();
+            }
+            Assert.InRange(Time.time - start, 30f, 50f);
+            Assert.True(won > 0 && quest.IsComplete() && late == 0);
+            Assert.True(NewPlayer.RunUntil(() => Shown(CountUp) == won.ToString("N0"), 10f));
         }
     }
 }
