@@ -203,11 +203,12 @@ public class SlotMachineModel
     }
 
     /// <summary>
-    /// A paid spin needs the bet in coins; free and special spins cost nothing.
+    /// A paid spin needs the bet in coins; free and special spins, and spins in a free max bet
+    /// quest, cost nothing.
     /// </summary>
     public bool CanPayForSpin()
     {
-        return _numSpecialSpins > 0 || _numFreeSpins > 0 || Brain.instance._credits.GetCredits() >= _currentBetAmount;
+        return _numSpecialSpins > 0 || _numFreeSpins > 0 || QuestManager.instance.IsFreeMaxBetQuest() || Brain.instance._credits.GetCredits() >= _currentBetAmount;
     }
 
     public void EmitOnEndOfSpin()
@@ -233,7 +234,7 @@ public class SlotMachineModel
 
     /// <summary>
     /// Starts a spin: a special or free spin when there are any left, else a paid one that takes
-    /// the bet; then the final board is drawn from the reel strips and resolved.
+    /// the bet (none in a free max bet quest); then the final board is drawn from the reel strips and resolved.
     /// </summary>
     public void Spin()
     {
@@ -250,7 +251,10 @@ public class SlotMachineModel
         else
         {
             _spinType = SpinType.Paid;
-            Brain.instance._credits.AddCredits(-_currentBetAmount, true, CreditBalanceModel.Giver.Other, 0, true);
+            if (!QuestManager.instance.IsFreeMaxBetQuest())
+            {
+                Brain.instance._credits.AddCredits(-_currentBetAmount, true, CreditBalanceModel.Giver.Other, 0, true);
+            }
             PersistedData data = DataPersister.instance._data;
             data.numSpins++;
             data.totalCoinsBet += _currentBetAmount;

@@ -178,15 +178,16 @@ namespace Game.Tests
             const string Windows = "Cameras/Root/ui-manager(Clone)/Windows/", Screen = Windows + "timed-quest-start(Clone)/", CountUp = Windows + "free-max-bet-count-up(Clone)/CountUp/Text";
             SlotMachine machine = SlotMachine.instance;
             Quest quest = QuestManager.instance.GetCurrentQuest();
-            double won = 0;
+            double won = 0, coins = 0, balance = 0;
             int late = 0;
-            machine.OnPayout += () => won += machine._model._currentSpinResultSummary._totalPayout;
+            machine.OnPayout += () => { won += machine._model._currentSpinResultSummary._totalPayout; balance = Brain.instance._credits.GetCredits(); };
             machine.OnSpinStart += () => late += quest.IsComplete() ? 1 : 0;
             Assert.True(NewPlayer.RunUntil(() => Player.Find(Screen + "Start") != null, 3f));
             Assert.Equal("Free Max Bet Seconds Left: 0:30", Shown(Screen + "SecondsLeft"));
             Player.Run(0.5f);
             Player.Tap(Screen + "Start");
             float start = Time.time;
+            coins = Brain.instance._credits.GetCredits();
             // Spins play its seconds out; the quest completes at the end of the spin they run out in (no spin after).
             while (Player.Find(CountUp) == null && Time.time - start < 60f)
             {
@@ -195,6 +196,8 @@ namespace Game.Tests
             }
             Assert.InRange(Time.time - start, 30f, 50f);
             Assert.True(won > 0 && quest.IsComplete() && late == 0);
+            // Its max bet spins are free: the balance gained all they won.
+            Assert.Equal(coins + won, balance);
             Assert.True(NewPlayer.RunUntil(() => Shown(CountUp) == won.ToString("N0"), 10f));
         }
     }
