@@ -726,9 +726,12 @@ public class SlotMachine : MonoBehaviour
         double won = _pendingPayout + (_model._isFreeSpinningOrWonFreeSpins ? _model._freeSpinPayout : 0d);
         if (won > 0d)
         {
+            // Credited as the landing credits it (a promo's buff included), then the balance put back.
+            PersistedData data = DataPersister.instance._data;
+            double coins = data.numCoins;
             Brain.instance._credits.AddCredits(won);
             DataPersister.instance.SaveData(true, false, false);
-            Brain.instance._credits.AddCredits(-won);
+            data.numCoins = coins;
         }
     }
 
