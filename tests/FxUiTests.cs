@@ -59,7 +59,9 @@ namespace Game.Tests
             Assert.InRange(steps, 8, 12);
             Assert.True(low < 0.92f && high > 1.08f);
 
-            // A spin plays the button's glow (its particles from the start) for a second.
+            // A spin plays the button's glow (its particles from the start) for a second. (The bonus meter, which starts
+            // at a random value, starts empty here, so that the spins below don't start its bonus game.)
+            SlotMachine.instance._model.GetCustomMechanics<SuperMonkeyBonusTrigger>().ResetCurrentPoints();
             Brain.instance._rnd = new UnityRandom(3);
             Player.Tap("Cameras/Root/slot-machine(Clone)/UI/Spin");
             Player.Step();
