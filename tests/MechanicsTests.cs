@@ -136,6 +136,7 @@ namespace Game.Tests
             };
 
             // Scatters win free spins; from then on every spin wins through a wild not drawn x3 (x2 of the paid weights, x5 of the free spins').
+            Brain.instance._rnd = new UnityRandom(1);
             DebugButtonsHandler.instance.ForceScatters();
             Player.Tap(Machine + "Spin");
             DebugButtonsHandler.instance.ForceCustom(() => wilds._triggered && wilds._wilds.Exists(w => w._multiplier != 3) && model._currentSpinResultSummary._freeSpins == 0, false);

@@ -148,6 +148,7 @@ namespace Game.Tests
             SlotMachine machine = SlotMachine.instance;
             double won = -1;
             machine.OnEndFreeSpins += payout => won = payout;
+            Brain.instance._rnd = new UnityRandom(1);
             DebugButtonsHandler.instance.ForceScatters();
             Player.Key(KeyCode.Space);
             // The intro announces (no count-up) and turns the free spins background on; the spin's end waits on it.
