@@ -33,6 +33,7 @@ namespace Game.Tests
         static void CompleteQuest()
         {
             using GameServer.Server server = EnterSMB1();
+            Brain.instance._rnd = new UnityRandom(1);
             Player.Tap(Machine + "BetUp");
             Assert.Equal("Spin 3 times (0.00%)", Text(Machine + "QuestBar/Root/Description"));
             SpinAndWait();

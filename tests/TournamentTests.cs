@@ -79,6 +79,7 @@ namespace Game.Tests
             Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/Sonic");
             Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
             Player.Step(2);
+            Brain.instance._rnd = new UnityRandom(1);
             Player.Key(KeyCode.Space);
             Player.Step(2);
             Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 10f));
