@@ -15,6 +15,7 @@ namespace Game.Tests
             Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/SMB1");
             Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
             Player.Step(2);
+            Brain.instance._rnd = new UnityRandom(1);
             return server;
         }
 
@@ -33,7 +34,6 @@ namespace Game.Tests
         static void CompleteQuest()
         {
             using GameServer.Server server = EnterSMB1();
-            Brain.instance._rnd = new UnityRandom(1);
             Player.Tap(Machine + "BetUp");
             Assert.Equal("Spin 3 times (0.00%)", Text(Machine + "QuestBar/Root/Description"));
             SpinAndWait();

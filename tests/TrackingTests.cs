@@ -30,6 +30,7 @@ namespace Game.Tests
             Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/SMB1");
             Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
             Player.Step(2);
+            Brain.instance._rnd = new UnityRandom(1);
             Player.Tap("Cameras/Root/slot-machine(Clone)/UI/BetUp");
             for (int spin = 0; spin < 3; spin++)
             {
