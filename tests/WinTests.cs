@@ -186,6 +186,7 @@ namespace Game.Tests
             Assert.True(NewPlayer.RunUntil(() => Player.Find(Screen + "Start") != null, 3f));
             Assert.Equal("Free Max Bet Seconds Left: 0:30", Shown(Screen + "SecondsLeft"));
             Player.Run(0.5f);
+            Brain.instance._rnd = new UnityRandom(1);
             Player.Tap(Screen + "Start");
             float start = Time.time;
             coins = Brain.instance._credits.GetCredits();
