@@ -25,6 +25,7 @@ namespace Game.Tests
         {
             using GameServer.Server server = NewPlayer.BootToLobby();
             Assert.True(AudioPlayer.instance.GetGroupEnabled(AudioPlayer.SoundGroup.Music));
+            Player.Run(0.5f);
             Player.Tap("Cameras/Root/top-bar(Clone)/Options");
             Player.Run(0.5f);
             Assert.True(Player.Tap(Settings + "Music"));
@@ -33,7 +34,9 @@ namespace Game.Tests
             Assert.False(AudioPlayer.instance.GetGroupEnabled(AudioPlayer.SoundGroup.Important));
             Assert.True(MusicController.instance._source.mute);
             Assert.Equal("OFF", Player.Find(Settings + "Music/Off").GetComponent<TextBoxProxy>().text);
-            Assert.Equal(1f, Player.Find("Cameras/Root/top-bar(Clone)/Fade").GetComponent<Image>().color.a);
+            // The top bar darkens with the window's black layer (its fade's alpha goes above 1, opaque as clamped).
+            Image fade = Player.Find("Cameras/Root/top-bar(Clone)/Fade").GetComponent<Image>();
+            Assert.True(fade.enabled && fade.color.a > 1f);
 
             // Quit asks first.
             Player.Tap(Windows + "options-screen(Clone)/Quit");
