@@ -40,7 +40,8 @@ public class UiManagerSlotMachine : MonoBehaviour
         _spinButton.onClick.AddListener(() => Handle_spinButtonButtonDownEventInternal(false));
         _betDownButton.onClick.AddListener(() => SlotMachine.instance.ChangeBetIndex(-1, true));
         _betUpButton.onClick.AddListener(() => SlotMachine.instance.ChangeBetIndex(1, true));
-        _maxBetButton.onClick.AddListener(() => SlotMachine.instance.BetMax());
+        // MAX BET waits for the spin to end, as BET+ and BET- do (a quest's own max bet may come during a spin's reward flow).
+        _maxBetButton.onClick.AddListener(() => { if (!SlotMachine.instance.IsSpinningOrEndOfSpin) SlotMachine.instance.BetMax(); });
         _autoSpinButton.onClick.AddListener(() => SlotMachine.instance.SetAutoSpin(!SlotMachine.instance._isAutoSpinning));
     }
 

@@ -30,9 +30,12 @@ namespace Game.Tests
             double before = Brain.instance._credits.GetCredits();
             Player.Key(KeyCode.Space);
             Player.Step(2);
+            // MAX BET waits for the spin to end, as BET+ and BET- do.
+            Player.Tap(Machine + "MaxBet");
             Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 10f));
 
             SlotMachineModel model = SlotMachine.instance._model;
+            Assert.Equal(200d, model._currentBetAmount);
             SymbolValue[][] board = model._symbolCollectionManagerModel._finalBoard.Select(r => r.Select(s => s._symbolValue).ToArray()).ToArray();
             Assert.Equal("Mid4 Mid4 Hi_Wild Mid6 Mid5 / Hi_Scatter Mid6 Mid4 Mid5 Hi_Scatter / Mid5 Mid5 Mid5 Hi_Scatter Mid4",
                 string.Join(" / ", Enumerable.Range(0, 3).Select(row => string.Join(" ", board.Select(reel => reel[row])))));
