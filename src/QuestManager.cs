@@ -929,6 +929,13 @@ public class QuestManager : MonoBehaviour {
 		return _currentQuest != null && _currentQuest._type == Quest.Type.FreeMaxBet;
 	}
 
+	/// <summary>
+	/// A free max bet quest's timer runs from its START until its seconds are out.
+	/// </summary>
+	public bool IsFreeMaxBetTimerRunning() {
+		return IsFreeMaxBetQuest() && _timedQuestCor != null && !_currentQuest.IsComplete();
+	}
+
 	public bool IsTreasureNode(int nodeIndex) {
 		return _treasureQuestLevels != null && _treasureQuestLevels.Count > 0 &&
 			_treasureQuestLevels.Contains(nodeIndex);

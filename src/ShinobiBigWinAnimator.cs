@@ -12,8 +12,17 @@ public class ShinobiBigWinAnimator : BigWinAnimator
 
     [SerializeField]private GameObject _outroObject;
     [SerializeField]private Transform _animatedT;
+    private Vector3 _animatedScale;
+
+    void Awake()
+    {
+        _animatedScale = _animatedT.localScale;
+    }
+
     public override IEnumerator In(BigWinText.CustomBigWin.Message msg, Transform bigWinT)
     {
+        // Out shrank it; each win shows it at its size again.
+        _animatedT.localScale = _animatedScale;
         FCUtils.SafeSetStatus(_outroObject, false);
         if (CreditBalance.instanceLastWin._textBox != null)
         {

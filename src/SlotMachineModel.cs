@@ -203,12 +203,12 @@ public class SlotMachineModel
     }
 
     /// <summary>
-    /// A paid spin needs the bet in coins; free and special spins, and spins in a free max bet
-    /// quest, cost nothing.
+    /// A paid spin needs the bet in coins; free and special spins, and spins while a free max bet
+    /// quest's timer runs, cost nothing.
     /// </summary>
     public bool CanPayForSpin()
     {
-        return _numSpecialSpins > 0 || _numFreeSpins > 0 || QuestManager.instance.IsFreeMaxBetQuest() || Brain.instance._credits.GetCredits() >= _currentBetAmount;
+        return _numSpecialSpins > 0 || _numFreeSpins > 0 || QuestManager.instance.IsFreeMaxBetTimerRunning() || Brain.instance._credits.GetCredits() >= _currentBetAmount;
     }
 
     public void EmitOnEndOfSpin()
@@ -234,7 +234,7 @@ public class SlotMachineModel
 
     /// <summary>
     /// Starts a spin: a special or free spin when there are any left, else a paid one that takes
-    /// the bet (none in a free max bet quest); then the final board is drawn from the reel strips and resolved.
+    /// the bet (none while a free max bet quest's timer runs); then the final board is drawn from the reel strips and resolved.
     /// </summary>
     public void Spin()
     {
@@ -251,7 +251,7 @@ public class SlotMachineModel
         else
         {
             _spinType = SpinType.Paid;
-            if (!QuestManager.instance.IsFreeMaxBetQuest())
+            if (!QuestManager.instance.IsFreeMaxBetTimerRunning())
             {
                 Brain.instance._credits.AddCredits(-_currentBetAmount, true, CreditBalanceModel.Giver.Other, 0, true);
             }

@@ -47,10 +47,14 @@ public class UiManagerSlotMachine : MonoBehaviour
 
     /// <summary>
     /// The spin button: starts a spin (a quick stop one when asked), or stops the reels at once
-    /// while they spin.
+    /// while they spin; nothing while the button is locked.
     /// </summary>
     public void Handle_spinButtonButtonDownEventInternal(bool quickStop)
     {
+        if (!_spinButton.interactable)
+        {
+            return;
+        }
         SlotMachine machine = SlotMachine.instance;
         if (machine._isSpinning)
         {

@@ -148,6 +148,17 @@ namespace Game.Tests
             SlotMachine machine = SlotMachine.instance;
             double won = -1;
             machine.OnEndFreeSpins += payout => won = payout;
+            // Every big win shows the Shinobi banner at its size (its Out shrinks it).
+            Brain.instance._rnd = new UnityRandom(2);
+            for (int i = 0; i < 2; i++)
+            {
+                DebugButtonsHandler.instance.ForceBigWin();
+                Player.Key(KeyCode.Space);
+                Assert.True(NewPlayer.RunUntil(() => Player.Find(Fortune + "BigWinSkin/Banner/Title") != null, 8f));
+                Player.Run(1f);
+                Assert.Equal(1f, Player.Find(Fortune + "BigWinSkin/Banner").transform.localScale.x);
+                Assert.True(NewPlayer.RunUntil(() => !machine.IsSpinningOrEndOfSpin, 20f));
+            }
             Brain.instance._rnd = new UnityRandom(1);
             DebugButtonsHandler.instance.ForceScatters();
             Player.Key(KeyCode.Space);
@@ -177,13 +188,32 @@ namespace Game.Tests
             // At level 2 SMB2's quest is a 30 seconds free max bet: its screen shows them, its button starts them.
             using GameServer.Server server = Enter("SMB2", 2);
             const string Windows = "Cameras/Root/ui-manager(Clone)/Windows/", Screen = Windows + "timed-quest-start(Clone)/", CountUp = Windows + "free-max-bet-count-up(Clone)/CountUp/Text";
+            // Back closes the screen without START: no timer runs, and a spin pays its max bet.
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Screen + "Start") != null, 3f));
+            Player.Run(0.5f);
+            if (!DebugButtonsHandler._visibleHud) { Player.Key(KeyCode.Escape); Player.Step(2); }
+            Player.Key(KeyCode.Escape);
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Windows + "timed-quest-start(Clone)") == null, 3f));
+            Brain.instance._rnd = new UnityRandom(1);
+            double paid = Brain.instance._credits.GetCredits();
+            Player.Key(KeyCode.Space);
+            Player.Step(2);
+            Assert.Equal(paid - 2000, Brain.instance._credits.GetCredits());
+            Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 20f));
+            Assert.Equal(0d, QuestManager.instance.GetCurrentQuest().GetProgressPercent());
+            double paidWon = SlotMachine.instance._model._currentSpinResultSummary._totalPayout;
+            // Back in the machine, the screen shows again.
+            Player.Key(KeyCode.Escape);
+            Player.Step(2);
+            Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby(), 10f));
+            Assert.True(Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/SMB2"));
             SlotMachine machine = SlotMachine.instance;
             Quest quest = QuestManager.instance.GetCurrentQuest();
             double won = 0, coins = 0, balance = 0;
             int late = 0;
             machine.OnPayout += () => { won += machine._model._currentSpinResultSummary._totalPayout; balance = Brain.instance._credits.GetCredits(); };
             machine.OnSpinStart += () => late += quest.IsComplete() ? 1 : 0;
-            Assert.True(NewPlayer.RunUntil(() => Player.Find(Screen + "Start") != null, 3f));
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Screen + "Start") != null, 10f));
             Assert.Equal("Free Max Bet Seconds Left: 0:30", Shown(Screen + "SecondsLeft"));
             Player.Run(0.5f);
             Brain.instance._rnd = new UnityRandom(1);
@@ -200,7 +230,25 @@ namespace Game.Tests
             Assert.True(won > 0 && quest.IsComplete() && late == 0);
             // Its max bet spins are free: the balance gained all they won.
             Assert.Equal(coins + won, balance);
-            Assert.True(NewPlayer.RunUntil(() => Shown(CountUp) == won.ToString("N0"), 10f));
+            // The count-up holds all the coins won in the quest, the paid spin's too.
+            Assert.True(NewPlayer.RunUntil(() => Shown(CountUp) == (paidWon + won).ToString("N0"), 10f));
+        }
+
+        [Fact]
+        public void WhenAFreeMaxBetQuestsSecondsRunOutIdleItsFlowLocksTheSpinButtonAndTheSpinKey() { NewPlayer.Run(typeof(WinTests), nameof(FreeMaxBetOutIdle)); }
+
+        static void FreeMaxBetOutIdle()
+        {
+            using GameServer.Server server = Enter("SMB2", 2);
+            const string Start = "Cameras/Root/ui-manager(Clone)/Windows/timed-quest-start(Clone)/Start";
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Start) != null, 3f));
+            Player.Run(0.5f);
+            Player.Tap(Start);
+            Assert.True(NewPlayer.RunUntil(() => QuestManager.instance.GetCurrentQuest().IsComplete(), 35f));
+            Player.Step(2);
+            Player.Key(KeyCode.Space);
+            Player.Step(2);
+            Assert.False(SlotMachine.instance.IsSpinningOrEndOfSpin);
         }
     }
 }
