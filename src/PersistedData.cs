@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
@@ -180,11 +181,13 @@ public class PersistedData : PersistedDataSaveFile
 	}
 
 	/// <summary>
-	/// Keeps a timed promo action (a buff, a new unlock cost) until its end time has passed.
+	/// Keeps a timed promo action (a buff, a new unlock cost) until its end time has passed; the
+	/// same promo's action triggered again is kept once, with its new end time.
 	/// </summary>
 	public void AddPassivePromoAction(PromoAction action)
 	{
 		List<PromoAction> actions = new List<PromoAction>(passivePromoActions ?? new PromoAction[0]);
+		actions.RemoveAll(a => a._promoId == action._promoId && a._type == action._type && a._gift == action._gift && a._themeIds.SequenceEqual(action._themeIds));
 		actions.Add(action);
 		passivePromoActions = actions.ToArray();
 		FC.Debug.Log("PersistedData.AddPassivePromoAction: " + action.ToStringSpecial());

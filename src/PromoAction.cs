@@ -35,7 +35,7 @@ public class PromoAction
         Gems,
     }
 
-    string _promoId;
+    public string _promoId;
     public int _type;
     public int _gift;
     public double _amount;

@@ -20,7 +20,12 @@ namespace Game.Tests
         static string Text(string path) { return Player.Find(path).GetComponent<TextBoxProxy>().text; }
 
         [Fact]
-        public void ValidPromosShowTwoInARowAndMoreOnALaterReturnAnUnpaidBuyGrantsNothingTheGiftIsGivenOnceAndPlayNowBuffsAMachine() { NewPlayer.Run(typeof(PromoTests), nameof(ShowPromos)); }
+        public void ValidPromosShowTwoInARowAndMoreOnALaterReturnAnUnpaidBuyGrantsNothingTheGiftIsGivenOnceAndPlayNowBuffsAMachineOnceAlsoAfterARestart()
+        {
+            string dir = NewPlayer.NewDataDir();
+            NewPlayer.Run(typeof(PromoTests), nameof(ShowPromos), dir);
+            NewPlayer.Run(typeof(PromoTests), nameof(PlayNowAgainAfterRestart), dir);
+        }
 
         static void ShowPromos()
         {
@@ -87,6 +92,21 @@ namespace Game.Tests
             Assert.Equal(coins - 100 + 600, (double)pd.numCoins);
             Player.Run(1f);
             Assert.Equal(((double)pd.numCoins).ToString("N0"), Text("Cameras/Root/top-bar(Clone)/Coins/Text"));
+        }
+
+        static void PlayNowAgainAfterRestart()
+        {
+            // The late sale's buff is read back from the save; its PLAY NOW again keeps it once, with its end time renewed.
+            using GameServer.Server server = NewPlayer.BootToLobby();
+            PersistedData pd = DataPersister.instance._data;
+            DateTime end = Assert.Single(pd.passivePromoActions)._endTime;
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Windows + "promo-sale(Clone)/Close") != null, 5f));
+            Player.Run(1f);
+            Assert.True(Player.Tap(Windows + "promo-sale(Clone)/Close"));
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Windows + "promo-sale2(Clone)/Combo/PlayNow") != null, 5f));
+            Player.Run(1f);
+            Assert.True(Player.Tap(Windows + "promo-sale2(Clone)/Combo/PlayNow"));
+            Assert.True(Assert.Single(pd.passivePromoActions)._endTime > end);
         }
 
         [Fact]
