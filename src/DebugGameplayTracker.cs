@@ -250,7 +250,7 @@ public class DebugGameplayTracker : MonoBehaviour
 
     private void OnQuestEnd(Quest quest)
     {
-        if (quest.IsComplete())
+        if (quest._type != Quest.Type.None && quest.IsComplete())
         {
             _questRewards += quest.GetCoinWinnings();
 

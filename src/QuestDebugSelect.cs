@@ -95,8 +95,8 @@ public class QuestDebugSelect : MonoBehaviour
 			{
 				var startProgress = QuestManager.instance.GetCurrentQuest();
 				// Without restart, the new quest takes over the current quest's progress
-				// percentage.
-				_currentQuest.DebugDeserializeProgress(startProgress.GetProgressPercent(false));
+				// percentage; the empty quest (type None) has none.
+				_currentQuest.DebugDeserializeProgress(startProgress._type == Quest.Type.None ? 0 : startProgress.GetProgressPercent(false));
 			}
 
 			// Quest levels are one-based while the level index is zero-based.

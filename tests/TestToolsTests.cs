@@ -113,7 +113,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheAdminUiSwitchShowsTheQuestBarsDebugTextAndThePickerStartsAThemesQuest() { NewPlayer.Run(typeof(TestToolsTests), nameof(AdminUiAndQuestPicker)); }
+        public void TheAdminUiSwitchShowsTheQuestBarsDebugTextAndThePickerStartsAThemesQuestAlsoFromTheEmptyQuestWithTheTrackerOpen() { NewPlayer.Run(typeof(TestToolsTests), nameof(AdminUiAndQuestPicker)); }
 
         static void AdminUiAndQuestPicker()
         {
@@ -131,6 +131,22 @@ namespace Game.Tests
             Quest quest = QuestManager.instance.GetCurrentQuest();
             Assert.Equal(("Sonic", 2, Quest.Type.SpinX), (quest._themeId, quest._level, quest._type));
             Assert.Equal("(0/20)", Player.Find(Machine + "QuestBar/Root/Debug").GetComponent<TextBoxProxy>().text);
+
+            // In Sonic, a tournament theme whose quest is the empty one, with the tracker open: the picker's Start (not
+            // Restart) takes over no progress, and the tracker passes over the empty quest's end.
+            if (!DebugButtonsHandler._visibleHud) { Player.Key(KeyCode.Escape); Player.Step(2); }
+            Player.Key(KeyCode.Escape);
+            Player.Step(2);
+            Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby(), 10f));
+            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/Sonic");
+            Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeId == "Sonic" && QuestManager.instance.GetCurrentQuest()._type == Quest.Type.None, 10f));
+            Player.Tap("Cameras/Root/top-bar(Clone)/Options");
+            Player.Run(1f);
+            OpenTracker();
+            Player.Tap(Player.Find(Machine + "QuestDebugSelect/Picker/Quests").transform.GetChild(1).gameObject);
+            Player.Tap(Machine + "QuestDebugSelect/Picker/Start");
+            quest = QuestManager.instance.GetCurrentQuest();
+            Assert.Equal(("Sonic", 2, 0d), (quest._themeId, quest._level, quest.GetProgressPercent()));
         }
 
         [Fact]
