@@ -514,6 +514,10 @@ public class QuestManager : MonoBehaviour {
 				_savedBetIndex = -1;
 			}
 
+			// A quest completed with the reels idle (a timed quest's seconds out) has no spin's end to give the buttons back.
+			if(!SlotMachine.instance.IsSpinningOrEndOfSpin) {
+				UiManager.instance.SetSlotMachineButtonStatus(true);
+			}
 			SlotMachine.instance._triedToSpin = false;
 
 			Debug.Log("QuestManager.CheckForComplete: done");
@@ -793,6 +797,7 @@ public class QuestManager : MonoBehaviour {
 			}
 			yield return null;
 		}
+		_timedQuestCor = null;
 		SlotMachine.instance.OnBeforeDisable -= OnBeforeSlotMachineDisable;
 
 		//Staff get confused by the red bet buttons, so set normal colors instead of playing the tutorial

@@ -235,12 +235,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WhenAFreeMaxBetQuestsSecondsRunOutIdleItsFlowLocksTheSpinButtonAndTheSpinKey() { NewPlayer.Run(typeof(WinTests), nameof(FreeMaxBetOutIdle)); }
+        public void WhenAFreeMaxBetQuestsSecondsRunOutIdleItsFlowLocksTheSpinButtonAndTheSpinKeyUntilItIsOver() { NewPlayer.Run(typeof(WinTests), nameof(FreeMaxBetOutIdle)); }
 
         static void FreeMaxBetOutIdle()
         {
             using GameServer.Server server = Enter("SMB2", 2);
-            const string Start = "Cameras/Root/ui-manager(Clone)/Windows/timed-quest-start(Clone)/Start";
+            // SMB2's next quest is a free max bet too, not yet started.
+            TuningDataManager._data.ql += "\nSMB2\t3\tFreeMaxBet\t\t\t20\t20\t20\t100\t100\t100\t2000\t8000\t15000\t0\t1";
+            QuestManager.instance.GotTuningData(TuningDataManager._data);
+            const string Windows = "Cameras/Root/ui-manager(Clone)/Windows/", Start = Windows + "timed-quest-start(Clone)/Start";
             Assert.True(NewPlayer.RunUntil(() => Player.Find(Start) != null, 3f));
             Player.Run(0.5f);
             Player.Tap(Start);
@@ -249,6 +252,24 @@ namespace Game.Tests
             Player.Key(KeyCode.Space);
             Player.Step(2);
             Assert.False(SlotMachine.instance.IsSpinningOrEndOfSpin);
+            // Once the flow is over the buttons are the player's again, and the next quest's spins are paid until its START.
+            foreach (string button in new[] { "quest-reward(Clone)/Chest/Button", "new-game-unlocked(Clone)/Theme/ThemeButtons/Later", "new-game-unlocked(Clone)/FreeMaxBet/Play" })
+            {
+                Assert.True(NewPlayer.RunUntil(() => Player.Find(Windows + button) != null, 20f));
+                Player.Run(6f);
+                Assert.True(Player.Tap(Windows + button));
+            }
+            // Back on its screen.
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Start) != null, 5f));
+            Player.Run(0.5f);
+            if (!DebugButtonsHandler._visibleHud) { Player.Key(KeyCode.Escape); Player.Step(2); }
+            Player.Key(KeyCode.Escape);
+            Assert.True(NewPlayer.RunUntil(() => !WindowManager.instance.IsShowingWindow(), 3f));
+            Assert.Equal(Quest.Type.FreeMaxBet, QuestManager.instance.GetCurrentQuest()._type);
+            double coins = Brain.instance._credits.GetCredits();
+            Player.Key(KeyCode.Space);
+            Player.Step(2);
+            Assert.Equal(coins - SlotMachine.instance._model._currentBetAmount, Brain.instance._credits.GetCredits());
         }
     }
 }
