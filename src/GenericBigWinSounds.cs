@@ -333,8 +333,12 @@ public class GenericBigWinSounds : MonoBehaviour
         {
             if (bigWin && _bigWinVos != null && _bigWinVos.Length > 0)
             {
-                // Replaces the stored coroutine handle. If an earlier one is still running, it can
-                // no longer be stopped on reset.
+                // An earlier one still running is stopped first, so it cannot clear the new handle
+                // when it ends.
+                if (_bigWinSpecialSoundsCor != null)
+                {
+                    StopCoroutine (_bigWinSpecialSoundsCor);
+                }
                 _bigWinSpecialSoundsCor = StartCoroutine (PlayBigWinVoiceOvers (winType));
             }
             else if (!bigWin && _randomExclamations != null && _randomExclamations.Length > 0 && playVO)

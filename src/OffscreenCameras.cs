@@ -566,14 +566,17 @@ public class OffScreenCameras : MonoBehaviour {
 
 		int numCameras = 0;
 		// Each visible cell gets its own sequential camera id, reel by reel. For example, reels
-		// showing 3, 4 and 3 symbols use ids 0-2, 3-6 and 7-9. Map cells above a reel's visible
-		// count stay at 0.
+		// showing 3, 4 and 3 symbols use ids 0-2, 3-6 and 7-9. Map cells past a reel's visible
+		// count share its last cell's camera, as GetVisibleId's clamp means.
 		_symbolPositionToCameraId = new int[_numReels, _maxSymbolsPerReel];
 		for (int reelId = 0; reelId < _numReels; reelId++) {
 			ReelsConfig.Reel r = reels[reelId];
 			for (int i = 0, count = r._NumSymbolsVisible; i < count; i++) {
 				_symbolPositionToCameraId[reelId, i] = numCameras;
 					numCameras++;
+			}
+			for (int i = r._NumSymbolsVisible; i < _maxSymbolsPerReel; i++) {
+				_symbolPositionToCameraId[reelId, i] = numCameras - 1;
 			}
 		}
 

@@ -164,14 +164,14 @@ public class ReelController : MonoBehaviour
 
     /// <summary>
     /// Both modes snap the reel back to a whole-symbol position on release. A spin drag that
-    /// already triggered a spin has cleared _draggingForSpin and does nothing here.
+    /// already triggered a spin has cleared _draggingForSpin and does nothing here, nor does a
+    /// drag that UpdateMouse refused (it took no _spinLockout).
     /// </summary>
     private void OnMouseUp()
     {
-        _draggingForReelEdit = false;
-
-        if (_reelEditEnabled)
+        if (_draggingForReelEdit)
         {
+            _draggingForReelEdit = false;
             FinishDrag();
         }
         else if (_draggingForSpin)

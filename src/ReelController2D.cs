@@ -188,6 +188,7 @@ public sealed class ReelController2D : ReelController
         if (animPrefab == null)
         {
             Debug.LogError("Animation is null");
+            return;
         }
 
         for (int i = 0; i < _numSymbolsVisible; i++)

@@ -251,9 +251,9 @@ public class SMB2BigWinAnimator : BigWinAnimator
 
         if (anim != null && anim.state != null)
         {
-            if (_idleAnimNames == null)
+            if (_idleAnimNames == null || _idleAnimNames.Length == 0)
             {
-                FC.Debug.LogError("SMB2BigWinAnimator.OnSkip: _idleAnimNames is null!");
+                FC.Debug.LogError("SMB2BigWinAnimator.OnSkip: _idleAnimNames is null or empty!");
                 return;
             }
 
@@ -263,7 +263,6 @@ public class SMB2BigWinAnimator : BigWinAnimator
                 return;
             }
 
-            // Assumes _idleAnimNames is not empty. An empty array would index at -1 here.
             if (anim.state.GetCurrent(0).animation.name != _idleAnimNames[_idleAnimNames.Length - 1])
             {
                 anim.state.ClearTracks();

@@ -125,13 +125,13 @@ public class SMBCustomSymbolAnimationSkin : MonoBehaviour
 
         if (skin == null)
         {
-            // Only the paytable falls back to _paytableSymbolValue; reel symbols without a skin
-            // log an error and keep their previous setup.
+            // Only the paytable falls back to _paytableSymbolValue; a symbol still without a skin
+            // logs an error and keeps its previous setup.
             if (paytable)
             {
                 skin = GetSkin(_paytableSymbolValue, _tag);
             }
-            else
+            if (skin == null)
             {
                 FC.Debug.LogErrorFormat("Skin is null for {0}", symbolValue);
                 return;

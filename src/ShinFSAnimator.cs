@@ -183,6 +183,8 @@ public class ShinFSAnimator : BigWinAnimator
                     .SetDelay(_retriggerPanel._outDelay);
             _retriggerNeedsReset = true;
             yield return tween.WaitForCompletion();
+            // A skip during the retrigger overlay must not end the next overlay's waits at once.
+            _skipped = false;
         } else {
             waitTime = Time.time;
             while (Time.time - waitTime < 1F && !_skipped) {

@@ -81,8 +81,8 @@ public class StaticFreeSpinStartScreenFairyGrove : StaticFeatureStartScreen
     }
 
     /// <summary>
-    /// Uses the first banner whose _freeSpins equals numFS, then scans reels left to right and each
-    /// reel from its last symbol back for the first Hi_Scatter.
+    /// Uses the first banner whose _freeSpins equals numFS (none: no animation), then scans reels
+    /// left to right and each reel from its last symbol back for the first Hi_Scatter.
     /// </summary>
     IEnumerator PlaySymbolsAnimations(int numFS)
     {
@@ -94,6 +94,12 @@ public class StaticFreeSpinStartScreenFairyGrove : StaticFeatureStartScreen
                 animPrefab = en._animationPrefab;
                 break;
             }
+        }
+
+        // An award with no banner entry has no animation to play.
+        if (animPrefab == null)
+        {
+            yield break;
         }
 
         ReelSymbol symbolPosition = null;

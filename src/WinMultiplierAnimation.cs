@@ -118,6 +118,9 @@ public class WinMultiplierAnimation : MonoBehaviour
 
     private void OnEndFreeSpins(double freeSpinPayout)
     {
+        // Free spins that ended without a payout leave no static container to show.
+        _showAnimation = false;
+
         if (_animationContainerStatic != null)
         {
             _animationContainerStatic.SetActive(false);

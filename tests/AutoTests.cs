@@ -24,6 +24,40 @@ namespace Game.Tests
         static string Label(string button) { return Player.Find(Machine + button + "/Text").GetComponent<TextBoxProxy>().text; }
 
         [Fact]
+        public void AFairyGroveIntroForAnAwardWithoutItsOwnBannerStillShowsAndStartsTheFreeSpins() { NewPlayer.Run(typeof(AutoTests), nameof(FairyGroveUnlistedAward)); }
+
+        static void FairyGroveUnlistedAward()
+        {
+            using GameServer.Server server = NewPlayer.BootToLobby();
+            Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f));
+            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/UE");
+            Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
+            Player.Step(2);
+            // Four scatters award 8 free spins, for which the intro has no banner.
+            SlotMachine machine = SlotMachine.instance;
+            machine._themeConfig._freeSpinsAwarded = new[] { 8, 12, 50 };
+            const string Intro = "Cameras/Root/slot-machine(Clone)/Reels/free-spins-intro-fairygrove(Clone)/Background";
+            Player.Key(KeyCode.Escape);
+            Player.Step(2);
+            Player.Tap(Machine + "DebugHud/Buttons/FreeSpins");
+            // The intro plays through without an exception (the log shows them).
+            System.IO.TextWriter console = System.Console.Out;
+            System.IO.StringWriter log = new System.IO.StringWriter();
+            System.Console.SetOut(log);
+            try
+            {
+                Player.Tap(Machine + "Spin");
+                Assert.Equal(8, machine._model._currentSpinResultSummary._freeSpins);
+                Assert.True(NewPlayer.RunUntil(() => Player.Find(Intro + "/Start") != null, 10f));
+            }
+            finally { System.Console.SetOut(console); }
+            Assert.DoesNotContain("Exception: ", log.ToString());
+            Assert.Null(Player.Find(Intro + "/Banner7"));
+            Assert.True(Player.Tap(Intro + "/Start"));
+            Assert.True(NewPlayer.RunUntil(() => machine._model._spinType == SlotMachineModel.SpinType.FreeSpin, 10f));
+        }
+
+        [Fact]
         public void AutoSpinRunsUntilStoppedAndScattersPlayFreeSpinsWithoutTheBet() { NewPlayer.Run(typeof(AutoTests), nameof(AutoSpinAndFreeSpins)); }
 
         static void AutoSpinAndFreeSpins()

@@ -11,6 +11,25 @@ namespace Game.Tests
         const string Theme = "Cameras/Root/slot-machine(Clone)/Theme/theme-sonic(Clone)/";
 
         [Fact]
+        public void APaytableIconWithNoSkinForItsSymbolNorTheFallbackKeepsItsArt() { NewPlayer.Run(typeof(ParticleAndCameraFxTests), nameof(PaytableIconWithoutSkin)); }
+
+        static void PaytableIconWithoutSkin()
+        {
+            using GameServer.Server server = NewPlayer.BootToLobby();
+            Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f));
+            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/SMB");
+            Assert.True(NewPlayer.RunUntil(() => SymbolAnimationSkinOverrides.instance != null, 5f));
+            Player.Step(2);
+            // The theme's overrides dress no symbol; the paytable makes an icon of Mid7's art and tells its skin
+            // (through the event the paytable raises).
+            SymbolAnimationSkinOverrides.instance._skins = new SymbolAnimationSkinOverrides.SkinSettings[0];
+            SymbolAnimation icon = Object.Instantiate(SymbolAnimationSkinOverrides.instance.transform.Find("Symbols/Mid7").GetComponent<Symbol>()._symbolAnimation);
+            var create = (System.Action<SymbolAnimation, SymbolValue>)typeof(SymbolAnimation).GetField("OnPaytableCreate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(icon);
+            create(icon, SymbolValue.Mid7);
+            Assert.False(icon.transform.Find("AiAi").gameObject.activeSelf || icon.transform.Find("MeeMee").gameObject.activeSelf);
+        }
+
+        [Fact]
         public void EffectsRunOnTheGamesCamerasAndSonicsMachineAndPaylineSparklesGoWhenTheirParticlesEnd() { NewPlayer.Run(typeof(ParticleAndCameraFxTests), nameof(Job)); }
 
         static void Job()

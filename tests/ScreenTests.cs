@@ -13,6 +13,27 @@ namespace Game.Tests
         const string Machine = "Cameras/Root/slot-machine(Clone)/UI/";
 
         [Fact]
+        public void OnReelsOfUnevenHeightsACellBelowAShorterReelsWindowTakesThatReelsEdgeCamera() { NewPlayer.Run(typeof(ScreenTests), nameof(UnevenEdgeCamera)); }
+
+        static void UnevenEdgeCamera()
+        {
+            using GameServer.Server server = EnterSMB1("1920x1080");
+            OffScreenCameras offscreen = OffScreenCameras.instance;
+            // Reels showing 3, 4 and 3 symbols: the first reel's cameras are 0-2.
+            SlotMachineThemeConfig config = new GameObject("Uneven").AddComponent<SlotMachineThemeConfig>();
+            config._reelsConfig = config.gameObject.AddComponent<ReelsConfig>();
+            config._reelsConfig._NumReels = 3;
+            config._reelsConfig._Reels = new[] { new ReelsConfig.Reel(), new ReelsConfig.Reel { _numSymbolsVisible = 4 }, new ReelsConfig.Reel() };
+            offscreen.InitForTheme(config);
+            ReelSymbol[] reel = ReelManagerView.instance.GetSymbols(0, true);
+            ReelSymbol top = reel.Single(s => s._SymbolVisibleId == 0), below = reel.Single(s => s._SymbolVisibleId == 3);
+            offscreen.PlayAnimation(top, OffScreenCameras.AnimationSource.Normal, new PaylineController.PaylineAnimationState());
+            offscreen.PlayAnimation(below, OffScreenCameras.AnimationSource.Normal, new PaylineController.PaylineAnimationState());
+            Assert.Same(top, offscreen._cameras[0]._reelSymbol);
+            Assert.Same(below, offscreen._cameras[2]._reelSymbol);
+        }
+
+        [Fact]
         public void BarsAndTheMachineFitA4To3ScreenAndStayAsBuiltOn16To9()
         {
             NewPlayer.Run(typeof(ScreenTests), nameof(Tablet));

@@ -80,6 +80,34 @@ namespace Game.Tests
             Assert.Equal(before - 100 + 400, (double)DataPersister.instance._data.numCoins);
         }
 
+        [Fact]
+        public void AReelEditPressRefusedWhileTheReelsSpinGivesBackNoSpinLockOnRelease() { NewPlayer.Run(typeof(SpinTests), nameof(RefusedEditDrag)); }
+
+        static void RefusedEditDrag()
+        {
+            using GameServer.Server server = EnterSonic();
+            SlotMachine machine = SlotMachine.instance;
+            ReelController reel = ReelManagerView.instance._reels[0];
+            reel.SetReelEdit(true);
+            Player.Key(KeyCode.Space);
+            Player.Step(2);
+            Assert.True(machine._isSpinning);
+            reel.SendMessage("OnMouseDown");
+            Player.Step(2);
+            reel.SendMessage("OnMouseUp");
+            Assert.True(NewPlayer.RunUntil(() => !machine.IsSpinningOrEndOfSpin, 10f));
+            Assert.Equal(0, machine._spinLockout);
+            // A press held while the reels stand locks spins until its release.
+            reel.SendMessage("OnMouseDown");
+            Player.Step(2);
+            Player.Key(KeyCode.Space);
+            Player.Step(2);
+            Assert.False(machine.IsSpinningOrEndOfSpin);
+            reel.SendMessage("OnMouseUp");
+            Player.Run(1f);
+            Assert.Equal(0, machine._spinLockout);
+        }
+
         static SlotMachineSpinResolverModel Resolver()
         {
             SlotMachineSpinResolverModel resolver = new SlotMachineSpinResolverModel();

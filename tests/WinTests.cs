@@ -271,5 +271,52 @@ namespace Game.Tests
             Player.Step(2);
             Assert.Equal(coins - SlotMachine.instance._model._currentBetAmount, Brain.instance._credits.GetCredits());
         }
+
+        [Fact]
+        public void ATapSkipsABigWinBannerWhoseSkinHasNoIdleClips() { NewPlayer.Run(typeof(WinTests), nameof(SkipWithoutIdleClips)); }
+
+        static void SkipWithoutIdleClips()
+        {
+            using GameServer.Server server = Enter();
+            BigWinAnimator animator = Core.Get<BigWinText>()._customBigWinSkin._customBigWin._animator;
+            typeof(SMB2BigWinAnimator).GetField("_idleAnimNames", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(animator, new string[0]);
+            BigWinText bigWin = SpinToBanner(5);
+            // The tap comes while the title's in clip plays: it skips the count-up and stops the win's tune.
+            Player.Run(0.2f);
+            System.Func<bool> tune = () => Player.Find("AudioPlayer(Clone)").GetComponentsInChildren<AudioSource>().Any(s => s.isPlaying && s.clip.name == "mega-win-tune");
+            Assert.True(tune());
+            Assert.True(Player.Tap("big-texts(Clone)/TapArea"));
+            Player.Run(1.5f);
+            Assert.False(tune());
+            Assert.True(bigWin._interrupted);
+            Assert.Equal("2,700", Shown(Banner + "CountUp/Text"));
+            Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 12f));
+        }
+
+        [Fact]
+        public void ASkipDuringAFreeSpinsRetriggerBannerLeavesTheNextFreeSpinsIntroItsFullTime() { NewPlayer.Run(typeof(WinTests), nameof(RetriggerSkip)); }
+
+        static void RetriggerSkip()
+        {
+            using GameServer.Server server = Enter("Fortune");
+            const string Intro = "Cameras/Root/slot-machine(Clone)/Theme/theme-fortune(Clone)/BigWinSkin/FreeSpinsIntro";
+            SlotMachine machine = SlotMachine.instance;
+            Brain.instance._rnd = new UnityRandom(1);
+            DebugButtonsHandler.instance.ForceScatters();
+            Player.Key(KeyCode.Space);
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Intro + "/Panel") != null, 8f));
+            // The first free spin lands scatters too: the retrigger banner shows, and a tap skips it.
+            DebugButtonsHandler.instance.ForceScatters();
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Intro + "/RetriggerPanel") != null, 30f));
+            Player.Run(0.5f);
+            Assert.True(Player.Tap("big-texts(Clone)/TapArea"));
+            Assert.True(NewPlayer.RunUntil(() => !machine._model._isFreeSpinningOrWonFreeSpins && !machine.IsSpinningOrEndOfSpin, 200f));
+            // The next free spins' intro holds its banner flat for its first second.
+            DebugButtonsHandler.instance.ForceScatters();
+            Player.Key(KeyCode.Space);
+            Assert.True(NewPlayer.RunUntil(() => Player.Find(Intro + "/Panel") != null, 8f));
+            Player.Run(0.5f);
+            Assert.Equal(0f, Player.Find(Intro).transform.localScale.y);
+        }
     }
 }
