@@ -16,6 +16,8 @@ public static class DailyChallengeManager
 
     static DailyChallengeManager()
     {
+        // Empty until tuning with a challenge section arrives, so the handlers have nothing to count.
+        _questDict = new Dictionary<Quest.Type, Quest>();
     }
 
     public static void Init()

@@ -37,9 +37,9 @@ public class DailyChallengeView : MonoBehaviour {
     public void Init(Quest quest) {
         _quest = quest;
         _descriptionText.text = GetDescriptionText();
-        if(_progressBarFill != null) {
-            // The bar's authored width is captured as the 100% width; a later Init reads the width
-            // UpdateProgress last set, so call this once per fresh view.
+        if(_progressBarFill != null && _progressBarFillWidth == 0f) {
+            // The bar's authored width is captured as the 100% width on the first Init only; a
+            // later Init would read the width UpdateProgress last set.
             _progressBarFillWidth = _progressBarFill.sizeDelta.x;
         }
         UpdateProgress();

@@ -32,7 +32,10 @@ public class DailyChallengeWindow : WindowV2 {
 
     void UpdateViewProgress() {
         foreach (DailyChallengeView view in _views) {
-            view.UpdateProgress();
+            // Only the views OnBeforeShow initialised have a quest.
+            if (DailyChallengeManager._questDict.ContainsKey(view._questType)) {
+                view.UpdateProgress();
+            }
         }
     }
 

@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using Example;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -14,7 +17,7 @@ namespace Game.Tests
         static GameServer.Server EnterSMB1()
         {
             GameServer.Server server = NewPlayer.BootToLobby();
-            Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && DailyChallengeManager._questDict != null, 10f));
+            Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && DailyChallengeManager._questDict.Count > 0, 10f));
             Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/SMB1");
             Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
             Player.Step(2);
@@ -70,6 +73,11 @@ namespace Game.Tests
             Assert.Equal("1/2", Text(Window + "CompleteOthers/Progress"));
             TimeSpan left = DailyChallengeManager.GetResetTimeLeft();
             Assert.Equal(string.Format("{0:00}:{1:00}:{2:00}", Math.Floor(left.TotalHours), left.Minutes, left.Seconds), Text(Window + "ResetsIn"));
+
+            // A view set again keeps its full bar: half of 200 from the 20 minimum.
+            DailyChallengeView others = Player.Find(Window + "CompleteOthers").GetComponent<DailyChallengeView>();
+            others.Init(Challenge(Quest.Type.CompleteOthers));
+            Assert.Equal(110f, others._progressBarFill.sizeDelta.x);
         }
 
         [Fact]
@@ -85,6 +93,49 @@ namespace Game.Tests
             // The level's quest (spin 3 times at 200 or more) did not count the 100 bet.
             Assert.Equal(0d, QuestManager.instance.GetCurrentQuest()._progress);
             Assert.Equal(0d, (double)DataPersister.instance._data.currentQuestPercent);
+        }
+
+        [Fact]
+        public void WithoutChallengesInTheTuningSpinsRunAndANewDayRefreshesTheWindowsChallenges() { NewPlayer.Run(typeof(DailyChallengeTests), nameof(NoChallenges)); }
+
+        static void NoChallenges()
+        {
+            // The server's tuning has no challenge section.
+            string source = Path.Combine(AppContext.BaseDirectory, "data");
+            string data = Path.Combine(Path.GetTempPath(), "game-test-data-" + Guid.NewGuid().ToString("N"));
+            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                string to = Path.Combine(data, Path.GetRelativePath(source, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(to));
+                File.Copy(file, to);
+            }
+            JObject tuning = JObject.Parse(File.ReadAllText(Path.Combine(data, "tuning.json")));
+            tuning.Remove("_dc");
+            File.WriteAllText(Path.Combine(data, "tuning.json"), tuning.ToString());
+            using GameServer.Server server = Host.StartServer(data);
+            Host.Boot();
+            Assert.True(NewPlayer.RunUntil(() => GameLoadingManager._allLoadingDone, 30f));
+            Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f));
+            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/SMB1");
+            Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
+            Player.Step(2);
+            Brain.instance._rnd = new UnityRandom(7);
+            double coins = Brain.instance._credits.GetCredits();
+            SpinAndWait();
+            Assert.Equal(coins - 100 + SlotMachine.instance._model._currentSpinResultSummary._totalPayout, Brain.instance._credits.GetCredits());
+            Assert.Empty(DailyChallengeManager._questDict);
+
+            // Later tuning brings the spins challenge alone; a new day while the window shows refreshes it.
+            DailyChallengeManager.GotTuningData(new TuningData { _dc = "Daily\t1\tSpinX\t\t\t3\t3\t3\t0\t0\t0\t10000\t10000\t10000\t0\t0" });
+            SpinAndWait();
+            Player.Tap("bottom-bar(Clone)/Challenges");
+            Player.Run(1f);
+            Assert.Equal("1/3", Text(Window + "SpinX/Progress"));
+            PersistedData pd = DataPersister.instance._data;
+            pd._dailyChallengeDate = pd._dailyChallengeDate.AddDays(-1);
+            Player.Run(1.5f);
+            Assert.Equal("0/3", Text(Window + "SpinX/Progress"));
+            Assert.Equal(ServerTimeManager.instance.GetServerTimeLocal().Date, pd._dailyChallengeDate.Date);
         }
 
         [Fact]
