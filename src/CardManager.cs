@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -373,7 +374,7 @@ public static class CardManagerModel
 
             newTrophy._number = int.Parse(trophy.Groups[index++].Value);
             newTrophy._fileName = trophy.Groups[index++].Value;
-            newTrophy._artPosition = new Vector2(float.Parse(trophy.Groups[index++].Value), float.Parse(trophy.Groups[index++].Value));
+            newTrophy._artPosition = new Vector2(float.Parse(trophy.Groups[index++].Value, CultureInfo.InvariantCulture), float.Parse(trophy.Groups[index++].Value, CultureInfo.InvariantCulture));
             newTrophy._completionReward = double.Parse(trophy.Groups[index++].Value);
 
             var requiredCards = trophy.Groups[index++].Value.Split(',');
@@ -476,8 +477,8 @@ public static class CardManagerModel
             var index = 1;
 
             var levelRequired = double.Parse(spinCardDrop.Groups[index++].Value);
-            newConfig._spinCardChance = float.Parse(spinCardDrop.Groups[index++].Value);
-            newConfig._extraSpinCardChance = float.Parse(spinCardDrop.Groups[index++].Value);
+            newConfig._spinCardChance = float.Parse(spinCardDrop.Groups[index++].Value, CultureInfo.InvariantCulture);
+            newConfig._extraSpinCardChance = float.Parse(spinCardDrop.Groups[index++].Value, CultureInfo.InvariantCulture);
             newConfig._spinCardCount = int.Parse(spinCardDrop.Groups[index++].Value);
             newConfig._extraSpinCardCount = int.Parse(spinCardDrop.Groups[index++].Value);
             newConfig._spinCardsDropTable = spinCardDrop.Groups[index++].Value;

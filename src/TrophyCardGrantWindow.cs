@@ -284,12 +284,13 @@ public class TrophyCardGrantWindow : WindowV2
     }
 
     /// <summary>
-    /// Spacing that fits cardIndex+1 gaps inside the root width minus one card. For example, a root
-    /// 1000 wide, cards 200 wide and cardIndex 3 give 800 / 4 = 200.
+    /// Spacing that fits cardIndex+1 gaps inside the root width minus one card, in world units as
+    /// the card positions are. For example, a root 1000 wide, cards 200 wide and cardIndex 3 give
+    /// 800 / 4 = 200.
     /// </summary>
     float CalculateCardSpacing(int cardIndex)
     {
-        var rootSpace = _cardsRoot.sizeDelta.x - _cardWidth;
+        var rootSpace = _cardAreaRightSide - _cardAreaLeftSide;
         return rootSpace / (cardIndex + 1);
     }
 

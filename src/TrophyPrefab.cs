@@ -100,25 +100,27 @@ public class TrophyPrefab : MonoBehaviour
         _button.interactable = isButton;
         _buttonRoot.gameObject.SetActive(isButton);
 
-        // A new handler is added on every SetTrophy call and none are removed, so a reused
-        // instance runs all of them when a load finishes.
-        _trophyImageDownload.OnLoad += ()=>
-        {
-            _loadingSpinner.SetActive(false);
-            _trophyImage.gameObject.SetActive(true);
-
-            // A zero position means no override, and the image keeps its prefab position.
-            if(_trophy._artPosition != Vector2.zero)
-            {
-                _trophyImage.rectTransform.anchoredPosition = _trophy._artPosition;
-            }
-        };
+        // The handler is on once however often a reused instance is set.
+        _trophyImageDownload.OnLoad -= TrophyImageLoaded;
+        _trophyImageDownload.OnLoad += TrophyImageLoaded;
         _trophyImageDownload.DownloadAndReplaceInternalTextureCacheToDisk(trophy.FullFileName, DownloadRequestSource.CollectibleCards, null);
 
         // Hides the effect from the previous reveal; ShowCountRootAnimation turns it back on.
         if(_existingVfx != null)
         {
             _existingVfx.SetActive(false);
+        }
+    }
+
+    void TrophyImageLoaded()
+    {
+        _loadingSpinner.SetActive(false);
+        _trophyImage.gameObject.SetActive(true);
+
+        // A zero position means no override, and the image keeps its prefab position.
+        if(_trophy._artPosition != Vector2.zero)
+        {
+            _trophyImage.rectTransform.anchoredPosition = _trophy._artPosition;
         }
     }
 

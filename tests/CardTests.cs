@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -39,7 +40,11 @@ namespace Game.Tests
 
         static void LosingSpin()
         {
+            // The device writes decimals with a comma: the tuning's chances are read all the same.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
             using GameServer.Server server = Lobby();
+            CultureInfo.CurrentCulture = culture;
             Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/Sonic");
             Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._themeConfig != null, 5f));
             Player.Step(2);
@@ -166,6 +171,22 @@ namespace Game.Tests
             Assert.True(CardManagerModel.GotCardsFromLevelUp);
             Assert.Equal(2, CardManagerModel.LastCardGrant.Distinct().Count());
             Assert.False(CardManagerModel.GotTutorialCards);
+
+            // On a canvas scaled to half (the window's sizes in world units, as the cards' positions), the
+            // default table's six cards end inside the row they started in.
+            Find(Windows).transform.localScale = new Vector3(0.5f, 0.5f, 1f);
+            TrophyCardGrantWindow prefab = Resources.Load<GameObject>(GameSettings.instance._footprint.trophyCardGrantWindow).GetComponent<TrophyCardGrantWindow>();
+            prefab._cardWidth = 100f;
+            prefab._cardSpacingX = 125f;
+            CardManagerModel.GetRandomCards(6, "default");
+            UiManager.instance.ShowTrophyCardGrantWindow();
+            Assert.True(NewPlayer.RunUntil(() => Find(Grant + "Cards/Row") != null, 5f));
+            Vector3[] row = new Vector3[4];
+            ((RectTransform)Find(Grant + "Cards/Row").transform).GetWorldCorners(row);
+            Assert.True(NewPlayer.RunUntil(() => Find(Grant + "Cards/Buttons/Continue") != null, 10f));
+            CollectableCardPrefab[] cards = Find(Grant + "Cards/Row").GetComponentsInChildren<CollectableCardPrefab>();
+            Assert.Equal(6, cards.Length);
+            Assert.All(cards, c => Assert.InRange(c.transform.position.x, row[0].x + 49.9f, row[2].x - 49.9f));
         }
     }
 }
