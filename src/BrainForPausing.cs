@@ -273,6 +273,7 @@ public class BrainForPausing : MonoBehaviour
 			{
 				// The 5-second delay keeps the resume hitches out of the new sample.
 				instance.StartFpsTracking(_pausedFpsMachine, _pausedFpsFeature, 5f);
+				_pausedFpsMachine = null;
 			}
 
 			DeviceNotifs.OnResumeFromPause();
@@ -385,8 +386,8 @@ public class BrainForPausing : MonoBehaviour
 	private bool IsDaytimeHours( int seconds )
 	{
 		System.DateTime newDate = System.DateTime.Now.AddSeconds( seconds );
-		// Hour > 1 already includes hour >= 8, so this only rejects hours 0 and 1 (local time).
-		return newDate.Hour > 1 || newDate.Hour >= 8;
+		// Night is midnight to 8am (local time), when reminders move to the morning.
+		return newDate.Hour >= 8;
 	}
 
 	public void ToggleNotifications(bool status)
@@ -399,8 +400,14 @@ public class BrainForPausing : MonoBehaviour
 	/// </summary>
 	public void CreateLocalNotifications()
 	{
-		// Existing notifications are always cleared, even when one of the early returns below
-		// schedules nothing new.
+		// Don't recreate notifs if nothing in game time
+		if (UnityEngine.Time.frameCount == _lastNotifFrame)
+		{
+			return;
+		}
+
+		// Existing notifications are cleared, even when one of the early returns below
+		// schedules nothing new; a second call in the same frame keeps those just scheduled.
 		DeviceNotifs.ClearNotifs();
 		if (TuningDataManager.instance == null ||
 			TuningDataManager._data == null ||
@@ -422,11 +429,6 @@ public class BrainForPausing : MonoBehaviour
 			return;
 		}
 
-		// Don't recreate notifs if nothing in game time
-		if (UnityEngine.Time.frameCount == _lastNotifFrame)
-		{
-			return;
-		}
 		_lastNotifFrame = UnityEngine.Time.frameCount;
 
 		SchedulePotentialTournamentNotif();

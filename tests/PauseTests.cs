@@ -29,13 +29,18 @@ namespace Game.Tests
             string[] notes = Pushwoosh.StandInLocalNotifications.Select(n => n.Key).ToArray();
             Assert.Equal(7, notes.Length);
             Assert.Equal("Sam, your bonus chest is ready to open!", notes[0]);
-            Assert.Equal(1800, Pushwoosh.StandInLocalNotifications[0].Value);
+            // Due in the 30 minutes' minimum, or at 8am when that falls between midnight and 8am.
+            int chest = Pushwoosh.StandInLocalNotifications[0].Value;
+            if (System.DateTime.Now.AddSeconds(1800).Hour >= 8) Assert.Equal(1800, chest);
+            else Assert.Equal(8d, System.Math.Round(System.DateTime.Now.AddSeconds(chest).TimeOfDay.TotalHours));
             Assert.All(notes.Skip(2), n => Assert.Contains(n, new[] { "Sam, your free coins are waiting!", "Sam, the reels are ready to spin!" }));
 
             BrainForPausing.instance._backgroundedTime = BrainForPausing.instance._backgroundedTime.AddMinutes(-31);
             Assert.True(BrainForPausing.instance._sessionTime > 0d);
             Player.Resume();
             Assert.Equal(0d, BrainForPausing.instance._sessionTime);
+            // The resume comes in the pause's frame (no frames run in the background): the reminders stay scheduled.
+            Assert.Equal(notes, Pushwoosh.StandInLocalNotifications.Select(n => n.Key).ToArray());
             Player.Run(2f);
             Assert.True(MusicController.instance._source.isPlaying);
             Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 10f));
