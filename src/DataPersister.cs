@@ -687,7 +687,10 @@ public class DataPersister
 
 		// Null collections are replaced with empty ones so later code can use them without null
 		// checks.
-		_data.timedActivityCounts = null;
+		if (_data.timedActivityCounts == null)
+		{
+			_data.timedActivityCounts = new Dictionary<string, int>();
+		}
 
 		if ( _adminDeviceIds.Contains(HelperMethods.DeviceId) ||
 		     (_FacebookUserId.IsNotEmpty()&&_adminSnIds.Contains(_FacebookUserId)))

@@ -24,6 +24,7 @@ namespace Game.Tests
                 Brain.instance._credits.AddCredits(1234);
                 DataPersister.instance._data.xpLevel = 7;
                 DataPersister.instance._data.questProgress["Sonic"] = 5;
+                DataPersister.instance._data.timedActivityCounts["daily"] = 3;
                 DataPersister.instance.SaveData();
                 Player.Quit();
             }
@@ -37,6 +38,7 @@ namespace Game.Tests
                 Assert.Equal(GameSettings.instance.startCoins + 1234, (double)data.numCoins);
                 Assert.Equal(7, (int)data.xpLevel);
                 Assert.Equal(5.0, (double)data.questProgress["Sonic"]);
+                Assert.Equal(3, data.timedActivityCounts["daily"]);
             }
         }
 
@@ -104,12 +106,18 @@ namespace Game.Tests
         static string UploadedSaves() { return Path.Combine(Environment.GetEnvironmentVariable("TEST_SERVER_STORE"), "saves"); }
 
         [Fact]
-        public void ConnectingAnAccountThatHasACloudSaveReplacesTheLocalData()
+        public void ConnectingAnAccountThatHasACloudSaveReplacesTheLocalDataAndKeepsItWhenThatSaveFailsToLoad()
         {
-            using (GameServer.Server server = Example.Host.StartServer())
+            string store = NewPlayer.NewDataDir();
+            using (GameServer.Server server = new GameServer.Server(Path.Combine(AppContext.BaseDirectory, "data"), store).Start())
             {
                 NewPlayer.Run(typeof(SaveTests), nameof(FirstDeviceConnects), null, server.Url);
                 NewPlayer.Run(typeof(SaveTests), nameof(SecondDeviceConnects), null, server.Url);
+                // The account's cloud save is cut short: a third device that connects keeps its own progress.
+                string guid = File.ReadAllText(Directory.GetFiles(Path.Combine(store, "social"), "fb-1", SearchOption.AllDirectories).Single());
+                string cloud = Path.Combine(store, "saves", guid);
+                File.WriteAllText(cloud, File.ReadAllText(cloud).Substring(0, 100));
+                NewPlayer.Run(typeof(SaveTests), nameof(ThirdDeviceConnects), null, server.Url);
             }
         }
 
@@ -131,6 +139,18 @@ namespace Game.Tests
             Player.Run(2f);
             Assert.NotEqual(ownGuid, DataPersister.instance._data.guid);
             Assert.Equal(GameSettings.instance.startCoins + 5000, (double)DataPersister.instance._data.numCoins);
+        }
+
+        static void ThirdDeviceConnects()
+        {
+            NewPlayer.BootToLobby();
+            string ownGuid = DataPersister.instance._data.guid;
+            Brain.instance._credits.AddCredits(777);
+            DataPersister.instance.SaveData();
+            DataPersister.instance._FacebookUserId = "fb-1";
+            Player.Run(2f);
+            Assert.NotEqual(ownGuid, DataPersister.instance._data.guid);
+            Assert.Equal(GameSettings.instance.startCoins + 777, (double)DataPersister.instance._data.numCoins);
         }
 }
 }
