@@ -61,7 +61,7 @@ public class DynamicPromoText : MonoBehaviour
                 }
                 else
                 {
-                    _strikeThrough.SetPriceText(price);
+                    if (_strikeThrough != null) _strikeThrough.SetPriceText(price);
                 }
             }
         }

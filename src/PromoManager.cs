@@ -549,10 +549,12 @@ public static class PromoManager
 
 	public static void TryShowPromo(PromoV2 promo, PromoInfo info, DownloadRequest request = null, string refer = "")
 	{
-		// Nothing is shown while the end of a spin is being handled. The queue entry stays in
-		// place, and no callback re-triggers it.
+		// Nothing is shown while the end of a spin is being handled: the bundle is released and
+		// the state returns to ready. The queue entry stays in place, and no callback re-triggers it.
 		if (SlotMachine.instance._isHandlingEndOfSpin)
 		{
+			request.DoneWithAssetBundle(DownloadRequestSource.PromoShow, true);
+			SetReadyState();
 			return;
 		}
 

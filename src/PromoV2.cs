@@ -161,7 +161,7 @@ public class PromoV2 : WindowV2
         trackingEvent.segment = _info._segmentName;
         trackingEvent.refer = _refer;
         trackingEvent.sku = combo._sku;
-        trackingEvent.secs = (float)_showTime.Subtract(DateTime.UtcNow).TotalSeconds;
+        trackingEvent.secs = (float)DateTime.UtcNow.Subtract(_showTime).TotalSeconds;
         trackingEvent.interaction = TrackingEvent.Interaction.click.ToString();
         trackingEvent.val = 1;
 
@@ -196,7 +196,7 @@ public class PromoV2 : WindowV2
             trackingEvent.refer = _refer;
             trackingEvent.sku = _purchaseData.baseSku;
             trackingEvent.discount = _purchaseData.percentDiscount;
-            trackingEvent.secs = (float)_showTime.Subtract(DateTime.UtcNow).TotalSeconds;
+            trackingEvent.secs = (float)DateTime.UtcNow.Subtract(_showTime).TotalSeconds;
             trackingEvent.interaction = TrackingEvent.Interaction.click.ToString();
             trackingEvent.val = 1;
 
@@ -228,7 +228,7 @@ public class PromoV2 : WindowV2
             key_source = (ulong)combo._keyAmount,
             exp_source = (ulong)combo._expAmount,
             vip_exp_source = (ulong)packageData.vipPoints,
-            secs = (float)_showTime.Subtract(DateTime.UtcNow).TotalSeconds,
+            secs = (float)DateTime.UtcNow.Subtract(_showTime).TotalSeconds,
             val = 1,
             sub3 = _info._tokenName,
             sub4 = _info._tokenState,

@@ -50,6 +50,7 @@ namespace Game.Tests
             Player.Run(3f);
             Assert.Equal(coins, (double)pd.numCoins);
             Assert.Empty(pd.purchasedSkus);
+            Assert.True(PurchaseTrackingEventStorageManager.PurchaseTracking_Take("coins_499").secs > 0f); // the time the promo was shown
 
             Assert.True(Player.Tap(Windows + "promo-sale(Clone)/Close"));
             Assert.True(NewPlayer.RunUntil(() => Player.Find(Windows + "promo-gift(Clone)/Combo/COLLECT") != null, 5f));
@@ -173,6 +174,7 @@ namespace Game.Tests
             Assert.True(NewPlayer.RunUntil(() => !SlotMachine.instance.IsSpinningOrEndOfSpin, 30f));
             Assert.True(SlotMachine.instance._model._gotBigWin);
             Assert.False(WindowManager.instance.IsBlocked());
+            Assert.Equal("SlotMachine", typeof(PromoManager).GetField("_state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null).ToString());
             Assert.True(Player.Tap("Cameras/Root/top-bar(Clone)/Options"));
             Assert.True(NewPlayer.RunUntil(() => WindowManager.instance.GetCurrentWindow() is OptionsScreen, 2f));
         }
@@ -198,6 +200,27 @@ namespace Game.Tests
             Assert.True(sale.ReadyToActivate());
             Assert.False(expired.IsCurrentlyValidPromo());
             Assert.False(expired.ReadyToActivate());
+
+            // A consecutive-days promo is taken, unless its daily prizes are already being collected.
+            PromoInfo days = Sale("days", DateTime.UtcNow.AddDays(1));
+            PromoInfo collecting = Sale("collecting", DateTime.UtcNow.AddDays(1));
+            days._type = collecting._type = "consecutive_days";
+            DataPersister.instance._data.consecPromoInfo = new[] { new ConsecPromoInfo("collecting", collecting._comboInfo) };
+            Brain.instance.RunSetPromoWaitForBilling(new PromoResponse { promos = new[] { days, collecting } });
+            Player.Run(0.5f);
+            Assert.Equal(new[] { days }, PromoManager.GetAllPromos());
+
+            // A combo whose strike-through is a sku, on art with no strike-through text: the rest of its texts are set.
+            PromoInfo strike = Sale("strike", DateTime.UtcNow.AddDays(1));
+            strike._url = "promo-sale";
+            strike._comboInfo[0]._strikeThrough = "coins_999";
+            strike._comboInfo[0]._bonusPercent = 50;
+            Brain.instance.RunSetPromoWaitForBilling(new PromoResponse { promos = new[] { strike } });
+            Player.Run(0.5f);
+            PromoManager.DownloadAndShowPromo(strike);
+            Assert.True(NewPlayer.RunUntil(() => WindowManager.instance.GetCurrentWindow() is PromoV2, 5f));
+            Player.Run(1f);
+            Assert.Equal("50", Text(Windows + "promo-sale(Clone)/Combo/BonusPercent"));
         }
     }
 }
