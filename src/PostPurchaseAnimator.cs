@@ -467,7 +467,7 @@ public class PostPurchaseAnimator : MonoBehaviour
 						          new Projectiles.EmitParams().SetDelay(delay)
 						                                      .SetEmitCount(1)
 						                                      .SetEmitRate(10f)
-						                                      .OnComplete(() =>
+						                                      .OnStart(() =>
 						                                      {
 						                                      	// Hide the star so the first Projectiles offscreen don't hit it
 						                                      	SpriteRenderer sr = proj.gameObject.GetComponentInChildren<SpriteRenderer>();

@@ -126,7 +126,7 @@ public class PostPurchaseDialog : WindowV2
             
             // The bar starts at the old progress and old range, and AnimateVIP later moves it to
             // the current value.
-            SetVIP(vipView, oldVipLevel, oldPointsInLevel, vipModel.GetPointsForNextLevel(oldVipLevel), isMaxLevel);
+            SetVIP(vipView, oldVipLevel, oldPointsInLevel, vipModel.GetPointsForNextLevel(oldVipLevel), oldVipLevel == vipModel.GetMaxLevel());
             // The bar is hidden only when the player was already at max before buying; a purchase
             // that reaches max still animates up to it.
             if (isMaxLevel && _animOldLevel == _animNewLevel)
