@@ -439,9 +439,9 @@ public class PromoInfo
     public bool HandlePurchased()
     {
         PersistedDataLog log = PersistedDataLog.GetLog();
-        // Moving the activation back by the show time ends the active window and keeps the
-        // retrigger window, so the promo is not shown again right after purchase.
-        log.promoActivateTimes[GetViewId()] = DateTime.UtcNow.AddMinutes(-_showTime);
+        // Resetting to MinValue ends the active and retrigger windows so the promo is not shown
+        // again right after purchase.
+        log.promoActivateTimes[GetViewId()] = DateTime.MinValue;
         WindowManager.instance.RemovePromosFromQueue();
         return true;
     }
