@@ -183,7 +183,7 @@ public class BonusWheelGame : MiniGameBase
             }
             else
             {
-                double value = double.Parse(prizes[childIndex]);
+                double value = double.Parse(prizes[childIndex], System.Globalization.CultureInfo.InvariantCulture);
                 _prizes.Add(value);
                 // The bag stores slice positions, not config indexes, so the same prize can sit on
                 // several slices with separate weights.

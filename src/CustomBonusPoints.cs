@@ -60,7 +60,7 @@ public sealed class CustomBonusPoints : CustomMechanics {
         SlotMachine.instance.OnEndOfSpinSequenceDone -= OnEndOfSpinSequenceDone;
         SlotMachine.instance.OnSpinStart -= OnSpinStart;
         // The party model may never have registered if the coroutine was still waiting.
-        if(FakeSocialSlotsParty._instance._model != null) {
+        if(FakeSocialSlotsParty._instance != null && FakeSocialSlotsParty._instance._model != null) {
             FakeSocialSlotsParty._instance._model.OnPlayerGiveReward -= OnSocialReward;
             MiniGameBase._OnMinigameDestroyed -= FakeSocialSlotsParty._instance._model.ResetRewardTimes;
         }
@@ -83,7 +83,8 @@ public sealed class CustomBonusPoints : CustomMechanics {
     }
 
     void OnSpinStart() {
-        FakeSocialSlotsParty._instance._model.CheckForRewards();
+        if (FakeSocialSlotsParty._instance != null && FakeSocialSlotsParty._instance._model != null)
+            FakeSocialSlotsParty._instance._model.CheckForRewards();
     }
     
     void OnEndOfSpinSequenceDone() {
@@ -193,7 +194,7 @@ public sealed class CustomBonusPoints : CustomMechanics {
     }
 
     void Update() {
-        if (FakeSocialSlotsParty._instance._model != null) {
+        if (FakeSocialSlotsParty._instance != null && FakeSocialSlotsParty._instance._model != null) {
             // With windows open or input blocked the timers advance instead, but not while
             // spinning.
             if (!WindowManager.instance.IsShowingWindow() && !WindowManager.instance.IsBlocked()) {

@@ -126,7 +126,7 @@ public class ServerSpinSet
 
     public override string ToString()
     {
-        return "idx=" + _spin._idx + "-" + _spin._sequenceIdx + " spin=" + _spin + ", cnt=" + _cnt;
+        return "idx=" + (_spin != null ? _spin._idx + "-" + _spin._sequenceIdx : _idx + "-" + _sequenceIdx) + " spin=" + _spin + ", cnt=" + _cnt;
     }
 
     public int AvailableSpins()

@@ -45,6 +45,7 @@ public class SuperMonkeyBonusTrigger : CustomMechanics
 
         _cbp._onGiveIdleSocialPoints -= OnGiveIdleSocialPoints;
         _cbp._MaxPointsToGive -= MaxPointsToGive;
+        _cbp._checkIfBonusIsReady -= CheckIfBonusIsReady;
     }
 
     private void AddDebugButtons(OptionsScreenDebugButtons debug, DebugButtonsHandler h, List<DebugButton> buttons)

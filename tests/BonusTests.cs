@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -37,6 +38,24 @@ namespace Game.Tests
                 Assert.Equal(wheel._targetSlice[i], wheel._lastPass);
             }
             return wheel;
+        }
+
+        [Fact]
+        public void UnderACommaDecimalLocaleTheWheelPaysItsPrizesAsTheFileWritesThem() { NewPlayer.Run(typeof(BonusTests), nameof(CommaLocale)); }
+
+        static void CommaLocale()
+        {
+            using GameServer.Server server = EnterSmb3();
+            // Prizes with halves, on a device whose locale writes a half as 0,5.
+            SlotMachine.instance._themeConfig._bonusGamePrefab.GetComponent<BonusWheelGame>()._configWeights =
+                new TextAsset("0.5,1.5,2.5,3.5,7.5,12.5\n30,25,20,15,8,2\n0,1,2,3,0,4,1,2,5,1,3,2");
+            double[] slices = { 0.5, 1.5, 2.5, 3.5, 0.5, 7.5, 1.5, 2.5, 12.5, 1.5, 3.5, 2.5 };
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            double before = Brain.instance._credits.GetCredits();
+            BonusWheel wheel = SpinIntoTheWheel(4);
+            SlotMachineModel model = SlotMachine.instance._model;
+            double won = wheel._targetSlice.Sum(t => slices[t] * model._lastBetAmount);
+            Assert.Equal(before - model._lastBetAmount + model._currentSpinResultSummary._totalPayout + won, Brain.instance._credits.GetCredits());
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -237,6 +238,32 @@ namespace Game.Tests
             Assert.NotEmpty(givers);
             Assert.All(givers, i => Assert.True(i > 0 && model._players[i]._active));
             Assert.Equal(givers.Count, givers.Distinct().Count());
+        }
+
+        [Fact]
+        public void APartyThatWakesAfterTheMechanicsIsWaitedForAndThenGivesPoints() { NewPlayer.Run(typeof(MeterTests), nameof(LateParty)); }
+
+        static void LateParty()
+        {
+            using GameServer.Server server = NewPlayer.BootToLobby();
+            Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f));
+            // The machine's meter and party come up after its mechanics.
+            Resources.Load<GameObject>(SlotMachine.THEME_RESOURCE_PREFIX + "smb").transform.Find("MeterUI").gameObject.SetActive(false);
+            Player.Tap("Canvas/tiled-lobby(Clone)/Scroll/Tiles/SMB");
+            Assert.True(NewPlayer.RunUntil(() => SlotMachine.instance._model.GetCustomMechanics<CustomBonusPoints>() != null, 5f));
+
+            // Idle frames before the party wakes throw nothing.
+            StringWriter log = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(log);
+            try { Player.Run(2f); }
+            finally { Console.SetOut(console); }
+            Assert.DoesNotContain("Exception", log.ToString());
+
+            // Once it wakes, the mechanics hook it up and it gives points while idle.
+            int start = SuperMonkeyBonusTrigger._currentPoints;
+            SlotMachine.instance._themeConfig.transform.Find("MeterUI").gameObject.SetActive(true);
+            Assert.True(NewPlayer.RunUntil(() => SuperMonkeyBonusTrigger._currentPoints > start, 60f));
         }
     }
 }
