@@ -56,6 +56,8 @@ public static class MasteryStarsModel
   private static void OnTuningDataLoaded(TuningData data)
   {
     ParseTuningData(data._masteryStarsData);
+    _cachedLevelForTheme.Clear();
+    _cachedStarsInLevelForTheme.Clear();
 
     if(_onMasterStarsDataLoaded != null) _onMasterStarsDataLoaded();
     _loadedData = true;
@@ -175,6 +177,8 @@ public static class MasteryStarsModel
     }
 
     double highestWin = GetHighestWinForTheme(currentTheme);
+    // The goal comes from the record before this win, so it is read before the win is saved.
+    double nextGoal = GetNextGoal(currentTheme);
     
     if(highestWin > 0)
     {
@@ -191,8 +195,6 @@ public static class MasteryStarsModel
     {
       _pd.highestWinForTheme.Add(currentTheme, totalWin);
     }
-
-    double nextGoal = GetNextGoal(currentTheme);
 
     if(totalWin >= nextGoal && nextGoal != -1)
     {

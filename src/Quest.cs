@@ -559,8 +559,9 @@ public class Quest {
 
     public string GetProgressText(double quantity) {
         if (_type == Type.FreeMaxBet) {
-            // Time left is the tier quantity minus progress, ignoring the quantity passed in.
-            return string.Format("Free Max Bet Seconds Left: {0}", (_quantity - _progress).ToString("0:00"));
+            // Time left is the tier quantity minus progress, ignoring the quantity passed in, as
+            // minutes and seconds: 90 gives 1:30.
+            return string.Format("Free Max Bet Seconds Left: {0}", TimeSpan.FromSeconds(Math.Round(_quantity - _progress)).ToString(@"m\:ss"));
         }
         string txt = GetInstructionsText(quantity);
         txt += string.Format(" ({0:N2}%)", (GetProgressPercent() * 100));

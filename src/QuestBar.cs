@@ -183,6 +183,10 @@ public class QuestBar : MonoBehaviour
 		// Unsubscribes directly from OnQuestStart because AddStartCallback has no matching remove
 		// here.
 		QuestManager.instance.OnQuestStart -= OnQuestStart;
+		QuestManager.instance.OnQuestUpdate -= UpdateProgress;
+		QuestManager.instance.OnQuestEnd -= OnQuestEnd;
+		SlotMachine.instance.OnBetAmountChange -= OnBetAmountChange;
+		UiManager.instance._onLobbyShow -= OnLobbyShow;
 		OptionsScreenDebugButtons.RemoveAdminUiStatusCallback(SetAdminUiActive);
 		TournamentDataManager.instance.TournamentStarted -= OnTournamentStarted;
 		TournamentDataManager.instance.TournamentEnded -= OnTournamentEnded;

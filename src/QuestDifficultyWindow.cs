@@ -52,6 +52,8 @@ public class QuestDifficultyWindow : WindowV2
         _rewardPopup.SetActive(false);
 
         var quest = QuestManager.instance.GetCurrentQuest();
+        // The selection starts at the running quest's difficulty, so closing unchanged keeps it.
+        _selectedStarIndex = quest._starIndex;
         var maxStars = QuestManager.instance.GetMaxStarsForLevel(quest._level);
         for (int i = 0; i < _questInfo.Length; i++)
         {

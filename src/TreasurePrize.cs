@@ -30,8 +30,7 @@ public sealed class TreasurePrize : MonoBehaviour
     }
 
     /// <summary>
-    /// Applies a prize to the model only, with no view work. Unlike the instance GivePrize, this
-    /// one also handles Gems.
+    /// Applies a prize to the model only, with no view work.
     /// </summary>
     public static void GivePrize(Brain brain, TreasurePrizeType type, double quantity)
     {
@@ -174,7 +173,7 @@ public sealed class TreasurePrize : MonoBehaviour
 
     /// <summary>
     /// The spew and free-spin flags are stored on the instance so the per-type handlers can read
-    /// them. Gems have no case here and end in GiveUnknown, which only logs.
+    /// them.
     /// </summary>
     public void GivePrize(Action onPrizeGiveCb, SyncType syncType = SyncType.ModelView,
         CreditBalanceModel.Giver giver = CreditBalanceModel.Giver.SlotMachineWin,
@@ -206,6 +205,10 @@ public sealed class TreasurePrize : MonoBehaviour
                 action = GiveKey;
                 break;
 
+            case TreasurePrizeType.Gems:
+                action = GiveGems;
+                break;
+
             default:
                 action = GiveUnknown;
                 break;
@@ -220,9 +223,12 @@ public sealed class TreasurePrize : MonoBehaviour
     private void GiveCoins(Action onPrizeGiveCb, SyncType syncType, CreditBalanceModel.Giver giver,
         bool playSounds = false)
     {
-        // When addCoinsToBank was false, nothing is given and onPrizeGiveCb is never called.
-        // Callers waiting on the callback will not be notified.
-        if (!_giveCoinPrize) return;
+        // When addCoinsToBank was false, nothing is given; onPrizeGiveCb is still called.
+        if (!_giveCoinPrize)
+        {
+            if (onPrizeGiveCb != null) onPrizeGiveCb.Invoke();
+            return;
+        }
 
         if ((syncType & SyncType.View) != 0)
         {
@@ -318,6 +324,7 @@ public sealed class TreasurePrize : MonoBehaviour
             {
                 toPosition = ExpManager.instance._starT.position;
             }
+            float toZ = toPosition.z;
 
             if (_view != null)
             {
@@ -329,10 +336,10 @@ public sealed class TreasurePrize : MonoBehaviour
             bool isLights = GameSettings.instance._isLights;
             if (_spewGift)
             {
-                // The star spew offset uses ExpManager._starT directly, even though the target
-                // lookup above allows it to be null.
+                // The star spew offset uses the target found above, the manager's own when it has no
+                // star transform.
                 ExpManager.instance.AddFakeExperienceWithSpewingStars(qty, fromTransform, 5, false, 1, false, 70f,
-                    250f, false, -50, fromTransform.position.z - ExpManager.instance._starT.position.z,
+                    250f, false, -50, fromTransform.position.z - toZ,
                     () =>
                     {
                         if(onPrizeGiveCb != null) onPrizeGiveCb.Invoke();
@@ -430,6 +437,22 @@ public sealed class TreasurePrize : MonoBehaviour
         }
 
         if ((syncType & SyncType.Model) != 0) GiveKeyModel(_brain, qty);
+
+        if (onPrizeGiveCb != null) onPrizeGiveCb.Invoke();
+    }
+
+    private void GiveGems(Action onPrizeGiveCb, SyncType syncType, CreditBalanceModel.Giver giver,
+        bool playSounds = false)
+    {
+        if ((syncType & SyncType.View) != 0)
+        {
+            if (_view != null) _view.ShowText(_quantity);
+
+            if (CreditBalance.instanceGems != null)
+                CreditBalance.instanceGems.AddCredits(_quantity, false, false, giver);
+        }
+
+        if ((syncType & SyncType.Model) != 0) GiveGemsModel(_brain, _quantity);
 
         if (onPrizeGiveCb != null) onPrizeGiveCb.Invoke();
     }

@@ -169,5 +169,30 @@ namespace Game.Tests
             Assert.Equal(0d, four._payOut);
             Assert.Null(resolver.GetBonusResult(board(new[] { "Hi_Bonus Mid4 Mid4 Mid4 Mid4", "Mid4 Mid4 Mid4 Mid4 Hi_Bonus", "Mid4 Mid4 Mid4 Mid4 Mid4" })));
         }
+
+        [Fact]
+        public void AnInstancesCoinPrizeLeftOutOfTheBankStillAnswersAndItsGemPrizeGivesTheGems() { NewPlayer.Run(typeof(BonusTests), nameof(InstancePrizes)); }
+
+        static void InstancePrizes()
+        {
+            using GameServer.Server server = NewPlayer.BootToLobby();
+            PersistedData data = DataPersister.instance._data;
+            double coins = data.numCoins, gems = data.numGems;
+            TreasurePrize prize = new GameObject("Prize").AddComponent<TreasurePrize>();
+            prize._type = TreasurePrizeType.CoinVariableAmount;
+            prize._quantity = 500;
+            int given = 0;
+            prize.GivePrize(() => given++);
+            Assert.Equal(1, given);
+            Assert.Equal(coins, (double)data.numCoins);
+
+            prize._type = TreasurePrizeType.Gems;
+            prize._quantity = 3;
+            prize.GivePrize(() => given++);
+            Assert.Equal(2, given);
+            Assert.Equal(gems + 3, (double)data.numGems);
+            Player.Run(2f);
+            Assert.Equal((gems + 3).ToString("N0"), Player.Find("Cameras/Root/top-bar(Clone)/Gems/Text").GetComponent<TextBoxProxy>().text);
+        }
     }
 }

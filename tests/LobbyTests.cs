@@ -265,5 +265,24 @@ namespace Game.Tests
             Player.Tap(Windows + "options-screen(Clone)/HelpTab");
             Assert.Equal("50,000", Text(Windows + "options-screen(Clone)/Tabs/Help/Facebook/Reward"));
         }
+
+        [Fact]
+        public void AThemesFirstWinPastAStarThresholdIsReportedThoughItsStarsWereNotYetShown() { NewPlayer.Run(typeof(LobbyTests), nameof(FirstStar)); }
+
+        static void FirstStar()
+        {
+            using GameServer.Server server = NewPlayer.BootToLobby();
+            Assert.True(NewPlayer.RunUntil(() => UiManager.instance.CanLeaveLobby() && TuningDataManager._data != null, 10f));
+            Player.Step(2);
+            // SMB2's tile is off screen, so nothing has read its stars yet.
+            Assert.Null(Player.Find(Tiles + "SMB2/AnimationRoot/mastery-stars(Clone)"));
+            int newStars = 0;
+            MasteryStarsModel._onNewStar += () => newStars++;
+            Assert.True(MasteryStarsModel.CheckForMasteryStars(1200, "SMB2"));
+            Assert.Equal(1, newStars);
+            Assert.Equal(2, MasteryStarsModel.GetStarsInLevelForTheme("SMB2"));
+            Assert.False(MasteryStarsModel.CheckForMasteryStars(1100, "SMB2"));
+            Assert.Equal(1, newStars);
+        }
     }
 }

@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -116,6 +119,54 @@ namespace Game.Tests
             Assert.Equal(3, qm.GetFirstBossNode());
             Assert.Equal(5, qm.GetChestInfo(1)._gemReward);
             Assert.Null(qm.GetChestInfo(2));
+        }
+
+        [Fact]
+        public void TheDifficultyWindowClosedUnchangedKeepsTheQuestAndADestroyedBarFollowsNoMoreBets() { NewPlayer.Run(typeof(QuestTests), nameof(DifficultyAndBar)); }
+
+        static void DifficultyAndBar()
+        {
+            using GameServer.Server server = EnterSMB1();
+            Player.Tap(Machine + "BetUp");
+            SpinAndWait();
+            SpinAndWait();
+            Quest quest = QuestManager.instance.GetCurrentQuest();
+            Assert.Equal(1, quest._starIndex);
+
+            // Tuning with three chests, the second open from level 1; the window opens on the quest's difficulty and
+            // closes with no choice made.
+            TuningDataManager._data.ci = "Silver Chest\t60\t5\t1\t5,000\t1\t10\nGold Chest\t240\t15\t1\t25,000\t5\t25\n"
+                + "Platinum Chest\t480\t30\t5\t100,000\t10\t50";
+            QuestManager.instance.GotTuningData(TuningDataManager._data);
+            Func<GameObject> ui = () => new GameObject("Part", typeof(TextBoxProxy));
+            QuestDifficultyWindow window = new GameObject("quest-difficulty").AddComponent<QuestDifficultyWindow>();
+            window._questInfo = Enumerable.Range(0, 3).Select(i => new QuestDifficultyWindow.QuestInfo
+            {
+                _diffictultyText = ui().GetComponent<TextBoxProxy>(), _betText = ui().GetComponent<TextBoxProxy>(),
+                _selectable = ui(), _selected = ui(), _locked = ui(),
+            }).ToArray();
+            window._confirmPopup = ui();
+            window._rewardPopup = ui();
+            window._unlock2 = ui().GetComponent<TextBoxProxy>();
+            window._unlock3 = ui().GetComponent<TextBoxProxy>();
+            Player.Step(2);
+            Assert.True(window._questInfo[1]._selected.activeSelf);
+            Assert.True(window.TryHide());
+            Player.Step(2);
+            Assert.Same(quest, QuestManager.instance.GetCurrentQuest());
+            Assert.Equal(2d, quest._progress);
+            Assert.Equal(1, quest._starIndex);
+
+            // The bar destroyed while the quest runs: a bet change no longer reaches it.
+            QuestBar bar = Player.Find(Machine + "QuestBar").GetComponent<QuestBar>();
+            GameObject tooLow = bar._disabledOverlay;
+            Assert.False(tooLow.activeSelf);
+            UnityEngine.Object.Destroy(bar.gameObject);
+            Player.Step(2);
+            Player.Tap(Machine + "BetDown");
+            Player.Step(2);
+            Assert.Equal(100d, SlotMachine.instance._model._currentBetAmount);
+            Assert.False(tooLow.activeSelf);
         }
     }
 }
