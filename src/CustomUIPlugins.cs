@@ -37,8 +37,8 @@ public class CustomUIPlugins : MonoBehaviour
     private void OnDestroy()
     {
         // Skipped while the application quits, because the default objects that UnPlug reactivates
-        // may already be torn down.
-        if (_unPlugOnDestroy && !_quitting)
+        // may already be torn down, and when nothing was ever plugged.
+        if (_unPlugOnDestroy && !_quitting && _initialized)
         {
             UnPlug();
         }

@@ -19,8 +19,11 @@ public class GenericDialog : WindowV2
 
 	public Action<bool> _dialogClosedCb;
 
+	private Vector3 _yesButtonPos;
+
 	public void Awake() {
 		instance = this;
+		_yesButtonPos = _yesButton.transform.localPosition;
 	}
 
 	/// <summary>
@@ -38,10 +41,7 @@ public class GenericDialog : WindowV2
 		// A required response hides the close button, and CanHide then blocks other ways of
 		// closing until a button is pressed.
 		_canClose = !requireResponse;
-		if(!_canClose)
-		{
-			_closeButton.gameObject.SetActive(false);
-		}
+		_closeButton.gameObject.SetActive(_canClose);
 
 		if(string.IsNullOrEmpty(noButtonText))
 		{
@@ -55,6 +55,8 @@ public class GenericDialog : WindowV2
 		}
 		else
 		{
+			_noButton.gameObject.SetActive(true);
+			_yesButton.transform.localPosition = _yesButtonPos;
 			_noButtonText.text = noButtonText;
 		}
 	}
@@ -95,8 +97,10 @@ public class GenericDialog : WindowV2
 	{
 		if(_dialogClosedCb != null)
 		{
-			_dialogClosedCb(yes);
+			// Cleared before the call, so a callback that sets a new one keeps it.
+			Action<bool> callback = _dialogClosedCb;
 			_dialogClosedCb = null;
+			callback(yes);
 		}
 	}
 }

@@ -69,8 +69,8 @@ public class LobbyBottomBar : MonoBehaviour
     }
 
     protected void Initialize() {
-        // World position is stored here, but the tweens below move in local space against it.
-        _initialPos = new Vector2(_rect.position.x, _rect.position.y);
+        // The local position is stored here, as the tweens below move in local space against it.
+        _initialPos = new Vector2(_rect.localPosition.x, _rect.localPosition.y);
         _initialized = true;
         _scaler._onInitialized -= Initialize;
         // The bar starts hidden, and _isHidden starts false, so this first Hide actually runs the

@@ -110,15 +110,17 @@ public class NextRewardSlider : MonoBehaviour
 		topText = topText.Replace(REWARD_REPLACE, lobbyConfig._name.ToUpper());
 		SetText(topText);
 		_themeRoot.SetActive(true);
-		// A handler is added on every ShowTheme call and never removed, so repeated shows keep
-		// stacking them.
-		_themeImageDownload.OnLoad += () => 
-		{
-			_themeLoadingSpinner.SetActive(false);
-			_themeImage.gameObject.SetActive(true);
-		};
+		// The handler is taken off before it is added, so repeated shows keep only one.
+		_themeImageDownload.OnLoad -= OnThemeImageLoaded;
+		_themeImageDownload.OnLoad += OnThemeImageLoaded;
 		_themeImageDownload.DownloadAndReplaceInternalTextureCacheToDisk(TournamentDataManagerModel.IconFilenameForTheme(themeId), DownloadRequestSource.NextRewardSlider);
 		PlaySlideAnimation();
+	}
+
+	void OnThemeImageLoaded()
+	{
+		_themeLoadingSpinner.SetActive(false);
+		_themeImage.gameObject.SetActive(true);
 	}
 
 	void PlaySlideAnimation()

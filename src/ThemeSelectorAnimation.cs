@@ -92,9 +92,10 @@ public class ThemeSelectorObjectAnimator : MonoBehaviour
             {
                 Destroy(_animationGO);
             }
-
-	  	    _animating = false;
         }
+
+        // Cleared also while the load is still pending, or every later play request is ignored.
+        _animating = false;
     }
 
     public void PlayShortAnimation(SlotMachineLobbyConfig config)

@@ -52,5 +52,9 @@ public class TournamentLeaderboardRow : MonoBehaviour
 
             download.DownloadAndReplaceExternalTextureCacheToMemory(SocialNetworkFacebook.GetFacebookPicFilename(rank.f, false), null, null);
         }
+        else
+        {
+            _fbPicture.gameObject.SetActive(false);
+        }
     }
 }

@@ -69,18 +69,17 @@ public class TournamentLobbyBadge : MonoBehaviour
 			return;
 		}
 			
-		// Pools are compared as float here, so very large values lose precision, unlike the double
-		// used by the bottom bar.
-		float highestPrizePool = 0f;
+		// Pools are compared as double, as the bottom bar does, so large values keep their precision.
+		double highestPrizePool = 0d;
 		foreach (Tournament t in _tournaments)
 		{
-			if ((float)t.prizePool > highestPrizePool)
+			if (t.prizePool > highestPrizePool)
 			{
-				highestPrizePool = (float)t.prizePool;
+				highestPrizePool = t.prizePool;
 			}
 		}
 			
-		if (highestPrizePool > 0f)
+		if (highestPrizePool > 0d)
 		{
 			ObscuredDouble existingCredits = _prizePool._actualCredits;
 			if (_shown)

@@ -61,8 +61,7 @@ public class UEGuide : MonoBehaviour
 
     private void BetOnExpand()
     {
-        // Guards against stacking a second window when the panel expands again before the first is
-        // destroyed.
+        // Guards against stacking a second window while the first is shown.
         if (_higherBetTutorial == null)
             ShowGuide();
     }
@@ -98,11 +97,12 @@ public class UEGuide : MonoBehaviour
 
     private void Hide()
     {
-        // The reference becomes null only after the window destroys itself, so repeated Hide calls
-        // rely on the window's own guard.
+        // The reference is dropped at once, so the hiding window destroys itself and a new expand
+        // shows a new guide.
         if (_higherBetTutorial != null)
         {
             _higherBetTutorial.Hide();
+            _higherBetTutorial = null;
             HighlightBetButton(false);
         }
     }

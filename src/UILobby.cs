@@ -547,6 +547,7 @@ public class UILobby : MonoBehaviour {
 			string lastTheme = string.Empty;
 			
 			for( int i = 0, length = _tiles.Count; i < length; ++i ) {
+				if( _tiles[i]._isPromo ) continue;
 				var quest = QuestManager.instance.GetQuestForThemeAtCurrentLevel( _tiles[i]._theme._id );
 				_tiles[i]._quest = quest;
 				// During a tournament entry every tile stays visible; otherwise only themes with a
@@ -608,6 +609,10 @@ public class UILobby : MonoBehaviour {
 	private void DestroyCurrentTiles() {
 		for( int i = 0; i < _tiles.Count; ++i ) {
 			Destroy( _tiles[i].gameObject );
+		}
+		// Tall cards' placeholders are not in _tiles but go with them.
+		foreach( Transform child in _tilesGrid.transform ) {
+			if( child.name == "card-placeholder" ) Destroy( child.gameObject );
 		}
 
 		_tiles.Clear();

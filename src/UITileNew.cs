@@ -293,7 +293,7 @@ public class UITileNew
 		_loadingAborted = false;
 		_cleared = true;
 	     var fileName = string.Format("lobbycard-{0}", themeId);
-		_goRequest = AsynchronousLoadingManager._instance.RequestGameObjectLoad(fileName, false, OnLobbyCardResourceLoaded);
+		_goRequest = AsynchronousLoadingManager._instance.RequestGameObjectLoad(fileName, false, OnPromoCardResourceLoaded);
 	}
 
 	private void OnPromoCardResourceLoaded(GameObject go)
@@ -1392,7 +1392,7 @@ public class UITileNew
 
 		_playButtonClickedDownloadCor = null;
 		// The tile may have been disabled or deactivated during the wait, and then the machine is
-		// not opened.
+		// not opened and the locks taken above are released.
 		if(enabled && gameObject.activeInHierarchy)
 		{
 			HideStatus();
@@ -1406,6 +1406,12 @@ public class UITileNew
 			{
 				_lobby._lastThemeIndex = _order;
 			}
+		}
+		else
+		{
+			_lobby._locked = false;
+			_lobby.LockScrolling(false);
+			WindowManager.instance.RemoveWindowBlock("Loading SlotMachine");
 		}
 	}
 

@@ -36,6 +36,14 @@ public class uGUIFadeController : MonoBehaviour
 		yield return 0;
 	}
 
+	private void OnDestroy()
+	{
+		if(UiManager.instance != null)
+		{
+			UiManager.instance._onBlackScreenChanged -= this.OnFadeChanged;
+		}
+	}
+
 	protected void OnFadeChanged(bool isFadedOut)
 	{
 		if(isFadedOut)

@@ -43,6 +43,78 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheBottomBarUnderAParentAwayFromTheOriginShowsAndHidesAtItsOwnPlace() { NewPlayer.Run(typeof(LobbyTests), nameof(BottomBarUnderAMovedParent)); }
+
+        static void BottomBarUnderAMovedParent()
+        {
+            using GameServer.Server server = NewPlayer.Boot();
+            // The bar is put under a moved parent before it reads its resting place.
+            Assert.True(NewPlayer.RunUntil(() => LobbyBottomBar.instance != null, 30f));
+            Assert.False(LobbyBottomBar.instance.IsInitialized);
+            Transform bar = LobbyBottomBar.instance.transform;
+            Vector3 rest = bar.localPosition;
+            GameObject parent = new GameObject("BarParent", typeof(RectTransform));
+            parent.transform.position = new Vector3(300f, 200f, 0f);
+            bar.SetParent(parent.transform, false);
+            Assert.True(NewPlayer.RunUntil(() => GameLoadingManager._allLoadingDone && UiManager.instance.CanLeaveLobby(), 40f));
+            Player.Run(1f);
+            Assert.False(LobbyBottomBar.instance.IsHidden);
+            Assert.Equal(rest, bar.localPosition);
+            LobbyBottomBar.instance.Hide();
+            Player.Run(1f);
+            Assert.Equal(rest + (Vector3)LobbyBottomBar.instance._hideOffset, bar.localPosition);
+        }
+
+        [Fact]
+        public void ATileOrAnimatorDisabledMidwayLetsGoAPromoCardLoadsAndARebuildKeepsOnePlaceholderPerTallCard() { NewPlayer.Run(typeof(LobbyTests), nameof(DisabledPromoAndRebuild)); }
+
+        static void DisabledPromoAndRebuild()
+        {
+            using GameServer.Server server = Lobby();
+            UILobby lobby = UILobby.instance;
+
+            // A tile disabled while it waits to open its machine frees the lobby, its scrolling and the windows.
+            UITileNew smb1 = Player.Find(Tiles + "SMB1").GetComponent<UITileNew>();
+            Player.Tap(Tiles + "SMB1");
+            Player.Step(2);
+            Assert.True(lobby._locked);
+            smb1.enabled = false;
+            Player.Run(1f);
+            Assert.False(UiManager.instance.InSlotMachine);
+            Assert.False(lobby._locked);
+            Assert.True(lobby._scrollRect.GetComponent<CanvasGroup>().blocksRaycasts);
+            Assert.False(WindowManager.instance.IsBlocked());
+
+            // An animator disabled while its loading animation is still on its way (the prefab not there yet) plays the next one.
+            GameSettings.instance._footprint.themeLoadingAnimation = "theme-loading-animation";
+            ThemeSelectorObjectAnimator animator = new GameObject("Animator").AddComponent<ThemeSelectorObjectAnimator>();
+            animator.PlayShortAnimation(smb1._theme);
+            animator.enabled = false;
+            animator.enabled = true;
+            Player.Prefab("theme-loading-animation", go => go.AddComponent<ThemeSelectorAnimation>());
+            animator.PlayShortAnimation(smb1._theme);
+            Assert.NotNull(Player.Find("theme-loading-animation(Clone)"));
+
+            // A promo card with a view switcher loads into the promo tile.
+            Player.Prefab("lobbycard-promos", go =>
+            {
+                go.AddComponent<RectTransform>();
+                go.AddComponent<ThemeSelectorCard>();
+                go.AddComponent<ThemeSelectorCardViewSwitcher>();
+            });
+            lobby.CreatePromoTile(1);
+            Assert.NotNull(lobby._promoTile._lobbyCard);
+
+            // Rebuilt twice with SMB1's card tall: one placeholder.
+            GameSettings.instance._lobbyCardSettings = new[] { new LobbyCardSettings { _theme = "SMB1", _style = ThemeSelectorCardViewSwitcher.Style.Tall } };
+            lobby.ForceChangeMemoryTier(MemoryTier.Maximum);
+            Player.Run(1f);
+            lobby.ForceChangeMemoryTier(MemoryTier.Maximum);
+            Player.Run(1f);
+            Assert.Single(lobby._tilesGrid.transform.Cast<Transform>(), t => t.name == "card-placeholder");
+        }
+
+        [Fact]
         public void TilesShowTheirLocksAndStarsAnOpenTileLoadsItsMachineAndBackReturnsToTheLobby() { NewPlayer.Run(typeof(LobbyTests), nameof(Job)); }
 
         static void Job()

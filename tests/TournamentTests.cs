@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -47,6 +48,16 @@ namespace Game.Tests
             Assert.Equal("Sonic Sprint", Text(Window + "Title"));
             Assert.Equal(points.ToString("N0"), Text(Window + "Leaderboard/Rank1/Points"));
             Assert.Equal(TournamentDataManagerModel.GetGuestName(DataPersister.instance._data.guid), Text(Window + "Leaderboard/Rank1/Name"));
+
+            // Filled again with a guest after a Facebook player, the row no longer shows the player's photo.
+            TournamentLeaderboardRow row = Player.Find(Window + "Leaderboard/Rank1").GetComponent<TournamentLeaderboardRow>();
+            // The photo is in the run's picture cache, so no request leaves the machine.
+            ((System.Collections.Generic.Dictionary<string, Texture2D>)typeof(FCQuadSpriteDownload).GetField("_memoryCache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))
+                [SocialNetworkFacebook.GetFacebookPicFilename("1001", false)] = new Texture2D(2, 2);
+            row.Fill(new LeaderboardRank { r = 0, s = 900, n = "Ann", f = "1001" });
+            Assert.NotNull(Player.Find(Window + "Leaderboard/Rank1/FacebookPicture"));
+            row.Fill(new LeaderboardRank { r = 0, s = points, g = DataPersister.instance._data.guid });
+            Assert.Null(Player.Find(Window + "Leaderboard/Rank1/FacebookPicture"));
         }
     
 

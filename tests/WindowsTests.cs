@@ -165,6 +165,7 @@ namespace Game.Tests
         static void TwoDialogs()
         {
             using GameServer.Server server = NewPlayer.BootToLobby();
+            Resources.Load<GameObject>("generic-dialog").transform.Find("Yes").localPosition = new Vector3(-150f, 0f, 0f);
             int answers = 0, emptied = 0;
             WindowManager.instance._onWindowCloseAndQueueEmpty += () => emptied++;
             UiManager.instance.ShowGenericDialog("First", "one", () => answers++, "Yes", "No", false);
@@ -187,6 +188,10 @@ namespace Game.Tests
             Assert.Equal("Second", Title(second));
             Assert.Null(Player.Find(Windows + "generic-dialog(Clone)/No"));
             Assert.Equal(0, emptied);
+            // The shared dialog set again with two buttons shows both, the yes button back in its place.
+            GenericDialog.instance.SetData("Second", "two", null, "OK", "Cancel", false);
+            Assert.NotNull(Player.Find(Windows + "generic-dialog(Clone)/No"));
+            Assert.Equal(-150f, Player.Find(Windows + "generic-dialog(Clone)/Yes").transform.localPosition.x);
 
             // Dismissed from the black layer: no answer.
             Player.Tap(Windows + "BlackLayer");
