@@ -4,8 +4,8 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Base for pop-up windows: Init fades the window in, Hide fades it out, and a counted button block
-/// stops closing while a transition runs.
+/// Base for pop-up windows: Init fades the window in, Hide closes it (only a custom transition
+/// animates out), and a counted button block stops closing while a transition runs.
 /// </summary>
 public class WindowV2 : MonoBehaviour
 {
@@ -232,11 +232,7 @@ public class WindowV2 : MonoBehaviour
 		switch (this._transitionOut)
 		{
 		case WindowV2.TransitionType.none:
-			break;
 		case WindowV2.TransitionType.clash:
-			// Blocked as the custom hide is, so no second close starts while it fades out.
-			this.AddButtonBlock("Hide animation start");
-			yield return this._rootCg.DOFade(0f, 0.1f).WaitForCompletion();
 			break;
 		case WindowV2.TransitionType.custom:
 			// This block is never removed; the window is destroyed or disabled right after.
