@@ -16,18 +16,19 @@ public class AspectRatioScaler : MonoBehaviour
     public bool _scaleY = true;
 
     /// <summary>
-    /// Returns how far the screen aspect is from the built aspect, measured as a fraction of the
-    /// widescreen-to-tablet gap. For example, a 1.5 screen built for widescreen gives 0.2778 /
-    /// 0.4445, about 0.625. Screens beyond either reference give values above 1, so the Lerp
-    /// callers clamp the result to their target.
+    /// Returns how far the screen aspect is from the built aspect toward the other reference,
+    /// measured as a fraction of the widescreen-to-tablet gap. For example, a 1.5 screen built for
+    /// widescreen gives 0.2778 / 0.4445, about 0.625. Screens past the other reference give values
+    /// above 1, so the Lerp callers clamp the result to their target; screens past the built one
+    /// (wider than widescreen, or narrower than tablet) give 0.
     /// </summary>
     public static float GetLerpRatio(bool builtForWidescreen)
     {
         float builtForAR = builtForWidescreen ? WIDE_AR : TABLET_AR;
         float curAR = (float)Screen.width / Screen.height;
-        float currentOffBase = Math.Abs(builtForAR - curAR);
+        float currentOffBase = builtForWidescreen ? builtForAR - curAR : curAR - builtForAR;
         // Differences under 0.01 count as an exact match, which avoids tiny adjustments from
-        // rounding.
+        // rounding; a screen past the built aspect keeps the built layout.
         if(currentOffBase < 0.01)
         {
             return 0;

@@ -166,11 +166,11 @@ public class Camera3DController : MonoBehaviour
 
 			float fov = Mathf.Lerp(_targetFovLow, _targetFovHigh, _Fov);
 
-			// Unlike Awake, these cameras aren't null-checked here.
-			_3DSceneAbove.fieldOfView = fov;
-			_3DSceneBelow.fieldOfView = fov;
-            _3DSceneMid.fieldOfView = fov;
-            _3DSceneAboveEverything.fieldOfView = fov;
+			// As in Awake, a camera the prefab leaves unassigned is skipped.
+			if (_3DSceneAbove != null) _3DSceneAbove.fieldOfView = fov;
+			if (_3DSceneBelow != null) _3DSceneBelow.fieldOfView = fov;
+            if (_3DSceneMid != null) _3DSceneMid.fieldOfView = fov;
+            if (_3DSceneAboveEverything != null) _3DSceneAboveEverything.fieldOfView = fov;
         }
 
         if (_camOffsetLerp != _lastOffsetLerp)
@@ -178,7 +178,7 @@ public class Camera3DController : MonoBehaviour
             _lastOffsetLerp = _camOffsetLerp;              
           
             float y = Mathf.Lerp(_camOffsetOriginalY, _camOffsetTarget, _camOffsetLerp);
-            _camOffsetT.localPosition = new Vector3(0, y, 0);
+            _camOffsetT.localPosition = new Vector3(_camOffsetT.localPosition.x, y, _camOffsetT.localPosition.z);
         }
 	}
 }

@@ -22,8 +22,10 @@ public class CameraAnimator : MonoBehaviour
 	{
 		if (OnCameraTransistionComplete != null)
 		{
-			OnCameraTransistionComplete();
+			// Cleared before it runs, so a callback that chains another Animate keeps its own.
+			System.Action onComplete = OnCameraTransistionComplete;
 			OnCameraTransistionComplete = null;
+			onComplete();
 		}
 	}
 

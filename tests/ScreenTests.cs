@@ -215,5 +215,38 @@ namespace Game.Tests
             Assert.Equal(10, offscreen._cameras.Length);
             Assert.Equal(new[] { 3, 6, 7 }, new[] { offscreen._symbolPositionToCameraId[1, 0], offscreen._symbolPositionToCameraId[1, 3], offscreen._symbolPositionToCameraId[2, 0] });
         }
+
+        [Fact]
+        public void APhoneWiderThan16To9KeepsTheWidescreenLayout() { NewPlayer.Run(typeof(ScreenTests), nameof(WiderPhone)); }
+
+        static void WiderPhone()
+        {
+            using GameServer.Server server = EnterSMB1("2160x1080");
+            Assert.Equal(1f, Player.Find("Cameras/Root/top-bar(Clone)").transform.localScale.x);
+            Assert.Equal(1920f, ((RectTransform)Player.Find("bottom-bar(Clone)").transform).sizeDelta.x);
+            Assert.Equal(new Vector3(600f, -400f, 0f), Player.Find(Machine + "Win").transform.localPosition);
+        }
+
+        [Fact]
+        public void TheFovBlendSkipsAnUnassignedCameraAndAChainedCameraTransitionCompletes() { NewPlayer.Run(typeof(ScreenTests), nameof(FovAndTransitions)); }
+
+        static void FovAndTransitions()
+        {
+            using GameServer.Server server = EnterSMB1("1920x1080");
+            Camera3DController rig = Camera3DController.instance;
+            rig._3DSceneMid = null;
+            rig._Fov = 1f;
+            Player.Step();
+            Assert.Equal(new[] { 60f, 60f, 60f }, new[] { rig._3DSceneAbove, rig._3DSceneBelow, rig._3DSceneAboveEverything }.Select(c => c.fieldOfView));
+
+            // A transition's completion that starts the next one: the next one's completion runs at its own end.
+            CameraAnimator animator = rig.GetComponent<CameraAnimator>();
+            bool done = false;
+            animator.Animate("ZoomIn", () => animator.Animate("ZoomOut", () => done = true));
+            animator.CameraTransitionComplete();
+            Assert.False(done);
+            animator.CameraTransitionComplete();
+            Assert.True(done);
+        }
 }
 }
