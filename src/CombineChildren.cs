@@ -30,9 +30,9 @@ public class CombineChildren : MonoBehaviour {
 			if (filter.sharedMesh == null) continue;
             Renderer meshRenderer = filter.GetComponent<Renderer>();
 
-            // Renderers with no material or several materials are skipped and keep drawing on
-            // their own.
-            if (meshRenderer.sharedMaterial == null)
+            // Meshes without a renderer are skipped; renderers with no material or several
+            // materials are skipped and keep drawing on their own.
+            if (meshRenderer == null || meshRenderer.sharedMaterial == null)
                 continue;
 
             if (meshRenderer.sharedMaterials.Length > 1)

@@ -16,6 +16,7 @@ public class CustomUIAnimation : MonoBehaviour {
 
     private float _timePlaying;
     private bool _animating;
+    private Tween _punch;
 
     void Awake()
     {
@@ -83,8 +84,10 @@ public class CustomUIAnimation : MonoBehaviour {
                 t = transform;
 
             // The total punch time equals _duration split across the loops, for example 1s with 4
-            // loops gives 0.25s each. _scaleLoops must be above zero.
-            t.DOPunchScale(new Vector3(_additionalScale, _additionalScale, _additionalScale), _duration/_scaleLoops).SetLoops(_scaleLoops);
+            // loops gives 0.25s each. _scaleLoops must be above zero. A punch still running is
+            // completed first, so the new one starts from the rest scale.
+            if (_punch != null) _punch.Kill(true);
+            _punch = t.DOPunchScale(new Vector3(_additionalScale, _additionalScale, _additionalScale), _duration/_scaleLoops).SetLoops(_scaleLoops);
         }
     }
 

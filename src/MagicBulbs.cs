@@ -221,7 +221,7 @@ public class MagicBulbs : MonoBehaviour {
 		if(_ElapsedTimeLastBulb > _SpeedNextBulb){
 			if(_randomEndBlack)
 				ChangeBulbColorAlpha(_bulb_active, Color.black, 0f);  // erase last bulb
-			nextBulb (Random.Range(0, totalBulbs-1));
+			nextBulb (Random.Range(0, totalBulbs));
 		}
 
 		// Colour and alpha restart from zero each time a new random bulb is picked, since elapsed

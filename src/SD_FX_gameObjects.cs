@@ -65,6 +65,9 @@ public class SD_FX_gameObjects : MonoBehaviour {
 		if (_numPlayedTimes >= _destroyAfterNtimes && _destroyAfterNtimes > 0) {
 			if (_StopBehave == StopBehave.Destroy) {
 				Destroy (this._TargetGameObject.gameObject);
+				// The target is gone: neither the pulse nor FixedUpdate's turn may touch it again.
+				enabled = false;
+				yield break;
 			}else if (_StopBehave == StopBehave.Stop) {
 				yield break;
 			} 

@@ -75,6 +75,8 @@ public class SD_GameObjectFX: MonoBehaviour {
 		Init ();
 	}
 	void OnEnable(){
+		// A pending wait for the next apply dies with the object, so a repeat is re-armed here.
+		_isReadyForApply = true;
 		if (_playOnAwake)
 			SetValue ();
 	}
@@ -228,9 +230,9 @@ public class SD_GameObjectFX: MonoBehaviour {
 		if(_loopType == LoopType.Yoyo){
 			tweenTimes = _nTimes * 2;
 		}
-		// A relative move, so newPosition is an offset added to the current position, not a
-		// destination.
-		_myTweenMove = gameObject.transform.DOBlendableLocalMoveBy(newPosition, _easeTime, false).SetEase(_easeType).SetLoops(tweenTimes, _loopType).SetDelay(_delayStartingTime);
+		// newPosition is the destination; the move is made relative to the current position so it
+		// blends with other moves of the transform.
+		_myTweenMove = gameObject.transform.DOBlendableLocalMoveBy(newPosition - gameObject.transform.localPosition, _easeTime, false).SetEase(_easeType).SetLoops(tweenTimes, _loopType).SetDelay(_delayStartingTime);
 	}
 	
 }

@@ -282,5 +282,61 @@ namespace Game.Tests
             // The camera renders into the small texture only while it draws.
             Assert.Null(fast.GetComponent<Camera>().targetTexture);
         }
+
+        [Fact]
+        public void AMoveGoesToItsTargetARepeatSurvivesBeingHiddenAndADestroyedPulseTargetIsLeftAlone() { NewPlayer.Run(typeof(ParticleAndCameraFxTests), nameof(MovesRepeatsAndDestroy)); }
+
+        static void MovesRepeatsAndDestroy()
+        {
+            // With no end override the move goes to the rest position, here offset 5 up at random.
+            GameObject arrow = new GameObject("Arrow");
+            arrow.SetActive(false);
+            arrow.transform.localPosition = new Vector3(10f, 0f, 0f);
+            SD_GameObjectFX move = arrow.AddComponent<SD_GameObjectFX>();
+            move._moveEnabled = move._randomMoveEnabled = move._playOnAwake = true;
+            move._randomMoveMin = move._randomMoveMax = new Vector3(0f, 5f, 0f);
+            move._loopType = DG.Tweening.LoopType.Restart;
+            arrow.SetActive(true);
+
+            // Scales in every three seconds; hidden and shown again between two.
+            GameObject logo = new GameObject("Logo");
+            logo.SetActive(false);
+            SD_GameObjectFX scaleIn = logo.AddComponent<SD_GameObjectFX>();
+            scaleIn._scaleEnabled = scaleIn._overrideStartScaleValue = true;
+            scaleIn._startScale = Vector3.zero;
+            scaleIn._loopType = DG.Tweening.LoopType.Restart;
+            scaleIn._playEvery = 3f;
+            logo.SetActive(true);
+
+            // One pulse of a bulb turned and pulsed from its holder, then the bulb is destroyed.
+            GameObject holder = new GameObject("Holder");
+            holder.SetActive(false);
+            GameObject bulb = new GameObject("Bulb");
+            SD_FX_gameObjects pulse = holder.AddComponent<SD_FX_gameObjects>();
+            pulse._TargetGameObject = bulb;
+            pulse._rotation = new Vector3(0f, 0f, 1f);
+            pulse._scaleMax = new Vector3(2f, 2f, 2f);
+            pulse._scaleTime = pulse._scaleComeBackTime = 0.3f;
+            pulse._destroyAfterNtimes = 1;
+            pulse._StopBehave = SD_FX_gameObjects.StopBehave.Destroy;
+            holder.SetActive(true);
+            Transform bulbT = bulb.transform;
+
+            Player.Run(1f);
+            Assert.Equal(10f, arrow.transform.localPosition.x, 3);
+            Assert.Equal(5f, arrow.transform.localPosition.y, 3);
+            scaleIn.Hide();
+            Player.Run(1f);
+            Assert.False(logo.activeSelf);
+            Assert.True(bulb == null);
+            Vector3 scale = bulbT.localScale, turn = bulbT.localEulerAngles;
+
+            logo.SetActive(true);
+            Player.Step(2);
+            Assert.InRange(logo.transform.localScale.x, 0f, 0.5f);
+            Player.Run(1f);
+            Assert.Equal(scale, bulbT.localScale);
+            Assert.Equal(turn, bulbT.localEulerAngles);
+        }
     }
 }

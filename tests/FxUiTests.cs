@@ -217,5 +217,22 @@ namespace Game.Tests
             Assert.Equal(1f, go.transform.localScale.x, 3);
             Assert.False(punch._vfx.activeSelf);
         }
+
+        [Fact]
+        public void APunchPlayedAgainMidPunchEndsBackAtTheRestScale() { NewPlayer.Run(typeof(FxUiTests), nameof(PunchAgain)); }
+
+        static void PunchAgain()
+        {
+            GameObject go = new GameObject("Button");
+            CustomUIAnimation punch = go.AddComponent<CustomUIAnimation>();
+            punch._useScaleTween = true;
+            punch._additionalScale = 0.5f;
+            punch._scaleLoops = 4;
+            punch.Play();
+            Assert.True(NewPlayer.RunUntil(() => System.Math.Abs(go.transform.localScale.x - 1f) > 0.2f, 0.5f));
+            punch.Play();
+            Player.Run(1.2f);
+            Assert.Equal(1f, go.transform.localScale.x, 3);
+        }
     }
 }
