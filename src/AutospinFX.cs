@@ -14,14 +14,17 @@ public class AutospinFX : MonoBehaviour {
 	}
 
 	Material fadingMat;
+	Vector3 originalSize;
 
 	int _Opacity;
 	void Awake(){
 		// Awake runs before Start, so the property id and material are ready even if Play is
 		// called early.
 		_Opacity = Shader.PropertyToID ("_GlobalOpacity");
-		if (ObjectToFade != null)
+		if (ObjectToFade != null) {
 			fadingMat = ObjectToFade.GetComponent<Renderer> ().sharedMaterial;
+			originalSize = ObjectToFade.transform.localScale;
+		}
 	}
 
 	public GameObject ObjectToFade;
@@ -35,6 +38,8 @@ public class AutospinFX : MonoBehaviour {
 		ObjectToFade.SetActive(true);
 		// Sets the shared material, so every renderer using it fades together.
 		fadingMat.SetFloat (_Opacity, 1);
+		// A fade still running is dropped; the new one grows from the size captured in Awake.
+		StopAllCoroutines ();
 		StartCoroutine (fading ());
 	}
 	
@@ -42,7 +47,6 @@ public class AutospinFX : MonoBehaviour {
         FC.Debug.LogWarning("playing");
 		float value = 1;
 		float fadingTime = 0.6f;
-        Vector3 originalSize = ObjectToFade.transform.localScale;
 
 		// Over 0.6 s opacity drops from 1 to 0 while scale grows to about 1.3 times.
 		for (float i=0; i< fadingTime; i += Time.deltaTime) {

@@ -62,6 +62,11 @@ public class CustomAmbientSounds : MonoBehaviour
         _prevMusicState = _musicEnabled;
     }
 
+    void OnDestroy()
+    {
+        MusicController.instance.OnFadeMusic -= OnFadeMusic;
+    }
+
     void Update()
     {
         if (_musicEnabled != _prevMusicState)

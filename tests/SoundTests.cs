@@ -72,5 +72,25 @@ namespace Game.Tests
             Player.Run(1f);
             Assert.Empty(Playing("reel-hum"));
         }
+
+        [Fact]
+        public void LeavingTheMachineTakesItsAmbienceOffTheMusicsFades() { NewPlayer.Run(typeof(SoundTests), nameof(AmbienceLeaves)); }
+
+        static void AmbienceLeaves()
+        {
+            using GameServer.Server server = EnterSMB2();
+            Player.Step(2);
+            System.Func<int> listeners = () =>
+            {
+                System.Delegate fade = (System.Delegate)typeof(MusicController).GetField("OnFadeMusic", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(MusicController.instance);
+                return fade == null ? 0 : fade.GetInvocationList().Count(d => d.Target is CustomAmbientSounds);
+            };
+            Assert.Equal(1, listeners());
+            if (!DebugButtonsHandler._visibleHud) { Player.Key(KeyCode.Escape); Player.Step(2); }
+            Player.Key(KeyCode.Escape);
+            Player.Run(1f);
+            Assert.False(UiManager.instance.InSlotMachine);
+            Assert.Equal(0, listeners());
+        }
     }
 }

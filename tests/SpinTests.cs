@@ -143,5 +143,29 @@ namespace Game.Tests
                 "Mid7 Hi_Wild Hi_Scatter Mid7 Mid4",
                 "Hi_Scatter Mid4 Mid7 Mid4 Mid7"), 30)));
         }
+
+        [Fact]
+        public void AReelBackgroundSkinWithoutAFreeSpinsSpriteHidesTheFreeSpinsParts() { NewPlayer.Run(typeof(SpinTests), nameof(BackgroundSkins)); }
+
+        static Sprite Blank(string name)
+        {
+            Sprite sprite = Sprite.Create(new Texture2D(100, 100), new Rect(0, 0, 100, 100), new Vector2(0.5f, 0.5f));
+            sprite.name = name;
+            return sprite;
+        }
+
+        static void BackgroundSkins()
+        {
+            GameObject go = new GameObject("Background");
+            go.SetActive(false);
+            ScrollingSprite bg = go.AddComponent<ScrollingSprite>();
+            bg._parts = new[] { new GameObject("Part").AddComponent<SpriteRenderer>() };
+            bg._partsFS = new[] { new GameObject("PartFS").AddComponent<SpriteRenderer>() };
+            bg.ApplySkin(Blank("sonic-bg"), Blank("sonic-bg-fs"));
+            Assert.True(bg._partsFS[0].gameObject.activeSelf);
+            bg.ApplySkin(Blank("smb-bg"), null);
+            Assert.Equal("smb-bg", bg._parts[0].sprite.name);
+            Assert.False(bg._partsFS[0].gameObject.activeSelf);
+        }
     }
 }
