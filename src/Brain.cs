@@ -120,11 +120,11 @@ public class Brain : MonoBehaviour
     private const float MIN_SAVE_SECONDS = 2 * 60;  // save at most 2 minutes
     const float FAST_SAVE_DELAY = 0.25f;
 
-    public void CreatedSlotMachineModel(SlotMachineModel obj)
+    public void CreatedSlotMachineModel(SlotMachineModel model)
     {
-        _dtm = new DynamicTuningManager(obj);
+        _dtm = new DynamicTuningManager(model);
         if (OnCreatedSlotMachineModel != null)
-            OnCreatedSlotMachineModel(obj);
+            OnCreatedSlotMachineModel(model);
     }
 
     public static Shader _PremulHueShiftShader
@@ -231,7 +231,7 @@ public class Brain : MonoBehaviour
         GameObject go = new GameObject("Tournament Manager");
         _tdm = go.AddComponent<TournamentDataManager>();
 
-        _rsm = Instantiate(GameLoadingManager.instance._reelSpinManager) as ReelSpinManager;
+        _rsm = Instantiate(GameLoadingManager.instance._reelSpinManager);
 
         _rsm.gameObject.AddComponent<ReelManagerView>();
 
@@ -377,15 +377,15 @@ public class Brain : MonoBehaviour
         // Set _screenWidth to the longest dimension (Screen.height on a 9:16, Screen.width on a 16:9)
 		if (sre.width > sre.height)
 		{
-			_aspectRatio = (float)sre.width / (float)sre.height;
-			_screenWidth = (float)sre.width;
+			_aspectRatio = sre.width / sre.height;
+			_screenWidth = sre.width;
 			_realScreenHeight = (float) Screen.height;
 			_realScreenWidth = (float) Screen.width;
 		}
 		else
 		{
-			_aspectRatio = (float)sre.height / (float)sre.width;
-			_screenWidth = (float)sre.height;
+			_aspectRatio = sre.height / sre.width;
+			_screenWidth = sre.height;
 			_realScreenHeight = (float)Screen.width;
 			_realScreenWidth = (float)Screen.height;
 		}
@@ -630,14 +630,10 @@ public class Brain : MonoBehaviour
 
     public string GetMemoryDebugMessage()
     {
-        string msg;
-
-        msg = string.Format("warnings={0:N0}, secondsSinceGameStart={1:N0}, systemMemorySize={2:N0}", 
+        return string.Format("warnings={0:N0}, secondsSinceGameStart={1:N0}, systemMemorySize={2:N0}", 
                                         DataPersister.instance != null ? DataPersister.instance._log.memoryWarnings : 0,
                                         Time.realtimeSinceStartup,
                                         SystemInfo.systemMemorySize);
-
-        return msg;
     }
 
     private IEnumerator ResetMemoryWarning()
@@ -685,11 +681,9 @@ public class Brain : MonoBehaviour
         _nextMemoryWarning = Time.time + 30;
 
         CollectMemoryStats();
-        string str = null;
 
         string debugInfo = GetMemoryDebugMessage();
-        str = "ReceivedMemoryWarning !!!!!!!!!!!!!!!: " + debugInfo;
-        FC.Debug.LogWarning(str);
+        FC.Debug.LogWarning("ReceivedMemoryWarning !!!!!!!!!!!!!!!: " + debugInfo);
 
         TrackingEngine.UploadEvent(new TrackingEvent(TrackingEventCategory.debug, TrackingEventType.client_perf)
         {
