@@ -315,16 +315,16 @@ public class GameLoadingManager : MonoBehaviour
         {
             if(_gameSettings._isLights)
             {
-                _tabletSlotMachine = Brain._aspectRatio < 1.7377778f;
+                _tabletSlotMachine = Brain._aspectRatio < Brain.ASPECT_RATIO_FOR_WIDESCREEN_SLOTMACHINE_LIGHTS;
             }
             else
             {
-                _tabletSlotMachine = Brain._aspectRatio < 1.6f;
+                _tabletSlotMachine = Brain._aspectRatio < Brain.ASPECT_RATIO_FOR_WIDESCREEN_SLOTMACHINE;
             }
         }
         else
         {
-            _tabletSlotMachine = Brain._aspectRatio < 1.6f;
+            _tabletSlotMachine = Brain._aspectRatio < Brain.ASPECT_RATIO_FOR_WIDESCREEN_SLOTMACHINE;
         }
 
         var slotMachineRequest = AsynchronousLoadingManager._instance.RequestGameObjectLoad(footprint.slotMachine);
