@@ -484,7 +484,7 @@ public class DataPersister
 				{
 					if (isEncryptedMessage)
 					{
-						foundData = (T)EncryptedMessage.DecryptMessageV2<T>(rawData, false);
+						foundData = EncryptedMessage.DecryptMessageV2<T>(rawData, false);
 					}
 					else
 					{
@@ -550,9 +550,9 @@ public class DataPersister
 		if (json != null && json != "null" && json != String.Empty)
 		{
 			_json = json;
-			checksum = json.Substring(0,12);
+			checksum = json.Substring(0,ValidatingMessage.CONST_CHECKSUM_LENGTH);
 			// Example: "ABCDEFGHIJKL{...}" gives the checksum "ABCDEFGHIJKL" and the json "{...}".
-			_json = json.Substring(12); // The checksum prefix is 12 chars. Json has - characters, so need to hardcode.
+			_json = json.Substring(ValidatingMessage.CONST_CHECKSUM_LENGTH); // The checksum prefix is 12 chars. Json has - characters, so it is cut by length.
 		}
 		// This will load from disk.
 		else
@@ -566,8 +566,8 @@ public class DataPersister
 					try
 					{
 						StreamReader reader = new StreamReader(path);
-						char[] buffer = new char[12];
-						reader.ReadBlock(buffer,0,12);
+						char[] buffer = new char[ValidatingMessage.CONST_CHECKSUM_LENGTH];
+						reader.ReadBlock(buffer,0,ValidatingMessage.CONST_CHECKSUM_LENGTH);
 						checksum = new string(buffer);
 						_json = reader.ReadToEnd();
 						reader.Close();
