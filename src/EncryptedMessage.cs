@@ -34,15 +34,15 @@ public class EncryptedMessage : ValidatingMessage
 
         if (!string.IsNullOrEmpty(json))
         {
-            var obj = HelperMethods.ParseJson<T>(json);
+            var parsed = HelperMethods.ParseJson<T>(json);
 
-            if (obj == null)
+            if (parsed == null)
             {
                 FC.Debug.Log("ValidatingMessage Decrypt: decrypt success but json parse failed");
                 return null;
             }
 
-            return obj;
+            return parsed;
         }
 
         FC.Debug.Log("ValidatingMessage Decrypt: decrypt failed. " + msg);
@@ -107,14 +107,14 @@ public class EncryptedMessage : ValidatingMessage
             return null;
         }
 
-        var obj = HelperMethods.ParseJson<T>(json);
+        var parsed = HelperMethods.ParseJson<T>(json);
 
-        if (obj == null)
+        if (parsed == null)
         {
             FC.Debug.Log($"DecryptMessageV2: decrypt success but json parse failed: {typeof(T)}, {json}");
             return null;
         }
 
-        return obj;
+        return parsed;
     }
 }

@@ -94,7 +94,7 @@ public class ValidatingMessage
             "ValidateMessage failed: type({0}), kind({1}), clientGameVersion({2}), rid(us:{4} vs them:{3}), hash(us:{6} vs them:{5}), internalHash({7})",
             GetType().Name,
             failedType,
-            122,
+            AppVersion.CURRENT_VERSION,
             expectedRandomId,
             rid,
             this.hash,
