@@ -87,7 +87,7 @@ public class BrainForPausing : MonoBehaviour
 						sub3 = UiManager.instance._state.ToString(),
 						sub4 = _currentFpsMachine,
 						sub5 = _currentFpsFeature.ToString(),
-						val = (float)fps,
+						val = fps,
 						cnt = 1d
 					}
 					, true);
