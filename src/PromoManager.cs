@@ -561,21 +561,21 @@ public static class PromoManager
 		FC.Debug.Log("PromoManager.TryShowPromo: showing promo " + info._id);
 		WindowManager.instance.TryShowWindow(new WindowRequest(promo.gameObject, info._id, 0, 
 			(WindowV2 window) => {
-				PromoV2 promo2 = window.GetComponent<PromoV2>();
-				promo2.Init(info, request, refer);
+				PromoV2 shownPromo = window.GetComponent<PromoV2>();
+				shownPromo.Init(info, request, refer);
 
 				// Each hide removes every queue entry with the same url and then shows the next
 				// one. This is what drives the sequence.
-				promo2.AddOnHideCallback((WindowV2 promoWindow) => {
+				shownPromo.AddOnHideCallback((WindowV2 promoWindow) => {
 					RemoveFromQueue(((PromoV2)promoWindow)._info);
 					ShowNextPromoInQueue();
 				});
 
 				// A promo that became active by being shown joins the active list. DontActivate
 				// promos are filtered out in AddActivePromo.
-				if (promo2._info.IsActive() && !_activePromos.Contains(promo2._info))
+				if (shownPromo._info.IsActive() && !_activePromos.Contains(shownPromo._info))
 				{
-					AddActivePromo(promo2._info);
+					AddActivePromo(shownPromo._info);
 				}
 
 				if (!UiManager.instance.InSlotMachine && UILobby.instance != null)
