@@ -56,9 +56,7 @@ public class IAPScreenV2 : WindowV2
     instance = this;
     if (_appStoreText != null)
     {
-      string drawable = string.Empty;
-
-      _appStoreText.text = drawable + "Secure Transactions through the Google Play Store";
+      _appStoreText.text = "Secure Transactions through the Google Play Store";
     }
 
     _packages = new List<IAPPackage>();
@@ -200,8 +198,8 @@ public class IAPScreenV2 : WindowV2
       }
 
       // Get all the buttons in the child and call init on them
-      WindowButton[] components = packageRow.GetComponentsInChildren<WindowButton>(true);
-      foreach (WindowButton button in components)
+      WindowButton[] windowButtons = packageRow.GetComponentsInChildren<WindowButton>(true);
+      foreach (WindowButton button in windowButtons)
       {
         button.Init(this);
       }
@@ -578,10 +576,10 @@ public class IAPScreenV2 : WindowV2
   {
     if (_spinner != null)
     {
-      Spinner _wheelSpinner = _spinner.GetComponent<Spinner> (); 
-      if (_wheelSpinner != null)
+      Spinner wheelSpinner = _spinner.GetComponent<Spinner> (); 
+      if (wheelSpinner != null)
       {
-        _wheelSpinner.SetStyle (GameSettings.instance._spinnerStyle);
+        wheelSpinner.SetStyle (GameSettings.instance._spinnerStyle);
       }
       
       _spinner.transform.position = _spinnerPosition;
