@@ -390,7 +390,7 @@ public class PromoV2 : WindowV2
 
         if (_spinner == null)
         {
-            _spinner = GameObject.Instantiate(UiManager.instance._spinnerPrefab) as GameObject;
+            _spinner = GameObject.Instantiate(UiManager.instance._spinnerPrefab);
         }
 
         if (_spinner != null)
