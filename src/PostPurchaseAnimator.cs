@@ -63,7 +63,7 @@ public class PostPurchaseAnimator : MonoBehaviour
 
 	public class PrizeEntry
 	{
-		public PrizeEntry(double am, TreasurePrizeType t) { _amount = am; _type = t; }
+		public PrizeEntry(double amount, TreasurePrizeType type) { _amount = amount; _type = type; }
 		public double _amount { get; set; }
 		public TreasurePrizeType _type { get; set; }
 	}

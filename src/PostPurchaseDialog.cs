@@ -16,7 +16,7 @@ public class PostPurchaseDialog : WindowV2
         public TextBoxProxy _name;
     }
 
-    private const string _awarededVIPStr = "+{0} VIP POINTS";
+    private const string _awardedVIPStr = "+{0} VIP POINTS";
     private const string _toNextVIPStr = "{0} VIP POINTS TO NEXT TIER";
 
     public delegate void CreateDelegate(double coins, float vip, double gems, double stars, int cards);
@@ -117,7 +117,7 @@ public class PostPurchaseDialog : WindowV2
 
             // The "##,#" format prints an empty string for zero points, so the text then reads "+
             // VIP POINTS".
-            _awardedText.text = string.Format(_awarededVIPStr, vipPoints.ToString("##,#"));
+            _awardedText.text = string.Format(_awardedVIPStr, vipPoints.ToString("##,#"));
             if (_toNextText != null)
             {
                 string nextText = isMaxLevel ? string.Empty : string.Format(_toNextVIPStr, (vipModel.GetPointsForNextLevel() - vipModel.GetCurrentPointsForLevel()).ToString("N0"));
