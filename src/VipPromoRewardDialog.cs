@@ -217,7 +217,7 @@ public class VipPromoRewardDialog : WindowV2
 
 	private List<PostPurchaseAnimator.PrizeView> GetPrizeViews()
 	{
-		List<PostPurchaseAnimator.PrizeView> rv = new List<PostPurchaseAnimator.PrizeView>();
+		List<PostPurchaseAnimator.PrizeView> prizeViews = new List<PostPurchaseAnimator.PrizeView>();
 		this._rewards.Map(delegate(VipPromoRewardDialog.Reward r)
 		{
 			Vector3 to = CreditBalance.instanceTotalCredits._coinTarget.position;
@@ -227,7 +227,7 @@ public class VipPromoRewardDialog : WindowV2
 			{
 				to = Bonus.instance._coinSource.transform.position;
 			}
-			rv.Add(new PostPurchaseAnimator.PrizeView
+			prizeViews.Add(new PostPurchaseAnimator.PrizeView
 			{
 				_projectiles = r._projectiles,
 				_diePrefab = r._diePrefab,
@@ -236,6 +236,6 @@ public class VipPromoRewardDialog : WindowV2
 				to = to
 			});
 		});
-		return rv;
+		return prizeViews;
 	}
 }
