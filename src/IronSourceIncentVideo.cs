@@ -71,15 +71,15 @@ public static class IronSourceIncentVideo
 	}
 
 
-	static void RewardedVideoAdShowFailedEvent(IronSourceError obj)
+	static void RewardedVideoAdShowFailedEvent(IronSourceError error)
 	{
-		Debug.Log("IronSourceAds.RewardedVideoAdShowFailedEvent: code=" + obj.getCode() + " errorCode=" + obj.getErrorCode() + " desc=" + obj.getDescription());
+		Debug.Log("IronSourceAds.RewardedVideoAdShowFailedEvent: code=" + error.getCode() + " errorCode=" + error.getErrorCode() + " desc=" + error.getDescription());
 	}
 
-	static void RewardedVideoAdRewardedEvent(IronSourcePlacement obj)
+	static void RewardedVideoAdRewardedEvent(IronSourcePlacement placement)
 	{
-		Debug.Log("IronSourceAds.RewardedVideoAdRewardedEvent: placement=" + obj.getPlacementName() + " adReward=" + obj.getRewardName() + " adAmount=" + obj.getRewardAmount() + " ourCoinReward=" + TuningDataManager._data._w2e[0]);
-		TrackingEvent te = new TrackingEvent(TrackingEventCategory.ads, TrackingEventType.ad) { sub1 = TrackingEventSub1.incent_video, sub3 = obj.getPlacementName(), sub4 = obj.getRewardName(), sub5 = obj.getRewardAmount().ToString(), cnt = 1, success = true };
+		Debug.Log("IronSourceAds.RewardedVideoAdRewardedEvent: placement=" + placement.getPlacementName() + " adReward=" + placement.getRewardName() + " adAmount=" + placement.getRewardAmount() + " ourCoinReward=" + TuningDataManager._data._w2e[0]);
+		TrackingEvent te = new TrackingEvent(TrackingEventCategory.ads, TrackingEventType.ad) { sub1 = TrackingEventSub1.incent_video, sub3 = placement.getPlacementName(), sub4 = placement.getRewardName(), sub5 = placement.getRewardAmount().ToString(), cnt = 1, success = true };
 		// A static class cannot run coroutines, so the reward is driven by Brain.instance.
 		Brain.instance.StartCoroutine(GiveReward(te));
 	}
