@@ -233,7 +233,7 @@ public class QuestManager : MonoBehaviour {
 
 	private void OnSlotMachineIntroComplete() {
 		if(TournamentDataManager.instance.TournamentActive(true)) {
-			StartNewQuest((Quest)null);
+			StartNewQuest(null);
 		} else {
 			var theme = SlotMachine.instance._themeConfig;
 			StartNewQuest(GetQuest(theme._id));
@@ -253,8 +253,8 @@ public class QuestManager : MonoBehaviour {
 
 	public void ShowQuestOverview() {
 		WindowManager.instance.TryShowWindow(GameSettings.instance._footprint.questOverviewScreen, (WindowV2 window) => {
-			var _overview = window as QuestOverviewScreen;
-			_overview.Init(_currentQuest, false);
+			var overview = window as QuestOverviewScreen;
+			overview.Init(_currentQuest, false);
 		}, BusyBehaviour.Queue);
 	}
 
@@ -352,10 +352,10 @@ public class QuestManager : MonoBehaviour {
 			// strict > means a level counts as available only if some bet lies above its base. For
 			// example, with 20 amounts and min index 0 the result is 4 levels, since 20 is greater
 			// than 17 but not 22.
-			var curBetIndex = count - minBetIndex;
+			var betStepsFromMin = count - minBetIndex;
 			for(int i = _progressLevels.Length - 1; i >= 0; i--) {
 				var level = _progressLevels[i];
-				if(curBetIndex > level._baseBetIndex) {
+				if(betStepsFromMin > level._baseBetIndex) {
 					return i + 1;
 				}
 			}
@@ -565,10 +565,10 @@ public class QuestManager : MonoBehaviour {
 
 	public void StartQuestForLevel() {
 		// xpLevel is 1-based, and quest data is indexed from 0.
-		int instanceLevelIndex = DataPersister.instance._data.xpLevel - 1;
+		int levelIndex = DataPersister.instance._data.xpLevel - 1;
 		var data = DataPersister.instance._data;
 		SetStarIndex(data.lastPlayedQuestStarIndex);
-		StartNewQuest(data.lastPlayedQuestTheme, instanceLevelIndex);
+		StartNewQuest(data.lastPlayedQuestTheme, levelIndex);
 	}
 
 	private void CleanProgressForLevel() {
@@ -895,14 +895,14 @@ public class QuestManager : MonoBehaviour {
 	}
 
 	public double GetBonusPercent() {
-		var mul = GetBonusProgressLevel();
+		var bonusLevel = GetBonusProgressLevel();
 
 		float percent = 1f;
 		
 		if(_currentQuest.ShouldApplyBonusPercent()) {
 			var minBetIndex = SlotMachine.instance._model.GetBetIndexForAmount(_currentQuest.GetMinBet());
 			var curBetIndex = SlotMachine.instance._model._currentBetAmountIndex;
-			percent = mul.GetBonusPercent(minBetIndex, curBetIndex);
+			percent = bonusLevel.GetBonusPercent(minBetIndex, curBetIndex);
 		}
 
 		if(DataPersister.instance._data.HasGoldPass()) {
