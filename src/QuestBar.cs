@@ -104,7 +104,7 @@ public class QuestBar : MonoBehaviour
         _previousBonusLevel = QuestManager.instance._bonusProgressLevelIndex;
 	    
 
-		var vfx = Instantiate(prefab, prefab.position, prefab.rotation) as Transform;
+		var vfx = Instantiate(prefab, prefab.position, prefab.rotation);
 		vfx.gameObject.SetActive(true);
 	    vfx.SetParent(prefab.parent, true);
         vfx.localScale = prefab.localScale;
@@ -134,7 +134,7 @@ public class QuestBar : MonoBehaviour
             _betDownVfxBigPrefab : _betDownVfxPrefab;
         _previousBonusLevel = QuestManager.instance._bonusProgressLevelIndex;
         
-        var vfx = Instantiate(prefab, prefab.position, prefab.rotation) as Transform;
+        var vfx = Instantiate(prefab, prefab.position, prefab.rotation);
 		vfx.gameObject.SetActive(true);
         vfx.SetParent(prefab.parent, true);
         vfx.localScale = prefab.localScale;
@@ -306,11 +306,8 @@ public class QuestBar : MonoBehaviour
 			})
 			.SetEase(Ease.InOutCubic);
 
-	    var text = string.Empty;
-
         // The lobby shows the unbonused percentage, e.g. 0.4567 gives "45.67 % Complete".
-        text = UiManager.instance.InSlotMachine ? quest.GetProgressText() : string.Format("{0:P2} Complete", quest.GetProgressPercent(false));
-        _description.text = text;
+        _description.text = UiManager.instance.InSlotMachine ? quest.GetProgressText() : string.Format("{0:P2} Complete", quest.GetProgressPercent(false));
 
         if (!UiManager.instance.InSlotMachine)
 		{
