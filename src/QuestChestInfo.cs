@@ -25,28 +25,28 @@ public class QuestChestInfo
     {
         try
         {
-            QuestChestInfo qi = new QuestChestInfo();
+            QuestChestInfo info = new QuestChestInfo();
 
             // Empty fields are removed, so a blank column shifts every later field; the order must
             // match the data columns.
-            string[] _data = data.Split(HelperMethods.SPLIT_TAB, StringSplitOptions.RemoveEmptyEntries);
+            string[] fields = data.Split(HelperMethods.SPLIT_TAB, StringSplitOptions.RemoveEmptyEntries);
             int i = 0;
 
-            qi._id = id;
-            qi._name = _data[i++];
-            qi._collectTime = float.Parse(_data[i++]);
-            qi._gemCost = int.Parse(_data[i++]);
-            qi._unlockLevel = int.Parse(_data[i++]);
-            qi._coinRewardText = _data[i++];
-            qi._gemReward = int.Parse(_data[i++]);
-            qi._pinataPoints = int.Parse(_data[i++]);
+            info._id = id;
+            info._name = fields[i++];
+            info._collectTime = float.Parse(fields[i++]);
+            info._gemCost = int.Parse(fields[i++]);
+            info._unlockLevel = int.Parse(fields[i++]);
+            info._coinRewardText = fields[i++];
+            info._gemReward = int.Parse(fields[i++]);
+            info._pinataPoints = int.Parse(fields[i++]);
             // The extra reward text is optional; without it _extraRewardText stays null.
-            if (i < _data.Length)
+            if (i < fields.Length)
             {
-                qi._extraRewardText = _data[i++];
+                info._extraRewardText = fields[i++];
             }
 
-            return qi;
+            return info;
         }
         catch (Exception e)
         {
