@@ -347,15 +347,15 @@ public class QuestRewardScreen : WindowV2
         };
 		TrackingEngine.UploadEvent(evt);
 
-        var withEvent = new AppsFlyerExtension.AppsFlyerTrackingEvent("af_level_achieved");
-        withEvent.Add("level", evt.level.ToString());
-        withEvent.Add("coins", evt.coin_source.ToString("N0"));
-        withEvent.Add("gems", evt.gem_source.ToString("N0"));
-        withEvent.Add("quest_difficulty", evt.sub3);
-        withEvent.Add("machine", evt.machine);
-        withEvent.Add("quest_type", evt.sub4);
-        withEvent.Add("quest_name", evt.sub5);
-        withEvent.Send();
+        var appsFlyerEvent = new AppsFlyerExtension.AppsFlyerTrackingEvent("af_level_achieved");
+        appsFlyerEvent.Add("level", evt.level.ToString());
+        appsFlyerEvent.Add("coins", evt.coin_source.ToString("N0"));
+        appsFlyerEvent.Add("gems", evt.gem_source.ToString("N0"));
+        appsFlyerEvent.Add("quest_difficulty", evt.sub3);
+        appsFlyerEvent.Add("machine", evt.machine);
+        appsFlyerEvent.Add("quest_type", evt.sub4);
+        appsFlyerEvent.Add("quest_name", evt.sub5);
+        appsFlyerEvent.Send();
 
         _didSkip = false;
 
@@ -372,9 +372,7 @@ public class QuestRewardScreen : WindowV2
 
 	private bool TrySkip()
     {
-        var skipped = false;
-
-        return skipped;
+        return false;
     }
     private void SetChest(ChestState chestState)
     {
@@ -459,7 +457,7 @@ public class QuestRewardScreen : WindowV2
                 var questMan = QuestManager.instance;
                 string themeId = SlotMachine.instance._themeId;
                 int level = _quest._level;
-                bool bonus = false;
+                bool overviewShown = false;
 
                 var nextQuest = questMan.GetQuest(themeId, level);
                 FC.Debug.Log("QuestRewardScreen - next quest: " + ((nextQuest._type != Quest.Type.None)
@@ -476,17 +474,17 @@ public class QuestRewardScreen : WindowV2
                     _questComplete.gameObject.SetActive(false);
                     if (questMan.ShouldShowOverviewScreen(nextQuest))
                     {
-                        bonus = true;
+                        overviewShown = true;
                         WindowManager.instance.TryShowWindow(footprint.questOverviewScreen,
                             w =>
                             {
-                                var oscreen = w as QuestOverviewScreen;
-                                oscreen.Init(nextQuest, true);
+                                var overview = w as QuestOverviewScreen;
+                                overview.Init(nextQuest, true);
                             }, BusyBehaviour.Queue);
                     }
                 }
 
-                if (!bonus)
+                if (!overviewShown)
                 {
                     QuestManager.instance.StartNewQuest(nextQuest);
                 }
