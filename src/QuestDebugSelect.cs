@@ -93,10 +93,10 @@ public class QuestDebugSelect : MonoBehaviour
 		{
 			if (!restart)
 			{
-				var startProgress = QuestManager.instance.GetCurrentQuest();
+				var runningQuest = QuestManager.instance.GetCurrentQuest();
 				// Without restart, the new quest takes over the current quest's progress
 				// percentage; the empty quest (type None) has none.
-				_currentQuest.DebugDeserializeProgress(startProgress._type == Quest.Type.None ? 0 : startProgress.GetProgressPercent(false));
+				_currentQuest.DebugDeserializeProgress(runningQuest._type == Quest.Type.None ? 0 : runningQuest.GetProgressPercent(false));
 			}
 
 			// Quest levels are one-based while the level index is zero-based.
