@@ -313,12 +313,12 @@ public static class CardManagerModel
             }
             else
             {
-                var key = int.Parse(cols[0]);
+                var rarity = int.Parse(cols[0]);
 
                 for (int j = 1, colCount = cols.Length; j < colCount; j++)
                 {
                     var tableName = dropTableBandNames[j - 1];
-                    _dropTables[tableName].Add(key, int.Parse(cols[j]));
+                    _dropTables[tableName].Add(rarity, int.Parse(cols[j]));
                 }
             }
         }
@@ -476,14 +476,14 @@ public static class CardManagerModel
 
             var index = 1;
 
-            var levelRequired = double.Parse(spinCardDrop.Groups[index++].Value);
+            var betAmount = double.Parse(spinCardDrop.Groups[index++].Value);
             newConfig._spinCardChance = float.Parse(spinCardDrop.Groups[index++].Value, CultureInfo.InvariantCulture);
             newConfig._extraSpinCardChance = float.Parse(spinCardDrop.Groups[index++].Value, CultureInfo.InvariantCulture);
             newConfig._spinCardCount = int.Parse(spinCardDrop.Groups[index++].Value);
             newConfig._extraSpinCardCount = int.Parse(spinCardDrop.Groups[index++].Value);
             newConfig._spinCardsDropTable = spinCardDrop.Groups[index++].Value;
 
-            _spinCardGrantConfigsPerBet.Add(levelRequired, newConfig);
+            _spinCardGrantConfigsPerBet.Add(betAmount, newConfig);
         }
     }
 
@@ -607,7 +607,7 @@ public static class CardManagerModel
             }
         }
 
-        var items = new HashSet<int>();
+        var pickedCards = new HashSet<int>();
 
         // A grant holds distinct cards, so it is at most as large as the bag.
         count = Mathf.Min(count, shuffleBag.Count);
@@ -621,7 +621,7 @@ public static class CardManagerModel
             {
                 cardNum = shuffleBag.GetRandomItem();
             }
-            while (items.Contains(cardNum));
+            while (pickedCards.Contains(cardNum));
 
             var key = cardNum.ToString();
 
@@ -634,7 +634,7 @@ public static class CardManagerModel
                 _data._collectedCards.Add(key, 1);
             }
 
-            items.Add(cardNum);
+            pickedCards.Add(cardNum);
 
             // Indexes by card number, so this depends on _allCards being sorted and numbered
             // contiguously from 0.

@@ -107,7 +107,7 @@ public class CollectableCardPrefab : MonoBehaviour
 
     private void SetStars(int count, int rarityIndex, bool inactive)
     {
-        var rarity = inactive ? _inactiveStarSprite : _starSprites[rarityIndex];
+        var starSprite = inactive ? _inactiveStarSprite : _starSprites[rarityIndex];
 
         for (int i = 0; i < _stars.Length; i++)
         {
@@ -116,7 +116,7 @@ public class CollectableCardPrefab : MonoBehaviour
             if (i < count)
             {
                 _stars[i].gameObject.SetActive(true);
-                _stars[i].sprite = rarity;
+                _stars[i].sprite = starSprite;
             }
             else
             {
