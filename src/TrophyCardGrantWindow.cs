@@ -126,12 +126,12 @@ public class TrophyCardGrantWindow : WindowV2
         _cardsToShow = new List<CollectableCardPrefab>();
         for (int i = 0, count = cards.Count; i < count; i++)
         {
-            var inst = FCUtils.InstantiateAsChild(_cardPrefab.transform, _cardsRoot);
-            var instCollectable = inst.GetComponent<CollectableCardPrefab>();
+            var cardTransform = FCUtils.InstantiateAsChild(_cardPrefab.transform, _cardsRoot);
+            var card = cardTransform.GetComponent<CollectableCardPrefab>();
             // Cards start fully transparent and are faded in one at a time by ShowCardAnimation.
-            instCollectable.Set(cards[i], 0, true);
-            instCollectable._canvasGroup.alpha = 0f;
-            _cardsToShow.Add(instCollectable);
+            card.Set(cards[i], 0, true);
+            card._canvasGroup.alpha = 0f;
+            _cardsToShow.Add(card);
         }
 
         Vector3[] corners = new Vector3[4];
@@ -346,8 +346,8 @@ public class TrophyCardGrantWindow : WindowV2
                 _trophyAnimator.SetTrigger("Reset");
             }
             
-            // Cleared by TrophyAnimationOver, which is public and is not called from the code
-            // shown here.
+            // Cleared by TrophyAnimationOver, which the trophy animation's end event calls through
+            // TrophyAnimationEvents.
             _animating = true;
         }
         else if(CardManagerModel._justCompletedSeason)
