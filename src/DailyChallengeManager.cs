@@ -231,7 +231,7 @@ public static class DailyChallengeManager
             return;
         }
 
-        Dictionary<Quest.Type, Quest> dict = new Dictionary<Quest.Type, Quest>();
+        Dictionary<Quest.Type, Quest> challenges = new Dictionary<Quest.Type, Quest>();
 
         foreach (string line in tuningData._dc.Split(HelperMethods.SPLIT_NEWLINES, StringSplitOptions.RemoveEmptyEntries))
         {
@@ -241,11 +241,11 @@ public static class DailyChallengeManager
             var quest = Quest.ParseQuest(line, true);
             if ( quest != null )
             {
-                dict.Add(quest._type, quest);
+                challenges.Add(quest._type, quest);
             }
         }
 
-        _questDict = dict;
+        _questDict = challenges;
     }
 
     public static void DebugAddProgress(Quest.Type type, double progress)

@@ -44,10 +44,10 @@ public class DailyChallengeWindow : WindowV2 {
         int time = (int)Time.time;
         if (time > _lastUpdateTime) {
             _lastUpdateTime = time;
-            TimeSpan resetTime = DailyChallengeManager.GetResetTimeLeft();
+            TimeSpan timeLeft = DailyChallengeManager.GetResetTimeLeft();
             // Hours use TotalHours so a span over a day shows e.g. 25:03:07 instead of wrapping to
             // 01:03:07.
-            _timerText.text = string.Format("{0:00}:{1:00}:{2:00}", Math.Floor(resetTime.TotalHours), resetTime.Minutes, resetTime.Seconds);
+            _timerText.text = string.Format("{0:00}:{1:00}:{2:00}", Math.Floor(timeLeft.TotalHours), timeLeft.Minutes, timeLeft.Seconds);
         }
     }
 
