@@ -5,11 +5,11 @@ public sealed class ConsistentWildMultipliers : CustomMechanics
 {
     public float _extraFreeSpinsMultiplier;
 
-    WildsMultiplier _wildsMulitiplier;
+    WildsMultiplier _wildsMultiplier;
 
     protected override void Init()
     {
-        _wildsMulitiplier = _model.GetCustomMechanics<WildsMultiplier>();
+        _wildsMultiplier = _model.GetCustomMechanics<WildsMultiplier>();
         _model.OnBeforeDetermineBestResultOnPayline += OnBeforeDetermineBestResultOnPayline;
     }
 
@@ -24,9 +24,9 @@ public sealed class ConsistentWildMultipliers : CustomMechanics
     /// </summary>
     private void OnBeforeDetermineBestResultOnPayline(SymbolSpriteData[][] board, SlotMachineSpinResolverModel.RawSpinResults rawSpinResults)
     {
-        if (_wildsMulitiplier != null)
+        if (_wildsMultiplier != null)
         {
-            _wildsMulitiplier.ApplyMultiplier(rawSpinResults, _model._numFreeSpins);
+            _wildsMultiplier.ApplyMultiplier(rawSpinResults, _model._numFreeSpins);
         }
 
         if (_model._isFreeSpinningOrWonFreeSpins && _extraFreeSpinsMultiplier > 0)
@@ -38,8 +38,7 @@ public sealed class ConsistentWildMultipliers : CustomMechanics
                 List<PaylineResult> res = rawSpinResults._paylines[i];
                 if (res != null)
                 {
-                    var outRaw = res;
-                    ApplyExtra(outRaw);
+                    ApplyExtra(res);
                 }
             }
         }     

@@ -102,21 +102,21 @@ public sealed class CustomSymbolReplacement : CustomMechanics
     {
         int counter = 0;
 
-        string[] temp = new string[3];
+        string[] tokens = new string[3];
 
         // Tokens are read in triples of old symbol, new symbol and weight, separated by any
         // whitespace; a trailing group of fewer than three is ignored.
         foreach (System.Text.RegularExpressions.Match match in Regex.Matches(data, @"(\w+)(?:[\t\n\r]*)"))
         {
-            temp[counter] = match.Groups[1].Value;
+            tokens[counter] = match.Groups[1].Value;
             counter++;
             if (counter == 3)
             {
                 counter = 0;
-                SymbolValue oldSymbol = SlotMachineSpinResolverModel.StringToSymbolValue(temp[0]);
-                SymbolValue newSymbol = SlotMachineSpinResolverModel.StringToSymbolValue(temp[1]);
+                SymbolValue oldSymbol = SlotMachineSpinResolverModel.StringToSymbolValue(tokens[0]);
+                SymbolValue newSymbol = SlotMachineSpinResolverModel.StringToSymbolValue(tokens[1]);
                 // A non-numeric weight throws here and stops Init.
-                int weight = int.Parse(temp[2]);
+                int weight = int.Parse(tokens[2]);
                 AddGlobalWeightsData(oldSymbol, newSymbol, weight);
             }
         }
@@ -144,9 +144,9 @@ public sealed class CustomSymbolReplacement : CustomMechanics
         }
     }
 
-    private SymbolValue GetSpecialSymbol(int num)
+    private SymbolValue GetSpecialSymbol(int number)
     {
-        return SlotMachineSpinResolverModel.StringToSymbolValue("SP"+num);
+        return SlotMachineSpinResolverModel.StringToSymbolValue("SP"+number);
     }
 
     public void GenerateNewMysts()

@@ -132,7 +132,7 @@ public class CustomSymbolReplacementPerReel : CustomMechanics
 
     private void OnReelSpecialSymbol(ref SymbolValue value, int reelId, int reelStripPos)
     {
-        if (value == SymbolValue.Hi_Special1)
+        if (value == REPLACEABLE_SYMBOL_VALUE)
         {
             // The ReelSpinManager value applies only to strip positions off the final board, and
             // SymbolValue.None (the default after reallocation) means no override, so final-board
@@ -181,12 +181,12 @@ public class CustomSymbolReplacementPerReel : CustomMechanics
         else if (ServerSpinsManager.UseServerSpins)
         {
             path = 2;
-            SymbolValue[] t = ServerSpinsManager.GetCurrentSpin()._symbolReplacements;
+            SymbolValue[] fromServer = ServerSpinsManager.GetCurrentSpin()._symbolReplacements;
             // The loop runs over the server array, so it must not be longer than the reel count;
             // any extra reels keep the previous spin's values.
-            for (int i = 0, cnt = t.Length; i < cnt; i++)
+            for (int i = 0, cnt = fromServer.Length; i < cnt; i++)
             {
-                _perReelOverrideSymbols[i] = t[i];
+                _perReelOverrideSymbols[i] = fromServer[i];
             }
         }
         else

@@ -23,8 +23,8 @@ public class TaxiController : MonoBehaviour
     private void Awake()
     {
         TaxiController.instance = this;
-        Transform cr = FCUtils.InstantiateAsChild(_cameras, _cameraRoot, false);
-        _cameraAnimator = cr.GetComponent<Animator>();
+        Transform cameras = FCUtils.InstantiateAsChild(_cameras, _cameraRoot, false);
+        _cameraAnimator = cameras.GetComponent<Animator>();
 
         // Unsubscribed in OnDestroy so a destroyed scene does not keep adding buttons to the
         // options screen.

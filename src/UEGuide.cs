@@ -73,16 +73,16 @@ public class UEGuide : MonoBehaviour
 
     private void ShowGuide()
     {
-        var winMultiplierTutorial = _higherBetTutorialPrefab;
+        var tutorialPrefab = _higherBetTutorialPrefab;
 
         // Non-widescreen screens use the tablet layout prefab; either prefab may be unassigned, in
         // which case nothing is shown.
         if (!Brain._widescreen)
-            winMultiplierTutorial = _higherBetTutorialTabletPrefab;
+            tutorialPrefab = _higherBetTutorialTabletPrefab;
 
-        if (winMultiplierTutorial != null)
+        if (tutorialPrefab != null)
         {
-            _higherBetTutorial = Instantiate(winMultiplierTutorial);
+            _higherBetTutorial = Instantiate(tutorialPrefab);
             HighlightBetButton(true);
             // Shows one tenth of the current bet, e.g. a bet of 5000 displays as the short form of
             // 500.
