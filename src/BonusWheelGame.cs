@@ -88,7 +88,7 @@ public class BonusWheelGame : MiniGameBase
         Brain.instance._credits.AddCredits(_totalWinnings, false, CreditBalanceModel.Giver.SlotMachineWin);
 
         _trackingName = "WheelBonusGame";
-        _trackingVal1 = (double)_totalWinnings;
+        _trackingVal1 = _totalWinnings;
         _trackingVal2 = minigamePlays;
     }
 
@@ -154,7 +154,7 @@ public class BonusWheelGame : MiniGameBase
         string[] lines = data.Split(HelperMethods.SPLIT_NEWLINES, System.StringSplitOptions.RemoveEmptyEntries);
 
         string[] prizes = lines[0].Split(new char[] { ',' });
-        string[] multipliers = lines[1].Split(new char[] { ',' });
+        string[] weights = lines[1].Split(new char[] { ',' });
 
         string[] wheelArr = lines[2].Split(new char[] { ',' });
         int[] wheelIndexArr = new int[wheelArr.Length];
@@ -174,20 +174,20 @@ public class BonusWheelGame : MiniGameBase
         _prizeWeights = new URandom.ShuffleBagCollection<int>(0, Brain.instance._rnd._rand); //Prints deprecated warning
 
         _prizes.Clear();
-        foreach (int childIndex in wheelIndexArr)
+        foreach (int prizeIndex in wheelIndexArr)
         {
-            if (childIndex == -1)
+            if (prizeIndex == -1)
             {
                 // This is the PROGRESSIVE!!!!! option -- it is a special index code that will be replaced later
                 _prizes.Add(-1);
             }
             else
             {
-                double value = double.Parse(prizes[childIndex], System.Globalization.CultureInfo.InvariantCulture);
+                double value = double.Parse(prizes[prizeIndex], System.Globalization.CultureInfo.InvariantCulture);
                 _prizes.Add(value);
                 // The bag stores slice positions, not config indexes, so the same prize can sit on
                 // several slices with separate weights.
-                _prizeWeights.Add(_prizes.Count - 1, int.Parse(multipliers[childIndex]));
+                _prizeWeights.Add(_prizes.Count - 1, int.Parse(weights[prizeIndex]));
             }
         }
     }

@@ -280,12 +280,11 @@ public sealed class TreasurePrize : MonoBehaviour
             }
             else
             {
-                float CoinSoundLength = AudioPlayer.CLASSIC_COIN_SOUND_LENGTH;
                 const int LoopCount = 19;
 
                 // The coin sound runs for 19 sound lengths. The callback waits for the same
                 // duration so it fires when the audio ends.
-                float durationInSeconds = CoinSoundLength * LoopCount;
+                float durationInSeconds = AudioPlayer.CLASSIC_COIN_SOUND_LENGTH * LoopCount;
 
                 SpewManager.instance.LoopCoinAudio(durationInSeconds);
                 
