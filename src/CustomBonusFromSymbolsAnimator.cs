@@ -18,7 +18,7 @@ public class CustomBonusFromSymbolsAnimator : MonoBehaviour {
         Spine.AnimationState animationState = _anim.state;
         // Every Spine event re-shows the reel symbol and starts a new move tween, so the animation
         // should fire one event only.
-        animationState.Event += (AnimationState, index, e) => {
+        animationState.Event += (state, trackIndex, e) => {
             if (_symbol != null) _symbol.ShowSymbol();
             Animate();
         };

@@ -48,15 +48,15 @@ public sealed class CustomBonusFromSymbolsView : MonoBehaviour {
         var offset = new Vector3(0f, 0f, -700f);
         var n = _mechanics._symbolsPositions.Count;
         for (int i = 0; i < n; i++) {
-            var s = _mechanics._symbolsPositions[i];
-            var sr = ReelManagerView.instance.GetSymbols(s._reel)[s._position];
-            sr.HideSymbol();
+            var symbolPos = _mechanics._symbolsPositions[i];
+            var reelSymbol = ReelManagerView.instance.GetSymbols(symbolPos._reel)[symbolPos._position];
+            reelSymbol.HideSymbol();
             // The -700 z offset lifts the flying copy in front of the reels; the same offset goes
             // on the target so both ends share a depth.
-            var inst = Instantiate(_symbolPrefab, sr._SymbolRoot.position + offset, Quaternion.identity) as Transform;
+            var inst = Instantiate(_symbolPrefab, reelSymbol._SymbolRoot.position + offset, Quaternion.identity);
             inst.parent = transform;
             var anim = inst.GetComponentInChildren<CustomBonusFromSymbolsAnimator>();
-            anim.SetAnimationValues(_bar._targetPos.position + offset, 0.3f, sr); //the symbol is send together with the instantiated animating symbol so it can be turned on right when the animation finishes
+            anim.SetAnimationValues(_bar._targetPos.position + offset, 0.3f, reelSymbol); //the symbol is send together with the instantiated animating symbol so it can be turned on right when the animation finishes
         }
         // With no marked symbols there is no sound, landing effect or bar update this spin.
         if(_mechanics._symbolsPositions.Count > 0) {
@@ -98,9 +98,9 @@ public sealed class CustomBonusFromSymbolsView : MonoBehaviour {
         _bonusPanel._amount.AddCredits(_mechanics._bonusAmount - _bonusPanel._amount._actualCredits, false, false, CreditBalanceModel.Giver.SlotMachineWin, string.Empty, 0f, _countUpTime);
         // The punch tween is split into loops across the count-up, e.g. 1.2 seconds and 4 loops
         // gives 0.3 seconds each; the first loop is skipped by the delay.
-        var tTime = _countUpTime / _countUpTweenLoops;
-        var tPos = new Vector3(_countUpTweenScale, _countUpTweenScale, _countUpTweenScale);
-        _bonusPanel._amount._textBox.transform.DOPunchScale(tPos, tTime, 0, 0f).SetLoops(_countUpTweenLoops-1).SetDelay(tTime);
+        var loopTime = _countUpTime / _countUpTweenLoops;
+        var punchScale = new Vector3(_countUpTweenScale, _countUpTweenScale, _countUpTweenScale);
+        _bonusPanel._amount._textBox.transform.DOPunchScale(punchScale, loopTime, 0, 0f).SetLoops(_countUpTweenLoops-1).SetDelay(loopTime);
     }
 
     /// <summary>

@@ -77,9 +77,9 @@ public sealed class CustomBonusPoints : CustomMechanics {
     
     void OnSocialReward(int playerIdx) {
         //instead of direct call, random call
-        var _rndPoints = _socialBananaWeights.Next();
+        var randomPoints = _socialBananaWeights.Next();
         // Throws if nothing has subscribed to _onGiveIdleSocialPoints.
-        _onGiveIdleSocialPoints(playerIdx, _rndPoints);
+        _onGiveIdleSocialPoints(playerIdx, randomPoints);
     }
 
     void OnSpinStart() {

@@ -81,10 +81,10 @@ public class FakeSocialSlotsParty : MonoBehaviour {
         // Each spew is delayed 0.5 seconds more than the one before, and only the last hit can
         // start the idle bonus.
         for (int i = 0; i < spewAmount; i++) {
-            var w = view._bonusProgressBar.GetNextObjectToFill(i).transform.position;
+            var targetPos = view._bonusProgressBar.GetNextObjectToFill(i).transform.position;
             var finalSpew = i == spewAmount - 1;
             
-            _spewBonus.Emit(slotPos, w, new Projectiles.EmitParams().SetDelay(0.5f * i).OnStart(() => {
+            _spewBonus.Emit(slotPos, targetPos, new Projectiles.EmitParams().SetDelay(0.5f * i).OnStart(() => {
                     AudioPlayer.instance.PlaySoundEffect(_spewBonusSound, 0f);
                 }).OnHit(() => {
                     view._bonusProgressBar.UpdateViewInstant(1);

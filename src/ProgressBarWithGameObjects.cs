@@ -26,11 +26,11 @@ public sealed class ProgressBarWithGameObjects : MonoBehaviour
 		}
 	}
 
-	public GameObject GetNextObjectToFill(int mod)
+	public GameObject GetNextObjectToFill(int offset)
 	{
-		// Clamped to the last part, so a request past the end gets the final part; mod is assumed
+		// Clamped to the last part, so a request past the end gets the final part; offset is assumed
 		// not to push the index below zero.
-		int index = Mathf.Min(_partsCnt - 1, _activatedObjects + mod);
+		int index = Mathf.Min(_partsCnt - 1, _activatedObjects + offset);
 		return _parts[index];
 	}
 

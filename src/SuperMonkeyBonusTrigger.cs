@@ -132,7 +132,7 @@ public class SuperMonkeyBonusTrigger : CustomMechanics
         _lastPointsFromYou = 0;
 
         SpinResultSummary summary = _model._currentSpinResultSummary;
-        if (summary.TryGetMechanicData<int>("SMB_BONUS_POINTS", out _lastPointsFromYou))
+        if (summary.TryGetMechanicData<int>(CustomBonusPoints.POINTS_KEY, out _lastPointsFromYou))
         {
             _currentPoints += _lastPointsFromYou;
             if (!SlotMachine.instance._simulatorSkipLogs)
