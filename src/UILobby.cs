@@ -213,8 +213,8 @@ public class UILobby : MonoBehaviour {
 
 		_tiles = new List<UITileNew>();
 		_themes = settings.LobbyThemes;
-		int num = _themes.Length;
-		for( int i = 0; i < num; i++ ) {
+		int themeCount = _themes.Length;
+		for( int i = 0; i < themeCount; i++ ) {
 			UITileNew tile = Instantiate( _tilePrefab );
 			var tileParent = _tilesGrid.transform;
 			if( _useCustomTilesPositions ) {
@@ -252,7 +252,7 @@ public class UILobby : MonoBehaviour {
 			// On Maximum the secondary trigger is made twice as wide as the whole strip so every
 			// tile falls inside it. Example: cell 300 plus spacing 20, 10 themes plus the promo
 			// slot gives 320 * 11 * 2 = 7040.
-			_secondaryLoadingTrigger.SetWidth( ( _tilesGrid.cellSize.x + _tilesGrid.spacing.x ) * ( num + extraTile ) * 2 );
+			_secondaryLoadingTrigger.SetWidth( ( _tilesGrid.cellSize.x + _tilesGrid.spacing.x ) * ( themeCount + extraTile ) * 2 );
 			_secondaryLoadingTrigger._onlyLoadTiles = true;
 			_loadingTrigger._onlyLoadTiles = true;
 			FC.Debug.Log( "UILobby: High spec device in use, memory = " + SystemInfo.systemMemorySize + ", loading all tiles" );
@@ -1070,11 +1070,11 @@ public class UILobby : MonoBehaviour {
 	}
 	
 	public IEnumerator TileClicked(UITileNew tile) {
-		float time1 = 0.25f;
-		// With time1 0.25 s, time2 is 0.0625 s and time3 0.1875 s, so the loading panel fade ends
-		// together with the tile move.
-		float time2 = time1 * 0.25f;
-		float time3 = time1 - time2;
+		float moveTime = 0.25f;
+		// With moveTime 0.25 s, panelDelay is 0.0625 s and panelFadeTime 0.1875 s, so the loading
+		// panel fade ends together with the tile move.
+		float panelDelay = moveTime * 0.25f;
+		float panelFadeTime = moveTime - panelDelay;
 
 		_scrollRect.enabled = false;
 		
@@ -1092,7 +1092,7 @@ public class UILobby : MonoBehaviour {
 		// space.
 		float desiredX = (tileX - contentOffset) * -1 * content.localScale.x;
 		FC.Debug.Log( "TileCLicked: contentOffset=" + contentOffset.ToString( "N2" ) + ", tileX=" + tileX.ToString( "N2" ) + ", desiredX=" + desiredX.ToString( "N2" ) );
-		content.DOAnchorPosX( desiredX, time1 ).SetEase( Ease.InCubic );
+		content.DOAnchorPosX( desiredX, moveTime ).SetEase( Ease.InCubic );
 
 		//hide other tiles
 		Transform tileT = tile._t;
@@ -1104,7 +1104,7 @@ public class UILobby : MonoBehaviour {
 
 			CanvasGroup cg = other.GetComponent<CanvasGroup>();
 			// Every other child needs a CanvasGroup, as the result is not null-checked.
-			cg.DOFade( 0f, time1 );
+			cg.DOFade( 0f, moveTime );
 		}
 
 		//disable difficulty buttons while tile is clicked
@@ -1114,16 +1114,16 @@ public class UILobby : MonoBehaviour {
 		}
 
 		//setup the selection
-		yield return new WaitForSeconds( time2 );
+		yield return new WaitForSeconds( panelDelay );
 
 		ThemeSelectorAnimation loadingAnim = _loadingPanel.GetComponent<ThemeSelectorAnimation>();
 		loadingAnim.Fill( tile._theme );
 		CanvasGroup loadingPanelCG = _loadingPanel.GetComponent<CanvasGroup>();
 		loadingPanelCG.alpha = 0f;
 		_loadingPanel.SetActive( true );
-		loadingPanelCG.DOFade( 1f, time3 );
+		loadingPanelCG.DOFade( 1f, panelFadeTime );
 
-		yield return new WaitForSeconds( time3 );
+		yield return new WaitForSeconds( panelFadeTime );
 		
 		//start animations
 		loadingAnim.PlayAnimation( tile.transform, tile._theme );
