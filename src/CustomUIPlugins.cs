@@ -67,11 +67,11 @@ public class CustomUIPlugins : MonoBehaviour
                 plug = plugin._plugin;
             }
 
-            UIPlugin obj = Instantiate(plug);
+            UIPlugin pluginInstance = Instantiate(plug);
 
             // Before a plugin takes its slot, whatever currently occupies the slot is unplugged
             // first, so two pieces never share one slot.
-            obj.OnBeforePlugTrigger += (slot) =>
+            pluginInstance.OnBeforePlugTrigger += (slot) =>
             {
                 if (slot._active != null)
                 {
@@ -96,9 +96,9 @@ public class CustomUIPlugins : MonoBehaviour
                 }
             };
 
-            obj.Plug();
+            pluginInstance.Plug();
 
-            _instances.Add(obj);
+            _instances.Add(pluginInstance);
         }
     }
 
