@@ -97,10 +97,10 @@ public class WindowV2 : MonoBehaviour
 		this._rootCg.alpha = 0f;
 		this._rootCg.interactable = false;
 		this.OnBeforeShow();
-		WindowButton[] componentsInChildren = this._root.GetComponentsInChildren<WindowButton>(true);
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		WindowButton[] windowButtons = this._root.GetComponentsInChildren<WindowButton>(true);
+		for (int i = 0; i < windowButtons.Length; i++)
 		{
-			WindowButton windowButton = componentsInChildren[i];
+			WindowButton windowButton = windowButtons[i];
 			windowButton.Init(this);
 		}
 		// Paired with the removal in ShowComplete, so close requests made during the open
