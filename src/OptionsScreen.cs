@@ -55,7 +55,7 @@ public class OptionsScreen : WindowV2
 
 			if ( DataPersister.IsAdmin && _debugButtonsPrefab != null )
 			{
-				var cheatButtons		= (GameObject)Instantiate( _debugButtonsPrefab );
+				var cheatButtons		= Instantiate( _debugButtonsPrefab );
 				cheatButtons.transform.SetParent( _debugButtons.transform, false );
 			}
 		}
