@@ -88,7 +88,7 @@ public class NewGameUnlockedScreen : WindowV2
 	public void CloseAndStartFreeMaxBetQuest()
 	{
 		QuestManager.instance.StartQuestForLevel();
-		AddOnHideCallback( (WindowV2 v2) =>
+		AddOnHideCallback( (WindowV2 window) =>
 		{
 			QuestManager.instance.ShowTimedQuestScreen();
 		});
