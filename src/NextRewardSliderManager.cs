@@ -153,10 +153,10 @@ public class NextRewardSliderManager : MonoBehaviour
 		_nextRewardIndex = -1;
 		// Compares against xpLevel + 1, so a reward for the level just after the current one is
 		// treated as reached and skipped.
-		int xpLevel = (int)DataPersister.instance._data.xpLevel + 1;
+		int nextLevel = (int)DataPersister.instance._data.xpLevel + 1;
 		for (int i = 0, cnt = _rewardEntries.Count; i < cnt; i++)
 		{
-			if (_rewardEntries[i]._level > xpLevel)
+			if (_rewardEntries[i]._level > nextLevel)
 			{
 				_nextRewardIndex = i;
 				break;
