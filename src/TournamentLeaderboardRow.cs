@@ -20,12 +20,12 @@ public class TournamentLeaderboardRow : MonoBehaviour
         _leaderboardPoints.text = rank.s.ToString("N0");
         _name.text = string.IsNullOrEmpty(rank.n) ? TournamentDataManagerModel.GetGuestName(rank.g) : rank.n;
 
-        long i = rank.r;
+        long rankIndex = rank.r;
         // Ranks past the end of the sprite array get no medal, so the number of sprites sets how
         // many medals there are.
-        if (i < _medalSprites.Length)
+        if (rankIndex < _medalSprites.Length)
         {
-            _medal.sprite = _medalSprites[i];
+            _medal.sprite = _medalSprites[rankIndex];
             _medal.enabled = true;
         }
         else
