@@ -56,7 +56,7 @@ public class CombineChildren : MonoBehaviour {
 			go.transform.localScale = Vector3.one;
 
 			// Setup mesh filter and renderer
-			MeshFilter filter = (MeshFilter)go.AddComponent<MeshFilter>();
+			MeshFilter filter = go.AddComponent<MeshFilter>();
 			// Merges into one submesh and applies the transforms, giving one draw call per
 			// material.
 			filter.mesh.CombineMeshes(combines[material.name].ToArray(), true, true);

@@ -57,14 +57,14 @@ public class FinalBoardDebug : MonoBehaviour
         _reels = new List<GameObject>();
         for ( var reelIndex = 0; reelIndex < _finalBoard.Length; reelIndex++ )
         {
-            _reels.Add( (GameObject)Instantiate( _reelPrefab ) );
+            _reels.Add( Instantiate( _reelPrefab ) );
             _reels[reelIndex].transform.SetParent( _contentRoot, false );
 
             var symbols = ReelManagerView.instance.GetSymbols( reelIndex, false );
 
             for ( var symIndex = 0; symIndex < _finalBoard[reelIndex].Length; symIndex++ )
             {
-                var sym = (TextBoxProxy)Instantiate( _symbolPrefab );
+                var sym = Instantiate( _symbolPrefab );
                 var symValue = _finalBoard[reelIndex][symIndex]._symbolValue;
                 var symbol = SlotMachine.instance._model._symbolCollectionManagerModel.GetSymbolForSymbolId( symValue );
                 sym.text = sym.text + symbol._name + "\n" + symValue;

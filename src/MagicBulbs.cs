@@ -201,7 +201,7 @@ public class MagicBulbs : MonoBehaviour {
 		for (int i=0; i<_trails; i++) {
 
 			
-			int idx_bulb = ((int)_bulb_active + i) % (int)totalBulbs;
+			int idx_bulb = (_bulb_active + i) % totalBulbs;
 			// Integer division first: 10 bulbs with 3 trails gives 3 per step, so positions 0,
 			// 0.3, 0.6 on the gradient.
 			float percentAlpha = (float)((totalBulbs/_trails) * i) / (float)totalBulbs;
@@ -362,7 +362,7 @@ public class MagicBulbs : MonoBehaviour {
 	float GetPercentAlpha(int i_bulb){
 		// Integer division makes this term 0 for every bulb below totalBulbs, so all bulbs share
 		// the same alpha phase.
-		float percent = (float)(((int)i_bulb / (int)totalBulbs 
+		float percent = (float)((i_bulb / totalBulbs 
 		+ _offsetTime * _SpeedCurveAlpha))
 		%  1;
 		return percent;

@@ -183,7 +183,7 @@ public class OffScreenCameras : MonoBehaviour {
 			_cameras[id] = null;
 		}
 		if (cameraEntry == null) {
-			tk2dCamera cam = (tk2dCamera) Instantiate(_cameraPrefab);
+			tk2dCamera cam = Instantiate(_cameraPrefab);
 			cameraEntry = new CameraEntry();
 			_cameras[id] = cameraEntry;
 			cameraEntry._camera = cam;
@@ -203,7 +203,7 @@ public class OffScreenCameras : MonoBehaviour {
 
 		if (useSecondaryCamera && _secondaryCameraPrefab != null) {
 			if (cameraEntry._secondaryCamera == null) {
-				tk2dCamera cam = (tk2dCamera) Instantiate(_secondaryCameraPrefab);
+				tk2dCamera cam = Instantiate(_secondaryCameraPrefab);
 				cam.transform.SetParent(cameraEntry._t, false);
 				cam.ZoomFactor = CameraLocator.instance._zoomFactor;
 				cameraEntry._secondaryCamera = cam.gameObject;
@@ -260,7 +260,7 @@ public class OffScreenCameras : MonoBehaviour {
 					anim = reelSymbol._SpriteData._dynamicHeightTallSymbols[symbolHeightIndex];
 				}
 			}
-			SymbolAnimation animCopy = (SymbolAnimation) Instantiate(anim);
+			SymbolAnimation animCopy = Instantiate(anim);
 			animCopy._t.parent = _animationsRoot;
 
 			// Only custom animations are moved to the offscreen layer. Built-in prefabs keep
@@ -293,7 +293,7 @@ public class OffScreenCameras : MonoBehaviour {
 				framePrefab = null;
 			}
 			if (framePrefab != null && reelSymbol._SymbolValue != SymbolValue.Hi_Scatter) {
-				frame = (FrameAnimation)Instantiate(framePrefab);
+				frame = Instantiate(framePrefab);
 				frame.transform.parent = animCopy._t;
 				frame.transform.localPosition = new Vector3(0, 0, -150);
 				frame.transform.localScale = Vector3.one;

@@ -10,7 +10,7 @@ public class SpriteOutlineMask : MonoBehaviour
 
 	void Start () 
 	{
-		this._image = this._SpriteOutlineMaskGameObject.GetComponent<Image>()as Image;
+		this._image = this._SpriteOutlineMaskGameObject.GetComponent<Image>();
 		// The value read once here is written back every frame, overriding other changes to
 		// _OutlineIntensity.
 		this._maxIntensity = this._image.material.GetFloat ("_OutlineIntensity");

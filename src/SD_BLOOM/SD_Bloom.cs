@@ -130,7 +130,7 @@ public class SD_Bloom : MonoBehaviour
 	
 	public void Init (bool searchForNonDepthmapAlphaObjects)
 	{	
-		_camera = this.gameObject.GetComponent<Camera>()as Camera;
+		_camera = this.gameObject.GetComponent<Camera>();
 
 		// Exp(x) - 1 maps intensity 0 to 0 and rises steeply: 1 gives about 1.72, 2 gives about
 		// 6.39.
@@ -338,7 +338,7 @@ public class SD_Bloom : MonoBehaviour
 
 	void generateRT () 
 	{
-		_camera = this.gameObject.GetComponent<Camera>()as Camera;
+		_camera = this.gameObject.GetComponent<Camera>();
 		
 		if (debugRT != null) 
 		{

@@ -19,7 +19,7 @@ namespace SuperBlur
 		
 		void OnEnable () 
 		{
-			this.m_Camera = GetComponent<Camera>() as Camera;
+			this.m_Camera = GetComponent<Camera>();
 		}
 		
 		//*
