@@ -34,7 +34,7 @@ public class AspectRatioScaler : MonoBehaviour
             return 0;
         }
         // wide - tablet = .4445
-        float basedOffBase = 0.44449997f;
+        float basedOffBase = WIDE_AR - TABLET_AR;
         float ratio = currentOffBase / basedOffBase;
         return ratio;
     }
