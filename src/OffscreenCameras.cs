@@ -538,20 +538,20 @@ public class OffScreenCameras : MonoBehaviour {
 	/// </summary>
 	public void CleanAnimationsAndCameras() {
 		for (int i = 0, count = _animations.Count; i < count; ++i) {
-			SymbolEntry g = _animations[i];
-							Destroy(g._animation.gameObject);
+			SymbolEntry entry = _animations[i];
+							Destroy(entry._animation.gameObject);
 		}
 		_animations.Clear();
 		for (int i = 0, count = _positions.Count; i < count; ++i) {
-			SymbolPos g = _positions[i];
-			g._busy = false;
+			SymbolPos symbolPos = _positions[i];
+			symbolPos._busy = false;
 		}
 
 		if (_cameras != null) {
 			for (int i = 0, count = _cameras.Length; i < count; ++i) {
-				CameraEntry g = _cameras[i];
-				if (g != null && g._camera != null) {
-					Destroy(g._camera.gameObject);
+				CameraEntry cameraEntry = _cameras[i];
+				if (cameraEntry != null && cameraEntry._camera != null) {
+					Destroy(cameraEntry._camera.gameObject);
 				}
 			}
 		}

@@ -216,12 +216,12 @@ public class SD_GameObjectFX: MonoBehaviour {
 	}
 
 	
-	public void ChangeRotate(Vector3 newScale){
+	public void ChangeRotate(Vector3 newRotation){
 		int tweenTimes=_nTimes;
 		if(_loopType == LoopType.Yoyo){
 			tweenTimes = _nTimes * 2;
 		}
-		_myTweenRotate = gameObject.transform.DOLocalRotate(newScale, _easeTime, _rotateMode ).SetEase(_easeType).SetLoops(tweenTimes, _loopType).SetDelay(_delayStartingTime);
+		_myTweenRotate = gameObject.transform.DOLocalRotate(newRotation, _easeTime, _rotateMode ).SetEase(_easeType).SetLoops(tweenTimes, _loopType).SetDelay(_delayStartingTime);
 	}
 
 	
