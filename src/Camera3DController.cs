@@ -62,8 +62,8 @@ public class Camera3DController : MonoBehaviour
 		_previousZoomFactor = _cameraLocator._zoomFactor;
 		_previousReelOffset = _cameraLocator._reelsOffset;
 
-		float adjustment = 0.1875f;
-		float rawAR = _aspectRatio - 0.5625f;
+		float adjustment = CameraLocator.TABLET_AR - CameraLocator.PHONE_AR;
+		float rawAR = _aspectRatio - CameraLocator.PHONE_AR;
 		// 0 at 16:9 and 1 at 4:3. Example: 4:3 gives (0.75-0.5625)/0.1875 = 1. Mathf.Lerp clamps
 		// the value, so taller or wider screens stay at the ends.
 		float tabletScale = _ignoreTabletLogic ? 0f : rawAR / adjustment;
