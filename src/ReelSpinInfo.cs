@@ -96,12 +96,12 @@ public class ReelSpinInfo
 		}
 		else
 		{
-			List<ReelSpinVFXConfiguration> list = new List<ReelSpinVFXConfiguration>();
+			List<ReelSpinVFXConfiguration> blockVfx = new List<ReelSpinVFXConfiguration>();
 			if (block._vfxConfigs != null && block._vfxConfigs.Length > 0)
 			{
-				list.AddRange(block._vfxConfigs);
+				blockVfx.AddRange(block._vfxConfigs);
 			}
-			this._vfx = list;
+			this._vfx = blockVfx;
 		}
 		// Block sounds come first, then timed-block sounds; duplicates are kept.
 		this._sfx = block._sfx.ToList<ReelSpinSFX>();
@@ -173,53 +173,53 @@ public class ReelSpinInfo
 		int count = this._sfx.Count;
 		for (int i = 0; i < count; i++)
 		{
-			int num = -1;
-			ReelSymbol[] array = null;
+			int priorScatterCount = -1;
+			ReelSymbol[] reelSymbols = null;
 			if (this._sfx[i] == ReelSpinSFX.ScatterLand || this._sfx[i] == ReelSpinSFX.CommonLandingSound)
 			{
-				SymbolValue[] array2 = new SymbolValue[]
+				SymbolValue[] scatterSymbols = new SymbolValue[]
 				{
 					SymbolValue.Hi_Scatter,
 					SymbolValue.Hi_Bonus
 				};
-				ReelSpinSFX[] array3 = new ReelSpinSFX[]
+				ReelSpinSFX[] scatterSounds = new ReelSpinSFX[]
 				{
 					ReelSpinSFX.ScatterLand,
 					ReelSpinSFX.BonusLand
 				};
-				// Index j follows array2 and array3, so scatterCount needs at least those two
-				// entries.
+				// Index j follows scatterSymbols and scatterSounds, so scatterCount needs at least
+				// those two entries.
 				for (int j = 0; j < scatterCount.Length; j++)
 				{
-					int num2 = 0;
-					if (array == null)
+					int matchCount = 0;
+					if (reelSymbols == null)
 					{
-						array = ReelManagerView.instance.GetSymbols(index, false);
+						reelSymbols = ReelManagerView.instance.GetSymbols(index, false);
 					}
-					for (int k = 0; k < array.Length; k++)
+					for (int k = 0; k < reelSymbols.Length; k++)
 					{
-						SymbolSpriteData spriteData = array[k]._SpriteData;
-						if (spriteData != null && (spriteData._symbolValue == array2[j] || (reelSpinList._useOverride && reelSpinList.IsSearchedForSymbolValue(spriteData._symbolValue))))
+						SymbolSpriteData spriteData = reelSymbols[k]._SpriteData;
+						if (spriteData != null && (spriteData._symbolValue == scatterSymbols[j] || (reelSpinList._useOverride && reelSpinList.IsSearchedForSymbolValue(spriteData._symbolValue))))
 						{
-							num2++;
+							matchCount++;
 						}
 					}
-					if (num2 > 0)
+					if (matchCount > 0)
 					{
-						this._sfx[i] = array3[j];
+						this._sfx[i] = scatterSounds[j];
 						// The count before this reel is kept so that it picks the sound variant
 						// below.
-						num = scatterCount[j];
+						priorScatterCount = scatterCount[j];
 						// Quick stops do not add to the count, so the voice cues are never set off
 						// by them.
 						if (!this._quickStop)
 						{
-							scatterCount[j] += num2;
+							scatterCount[j] += matchCount;
 						}
 						if (lastLandingSoundTime != Time.time)
 						{
-							FCSoundClip fcsoundClip = null;
-							if (!this._quickStop && num2 > 0 && index < reelSpinList._oneMoreSoundReelCutoff)
+							FCSoundClip voiceCue = null;
+							if (!this._quickStop && matchCount > 0 && index < reelSpinList._oneMoreSoundReelCutoff)
 							{
 								if (currentSequence._type == ReelSpinSequence.ReelSpinSequenceType.FeatureAnticipate || currentSequence._type == ReelSpinSequence.ReelSpinSequenceType.NormalSpin)
 								{
@@ -229,26 +229,26 @@ public class ReelSpinInfo
 									{
 										if (ReelSpinInfo.sfxDict.ContainsKey(ReelSpinSFX.VOTwoMore))
 										{
-											List<FCSoundClip> list = ReelSpinInfo.sfxDict[ReelSpinSFX.VOTwoMore];
-											if (list != null && list.Count > 0)
+											List<FCSoundClip> twoMoreClips = ReelSpinInfo.sfxDict[ReelSpinSFX.VOTwoMore];
+											if (twoMoreClips != null && twoMoreClips.Count > 0)
 											{
-												fcsoundClip = list[0];
+												voiceCue = twoMoreClips[0];
 											}
 										}
 									}
 									else if (SlotMachine.instance._themeConfig._scatterWinCount - scatterCount[j] == 1 && ReelSpinInfo.sfxDict.ContainsKey(ReelSpinSFX.VOOneMore))
 									{
-										List<FCSoundClip> list2 = ReelSpinInfo.sfxDict[ReelSpinSFX.VOOneMore];
-										if (list2 != null && list2.Count > 0)
+										List<FCSoundClip> oneMoreClips = ReelSpinInfo.sfxDict[ReelSpinSFX.VOOneMore];
+										if (oneMoreClips != null && oneMoreClips.Count > 0)
 										{
-											fcsoundClip = list2[0];
+											voiceCue = oneMoreClips[0];
 										}
 									}
 								}
 							}
-							if (fcsoundClip != null && fcsoundClip._audioClip != null)
+							if (voiceCue != null && voiceCue._audioClip != null)
 							{
-								AudioPlayer.instance.PlaySoundEffectForTime(fcsoundClip, 0f, null, null);
+								AudioPlayer.instance.PlaySoundEffectForTime(voiceCue, 0f, null, null);
 							}
 							lastLandingSoundTime = Time.time;
 						}
@@ -261,14 +261,14 @@ public class ReelSpinInfo
 				{
 					continue;
 				}
-				if (array == null)
+				if (reelSymbols == null)
 				{
-					array = ReelManagerView.instance.GetSymbols(index, false);
+					reelSymbols = ReelManagerView.instance.GetSymbols(index, false);
 				}
-				for (int l = 0; l < array.Length; l++)
+				for (int l = 0; l < reelSymbols.Length; l++)
 				{
-					SymbolSpriteData spriteData2 = array[l]._SpriteData;
-					if (spriteData2 != null && spriteData2._symbolValue == SymbolValue.Hi_Wild)
+					SymbolSpriteData spriteData = reelSymbols[l]._SpriteData;
+					if (spriteData != null && spriteData._symbolValue == SymbolValue.Hi_Wild)
 					{
 						this._sfx[i] = ReelSpinSFX.WildLand;
 						lastLandingSoundTime = Time.time;
@@ -282,18 +282,18 @@ public class ReelSpinInfo
 				{
 					continue;
 				}
-				if (array == null)
+				if (reelSymbols == null)
 				{
-					array = ReelManagerView.instance.GetSymbols(index, false);
+					reelSymbols = ReelManagerView.instance.GetSymbols(index, false);
 				}
 				for (int m = 0; m < reelSpinList._customLandingSounds.Length; m++)
 				{
-					for (int n = 0; n < array.Length; n++)
+					for (int n = 0; n < reelSymbols.Length; n++)
 					{
-						SymbolSpriteData spriteData3 = array[n]._SpriteData;
-						if (spriteData3 != null)
+						SymbolSpriteData spriteData = reelSymbols[n]._SpriteData;
+						if (spriteData != null)
 						{
-							if (spriteData3._symbolValue == reelSpinList._customLandingSounds[m]._value)
+							if (spriteData._symbolValue == reelSpinList._customLandingSounds[m]._value)
 							{
 								AudioPlayer.instance.PlaySoundEffectForTime(reelSpinList._customLandingSounds[m]._sound, 0f, ReelSpinInfo.AddAudioSource, ReelSpinInfo.RemoveAudioSource);
 								lastLandingSoundTime = Time.time;
@@ -305,30 +305,30 @@ public class ReelSpinInfo
 			}
 			if (ReelSpinInfo.sfxDict.ContainsKey(this._sfx[i]))
 			{
-				bool flag = true;
+				bool playSound = true;
 				if (GameSettings.instance._isDorbetor && this._sfx[i] == ReelSpinSFX.ScatterLand)
 				{
-					bool flag2 = SlotMachine.instance._model.HasImportantLandingSymbol(index, SymbolValue.Hi_Scatter);
-					if (this._quickStop || !flag2)
+					bool hasImportantScatter = SlotMachine.instance._model.HasImportantLandingSymbol(index, SymbolValue.Hi_Scatter);
+					if (this._quickStop || !hasImportantScatter)
 					{
-						flag = false;
+						playSound = false;
 					}
 				}
-				if (flag)
+				if (playSound)
 				{
-					List<FCSoundClip> list3 = ReelSpinInfo.sfxDict[this._sfx[i]];
-					if (list3 != null)
+					List<FCSoundClip> clips = ReelSpinInfo.sfxDict[this._sfx[i]];
+					if (clips != null)
 					{
-						if (list3.Count > 0)
+						if (clips.Count > 0)
 						{
 							// With a known scatter count, the clip is picked by count and held at
 							// the last clip; otherwise one is picked at random.
-							int num3 = (num == -1) ? UnityEngine.Random.Range(0, list3.Count) : Mathf.Min(num, list3.Count - 1);
-							FCSoundClip fcsoundClip2 = list3[num3];
+							int clipIndex = (priorScatterCount == -1) ? UnityEngine.Random.Range(0, clips.Count) : Mathf.Min(priorScatterCount, clips.Count - 1);
+							FCSoundClip clip = clips[clipIndex];
 							// Looping clips are skipped when there is no time left to play them.
-							if (fcsoundClip2 != null && fcsoundClip2._audioClip != null && (!fcsoundClip2._looping || this._sfxTime > 0f))
+							if (clip != null && clip._audioClip != null && (!clip._looping || this._sfxTime > 0f))
 							{
-								AudioPlayer.instance.PlaySoundEffectForTime(fcsoundClip2, this._sfxTime, ReelSpinInfo.AddAudioSource, ReelSpinInfo.RemoveAudioSource);
+								AudioPlayer.instance.PlaySoundEffectForTime(clip, this._sfxTime, ReelSpinInfo.AddAudioSource, ReelSpinInfo.RemoveAudioSource);
 							}
 						}
 					}
