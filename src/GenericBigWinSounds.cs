@@ -179,14 +179,14 @@ public class GenericBigWinSounds : MonoBehaviour
             {
                 if (!_playSoundOnFreeSpinsAvailable)
                 {
-                    double payoutRate = TournamentDataManager.instance.CheckPointsToCoinsGuam (summary._totalPayout);
+                    double payout = TournamentDataManager.instance.CheckPointsToCoinsGuam (summary._totalPayout);
 
                     // only if we got a win!
-                    if (payoutRate > 0.0)
+                    if (payout > 0.0)
                     {
                         if (_slotMachine._model._gotBigWin && !Core.Exists<SlotMachineFlow>())
                         {
-                            TryPlayRangedSound (_bigWinSounds, payoutRate, true);
+                            TryPlayRangedSound (_bigWinSounds, payout, true);
                         }
                         else
                         {
@@ -194,7 +194,7 @@ public class GenericBigWinSounds : MonoBehaviour
                             // null when that flag is off.
                             if (_playFiveOfAKindSound && _slotMachine._model._got5OAK && _ranged5OAKSounds.Length > 0 && !Core.Exists<SlotMachineFlow>())
                             {
-                                TryPlayRangedSound (_ranged5OAKSounds, payoutRate, false, true);
+                                TryPlayRangedSound (_ranged5OAKSounds, payout, false, true);
                             }
                             else
                             {
@@ -219,7 +219,7 @@ public class GenericBigWinSounds : MonoBehaviour
                                 // entirely.
                                 if (!TryPlayWildWinSound (_slotMachine._model._currentPaylineResults))
                                 {
-                                    TryPlayRangedSound (_smallWinSounds, payoutRate, false, false, playVO);
+                                    TryPlayRangedSound (_smallWinSounds, payout, false, false, playVO);
                                 }
                             }
                         }
@@ -250,9 +250,9 @@ public class GenericBigWinSounds : MonoBehaviour
             {
 				// Tracked so a reset or disable can fade it. There is no end callback, so it stays
 				// in the list until the next reset.
-				AudioPlayer.instance.PlaySoundEffect (_freeSpinEndSound, 0f, 1f, (AudioSource obj) => 
+				AudioPlayer.instance.PlaySoundEffect (_freeSpinEndSound, 0f, 1f, (AudioSource source) => 
 	            {
-	                _playingSources.Add (obj);
+	                _playingSources.Add (source);
 	            });
 			}
 			else
@@ -318,7 +318,7 @@ public class GenericBigWinSounds : MonoBehaviour
     {
         BigWinText.BigWinType winType = BigWinText.BigWinType.None;
         
-        double ratio = winAmount / (double)SlotMachine.instance._model._lastBetAmount; 
+        double ratio = winAmount / SlotMachine.instance._model._lastBetAmount; 
 		RangedSound sound;
         if (bigWin)
         {
@@ -366,25 +366,25 @@ public class GenericBigWinSounds : MonoBehaviour
             if (sound._clip._audioClip != null)
             {
                 AudioPlayer.instance.PlaySoundEffect (sound._clip, 0f, 1f,
-                    (AudioSource obj) => // start
+                    (AudioSource source) => // start
                     {
-                        _playingSources.Add (obj);
+                        _playingSources.Add (source);
 
-                        _normalWinMusicSource = obj;
+                        _normalWinMusicSource = source;
                         // Coin hits are lowered to 0.4 while the win sound plays and restored to 1
                         // in the end callback.
                         SpewManager.instance._coinHitVolume = 0.4f;
 
                         // Delays the free spins banner until this clip has finished.
-                        SlotMachine.instance._freeSpinsBannerShowDelay = obj.clip.length;
-                    }, (AudioSource obj) => // end 
+                        SlotMachine.instance._freeSpinsBannerShowDelay = source.clip.length;
+                    }, (AudioSource source) => // end 
                     {
                         _bigWin.NotifyBigWinSoundFinished ();
                         SpewManager.instance._coinHitVolume = 1f;
 
                         _normalWinMusicSource = null;
 
-                        _playingSources.Remove (obj);
+                        _playingSources.Remove (source);
                     });
             }
             else
@@ -441,7 +441,7 @@ public class GenericBigWinSounds : MonoBehaviour
             return sounds [UnityEngine.Random.Range (0, sounds.Length)];
         }
 
-        double ratio = winAmount / (double)SlotMachine.instance._model._lastBetAmount;
+        double ratio = winAmount / SlotMachine.instance._model._lastBetAmount;
         for (int i = 0, iMax = sounds.Length; i < iMax; i++)
         {
             if (ratio < sounds [i]._end || sounds [i]._end == -1.0f)

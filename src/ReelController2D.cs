@@ -37,8 +37,8 @@ public sealed class ReelController2D : ReelController
         float totalHeightOfSymbols = _symbolDistance * _numSymbolsVisible;
         // Mask width is the symbol width plus the theme's extra margin, plus reel padding only
         // when _maskIncludesPadding is set.
-        float padding = _reelWidth + themeConfig._extraReelMask.x + (_maskIncludesPadding ? themeConfig._ReelPadding : 0);
-        _reelMask.CreateMask(padding, totalHeightOfSymbols + themeConfig._extraReelMask.y);
+        float maskWidth = _reelWidth + themeConfig._extraReelMask.x + (_maskIncludesPadding ? themeConfig._ReelPadding : 0);
+        _reelMask.CreateMask(maskWidth, totalHeightOfSymbols + themeConfig._extraReelMask.y);
 
         _reelEditCollider.size = new Vector3(_reelWidth, totalHeightOfSymbols, 1);
 

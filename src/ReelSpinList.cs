@@ -173,13 +173,13 @@ public class ReelSpinList : MonoBehaviour
 		{
 			if (values[i] == this._suspenseOverrideReplace)
 			{
-				List<SymbolValue> list = values.ToList<SymbolValue>();
-				list[i] = this._suspenseOverrideFind[0];
+				List<SymbolValue> convertedValues = values.ToList<SymbolValue>();
+				convertedValues[i] = this._suspenseOverrideFind[0];
 				for (int j = 1; j < this._suspenseOverrideFind.Count; j++)
 				{
-					list.Add(this._suspenseOverrideFind[j]);
+					convertedValues.Add(this._suspenseOverrideFind[j]);
 				}
-				return list.ToArray();
+				return convertedValues.ToArray();
 			}
 		}
 		return values;

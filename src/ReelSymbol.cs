@@ -180,7 +180,7 @@ public class ReelSymbol : MonoBehaviour
         // this symbol's world position and is not parented to it.
         if (SlotMachine.instance._themeConfig._fxPaylinePrefab != null)
         {
-            GameObject fx = GameObject.Instantiate(SlotMachine.instance._themeConfig._fxPaylinePrefab) as GameObject;
+            GameObject fx = GameObject.Instantiate(SlotMachine.instance._themeConfig._fxPaylinePrefab);
 
             if (fx != null)
             {

@@ -374,11 +374,11 @@ public static class ServerSpinsManager {
   /// </summary>
   public static void SetIndex(int index) {
     if (UseServerSpins) {
-      int tmp = _currentThemeSpins._idx;
+      int previousIndex = _currentThemeSpins._idx;
       _currentThemeSpins.SetIndex(index);
       if (!HasSpinsForTheme) {
         FC.Debug.LogError("Invalid index! We have " + _currentThemeSpins._spins.Count + " for this theme. Reverting to old position.");
-        _currentThemeSpins.SetIndex(tmp);
+        _currentThemeSpins.SetIndex(previousIndex);
       }
       FC.Debug.Log("ServerSpinsManager.SetIndex: index=" + index + ", spin=" + _currentThemeSpins._spin);
     }

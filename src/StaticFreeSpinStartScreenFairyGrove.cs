@@ -102,7 +102,7 @@ public class StaticFreeSpinStartScreenFairyGrove : StaticFeatureStartScreen
             yield break;
         }
 
-        ReelSymbol symbolPosition = null;
+        ReelSymbol scatterSymbol = null;
         for (int i = 0, n = ReelManagerView.instance._NumReels; i < n; ++i)
         {
             bool symbolFound = false;
@@ -112,7 +112,7 @@ public class StaticFreeSpinStartScreenFairyGrove : StaticFeatureStartScreen
                 ReelSymbol2D sym = reel[j] as ReelSymbol2D;
                 if (sym._SymbolValue == SymbolValue.Hi_Scatter)
                 {
-                    symbolPosition = sym;
+                    scatterSymbol = sym;
                     symbolFound = true;
                     break;
                 }
@@ -124,9 +124,9 @@ public class StaticFreeSpinStartScreenFairyGrove : StaticFeatureStartScreen
             }
         }
 
-        ZENLANIX.Debug.LogError(symbolPosition.name, symbolPosition);
+        ZENLANIX.Debug.LogError(scatterSymbol.name, scatterSymbol);
 
-        Transform anim = FCUtils.InstantiateAsChild(animPrefab, symbolPosition._SymbolRoot);
+        Transform anim = FCUtils.InstantiateAsChild(animPrefab, scatterSymbol._SymbolRoot);
         // Holds until the spawned animation destroys itself; an animation that never destroys
         // itself keeps ShowCor here.
         while (anim != null)
