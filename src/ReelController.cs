@@ -453,8 +453,7 @@ public class ReelController : MonoBehaviour
 
     SymbolSpriteData GetNextSprite()
     {
-        SymbolSpriteData data = _scmm.GetNextSymbolSpriteIdSlotDesigner(_reelId, _IsSpinningBackwards);
-        return data;
+        return _scmm.GetNextSymbolSpriteIdSlotDesigner(_reelId, _IsSpinningBackwards);
     }
 
     /// <summary>

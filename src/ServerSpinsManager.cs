@@ -201,8 +201,7 @@ public static class ServerSpinsManager {
   }
 
   public static int[] GetMidSpinOutcomeIndexes() {
-    ServerSpin spin = _currentThemeSpins._spin;
-    return spin._rsmMidSpinOutcomeIndexes;
+    return _currentThemeSpins._spin._rsmMidSpinOutcomeIndexes;
   }
 
   /// <summary>
